@@ -1,0 +1,9 @@
+namespace DYMO.Rhino.PipeMarking
+{
+    public enum EFlowDirection
+    {
+        Left,
+        Right,
+        Both
+    }
+}

@@ -1,0 +1,10 @@
+using System.Diagnostics;
+
+namespace DYMO.Printer.Windows.Base.Usb.DataObject;
+
+[DebuggerDisplay("[{DeviceInstanceId}] {DeviceInstancePath}")]
+public struct PhysicalPrinter
+{
+    public uint DeviceInstanceId { get; set; }
+    public string DeviceInstancePath { get; set; }
+}

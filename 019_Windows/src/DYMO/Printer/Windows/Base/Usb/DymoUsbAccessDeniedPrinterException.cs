@@ -1,0 +1,6 @@
+namespace DYMO.Printer.Windows.Base.Usb;
+
+public class DymoUsbAccessDeniedPrinterException : DymoUsbPrinterException
+{
+    public DymoUsbAccessDeniedPrinterException() { }
+}

@@ -1,0 +1,12 @@
+namespace Windows.Win32.Graphics.Gdi;
+
+/// <summary>
+/// DEVMODE_COLOR enumeration.
+/// </summary>
+/// <see href="https://docs.microsoft.com/windows/win32/api/wingdi/ns-wingdi-devmodea"/>
+[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.298+e4a7320acd.RR")]
+internal enum DEVMODE_COLOR : short
+{
+    DMCOLOR_MONOCHROME = 1,
+    DMCOLOR_COLOR = 2,
+}

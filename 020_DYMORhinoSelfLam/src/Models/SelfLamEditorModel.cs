@@ -1,0 +1,6 @@
+namespace DYMO.Rhino.SelfLam.Models
+{
+    public class SelfLamEditorModel : BaseSelfLamEditorModel<SelfLamEditorState>
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace DYMO.Prism.Common.Interfaces
+{
+	public interface IDYMOLogging
+	{
+		void Info(string message);
+		void Warning(string message);
+		void Exception(Exception ex);
+		void Debug(string message);
+		string LogFileName { get; }
+		void CloseLogs();
+		void OpenLogs();
+	}
+}

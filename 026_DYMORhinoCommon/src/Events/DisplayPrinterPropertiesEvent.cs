@@ -1,0 +1,8 @@
+using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
+
+namespace DYMO.Rhino.Common.Events
+{
+    public class DisplayPrinterPropertiesEvent : DYMOEvent<string>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace DYMO.Rhino.Common.MetadataHelpers
+{
+    public interface ITemplatePackCapabilities
+    {
+        string LabelTypeMetaDataName { get; }
+    }
+}

@@ -1,0 +1,13 @@
+/*
+ * Contract for a titled view model with a visibility toggle, setup and teardown.
+ */
+namespace DYMO.Rhino.Main.ViewModels
+{
+    public interface IImportDataViewModel
+    {
+        string Title { get; }
+        void ChangeVisibility();
+        void Initialize();
+        void UnInitialize();
+    }
+}

@@ -1,0 +1,11 @@
+namespace DYMO.Rhino.Services.UndoService
+{
+	public enum EMementoType
+	{
+		Layout,
+		Data,
+		Mapping,
+		State,
+		Cassette
+	};
+}

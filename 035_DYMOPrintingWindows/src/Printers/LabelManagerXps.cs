@@ -1,0 +1,12 @@
+namespace DYMO.Printing.Windows.Printers
+{
+  class LabelManagerXps : LabelManagerPrinter
+  {
+    public LabelManagerXps() : base("Microsoft XPS Document Writer") { }
+
+    protected override uint GetScaleFactor()
+    {
+      return 1;
+    }
+  }
+}
