@@ -27,9 +27,9 @@ namespace WixToolset.BootstrapperApplicationApi
         public int Status { get; }
     }
 
-    public class DetectPackageCompleteEventArgs : StatusEventArgs
+    public class DetectPackageCompleteEventArgs : EventArgs
     {
-        public DetectPackageCompleteEventArgs(string packageId, int status, PackageState state) : base(status)
+        public DetectPackageCompleteEventArgs(string packageId, PackageState state)
         {
             PackageId = packageId;
             State = state;
@@ -48,15 +48,13 @@ namespace WixToolset.BootstrapperApplicationApi
 
     public class PlanPackageBeginEventArgs : EventArgs
     {
-        public PlanPackageBeginEventArgs(string packageId, PackageState currentState, RequestState state)
+        public PlanPackageBeginEventArgs(string packageId, RequestState state)
         {
             PackageId = packageId;
-            CurrentState = currentState;
             State = state;
         }
 
         public string PackageId { get; }
-        public PackageState CurrentState { get; }
 
         /// <summary>The requested state; the application may change it.</summary>
         public RequestState State { get; set; }
@@ -64,21 +62,18 @@ namespace WixToolset.BootstrapperApplicationApi
 
     public class PlanMsiPackageEventArgs : EventArgs
     {
-        public PlanMsiPackageEventArgs(string packageId, INSTALLUILEVEL uiLevel)
+        public PlanMsiPackageEventArgs(INSTALLUILEVEL uiLevel)
         {
-            PackageId = packageId;
             UiLevel = uiLevel;
         }
-
-        public string PackageId { get; }
 
         /// <summary>The MSI's own UI level; the application may change it.</summary>
         public INSTALLUILEVEL UiLevel { get; set; }
     }
 
-    public class PlanPackageCompleteEventArgs : StatusEventArgs
+    public class PlanPackageCompleteEventArgs : EventArgs
     {
-        public PlanPackageCompleteEventArgs(string packageId, int status, RequestState requested) : base(status)
+        public PlanPackageCompleteEventArgs(string packageId, RequestState requested)
         {
             PackageId = packageId;
             Requested = requested;
@@ -97,12 +92,6 @@ namespace WixToolset.BootstrapperApplicationApi
 
     public class CacheAcquireBeginEventArgs : EventArgs
     {
-        public CacheAcquireBeginEventArgs(string packageId)
-        {
-            PackageId = packageId;
-        }
-
-        public string PackageId { get; }
     }
 
     public class ExecutePackageBeginEventArgs : EventArgs
@@ -119,13 +108,12 @@ namespace WixToolset.BootstrapperApplicationApi
 
     public class ProgressEventArgs : EventArgs
     {
-        public ProgressEventArgs(int progressPercentage, int overallPercentage)
+        public ProgressEventArgs(int overallPercentage)
         {
-            ProgressPercentage = progressPercentage;
             OverallPercentage = overallPercentage;
         }
 
-        public int ProgressPercentage { get; }
+        /// <summary>Share of the whole apply done, 0 to 100.</summary>
         public int OverallPercentage { get; }
     }
 

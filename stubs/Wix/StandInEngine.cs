@@ -130,7 +130,7 @@ namespace WixToolset.BootstrapperApplicationApi
         }
 
         /// <summary>
-        /// Hosts the application: hands it the engine and the command, runs its UI on this thread while detect,
+        /// Hosts the application: hands it the engine and the command, runs its UI on a thread of its own while detect,
         /// plan and apply run on the engine's thread, and returns the status it quit with.
         /// </summary>
         public int Run(BootstrapperApplication application)
@@ -145,8 +145,19 @@ namespace WixToolset.BootstrapperApplicationApi
             }) { IsBackground = true, Name = "Burn stand-in engine" };
             engineThread.Start();
 
-            application.OnCreate(new CreateEventArgs(this, new BootstrapperCommand(Action)));
-            application.Run();
+            // The application's windows need a single-threaded apartment; its Main does not ask for one.
+            var uiThread = new Thread(() =>
+            {
+                application.OnCreate(new CreateEventArgs(this, new BootstrapperCommand(Action)));
+                application.Run();
+            }) { Name = "Bootstrapper application" };
+            if (OperatingSystem.IsWindows())
+            {
+                uiThread.SetApartmentState(ApartmentState.STA);
+            }
+
+            uiThread.Start();
+            uiThread.Join();
 
             if (QuitStatus == null)
             {
@@ -239,7 +250,7 @@ namespace WixToolset.BootstrapperApplicationApi
             foreach (var package in _packages)
             {
                 if (!Raise(nameof(BootstrapperApplication.OnDetectPackageComplete), () =>
-                        _application.OnDetectPackageComplete(new DetectPackageCompleteEventArgs(package.Id, 0, package.State))))
+                        _application.OnDetectPackageComplete(new DetectPackageCompleteEventArgs(package.Id, package.State))))
                 {
                     status = Failed;
                     break;
@@ -255,13 +266,13 @@ namespace WixToolset.BootstrapperApplicationApi
             var status = 0;
             foreach (var package in _packages)
             {
-                var begin = new PlanPackageBeginEventArgs(package.Id, package.State,
+                var begin = new PlanPackageBeginEventArgs(package.Id,
                     action == LaunchAction.Uninstall ? RequestState.Absent : RequestState.Present);
                 package.UiLevel = INSTALLUILEVEL.Default;
                 var planned = Raise(nameof(BootstrapperApplication.OnPlanPackageBegin), () => _application.OnPlanPackageBegin(begin));
                 if (planned && package.IsMsi && begin.State != RequestState.None)
                 {
-                    var msi = new PlanMsiPackageEventArgs(package.Id, INSTALLUILEVEL.Default);
+                    var msi = new PlanMsiPackageEventArgs(INSTALLUILEVEL.Default);
                     planned = Raise(nameof(BootstrapperApplication.OnPlanMsiPackage), () => _application.OnPlanMsiPackage(msi));
                     package.UiLevel = msi.UiLevel;
                 }
@@ -275,7 +286,7 @@ namespace WixToolset.BootstrapperApplicationApi
                     _ => false,
                 };
                 planned = planned && Raise(nameof(BootstrapperApplication.OnPlanPackageComplete), () =>
-                    _application.OnPlanPackageComplete(new PlanPackageCompleteEventArgs(package.Id, 0, begin.State)));
+                    _application.OnPlanPackageComplete(new PlanPackageCompleteEventArgs(package.Id, begin.State)));
                 if (!planned)
                 {
                     status = Failed;
@@ -292,7 +303,7 @@ namespace WixToolset.BootstrapperApplicationApi
             var order = _plannedAction == LaunchAction.Uninstall ? Enumerable.Reverse(_packages).ToList() : _packages;
             foreach (var package in order.Where(p => p.Executes && p.Requested != RequestState.Absent))
             {
-                Raise(nameof(BootstrapperApplication.OnCacheAcquireBegin), () => _application.OnCacheAcquireBegin(new CacheAcquireBeginEventArgs(package.Id)));
+                Raise(nameof(BootstrapperApplication.OnCacheAcquireBegin), () => _application.OnCacheAcquireBegin(new CacheAcquireBeginEventArgs()));
             }
 
             for (var i = 0; i < order.Count && status >= 0; i++)
@@ -322,7 +333,7 @@ namespace WixToolset.BootstrapperApplicationApi
                 }
 
                 var overall = (i + 1) * 100 / order.Count;
-                Raise(nameof(BootstrapperApplication.OnProgress), () => _application.OnProgress(new ProgressEventArgs(100, overall)));
+                Raise(nameof(BootstrapperApplication.OnProgress), () => _application.OnProgress(new ProgressEventArgs(overall)));
             }
 
             if (status >= 0)
