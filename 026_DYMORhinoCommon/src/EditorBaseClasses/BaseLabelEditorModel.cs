@@ -18,7 +18,6 @@ using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.HelperClasses;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
-using DYMO.Rhino.Common.License;
 using DYMO.Rhino.Common.Printing;
 using DYMO.Rhino.Common.Settings;
 using DYMO.Rhino.Common.Templates;

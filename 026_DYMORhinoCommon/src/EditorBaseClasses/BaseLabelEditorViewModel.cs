@@ -20,7 +20,6 @@ using DYMO.WPFCommon.Controls;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.RoutedEvents;
-using DYMO.Rhino.Common.Commands;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.HelperClasses;
 using DYMO.Rhino.Common.Interfaces;

@@ -1,3 +1,4 @@
+using System;
 using DYMO.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.DLS.Runtime;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Common;
-using DYMO.Rhino.Common.Exceptions;
 using DYMO.WPFCommon.MVVM;
 using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Common.Data;

@@ -4,10 +4,8 @@ using System.Linq;
 using System.Windows.Input;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.Rhino.Common.Events;
-using DYMO.Rhino.Common.Events.ImageLoadEvent;
 using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.Resources.Localization;
-using DYMO.Rhino.Common.StatusManager;
 using DYMO.Rhino.Common.Templates;
 using DYMO.WPFCommon.MVVM;
 

@@ -146,7 +146,10 @@ namespace DYMO.Rhino.Common.Interfaces
     {
         EditorState,
         Portrait,
-        Landscape
+        Landscape,
+        SwapHeightWidth,
+        AutoRotate,
+        CustomCracked
     }
 
     /// <summary>

@@ -1,0 +1,39 @@
+/*
+ * Where a label factory takes its editor state and SKU from: the program's services (the current
+ * editor state and SKU) or values handed in.
+ */
+using System;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.DLS.Runtime;
+using DYMO.Rhino.Common.EditorBaseClasses;
+using DYMO.Rhino.Common.Interfaces;
+using DYMO.Rhino.Common.Interfaces.Services;
+
+namespace DYMO.Rhino.Common.Labels.LabelFactories
+{
+    /// <summary>
+    /// The editor state service's current state (when it is a T) and the SKU service's current SKU.
+    /// </summary>
+    public class ServiceFactorySource<T> : ILabelFactorySource<T> where T : EditorState
+    {
+        private readonly Lazy<IEditorStateService> _editorStateService = ServiceLocator.Instance.CreateServiceFromInterface<IEditorStateService>();
+        private readonly Lazy<ISKUService> _consumableService = ServiceLocator.Instance.CreateServiceFromInterface<ISKUService>();
+
+        public T EditorState => _editorStateService.Value.CurrentEditorState as T;
+
+        public IConsumable CurrentDZSKU => _consumableService.Value.CurrentSKU;
+    }
+
+    public class ParameterFactorySource<T> : ILabelFactorySource<T> where T : EditorState
+    {
+        public ParameterFactorySource(T editorState, IConsumable sku)
+        {
+            EditorState = editorState;
+            CurrentDZSKU = sku;
+        }
+
+        public T EditorState { get; }
+
+        public IConsumable CurrentDZSKU { get; }
+    }
+}

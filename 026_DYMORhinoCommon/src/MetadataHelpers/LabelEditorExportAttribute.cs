@@ -1,0 +1,27 @@
+/*
+ * Exports a label editor (ILabelEditor) to MEF with its capabilities as metadata: the editor type
+ * name (see MetadataValues) and the label layouts it edits.
+ */
+using System;
+using System.ComponentModel.Composition;
+using DYMO.Common;
+using DYMO.Rhino.Common.Interfaces;
+
+namespace DYMO.Rhino.Common.MetadataHelpers
+{
+    [MetadataAttribute]
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    public class LabelEditorExportAttribute : ExportAttribute, ILabelEditorCapabilities
+    {
+        public LabelEditorExportAttribute(string editorType, ELabelLayoutType labelLayout)
+            : base(typeof(ILabelEditor))
+        {
+            EditorType = editorType;
+            LabelLayout = labelLayout;
+        }
+
+        public string EditorType { get; }
+
+        public ELabelLayoutType LabelLayout { get; }
+    }
+}
