@@ -1,6 +1,6 @@
 using System;
 
-namespace DYMO.Printer.Communication.Base
+namespace DYMO.Printer.Communication.Base.Interfaces
 {
     /// <summary>
     /// Encapsulates common methods we need to execute regardless if we're in LPM or native printer-mode
@@ -38,7 +38,7 @@ namespace DYMO.Printer.Communication.Base
         /// Gets the printer's unique device ID, this ID is constructed of the serialnumber, manufacturer and device id in one string
         /// </summary>
         /// <returns>Returns printer's device id</returns>
-        string GetDeviceID();
+        string GetDeviceId();
 
         /// <summary>
         /// Gets the printer's type
@@ -46,12 +46,14 @@ namespace DYMO.Printer.Communication.Base
         /// <returns>Actual printer-type (for example LabelWriter 450)</returns>
         string GetPrinterType();
 
-        event EventHandler OnUSBPrinterDisconnect; //fired when a printer is disconnected
+        event EventHandler OnUsbPrinterDisconnect; //fired when a printer is disconnected
 
         /// <summary>
         /// Opens a connection to printer
         /// </summary>
-        void Open(string PrinterName);
+        /// <param name="PrinterName">Name of the printer to open</param>
+        /// <param name="lockDevice">True to hold the printer for this connection alone</param>
+        void Open(string PrinterName, bool lockDevice);
 
         /// <summary>
         /// Closes connection to the printer

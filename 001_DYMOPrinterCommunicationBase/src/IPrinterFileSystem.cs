@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
-using DYMO.Common;
+using DYMO.Printer.Communication.Base.Exceptions;
+using DYMO.Printer.Communication.Base.FileSystem;
 
-namespace DYMO.Printer.Communication.Base
+namespace DYMO.Printer.Communication.Base.Interfaces
 {
     /// <summary>
     /// Encapsulates available file-system methods we need to do on both a native printer and an LPM
@@ -72,7 +73,7 @@ namespace DYMO.Printer.Communication.Base
         /// </summary>
         /// <param name="freeSpace">Free diskspace in KB</param>
         /// <param name="usedSpace">Used diskspace in KB</param>
-        void GetDiskSpaceKB(out UInt64 freeSpace, out UInt64 usedSpace);
+        void GetDiskSpaceKb(out UInt64 freeSpace, out UInt64 usedSpace);
 
     }
 }

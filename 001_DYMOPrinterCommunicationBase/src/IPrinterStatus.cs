@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using DYMO.Printer.Communication.Base.Enums;
+using DYMO.Printer.Communication.Base.Events;
 
-namespace DYMO.Printer.Communication.Base
+namespace DYMO.Printer.Communication.Base.Interfaces
 {
     /// <summary>
     /// Serves a collection of printer-status information we can retrieve at any point in time 

@@ -1,7 +1,8 @@
 using System;
+using DYMO.Printer.Communication.Base.Enums;
 
 
-namespace DYMO.Printer.Communication.Base
+namespace DYMO.Printer.Communication.Base.Interfaces
 {
 	/// <summary>
 	/// Serves all Rhino spcific communication requirements
@@ -37,5 +38,10 @@ namespace DYMO.Printer.Communication.Base
         /// Executes the label cut action
         /// </summary>
         void CutLabel();
+
+        /// <summary>
+        /// Sets how the printer cuts the tape after a label (no mode: the printer's own setting)
+        /// </summary>
+        void SetCutterMode(TapeCutMode? mode);
     }
 }

@@ -1,7 +1,8 @@
 using System;
+using DYMO.Printer.Communication.Base.Enums;
 
 
-namespace DYMO.Printer.Communication.Base
+namespace DYMO.Printer.Communication.Base.Events
 {
     public class PrintInterruptEventArgs : EventArgs
     {

@@ -1,7 +1,7 @@
 using System;
 
 
-namespace DYMO.Printer.Communication.Base
+namespace DYMO.Printer.Communication.Base.Exceptions
 {
      public class PrinterException : Exception
      {
@@ -113,5 +113,32 @@ public class PrinterAccessViolationException : FileManagementException
           {
           }
       }
+
+    public class FileCountLimitReachedException : FileManagementException
+    {
+        public FileCountLimitReachedException() { }
+
+        public FileCountLimitReachedException(string message) : base(message) { }
+
+        public FileCountLimitReachedException(string message, Exception inner) : base(message, inner) { }
+    }
+
+    /// <summary>
+    /// A printer error that carries the system error code the printer reported
+    /// </summary>
+    public class PrinterExceptionWithErrorCode : PrinterException
+    {
+        public PrinterExceptionWithErrorCode(string message, int errorCode) : base(message)
+        {
+            ErrorCode = errorCode;
+        }
+
+        public PrinterExceptionWithErrorCode(string message, int errorCode, Exception inner) : base(message, inner)
+        {
+            ErrorCode = errorCode;
+        }
+
+        public int ErrorCode { get; private set; }
+    }
 
 }

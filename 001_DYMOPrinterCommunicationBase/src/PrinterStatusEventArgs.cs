@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 
-namespace DYMO.Printer.Communication.Base
+namespace DYMO.Printer.Communication.Base.Events
 {
    public  class PrinterStatusEventArgs:EventArgs
     {

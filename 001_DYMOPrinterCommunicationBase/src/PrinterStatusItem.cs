@@ -1,6 +1,7 @@
 using System;
+using DYMO.Printer.Communication.Base.Enums;
 
-namespace DYMO.Printer.Communication.Base
+namespace DYMO.Printer.Communication.Base.Events
 {
 	/// <summary>
 	/// Serves an generic structure we use to store different printer-statuses
@@ -85,7 +86,10 @@ namespace DYMO.Printer.Communication.Base
             return this.EnumValue.ToString();
         }
     }
+}
 
+namespace DYMO.Printer.Communication.Base.Enums
+{
     /// <summary>
     /// Battery statusus
     /// </summary>
@@ -98,7 +102,19 @@ namespace DYMO.Printer.Communication.Base
         Empty,
         NoBattery,
         Error,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        Normal,
+        Full,
+        Adapter,
+        Abnormal,
+        NA,
+        NoPowerSupply,
+        BatteryLow = Low,
+        NotInstalled = NoBattery,
+        Fault = Error,
+        BatteryFail = Error,
+        Charged = Full
     }
 
     /// <summary>
@@ -109,7 +125,13 @@ namespace DYMO.Printer.Communication.Base
         Closed,
         Open,
         Error,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        Invalid,
+        Opened = Open,
+        DrawerClosed = Closed,
+        On = Closed,
+        Off = Open
     }
 
     /// <summary>
@@ -120,7 +142,13 @@ namespace DYMO.Printer.Communication.Base
         NoError,
         Disabled,
         Error,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        OutOfRange,
+        Normal = NoError,
+        LabelIDsActionSuccess = NoError,
+        InFault = Error,
+        UnknownError = Error
     }
 
     /// <summary>
@@ -132,7 +160,22 @@ namespace DYMO.Printer.Communication.Base
         No,
         New,
         Error,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        PhysicallyPresent,
+        CleaningCartridge,
+        MemoryNotReadByHost,
+        Unload,
+        LogicallyPresent = Yes,
+        Loaded = Yes,
+        Inserted = Yes,
+        LiveCartridge = Yes,
+        Absent = No,
+        NotPresent = No,
+        NoCassetteDetected = No,
+        NoLoaded = No,
+        Failure = Error,
+        UnreadableCartridge = Error
     }
 
     /// <summary>
@@ -143,7 +186,14 @@ namespace DYMO.Printer.Communication.Base
         Idle,
         Charging,
         Error,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        Normal,
+        NoPowerSupply,
+        TooHotChargingStop,
+        NoCharging = Idle,
+        Fault = Error,
+        AbnormalCharging = Error
     }
 
     /// <summary>
@@ -156,7 +206,17 @@ namespace DYMO.Printer.Communication.Base
         NotPresent,
         Jam,
         Error,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        Feedout,
+        NotClosed,
+        Ready = Idle,
+        Forwarding = Moving,
+        NotInstalled = NotPresent,
+        Missing = NotPresent,
+        CutterNotAvailable = NotPresent,
+        CutterStuck = Jam,
+        Fault = Error
     }
 
     /// <summary>
@@ -167,7 +227,15 @@ namespace DYMO.Printer.Communication.Base
         NoPower,
         Power,
         Error,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        LowVoltage,
+        Normal = Power,
+        Connected = Power,
+        Supplied = Power,
+        NotConnected = NoPower,
+        NoExternalPower = NoPower,
+        NoSupply = NoPower
     }
 
     /// <summary>
@@ -181,7 +249,18 @@ namespace DYMO.Printer.Communication.Base
         OutOfTape,
         Jam,
         Error,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        Off,
+        Forwarding,
+        BackFeed,
+        Paused,
+        Printing,
+        On = NoError,
+        End = OutOfTape,
+        EndOfTape = OutOfTape,
+        EndOfLabel = OutOfTape,
+        LabelJam = Jam
     }
 
     /// <summary>
@@ -192,7 +271,13 @@ namespace DYMO.Printer.Communication.Base
         NoError,
         CriticalError,
         NoPowerToPrint,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        Off,
+        Standby,
+        On = NoError,
+        LowBattery = NoPowerToPrint,
+        BatteryLow = NoPowerToPrint
     }
 
     /// <summary>
@@ -204,7 +289,14 @@ namespace DYMO.Printer.Communication.Base
         Disabled,
         Overheated,
         Error,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        Low,
+        Normal = NoError,
+        High = Overheated,
+        Overheat = Overheated,
+        TooHot = Overheated,
+        Fault = Error
     }
 
     /// <summary>
@@ -228,6 +320,30 @@ namespace DYMO.Printer.Communication.Base
 	    PausedToCut,
         CartridgeCompatible,
         CartridgeInCompatible,
+	    // Further states, and the other names the printer families and callers use for the same states
+	    BackFeed,
+	    UnableReadTopOfFrom,
+	    USBDisconnected,
+	    TempLow,
+	    FatalBug,
+	    PrintHeadUp,
+	    SupplyVoltageDropped,
+	    LabelStatus,
+	    PrintPaused,
+	    UnKnown,
+	    OpenDoor = LidOpen,
+	    CassetteMissing = NoCartridge,
+	    CassetteUnreadable = CartridgeUnreadable,
+	    EndOfTape = OutOfLabels,
+	    BatteryLevelLow = LowBattery,
+	    BatteryLevelCritical = CriticallyLowBattery,
+	    BatteryLevelNoPrint = LowBatteryCanNotPrint,
+	    NoCutterFound = NoCutter,
+	    Overheating = Overheated,
+	    UndefinedPrinterError = GenericError,
+	    ContinuousTapeFeedCompleted = PausedToCut,
+	    CassetteCompatible = CartridgeCompatible,
+	    CassetteIncompatible = CartridgeInCompatible
     }
 
     /// <summary>
@@ -241,7 +357,15 @@ namespace DYMO.Printer.Communication.Base
         Paused,
         Finished,
         Error,
-        Unknown
+        Unknown,
+        // Further states, and the other names the printer families and callers use for the same states
+        Start,
+        Warmingup,
+        Sending,
+        Receiving,
+        Canceled = Cancelled,
+        Completed = Finished,
+        Wait = Idle
     }
 
     /// <summary>
@@ -259,7 +383,39 @@ namespace DYMO.Printer.Communication.Base
         PrintStatus,
         ExternalPowerSupplyStatus,
         BatteryStatus,
-        ChargingStatus
+        ChargingStatus,
+        // Further states, and the other names the printer families and callers use for the same states
+        BusyStatus,
+        Power = PowerStatus,
+        StatusPower = PowerStatus,
+        CassetteDoor = CassetteDoorStatus,
+        StatusCassetteDoor = CassetteDoorStatus,
+        eCassetteDoorStatus = CassetteDoorStatus,
+        CassettePresenceStatus = CassettePresence,
+        StatusCassettePresence = CassettePresence,
+        eCassette = CassettePresence,
+        PrintHead = PrintHeadTemperature,
+        PrintHeadTemp = PrintHeadTemperature,
+        PrintHeadTemperatureStatus = PrintHeadTemperature,
+        StatusTPH = PrintHeadTemperature,
+        Cutter = CutterStatus,
+        StatusCutter = CutterStatus,
+        Label = LabelStatus,
+        StatusLabel = LabelStatus,
+        CassetteMemory = CassetteMemoryStatus,
+        CartridgeMemoryStatus = CassetteMemoryStatus,
+        StatusCassetteMemory = CassetteMemoryStatus,
+        Print = PrintStatus,
+        PrintJobStatus = PrintStatus,
+        StatusPrint = PrintStatus,
+        ExternalPower = ExternalPowerSupplyStatus,
+        ExternalPowerStatus = ExternalPowerSupplyStatus,
+        StatusExternalPowerSupply = ExternalPowerSupplyStatus,
+        Battery = BatteryStatus,
+        StatusBattery = BatteryStatus,
+        Charging = ChargingStatus,
+        StatusCharging = ChargingStatus,
+        FileManager = BusyStatus
     }
 
 }
