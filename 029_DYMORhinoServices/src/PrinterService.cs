@@ -269,21 +269,21 @@ public partial class PrinterService : IPrinterService, IDYMOService
 
     public void SetCurrentStrategy()
     {
-        var strategyType = EPrintingStrategyMethod.Undefined;
+        var strategyType = EPrintingStrategyMethod.Dummy;
 
         switch (_printer)
         {
             case IXTLPrinter when !_printer.IsDummy:
-                strategyType = EPrintingStrategyMethod.XTTPrinter;
+                strategyType = EPrintingStrategyMethod.XTL;
                 break;
             case ISheetPrinter:
-                strategyType = EPrintingStrategyMethod.SheetPrinter;
+                strategyType = EPrintingStrategyMethod.Sheet;
                 break;
             case IRollPrinter:
-                strategyType = EPrintingStrategyMethod.RollPrinter;
+                strategyType = EPrintingStrategyMethod.Roll;
                 break;
             case IRhinoPrinter:
-                strategyType = EPrintingStrategyMethod.RhinoPrinter;
+                strategyType = EPrintingStrategyMethod.Rhino;
                 break;
         }
 

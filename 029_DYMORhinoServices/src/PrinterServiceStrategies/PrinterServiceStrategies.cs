@@ -185,7 +185,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
         public abstract void PrintLabels(IPrintingOptions printOptionsModel); 
 
         /// <summary>
-        /// The only caller passes batch as true, so PrintAction starts as BatchPrint. Max throws on
+        /// The only caller passes batch as true, so PrintAction starts as Batch. Max throws on
         /// an empty PageNumberList, so the list must hold at least one entry even when the range is
         /// not Range. With pages [3, 7], NumberOfLabelsPrinted is 7. A new Guid is made on every
         /// call, so the user ID differs for each print.
@@ -199,7 +199,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
                 NumberOfLabelsPrinted = printOption.PageNumberList.Max(p => p),
                 PaperName = LabelService.CurrentLabel.Info.Id,
                 PrinterDriverName = PrinterService.CurrentPrinter.DriverName,
-                PrintAction = batch ? EPrintAction.BatchPrint : EPrintAction.SinglePrint
+                PrintAction = batch ? EPrintAction.Batch : EPrintAction.Normal
             };
         }
 
@@ -274,11 +274,11 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
         {
             if (!printingOptions.PrintAnalytics.SendData) { return; }
 
-            // The action is only ever raised to BatchPrint here and never lowered, so one label
+            // The action is only ever raised to Batch here and never lowered, so one label
             // keeps whatever action was set earlier.
             if (labels.Count > 1)
             {
-                printingOptions.PrintAnalytics.PrintAction = EPrintAction.BatchPrint;
+                printingOptions.PrintAnalytics.PrintAction = EPrintAction.Batch;
             }
 
             // Object counts come from the first label only, on the basis that every label is
@@ -314,10 +314,10 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
         #region IPrintingStrategy
 
         /// <summary>
-        /// Reports the same method value as a printing-manager strategy, even though it prints
-        /// nothing.
+        /// Reports the Dummy method: the printer service picks it when the current printer matches
+        /// no other strategy.
         /// </summary>
-        public EPrintingStrategyMethod StrategyType { get { return EPrintingStrategyMethod.UsingPrintingManager; } }
+        public EPrintingStrategyMethod StrategyType { get { return EPrintingStrategyMethod.Dummy; } }
         #endregion
 
         public DummyPrintingStrategy()

@@ -28,7 +28,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
 
         #region Public methods
 
-        public override EPrintingStrategyMethod StrategyType => EPrintingStrategyMethod.ThermalPrinting;
+        public override EPrintingStrategyMethod StrategyType => EPrintingStrategyMethod.Rhino;
 
         public override void PrintLabels(IPrintingOptions printOptionsModel)
         {

@@ -15,7 +15,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
     {
         #region Public methods
 
-        public override EPrintingStrategyMethod StrategyType => EPrintingStrategyMethod.RollPrinting;
+        public override EPrintingStrategyMethod StrategyType => EPrintingStrategyMethod.Roll;
 
         public override void PrintLabels(IPrintingOptions printOptionsModel)
         {
@@ -55,9 +55,9 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
             var flowDir = FlowDirection.LeftToRight;
             var rollSelection = RollSelection.LargestLabelWriter30252;
             PrintQuality printQuality;
-            if (printOptions.Print_Quality == EPrintQualityOption.Graphics)
+            if (printOptions.Print_Quality == EPrintQualityOption.HighQuality)
                 printQuality = PrintQuality.Graphics;
-            else if (printOptions.Print_Quality == EPrintQualityOption.Text)
+            else if (printOptions.Print_Quality == EPrintQualityOption.HighSpeed)
                 printQuality = PrintQuality.Text;
             else
                 printQuality = currentLabel.LabelObjects.FirstOrDefault(o => o is ImageObject or BarcodeObject) != null

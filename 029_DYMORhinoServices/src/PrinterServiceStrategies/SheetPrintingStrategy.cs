@@ -133,7 +133,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
 
         private DataTable CurrentDataTable => DataService.CurrentDataTable;
 
-        public EPrintingStrategyMethod StrategyType => EPrintingStrategyMethod.SheetPrinting;
+        public EPrintingStrategyMethod StrategyType => EPrintingStrategyMethod.Sheet;
 
         #endregion
 
