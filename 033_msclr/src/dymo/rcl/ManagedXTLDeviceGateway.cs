@@ -496,7 +496,7 @@ namespace dymo.rcl
 
 		internal void OnNativePrinterInterruptEvent(PrinterStatus.PrinterInterruptEvent nativePrinterInterrupt, int pageNumber)
 		{
-			PrintInterruptEventArgs printIssueEvent = new PrintInterruptEventArgs((EPrintInterruptIssue)nativePrinterInterrupt, pageNumber);
+			PrintInterruptEventArgs printIssueEvent = new PrintInterruptEventArgs(this.GetPrintInterruptIssue((int)nativePrinterInterrupt), pageNumber);
 			this.OnPrintInterrupt?.Invoke(this, printIssueEvent);
 		}
 
