@@ -4,22 +4,13 @@ using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DLS.Runtime;
 using DYMO.Prism.Common.Interfaces;
-using DYMO.Rhino.Common;
-using DYMO.Rhino.Common.Cassettes;
-using DYMO.Rhino.Common.Constants;
-using DYMO.Rhino.Common.Enums;
 using DYMO.Rhino.Common.Events;
-using DYMO.Rhino.Common.Factories;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
-using DYMO.Rhino.Common.JobFile;
-using DYMO.Rhino.Common.Labels.LabelFactories;
-using DYMO.Rhino.Common.Settings;
 using DYMO.Rhino.Services.ConsumableServiceStrategies;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using System.Linq;
 
 namespace DYMO.Rhino.Services
