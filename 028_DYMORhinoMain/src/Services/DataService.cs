@@ -1,0 +1,703 @@
+/*
+ * The data service: holds the data table whose rows are merged onto labels, the current row, the
+ * rows found invalid, and the table it replaced (for recall). It imports a table from a data file
+ * (keeping a link to that file for the job file service), exports the table as CSV, pastes
+ * tab-separated text into it, and gathers, zips and clears the program's log files.
+ * Messages, dialogs and the clipboard are kept in the small methods at the end.
+ */
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Windows;
+using System.Windows.Controls;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.Prism.Common.Interfaces;
+using DYMO.Rhino.Common.Data;
+using DYMO.Rhino.Common.Events;
+using DYMO.Rhino.Common.Interfaces.Services;
+using DYMO.Rhino.Common.Settings;
+using DYMO.Rhino.Main.Models;
+using DYMO.Rhino.Main.Resources.LocalizationResources;
+using DYMO.Rhino.Main.ViewModels;
+using DYMO.WPFCommon.DataSourceClasses;
+
+namespace DYMO.Rhino.Main.Services
+{
+    [DYMOServiceExport(typeof(IDataService))]
+    public class DataService : IDataService
+    {
+        private const string DEFAULT_COLUMN_NAME = "Column";
+
+        private readonly Lazy<IDYMOEventService> _eventAggregator = ServiceLocator.Instance.CreateServiceFromInterface<IDYMOEventService>();
+        private readonly Lazy<ILabelTypeService> _labelTypeService = ServiceLocator.Instance.CreateServiceFromInterface<ILabelTypeService>();
+        private readonly Lazy<IDataMappingService> _dataMappingService = ServiceLocator.Instance.CreateServiceFromInterface<IDataMappingService>();
+        private readonly Lazy<IDataValidationService> _dataValidationService = ServiceLocator.Instance.CreateServiceFromInterface<IDataValidationService>();
+        private readonly Lazy<IJobFileService> _jobFileService = ServiceLocator.Instance.CreateServiceFromInterface<IJobFileService>();
+        private readonly Lazy<IApplicationSettings> _settings = ServiceLocator.Instance.CreateServiceFromInterface<IApplicationSettings>();
+        private readonly Lazy<IDYMOLogging> _logger = ServiceLocator.Instance.CreateServiceFromInterface<IDYMOLogging>();
+        private readonly Lazy<IRhinoUserInteractionService> _interactionService = ServiceLocator.Instance.CreateServiceFromInterface<IRhinoUserInteractionService>();
+
+        private DataTable _currentDataTable;
+        private int _currentRowIndex;
+        private int _currentLabelErrorIndex;
+        private int _currentMouseOverRowIndex = -1;
+        private string _currentDropType;
+        private int _bulkChangeCount;
+        private List<DataRow> _listOfInvalidRows = new List<DataRow>();
+
+        private IDYMOEventService EventAggregator => _eventAggregator.Value;
+        private ILabelTypeService LabelTypeService => _labelTypeService.Value;
+        private IDataMappingService DataMappingService => _dataMappingService.Value;
+        private IDataValidationService DataValidationService => _dataValidationService.Value;
+        private IJobFileService JobFileService => _jobFileService.Value;
+        private IApplicationSettings Settings => _settings.Value;
+        private IDYMOLogging Logger => _logger.Value;
+        private IRhinoUserInteractionService InteractionService => _interactionService.Value;
+
+        #region Table and rows
+
+        public DataTable CurrentDataTable
+        {
+            get => _currentDataTable;
+            set
+            {
+                if (_currentDataTable != null)
+                {
+                    _currentDataTable.ColumnChanged -= HandleCellChanged;
+                }
+
+                _currentDataTable = value;
+                if (_currentDataTable != null)
+                {
+                    _currentDataTable.ColumnChanged += HandleCellChanged;
+                }
+
+                _currentRowIndex = 0;
+                _currentLabelErrorIndex = 0;
+                PublishTableChanged(DataTableDifferences.IsReset);
+                RunDataTableValidation();
+                EventAggregator.GetEvent<DataTableRowChangedEvent>().Publish(CurrentRow);
+            }
+        }
+
+        /// <summary>
+        /// The table with the data file it is linked to; the undo service keeps and restores these.
+        /// </summary>
+        public DataAggregator CurrentDataAggregator
+        {
+            get => new DataAggregator(CurrentDataTable == null ? null : CurrentDataTable.Copy(), JobFileService.LinkSource);
+            set
+            {
+                JobFileService.LinkSource = value?.LinkSource;
+                CurrentDataTable = value?.DataTable?.Copy();
+            }
+        }
+
+        public DataTable OldDataTable { get; set; }
+
+        public DataTable CreateDefaultDataTable()
+        {
+            var labelType = LabelTypeService.CurrentLabelType;
+            int columns = Math.Max(1, labelType?.DefaultNumberOfColumns ?? 1);
+            string name = string.IsNullOrEmpty(labelType?.DefaultColumnName) ? DEFAULT_COLUMN_NAME : labelType.DefaultColumnName;
+
+            var table = new DataTable();
+            for (int i = 0; i < columns; i++)
+            {
+                table.Columns.Add(NewColumnName(table, name), typeof(string));
+            }
+
+            table.Rows.Add(table.NewRow());
+            return table;
+        }
+
+        private static string NewColumnName(DataTable table, string baseName)
+        {
+            int index = table.Columns.Count + 1;
+            while (table.Columns.Contains(baseName + index))
+            {
+                index++;
+            }
+
+            return baseName + index;
+        }
+
+        public DataRow CurrentRow
+        {
+            get
+            {
+                if (CurrentDataTable == null || _currentRowIndex < 0 || _currentRowIndex >= CurrentDataTable.Rows.Count)
+                {
+                    return null;
+                }
+
+                return CurrentDataTable.Rows[_currentRowIndex];
+            }
+            set
+            {
+                if (CurrentDataTable != null && value != null)
+                {
+                    CurrentRowIndex = CurrentDataTable.Rows.IndexOf(value);
+                }
+            }
+        }
+
+        public int NumberOfRows => CurrentDataTable?.Rows.Count ?? 0;
+
+        public DataColumnCollection Columns => CurrentDataTable?.Columns;
+
+        public object ImportedVM { get; set; }
+
+        public int CurrentRowIndex
+        {
+            get => _currentRowIndex;
+            set
+            {
+                int index = Math.Max(0, Math.Min(value, NumberOfRows - 1));
+                if (index == _currentRowIndex)
+                {
+                    return;
+                }
+
+                _currentRowIndex = index;
+                EventAggregator.GetEvent<DataTableRowChangedEvent>().Publish(CurrentRow);
+            }
+        }
+
+        public int CurrentColumnIndex { get; set; }
+
+        public int CurrentMouseOverRowIndex
+        {
+            get => _currentMouseOverRowIndex;
+            set
+            {
+                _currentMouseOverRowIndex = value;
+                EventAggregator.GetEvent<CurrentMouseOverRowIndexChangedEvent>().Publish(value);
+            }
+        }
+
+        public string CurrentDropType
+        {
+            get => _currentDropType;
+            set
+            {
+                _currentDropType = value;
+                EventAggregator.GetEvent<CurrentDragTypeChangedEvent>().Publish(value);
+            }
+        }
+
+        public bool NextRowAvailable => _currentRowIndex < NumberOfRows - 1;
+
+        public bool PreviousRowAvailable => _currentRowIndex > 0 && NumberOfRows > 0;
+
+        public bool NextRowAvailableWithError => InvalidRowIndexes.Any(i => i > _currentRowIndex);
+
+        public bool PreviousRowAvailableWithError => InvalidRowIndexes.Any(i => i < _currentRowIndex);
+
+        private IEnumerable<int> InvalidRowIndexes =>
+            CurrentDataTable == null ? Enumerable.Empty<int>() : _listOfInvalidRows.Select(r => CurrentDataTable.Rows.IndexOf(r)).Where(i => i >= 0);
+
+        public void HighlightNextRow()
+        {
+            if (NextRowAvailable)
+            {
+                CurrentRowIndex = _currentRowIndex + 1;
+            }
+        }
+
+        public void HighlightPreviousRow()
+        {
+            if (PreviousRowAvailable)
+            {
+                CurrentRowIndex = _currentRowIndex - 1;
+            }
+        }
+
+        public void HighlightFirstRowWithError()
+        {
+            var first = InvalidRowIndexes.DefaultIfEmpty(-1).Min();
+            if (first >= 0)
+            {
+                CurrentLabelErrorIndex = 0;
+                CurrentRowIndex = first;
+            }
+        }
+
+        /// <summary>
+        /// Index of the current row among the invalid rows; setting it moves to that row.
+        /// </summary>
+        public int CurrentLabelErrorIndex
+        {
+            get => _currentLabelErrorIndex;
+            set
+            {
+                _currentLabelErrorIndex = value;
+                if (value >= 0 && value < _listOfInvalidRows.Count)
+                {
+                    CurrentRow = _listOfInvalidRows[value];
+                }
+            }
+        }
+
+        public List<DataRow> ListOfInvalidRows
+        {
+            get => _listOfInvalidRows;
+            set
+            {
+                _listOfInvalidRows = value ?? new List<DataRow>();
+                EventAggregator.GetEvent<DataTableRowValidationStatusChangedEvent>().Publish(_listOfInvalidRows);
+                EventAggregator.GetEvent<DataRowErrorCountChangedEvent>().Publish(_listOfInvalidRows.Count);
+            }
+        }
+
+        public bool IsErrorLoading { get; set; }
+
+        public bool IsFirstRowAsHeader { get; set; }
+
+        public bool IsSettingDataFromSerialization { get; set; }
+
+        public bool CanClearAllMapping => DataMappingService.CurrentDataMapping != null && DataMappingService.CurrentDataMapping.Count > 0;
+
+        public bool RecallDataTableAvailable => OldDataTable != null && CloneWorthy(OldDataTable);
+
+        public bool ReadyToSerialization => CurrentDataTable != null && CurrentDataTable.Columns.Count > 0;
+
+        public bool IsRecallDialogOff
+        {
+            get => Settings.GetBoolValue(SettingsKeys.HIDE_RECALL_DIALOGUE);
+            set
+            {
+                Settings.SetBoolValue(SettingsKeys.HIDE_RECALL_DIALOGUE, value);
+                EventAggregator.GetEvent<DataRecallDialogDisabledEvent>().Publish(value);
+            }
+        }
+
+        /// <summary>
+        /// A table is worth keeping for recall when some cell holds a value.
+        /// </summary>
+        public bool CloneWorthy(DataTable table)
+        {
+            return table != null && table.Rows.Cast<DataRow>().Any(r => r.RowState != DataRowState.Deleted &&
+                r.ItemArray.Any(v => v != null && v != DBNull.Value && !string.IsNullOrWhiteSpace(Convert.ToString(v, CultureInfo.InvariantCulture))));
+        }
+
+        public bool IsDataTableEmpty()
+        {
+            return !CloneWorthy(CurrentDataTable);
+        }
+
+        public void ReplaceDataTable(DataTable table)
+        {
+            if (CloneWorthy(CurrentDataTable))
+            {
+                OldDataTable = CurrentDataTable.Copy();
+            }
+
+            CurrentDataTable = table;
+        }
+
+        public void RecallLastDataTable()
+        {
+            if (!RecallDataTableAvailable)
+            {
+                return;
+            }
+
+            var recalled = OldDataTable;
+            OldDataTable = null;
+            ReplaceDataTable(recalled);
+        }
+
+        /// <summary>
+        /// Gives the table exactly numColumns columns: new ones are added at the end, the last ones
+        /// removed. True when the structure changed.
+        /// </summary>
+        public bool UpdateDataTableStructure(int numColumns)
+        {
+            if (CurrentDataTable == null)
+            {
+                CurrentDataTable = CreateDefaultDataTable();
+            }
+
+            var table = CurrentDataTable;
+            if (numColumns < 1 || table.Columns.Count == numColumns)
+            {
+                return false;
+            }
+
+            string name = string.IsNullOrEmpty(LabelTypeService.CurrentLabelType?.DefaultColumnName) ? DEFAULT_COLUMN_NAME : LabelTypeService.CurrentLabelType.DefaultColumnName;
+            while (table.Columns.Count < numColumns)
+            {
+                table.Columns.Add(NewColumnName(table, name), typeof(string));
+            }
+
+            while (table.Columns.Count > numColumns)
+            {
+                var column = table.Columns[table.Columns.Count - 1];
+                DataMappingService.ClearDeletedColumnMapping(column);
+                table.Columns.Remove(column);
+            }
+
+            PublishTableChanged(DataTableDifferences.IsUpdate);
+            return true;
+        }
+
+        public void AddRowsToDataTable(int rowsToAdd)
+        {
+            if (CurrentDataTable == null || rowsToAdd <= 0)
+            {
+                return;
+            }
+
+            for (int i = 0; i < rowsToAdd; i++)
+            {
+                CurrentDataTable.Rows.Add(CurrentDataTable.NewRow());
+            }
+
+            PublishTableChanged(DataTableDifferences.IsUpdate);
+        }
+
+        /// <summary>
+        /// Turns the table's rows into columns and its columns into rows.
+        /// </summary>
+        public void ChangeDataLayout()
+        {
+            if (CurrentDataTable == null)
+            {
+                return;
+            }
+
+            var source = CurrentDataTable;
+            var turned = new DataTable();
+            for (int r = 0; r < source.Rows.Count; r++)
+            {
+                turned.Columns.Add(NewColumnName(turned, DEFAULT_COLUMN_NAME), typeof(string));
+            }
+
+            foreach (DataColumn column in source.Columns)
+            {
+                turned.Rows.Add(source.Rows.Cast<DataRow>().Select(row => (object)Convert.ToString(row[column], CultureInfo.CurrentCulture)).ToArray());
+            }
+
+            ReplaceDataTable(turned);
+        }
+
+        public void ClearAllMapping()
+        {
+            DataMappingService.ClearAllDataFieldItems();
+        }
+
+        public void DataTableColumnsCollectionChanging(CollectionChangeEventArgs args)
+        {
+            if (args.Action == CollectionChangeAction.Remove && args.Element is DataColumn column)
+            {
+                DataMappingService.ClearDeletedColumnMapping(column);
+            }
+
+            PublishTableChanged(DataTableDifferences.IsUpdate);
+        }
+
+        public void RunDataTableValidation()
+        {
+            if (CurrentDataTable == null || LabelTypeService.CurrentLabelType == null)
+            {
+                ListOfInvalidRows = new List<DataRow>();
+                return;
+            }
+
+            EventAggregator.GetEvent<DataValidationProcessChangedEvent>().Publish(true);
+            try
+            {
+                DataValidationService.ValidateDataTable(CurrentDataTable);
+                ListOfInvalidRows = CurrentDataTable.Rows.Cast<DataRow>().Where(r => r.HasErrors).ToList();
+            }
+            finally
+            {
+                EventAggregator.GetEvent<DataValidationProcessChangedEvent>().Publish(false);
+            }
+        }
+
+        public void ResetDataRecallWindow()
+        {
+            OldDataTable = null;
+        }
+
+        public void BeginBulkChange(bool suppressEvents)
+        {
+            _bulkChangeCount++;
+            EventAggregator.GetEvent<DataServiceBulkChangeBegin>().Publish(suppressEvents);
+        }
+
+        public void EndBulkChange(bool suppressEvents)
+        {
+            if (_bulkChangeCount > 0)
+            {
+                _bulkChangeCount--;
+            }
+
+            EventAggregator.GetEvent<DataServiceBulkChangeEnd>().Publish(suppressEvents);
+        }
+
+        private void HandleCellChanged(object sender, DataColumnChangeEventArgs e)
+        {
+            if (_bulkChangeCount == 0 && ReferenceEquals(e.Row, CurrentRow))
+            {
+                EventAggregator.GetEvent<DataTableRowChangedEvent>().Publish(e.Row);
+            }
+        }
+
+        private void PublishTableChanged(DataTableDifferences differences)
+        {
+            EventAggregator.GetEvent<DataTableChangedEvent>().Publish(new DataTableChanges(CurrentDataTable, differences));
+        }
+
+        #endregion
+
+        #region Import, export, paste
+
+        /// <summary>
+        /// Shows the import dialog; on OK its table replaces the current one, linked to the file
+        /// when the user keeps the link.
+        /// </summary>
+        public void Import()
+        {
+            var vm = new ImportDataFromFileViewModel();
+            ImportedVM = vm;
+            try
+            {
+                if (ShowImportDialog(vm) == true)
+                {
+                    ImportFrom(vm.Model, vm.KeepLink);
+                }
+            }
+            finally
+            {
+                ImportedVM = null;
+            }
+        }
+
+        /// <summary>
+        /// Takes the table a model has read; keepLink links the job to the model's data file.
+        /// </summary>
+        internal void ImportFrom(ImportDataFromFileModel model, bool keepLink)
+        {
+            if (model?.DataTable == null)
+            {
+                return;
+            }
+
+            IsFirstRowAsHeader = model.UseFirstRowAsHeaders;
+            ReplaceDataTable(model.DataTable.Copy());
+            if (keepLink)
+            {
+                JobFileService.LinkSource = model.DataSource;
+                JobFileService.DataFileFullPath = model.DataSource.FileName;
+            }
+            else
+            {
+                JobFileService.BreakLink();
+            }
+
+            EventAggregator.GetEvent<DataFilePathChangeEvent>().Publish(keepLink ? model.DataSource.FileName : null);
+        }
+
+        public void Export()
+        {
+            if (CurrentDataTable == null)
+            {
+                return;
+            }
+
+            string fileName;
+            if (AskForExportFile(out fileName))
+            {
+                ExportTo(CurrentDataTable, fileName);
+            }
+        }
+
+        /// <summary>
+        /// Writes the table as CSV: a header line with the column names, then one line a row.
+        /// </summary>
+        internal static void ExportTo(DataTable table, string fileName)
+        {
+            var text = new StringBuilder();
+            text.AppendLine(string.Join(",", table.Columns.Cast<DataColumn>().Select(c => CsvField(c.ColumnName))));
+            foreach (DataRow row in table.Rows)
+            {
+                text.AppendLine(string.Join(",", row.ItemArray.Select(v => CsvField(Convert.ToString(v, CultureInfo.CurrentCulture)))));
+            }
+
+            File.WriteAllText(fileName, text.ToString(), Encoding.UTF8);
+        }
+
+        private static string CsvField(string value)
+        {
+            value = value ?? string.Empty;
+            return value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0 ? "\"" + value.Replace("\"", "\"\"") + "\"" : value;
+        }
+
+        public bool ReadyToPasteData => ClipboardHasText();
+
+        /// <summary>
+        /// Pastes tab-separated lines (as Excel copies them) into the table from the current row and
+        /// column on, adding rows where needed.
+        /// </summary>
+        public void PasteDataFromExcel(TextBox txtObj)
+        {
+            PasteText(ClipboardText());
+        }
+
+        internal void PasteText(string text)
+        {
+            if (CurrentDataTable == null || string.IsNullOrEmpty(text))
+            {
+                return;
+            }
+
+            var lines = text.Replace("\r\n", "\n").TrimEnd('\n').Split('\n');
+            BeginBulkChange(false);
+            try
+            {
+                for (int l = 0; l < lines.Length; l++)
+                {
+                    int rowIndex = _currentRowIndex + l;
+                    while (CurrentDataTable.Rows.Count <= rowIndex)
+                    {
+                        CurrentDataTable.Rows.Add(CurrentDataTable.NewRow());
+                    }
+
+                    var cells = lines[l].Split('\t');
+                    for (int c = 0; c < cells.Length && CurrentColumnIndex + c < CurrentDataTable.Columns.Count; c++)
+                    {
+                        CurrentDataTable.Rows[rowIndex][CurrentColumnIndex + c] = cells[c];
+                    }
+                }
+            }
+            finally
+            {
+                EndBulkChange(false);
+            }
+
+            PublishTableChanged(DataTableDifferences.IsUpdate);
+            RunDataTableValidation();
+        }
+
+        /// <summary>
+        /// The serialization window (start value, increment, fill order) has no view model in this
+        /// program, so there is nothing to open yet.
+        /// </summary>
+        public void OpenSerialization()
+        {
+        }
+
+        #endregion
+
+        #region Logs
+
+        private string LogsZipPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), MiscLoc.ZipFile + ".zip");
+
+        /// <summary>
+        /// Puts the program's log file into the logs zip on the desktop.
+        /// </summary>
+        public void GenerateLogs()
+        {
+            Logger.Info("Generating log files");
+            string log = Logger.LogFileName;
+            if (File.Exists(log))
+            {
+                FileToZip(log);
+            }
+        }
+
+        /// <summary>
+        /// Adds (or replaces) one file in the logs zip on the desktop.
+        /// </summary>
+        public void FileToZip(string fileToAdd)
+        {
+            AddToZip(LogsZipPath, fileToAdd);
+        }
+
+        internal static void AddToZip(string zipPath, string fileToAdd)
+        {
+            using (var zip = ZipFile.Open(zipPath, File.Exists(zipPath) ? ZipArchiveMode.Update : ZipArchiveMode.Create))
+            {
+                string name = Path.GetFileName(fileToAdd);
+                zip.GetEntry(name)?.Delete();
+                using (var source = new FileStream(fileToAdd, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (var target = zip.CreateEntry(name).Open())
+                {
+                    source.CopyTo(target);
+                }
+            }
+        }
+
+        /// <summary>
+        /// After the user agrees, empties the program's log file and deletes the logs zip.
+        /// </summary>
+        public void ClearAllLogs()
+        {
+            if (!AskToClearLogs())
+            {
+                return;
+            }
+
+            Logger.CloseLogs();
+            try
+            {
+                if (File.Exists(Logger.LogFileName))
+                {
+                    File.Delete(Logger.LogFileName);
+                }
+
+                if (File.Exists(LogsZipPath))
+                {
+                    File.Delete(LogsZipPath);
+                }
+            }
+            finally
+            {
+                Logger.OpenLogs();
+            }
+        }
+
+        #endregion
+
+        #region Messages, dialogs, clipboard
+
+        private bool? ShowImportDialog(ImportDataFromFileViewModel vm)
+        {
+            return InteractionService.ShowDialogWindow(vm);
+        }
+
+        private bool AskForExportFile(out string fileName)
+        {
+            string filter = string.Format("{0} (*{1})|*{1}", MiscLoc.ExportData, MiscLoc.ExportDataFileExtension);
+            return InteractionService.SaveFileDialog(MiscLoc.ExportData, MiscLoc.ExportDataFileExtension, filter,
+                Settings.GetStringValue(SettingsKeys.LAST_BROWSED_IMPORT_FOLDER), MiscLoc.ExportData, out fileName);
+        }
+
+        private bool AskToClearLogs()
+        {
+            return InteractionService.ShowQuestionMessage(MiscLoc.LogFileDeletePrompt, MiscLoc.LogFileName, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+        }
+
+        private static bool ClipboardHasText()
+        {
+            return Clipboard.ContainsText();
+        }
+
+        private static string ClipboardText()
+        {
+            return Clipboard.GetText();
+        }
+
+        #endregion
+    }
+}
