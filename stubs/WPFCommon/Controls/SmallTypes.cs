@@ -11,6 +11,13 @@ namespace DYMO.WPFCommon.Controls
         TextualObject
     }
 
+    /// <summary>Unit the label editor's rulers count in.</summary>
+    public enum Unit
+    {
+        Inch,
+        Metric
+    }
+
     /// <summary>Which preview picture a cassette shows.</summary>
     public enum LabelPreviewType
     {
