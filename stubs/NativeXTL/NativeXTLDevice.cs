@@ -32,7 +32,7 @@ internal unsafe struct NativeXTLDevice
 
     public static NativeXTLDevice* Create(INativeXTLListener* listener)
     {
-        var device = (NativeXTLDevice*)NativeMemory.AllocZeroed((nuint)sizeof(NativeXTLDevice));
+        var device = (NativeXTLDevice*)Marshal.AllocHGlobal(sizeof(NativeXTLDevice));
         device->_state = GCHandle.ToIntPtr(GCHandle.Alloc(new XtlPrinterState(listener)));
         return device;
     }
@@ -45,7 +45,7 @@ internal unsafe struct NativeXTLDevice
         }
 
         GCHandle.FromIntPtr(device->_state).Free();
-        NativeMemory.Free(device);
+        Marshal.FreeHGlobal((IntPtr)device);
     }
 
     internal static XtlPrinterState State(NativeXTLDevice* device) =>
@@ -399,7 +399,7 @@ internal unsafe struct INativeXTLListener
 
     public static INativeXTLListener* Create(dymo.rcl.ManagedXTLDeviceGateway gateway)
     {
-        var listener = (INativeXTLListener*)NativeMemory.AllocZeroed((nuint)sizeof(INativeXTLListener));
+        var listener = (INativeXTLListener*)Marshal.AllocHGlobal(sizeof(INativeXTLListener));
         listener->_gateway = GCHandle.ToIntPtr(GCHandle.Alloc(gateway, GCHandleType.Weak));
         return listener;
     }
@@ -412,7 +412,7 @@ internal unsafe struct INativeXTLListener
         }
 
         GCHandle.FromIntPtr(listener->_gateway).Free();
-        NativeMemory.Free(listener);
+        Marshal.FreeHGlobal((IntPtr)listener);
     }
 
     private static dymo.rcl.ManagedXTLDeviceGateway Gateway(INativeXTLListener* listener) =>
@@ -438,11 +438,11 @@ internal static unsafe class Module1
 {
     internal static void wo(NativeStructDisposer* instance)
     {
-        NativeMemory.Free(instance);
+        Marshal.FreeHGlobal((IntPtr)instance);
     }
 
     internal static void aae(sbyte* buffer)
     {
-        NativeMemory.Free(buffer);
+        Marshal.FreeHGlobal((IntPtr)buffer);
     }
 }
