@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DYMO.Rhino.Common.Misc;
 
 namespace DYMO.Rhino.Common.Controls
 {

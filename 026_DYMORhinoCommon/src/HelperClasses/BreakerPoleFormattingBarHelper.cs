@@ -1,3 +1,4 @@
+using DYMO.Rhino.Common.Controls;
 using DYMO.WPFCommon.Controls;
 using DYMO.WPFCommon.HelperClasses;
 

@@ -3,7 +3,7 @@
  */
 using System.ComponentModel;
 
-namespace DYMO.Rhino.Common.Misc
+namespace DYMO.Rhino.Common
 {
     public class BreakerDescriptor : INotifyPropertyChanged
     {
