@@ -9,6 +9,7 @@ using System.Reflection;
 
 using DYMO.Common;
 using DYMO.Rhino.Common.Enums;
+using DYMO.Printer.Communication.Base.Enums;
 
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.Interfaces;

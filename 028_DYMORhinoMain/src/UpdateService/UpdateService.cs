@@ -373,8 +373,8 @@ namespace DYMO.Rhino.Main.UpdateService
                     url,
                     path,
                     progress,
-                    idleTimeout: TimeSpan.FromSeconds(30),
-                    tickInterval: TimeSpan.FromSeconds(3),
+                    stallTimeout: TimeSpan.FromSeconds(30),
+                    progressInterval: TimeSpan.FromSeconds(3),
                     cancellationToken: ct);
                 succeeded = true;
             }

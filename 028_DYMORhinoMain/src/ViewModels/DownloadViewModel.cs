@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DYMO.Rhino.Common.Interfaces.Services;
-using DYMO.Rhino.Main.Annotations;
 using DYMO.Rhino.Main.Resources.LocalizationResources;
 using DYMO.Rhino.Main.UpdateService;
 using DYMO.CrossPlatform.Common.ServiceLocator;

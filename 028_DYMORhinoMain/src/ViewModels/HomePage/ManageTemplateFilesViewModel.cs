@@ -17,8 +17,6 @@ using DYMO.Common;
 using DYMO.Rhino.Common.Interfaces.Msaa;
 using DYMO.Rhino.Main.Models.HomePage;
 using DYMO.Rhino.Main.Resources.LocalizationResources;
-using DYMO.Rhino.Main.Util;
-using DYMO.Rhino.Main.Util.MsaaUtil;
 using DYMO.WPFCommon;
 using System.ComponentModel.Design;
 using DYMO.WPFCommon.Controls.FilterControl;

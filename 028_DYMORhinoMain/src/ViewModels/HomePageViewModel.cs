@@ -1,0 +1,132 @@
+/*
+ * The home page: new label (label type tiles, grouped where several label types share a group
+ * id), open a job file, manage files, settings, and going back to the label being edited. The
+ * text shown on "continue editing" comes from the home page model.
+ */
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Input;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.Rhino.Common.Events;
+using DYMO.Rhino.Common.Interfaces;
+using DYMO.Rhino.Common.Interfaces.Services;
+using DYMO.Rhino.Main.Models;
+using DYMO.Rhino.Main.ViewModels.HomePage;
+using DYMO.WPFCommon.MVVM;
+using DYMO.WPFCommon.MVVM.ViewModels;
+
+namespace DYMO.Rhino.Main.ViewModels
+{
+    [DYMOExport(typeof(IHomePageViewModel), true)]
+    public class HomePageViewModel : BaseViewModel, IHomePageViewModel
+    {
+        private readonly Lazy<IDYMOEventService> _eventAggregator = ServiceLocator.Instance.CreateServiceFromInterface<IDYMOEventService>();
+        private readonly Lazy<IJobFileService> _jobFileService = ServiceLocator.Instance.CreateServiceFromInterface<IJobFileService>();
+        private readonly Lazy<HomePageModel> _model = new Lazy<HomePageModel>(() => ServiceLocator.Instance.CreateType<HomePageModel>());
+        private readonly Lazy<NewLabelModel> _newLabelModel = new Lazy<NewLabelModel>(() => ServiceLocator.Instance.CreateType<NewLabelModel>());
+        private readonly Lazy<SettingsViewModel> _settings = new Lazy<SettingsViewModel>(() => ServiceLocator.Instance.CreateType<SettingsViewModel>());
+        private ManageTemplateFilesViewModel _manageTemplates;
+
+        private ObservableCollection<ILabelTypeWrapper> _labelTypes;
+        private DelegateCommand _continueEditingCommand;
+        private DelegateCommand _openJobFileCommand;
+        private DelegateCommand<ILabelTypeWrapper> _newLabelCommand;
+
+        private IDYMOEventService EventAggregator => _eventAggregator.Value;
+
+        public HomePageModel Model => _model.Value;
+
+        public double Height { get; set; } = double.NaN;
+
+        public int SelectedTabIndex
+        {
+            get => Model.SelectedTabIndex;
+            set
+            {
+                Model.SelectedTabIndex = value;
+                OnPropertyChanged(nameof(SelectedTabIndex));
+                EventAggregator.GetEvent<HomePageTabChangedEvent>().Publish(this);
+            }
+        }
+
+        public string ContinueEditingText => Model.ContinueEditingText;
+
+        public bool CanContinueEditing => Model.IsEditorLoaded;
+
+        /// <summary>The label type tiles of the new-label page.</summary>
+        public ObservableCollection<ILabelTypeWrapper> LabelTypes
+        {
+            get
+            {
+                if (_labelTypes == null)
+                {
+                    var wrappers = _newLabelModel.Value.AllLabelApplications
+                        .GroupBy(t => t.GroupID)
+                        .Select(g => LabelTypeWrapperFactory.CreateLabelTypeWrapper(g))
+                        .Where(w => w != null);
+                    _labelTypes = new ObservableCollection<ILabelTypeWrapper>(wrappers);
+                }
+
+                return _labelTypes;
+            }
+        }
+
+        public SettingsViewModel Settings => _settings.Value;
+
+        public ManageTemplateFilesViewModel ManageTemplates => _manageTemplates ?? (_manageTemplates = new ManageTemplateFilesViewModel());
+
+        public ICommand ContinueEditingCommand => _continueEditingCommand ?? (_continueEditingCommand = new DelegateCommand(ContinueEditing, () => CanContinueEditing));
+
+        public ICommand OpenJobFileCommand => _openJobFileCommand ?? (_openJobFileCommand = new DelegateCommand(OpenJobFile));
+
+        public ICommand NewLabelCommand => _newLabelCommand ?? (_newLabelCommand = new DelegateCommand<ILabelTypeWrapper>(NewLabel, w => w != null && w.IsLaunchable));
+
+        public void Initialize()
+        {
+            Model.Reset();
+            foreach (var wrapper in LabelTypes)
+            {
+                wrapper.UpdateAvailability();
+            }
+
+            Model.PropertyChanged += HandleModelChanged;
+        }
+
+        public void Uninitialize()
+        {
+            Model.PropertyChanged -= HandleModelChanged;
+        }
+
+        private void HandleModelChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            OnPropertyChanged(e.PropertyName);
+            if (e.PropertyName == nameof(HomePageModel.IsEditorLoaded))
+            {
+                OnPropertyChanged(nameof(CanContinueEditing));
+                _continueEditingCommand?.RaiseCanExecuteChanged();
+            }
+        }
+
+        private void NewLabel(ILabelTypeWrapper wrapper)
+        {
+            wrapper.ActivateLabelType();
+            ContinueEditing();
+        }
+
+        private void OpenJobFile()
+        {
+            _jobFileService.Value.OpenJobFile();
+            if (_jobFileService.Value.CurrentJobFile != null)
+            {
+                ContinueEditing();
+            }
+        }
+
+        private void ContinueEditing()
+        {
+            EventAggregator.GetEvent<HomePageClosedEvent>().Publish(true);
+        }
+    }
+}
