@@ -16,6 +16,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
+using DYMO.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.Prism.Common.Interfaces;
@@ -455,7 +456,7 @@ namespace DYMO.Rhino.Main.Services
 
         private void PublishTableChanged(DataTableDifferences differences)
         {
-            EventAggregator.GetEvent<DataTableChangedEvent>().Publish(new DataTableChanges(CurrentDataTable, differences));
+            EventAggregator.GetEvent<DataTableChangedEvent>().Publish(new DataTableChanges(differences));
         }
 
         #endregion

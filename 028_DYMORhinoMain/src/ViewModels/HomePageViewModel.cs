@@ -1,6 +1,6 @@
 /*
- * The home page: new label (label type tiles, grouped where several label types share a group
- * id), open a job file, manage files, settings, and going back to the label being edited. The
+ * The home page: new label (a tile a label type, one tile for label types of the same name, in the
+ * order of their groups), open a job file, manage files, settings, and going back to the label being edited. The
  * text shown on "continue editing" comes from the home page model.
  */
 using System;
@@ -63,7 +63,8 @@ namespace DYMO.Rhino.Main.ViewModels
                 if (_labelTypes == null)
                 {
                     var wrappers = _newLabelModel.Value.AllLabelApplications
-                        .GroupBy(t => t.GroupID)
+                        .OrderBy(t => t.GroupID)
+                        .GroupBy(t => t.DisplayName)
                         .Select(g => LabelTypeWrapperFactory.CreateLabelTypeWrapper(g))
                         .Where(w => w != null);
                     _labelTypes = new ObservableCollection<ILabelTypeWrapper>(wrappers);
