@@ -13,6 +13,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using System.Threading;
 using Windows.Win32.Foundation;
+using Windows.Win32.Devices.DeviceAndDriverInstallation;
 
 namespace Windows.Win32
 {

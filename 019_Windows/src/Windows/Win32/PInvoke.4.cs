@@ -13,7 +13,6 @@ using Windows.Win32.Graphics.Gdi.InteropServices;
 
 namespace Windows.Win32
 {
-    [global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.298+e4a7320acd.RR")]
     internal static partial class PInvoke
     {
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.SetJob(Windows.Win32.Graphics.Printing.PRINTER_HANDLE, uint, uint, byte*, uint)"/>
@@ -61,7 +60,6 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.SetJob(Windows.Win32.Graphics.Printing.PRINTER_HANDLE, uint, uint, byte*, uint)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "SetJobW")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial BOOL SetJob(Windows.Win32.Graphics.Printing.PRINTER_HANDLE hPrinter, uint JobId, uint Level, [global::System.Runtime.InteropServices.OptionalAttribute()] byte* pJob, uint Command);
 
@@ -91,7 +89,6 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.EnumPrinterDrivers(PCWSTR, PCWSTR, uint, byte*, uint, uint*, uint*)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "EnumPrinterDriversW", SetLastError = true)]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial BOOL EnumPrinterDrivers([global::System.Runtime.InteropServices.OptionalAttribute()] global::Windows.Win32.Foundation.PCWSTR pName, [global::System.Runtime.InteropServices.OptionalAttribute()] global::Windows.Win32.Foundation.PCWSTR pEnvironment, uint Level, [global::System.Runtime.InteropServices.OptionalAttribute()] byte* pDriverInfo, uint cbBuf, uint* pcbNeeded, uint* pcReturned);
 
@@ -147,7 +144,6 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.GetPrinterDriver(PRINTER_HANDLE, PCWSTR, uint, Span{byte}, out uint)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "GetPrinterDriverW")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial BOOL GetPrinterDriver(Windows.Win32.Graphics.Printing.PRINTER_HANDLE hPrinter, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pEnvironment, uint Level, [global::System.Runtime.InteropServices.OptionalAttribute()] byte* pDriverInfo, uint cbBuf, uint* pcbNeeded);
 
@@ -172,7 +168,6 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.DeletePrinterDriverEx(PCWSTR, PCWSTR, PCWSTR, uint, uint)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "DeletePrinterDriverExW")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static partial BOOL DeletePrinterDriverEx([global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pName, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pEnvironment, Windows.Win32.Foundation.PCWSTR pDriverName, uint dwDeleteFlag, uint dwVersionFlag);
 
@@ -192,7 +187,6 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.EnumPorts(PWSTR, uint, Span{byte}, out uint, out uint)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "EnumPortsW")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial BOOL EnumPorts([global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PWSTR pName, uint Level, [global::System.Runtime.InteropServices.OptionalAttribute()] byte* pPort, uint cbBuf, uint* pcbNeeded, uint* pcReturned);
 
@@ -215,7 +209,6 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.DeletePort(PCWSTR, HWND, PCWSTR)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "DeletePortW", SetLastError = true)]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial BOOL DeletePort([global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pName, Windows.Win32.Foundation.HWND hWnd, Windows.Win32.Foundation.PCWSTR pPortName);
 
@@ -238,7 +231,6 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.DeletePrinterDriverPackage(PCWSTR, PCWSTR, PCWSTR)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "DeletePrinterDriverPackageW")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static partial HRESULT DeletePrinterDriverPackage([global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pszServer, Windows.Win32.Foundation.PCWSTR pszInfPath, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pszEnvironment);
 
@@ -266,7 +258,6 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.UploadPrinterDriverPackage(PCWSTR, PCWSTR, PCWSTR, uint, HWND, PWSTR, ref uint)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "UploadPrinterDriverPackageW")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial HRESULT UploadPrinterDriverPackage([global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pszServer, Windows.Win32.Foundation.PCWSTR pszInfPath, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pszEnvironment, uint dwFlags, Windows.Win32.Foundation.HWND hwnd, Windows.Win32.Foundation.PWSTR pszDestInfPath, uint* pcchDestInfPath);
 
@@ -290,13 +281,11 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.InstallPrinterDriverFromPackage(PCWSTR, PCWSTR, PCWSTR, PCWSTR, uint)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "InstallPrinterDriverFromPackageW")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static partial HRESULT InstallPrinterDriverFromPackage([global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pszServer, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pszInfPath, Windows.Win32.Foundation.PCWSTR pszDriverName, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pszEnvironment, uint dwFlags);
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.FindClosePrinterChangeNotification(FINDPRINTERCHANGENOTIFICATION_HANDLE)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial BOOL FindClosePrinterChangeNotification(Windows.Win32.Graphics.Printing.FINDPRINTERCHANGENOTIFICATION_HANDLE hChange);
 
@@ -354,7 +343,6 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.FindFirstPrinterChangeNotification(PRINTER_HANDLE, uint, uint, void*)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial Windows.Win32.Graphics.Printing.FINDPRINTERCHANGENOTIFICATION_HANDLE FindFirstPrinterChangeNotification(Windows.Win32.Graphics.Printing.PRINTER_HANDLE hPrinter, uint fdwFilter, uint fdwOptions, [global::System.Runtime.InteropServices.OptionalAttribute()] void* pPrinterNotifyOptions);
 
@@ -446,20 +434,17 @@ namespace Windows.Win32
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.FindNextPrinterChangeNotification(FINDPRINTERCHANGENOTIFICATION_HANDLE, uint*, void*, void**)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial BOOL FindNextPrinterChangeNotification(Windows.Win32.Graphics.Printing.FINDPRINTERCHANGENOTIFICATION_HANDLE hChange, [global::System.Runtime.InteropServices.OptionalAttribute()] uint* pdwChange, [global::System.Runtime.InteropServices.OptionalAttribute()] void* pvReserved, [global::System.Runtime.InteropServices.OptionalAttribute()] void** ppPrinterNotifyInfo);
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.FreePrinterNotifyInfo(PRINTER_NOTIFY_INFO*)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial BOOL FreePrinterNotifyInfo(Windows.Win32.Graphics.Printing.PRINTER_NOTIFY_INFO* pPrinterNotifyInfo);
 
         /// <inheritdoc cref="global::Windows.Win32.Graphics.Printing.PInvoke.DocumentProperties(HWND, PRINTER_HANDLE, PWSTR, DEVMODEW*, DEVMODEW*, uint)"/>
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "DocumentPropertiesW")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial int DocumentProperties([global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.HWND hWnd, Windows.Win32.Graphics.Printing.PRINTER_HANDLE hPrinter, Windows.Win32.Foundation.PWSTR pDeviceName, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Graphics.Gdi.DEVMODEW* pDevModeOutput, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Graphics.Gdi.DEVMODEW* pDevModeInput, uint fMode);
 
@@ -467,7 +452,6 @@ namespace Windows.Win32
         [global::System.Runtime.InteropServices.LibraryImportAttribute("winspool.drv", EntryPoint = "DeviceCapabilitiesW")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
         [global::System.Runtime.Versioning.SupportedOSPlatformAttribute("windows5.0")]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial int DeviceCapabilities(Windows.Win32.Foundation.PCWSTR pDevice, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pPort, Windows.Win32.Storage.Xps.PRINTER_DEVICE_CAPABILITIES fwCapability, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PWSTR pOutput, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Graphics.Gdi.DEVMODEW* pDevMode);
 
@@ -475,7 +459,6 @@ namespace Windows.Win32
         [global::System.Runtime.InteropServices.LibraryImportAttribute("GDI32.dll")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
         [global::System.Runtime.Versioning.SupportedOSPlatformAttribute("windows5.0")]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial Windows.Win32.Graphics.Gdi.HDC CreateDCW([global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pwszDriver, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pwszDevice, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Foundation.PCWSTR pszPort, [global::System.Runtime.InteropServices.OptionalAttribute()] Windows.Win32.Graphics.Gdi.DEVMODEW* pdm);
 
@@ -501,7 +484,6 @@ namespace Windows.Win32
         [global::System.Runtime.InteropServices.LibraryImportAttribute("GDI32.dll")]
         [global::System.Runtime.InteropServices.DefaultDllImportSearchPathsAttribute(global::System.Runtime.InteropServices.DllImportSearchPath.System32)]
         [global::System.Runtime.Versioning.SupportedOSPlatformAttribute("windows5.0")]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Interop.LibraryImportGenerator", "10.0.14.32716")]
         [global::System.Runtime.CompilerServices.SkipLocalsInit]
         internal static unsafe partial Windows.Win32.Graphics.Gdi.HDC ResetDCW(Windows.Win32.Graphics.Gdi.HDC hdc, Windows.Win32.Graphics.Gdi.DEVMODEW* lpdm);
     }

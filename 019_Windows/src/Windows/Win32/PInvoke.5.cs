@@ -13,7 +13,6 @@ using Windows.Win32.UI.WindowsAndMessaging;
 
 namespace Windows.Win32
 {
-    [GeneratedCode("Microsoft.Windows.CsWin32", "0.3.298+e4a7320acd.RR")]
     internal static partial class PInvoke
     {
         /// <include file='GDI32_apis.xml' path='doc/member[@name="DeleteDC"]/*' />

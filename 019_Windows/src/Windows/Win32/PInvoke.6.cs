@@ -17,7 +17,6 @@ using static Windows.Win32.PInvoke;
 
 namespace Windows.Win32
 {
-	[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.298+e4a7320acd.RR")]
 	internal static partial class PInvoke
 	{
 		/// <summary>
@@ -653,6 +652,12 @@ namespace Windows.Win32
 		/// </summary>
 		/// <value>The length of this inline array.</value>
 		internal readonly int Length => SpanLength;
+
+		/// <summary>
+		/// Gets a reference to the element at <paramref name="index"/>; the index is bounds-checked through the span.
+		/// </summary>
+		[UnscopedRef]
+		internal ref uint this[int index] => ref this.AsSpan()[index];
 		/// <summary>
 		/// Gets the contents of this inline array as a span.
 		/// </summary>

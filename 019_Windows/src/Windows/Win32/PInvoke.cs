@@ -21,7 +21,6 @@ using global::Windows.Win32.UI.WindowsAndMessaging;
 using global::System.Runtime.InteropServices;
 
 namespace Windows.Win32 {
-    [global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.298+e4a7320acd.RR")]
     internal static partial class PInvoke {
         /// <summary>
         /// Values for the ulFlags of CM_Query_And_Remove_SubTree_Native, choosing whether the

@@ -70,7 +70,7 @@ public static class PrinterManager
         bool cleanupDriverStorage = true, // driverStore:     driver cleanup
         bool restartSpoolerAtFinish = true /*Required in order to update the PrinterInfo RhinoPrinter - data*/)
     {
-        var usbPrinter = PrinterCfgMgr.EnumeratePrinters(includePhysicalPrinters: false) // only UsbPrinters
+        var usbPrinter = PrinterCfgMgr.EnumeratePrinters(connectedOnly: false) // only UsbPrinters
             .FirstOrDefault(x => x.PrinterQueue?.Name == printerName);
 
         var spoolerPrinter = new SpoolerPrinter(printerName);
@@ -82,7 +82,7 @@ public static class PrinterManager
         if (IsPrinterShared == true)
             spoolerPrinter.RemovePrinterShares();
 
-        spoolerPrinter.PurgePrinter(deletePendingJobsOnly: true);
+        spoolerPrinter.PurgePrinter(waitOnFinish: true);
         spoolerPrinter.DeletePrinter();
 
         if(cleanupSpooler || cleanupDeviceManager || cleanupDriverStorage)

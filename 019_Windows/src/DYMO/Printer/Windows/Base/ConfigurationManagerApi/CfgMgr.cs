@@ -216,6 +216,38 @@ public static class CfgMgr
         return ParseMultiLineDoubleZeroString(buffer);
     }
 
+    /// <summary>
+    /// The USB print interface paths of a device instance (present ones only, unless
+    /// <paramref name="connectedOnly"/> is false).
+    /// </summary>
+    public static unsafe IEnumerable<string> EnumerateDeviceInterfaces(string deviceInstancePath, bool connectedOnly = true)
+    {
+        var flags = connectedOnly
+            ? CM_GET_DEVICE_INTERFACE_LIST_FLAGS.CM_GET_DEVICE_INTERFACE_LIST_PRESENT
+            : CM_GET_DEVICE_INTERFACE_LIST_FLAGS.CM_GET_DEVICE_INTERFACE_LIST_ALL_DEVICES;
+
+        fixed (char* deviceIdPtr = deviceInstancePath)
+        {
+            CONFIGRET configRet;
+            char[] buffer;
+            do
+            {
+                configRet = PInvoke.CM_Get_Device_Interface_List_Size(out var size, global::Windows.Win32.PInvoke.GUID_DEVINTERFACE_USBPRINT, new PWSTR(deviceIdPtr), flags);
+                if (configRet != CONFIGRET.CR_SUCCESS)
+                    return [];
+
+                buffer = new char[size];
+                fixed (char* bufferPtr = buffer)
+                {
+                    // An interface arriving between the two calls makes the list outgrow the buffer: size it again.
+                    configRet = PInvoke.CM_Get_Device_Interface_List(global::Windows.Win32.PInvoke.GUID_DEVINTERFACE_USBPRINT, new PWSTR(deviceIdPtr), new PZZWSTR(bufferPtr), size, flags);
+                }
+            } while (configRet == CONFIGRET.CR_BUFFER_SMALL);
+
+            return configRet == CONFIGRET.CR_SUCCESS ? ParseMultiLineDoubleZeroString(buffer) : [];
+        }
+    }
+
     [SupportedOSPlatform("windows6.0.6000")]
     internal static IEnumerable<DEVPROPKEY> GetDeviceNodePropertyKeys(uint deviceInstanceId)
     {

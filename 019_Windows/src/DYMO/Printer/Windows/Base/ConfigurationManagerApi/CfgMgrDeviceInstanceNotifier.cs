@@ -16,6 +16,28 @@ public class CfgMgrDeviceInstanceNotifier : IDisposable
 
     public string DeviceInstance => _deviceInstance;
 
+    /// <summary>
+    /// Registers for enumeration, start and removal of the device instance with the given ID.
+    /// </summary>
+    public unsafe CfgMgrDeviceInstanceNotifier(string deviceInstance)
+    {
+        _deviceInstance = deviceInstance;
+        _selfHandle = GCHandle.Alloc(this);
+        var filter = new CM_NOTIFY_FILTER
+        {
+            cbSize = (uint)sizeof(CM_NOTIFY_FILTER),
+            FilterType = CM_NOTIFY_FILTER_TYPE.CM_NOTIFY_FILTER_TYPE_DEVICEINSTANCE,
+        };
+        filter.u.DeviceInstance.InstanceId = deviceInstance;
+
+        var configRet = PInvoke.CM_Register_Notification(in filter, (void*)GCHandle.ToIntPtr(_selfHandle), &StaticCallback, out _notificationHandle);
+        if (configRet != CONFIGRET.CR_SUCCESS)
+        {
+            _selfHandle.Free();
+            throw new InvalidOperationException($"CM_Register_Notification failed: {configRet}");
+        }
+    }
+
     public event EventHandler<string>? DeviceInstanceEnumerated;
 
     public event EventHandler<string>? DeviceInstanceStarted;

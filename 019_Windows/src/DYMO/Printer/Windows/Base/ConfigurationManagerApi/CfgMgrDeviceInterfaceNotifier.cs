@@ -13,6 +13,27 @@ public class CfgMgrDeviceInterfaceNotifier : IDisposable
     
     private GCHandle _selfHandle;
 
+    /// <summary>
+    /// Registers for arrival and removal of device interfaces of the given interface class.
+    /// </summary>
+    public unsafe CfgMgrDeviceInterfaceNotifier(Guid interfaceClassGuid)
+    {
+        _selfHandle = GCHandle.Alloc(this);
+        var filter = new CM_NOTIFY_FILTER
+        {
+            cbSize = (uint)sizeof(CM_NOTIFY_FILTER),
+            FilterType = CM_NOTIFY_FILTER_TYPE.CM_NOTIFY_FILTER_TYPE_DEVICEINTERFACE,
+        };
+        filter.u.DeviceInterface.ClassGuid = interfaceClassGuid;
+
+        var configRet = PInvoke.CM_Register_Notification(in filter, (void*)GCHandle.ToIntPtr(_selfHandle), &StaticCallback, out _notificationHandle);
+        if (configRet != CONFIGRET.CR_SUCCESS)
+        {
+            _selfHandle.Free();
+            throw new InvalidOperationException($"CM_Register_Notification failed: {configRet}");
+        }
+    }
+
     [UnmanagedCallersOnly(CallConvs = [ typeof(CallConvStdcall) ])]
     private static unsafe uint StaticCallback(HCMNOTIFICATION hNotify, void* context, CM_NOTIFY_ACTION action, CM_NOTIFY_EVENT_DATA* eventData, uint eventSize)
     {

@@ -6,7 +6,6 @@ using Windows.Win32.Foundation;
 using Windows.Win32.Graphics.Gdi;
 using Windows.Win32.Graphics.Printing.PrintTicket;
 using Windows.Win32.System.Com;
-using Windows.Win32.System.Ole;
 
 namespace DYMO.Printer.Windows.Base.PrintTicketApi;
 

@@ -30,13 +30,13 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
 
                 fixed (char* namePtr = printerName)
                 {
-                    numBytesNeeded = PInvoke.DocumentProperties(HWND.Null, printerHandle, namePtr, null, 0);
+                    numBytesNeeded = PInvoke.DocumentProperties(HWND.Null, printerHandle, namePtr, null, null, 0);
                 }
 
                 if (numBytesNeeded == 0)
                     return Enumerable.Empty<PaperInfo>();
 
-                ref var devMode = ref MemoryMarshal.AsRef<DEVMODEW>(new byte[numBytesNeeded]);
+                ref var devMode = ref MemoryMarshal.AsRef<DEVMODEW>(new byte[numBytesNeeded].AsSpan());
 
                 fixed (char* namePtr = printerName)
                 {

@@ -1,0 +1,33 @@
+namespace Windows.Win32.Foundation;
+
+[global::System.Runtime.InteropServices.Marshalling.NativeMarshalling(typeof(global::Windows.Win32.Foundation.InteropServices.BOOLMarshaller))]
+[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.298+e4a7320acd.RR")]
+[global::System.Diagnostics.DebuggerDisplay("{Value}")]
+internal readonly partial struct BOOL : global::System.IEquatable<BOOL>
+{
+    internal readonly int Value;
+
+    internal BOOL(int value) => Value = value;
+
+    internal BOOL(bool value) => Value = value ? 1 : 0;
+
+    public static implicit operator bool(BOOL value) => value.Value != 0;
+
+    public static implicit operator BOOL(bool value) => new BOOL(value);
+
+    public static implicit operator int(BOOL value) => value.Value;
+
+    public static explicit operator BOOL(int value) => new BOOL(value);
+
+    public static bool operator ==(BOOL left, BOOL right) => left.Value == right.Value;
+
+    public static bool operator !=(BOOL left, BOOL right) => !(left == right);
+
+    public bool Equals(BOOL other) => Value == other.Value;
+
+    public override bool Equals(object obj) => obj is BOOL other && Equals(other);
+
+    public override int GetHashCode() => Value.GetHashCode();
+
+    public override string ToString() => $"0x{Value:x}";
+}
