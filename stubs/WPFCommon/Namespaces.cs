@@ -4,6 +4,8 @@ namespace DYMO.WPFCommon.MVVM { internal static class NamespaceMarker { } }
 namespace DYMO.WPFCommon.MVVM.ViewModels { internal static class NamespaceMarker { } }
 namespace DYMO.WPFCommon.MVVM.Models { internal static class NamespaceMarker { } }
 namespace DYMO.WPFCommon.ViewModels { internal static class NamespaceMarker { } }
+// Named by a using alias (DataMapping = DYMO.WPFCommon.ViewModels.DataMapping); the mapping types live in DataSourceClasses.
+namespace DYMO.WPFCommon.ViewModels.DataMapping { internal static class NamespaceMarker { } }
 namespace DYMO.WPFCommon.Models { internal static class NamespaceMarker { } }
 namespace DYMO.WPFCommon.DataSourceClasses { internal static class NamespaceMarker { } }
 namespace DYMO.WPFCommon.DataSerialization { internal static class NamespaceMarker { } }
