@@ -14,7 +14,6 @@ using DYMO.Prism.Common.Interfaces;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
-using DYMO.Rhino.Common.Utils;
 using DYMO.Rhino.Services.Properties;
 
 namespace DYMO.Rhino.Services
