@@ -5,7 +5,6 @@ using DYMO.Rhino.Common.Interfaces;
 using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.MVVM.ViewModels;
 using DYMO.DLS.Runtime;
-using DYMO.Rhino.Common.PrintingWrappers;
 
 namespace DYMO.Rhino.Main.ViewModels
 {

@@ -14,7 +14,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using DYMO.Common;
-using DYMO.Rhino.Common.Interfaces.Msaa;
 using DYMO.Rhino.Main.Models.HomePage;
 using DYMO.Rhino.Main.Resources.LocalizationResources;
 using DYMO.WPFCommon;
