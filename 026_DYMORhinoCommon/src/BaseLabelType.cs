@@ -20,6 +20,7 @@ using DYMO.WPFCommon.Settings;
 using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Common;
+using Label = DYMO.DLS.Runtime.Label;
 
 namespace DYMO.Rhino.Common
 {

@@ -5,7 +5,7 @@
 using System;
 using System.Globalization;
 using DYMO.CrossPlatform.Common.ServiceLocator;
-using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.Prism.Common.Interfaces;
 using DYMO.Rhino.Common.HelperClasses;
 
 namespace DYMO.Rhino.Common.PopUp

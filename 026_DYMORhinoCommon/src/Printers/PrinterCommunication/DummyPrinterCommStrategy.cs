@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DYMO.DLS.Runtime;
 using DYMO.Printer.Communication.Base.Enums;
+using TapeCutMode = DYMO.Printer.Communication.Base.Enums.TapeCutMode;
 using DYMO.Printer.Communication.Base.Events;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces;

@@ -7,6 +7,7 @@ using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DLS.Runtime;
 using DYMO.Printer.Communication.Base.Enums;
+using TapeCutMode = DYMO.Printer.Communication.Base.Enums.TapeCutMode;
 using DYMO.Printer.Communication.Base.Events;
 using DYMO.Printer.Communication.Base.Interfaces;
 using DYMO.Rhino.Common.Events;

@@ -14,6 +14,7 @@ using DYMO.Printer.Communication.Base;
 using DYMO.Printer.Communication.Base.FileSystem;
 using DYMO.Printer.Communication.Base.Exceptions;
 using DYMO.Printer.Communication.Base.Enums;
+using TapeCutMode = DYMO.Printer.Communication.Base.Enums.TapeCutMode;
 using DYMO.Printer.Communication.Base.Events;
 using DYMO.Printer.Communication.Base.Interfaces;
 using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
@@ -1015,5 +1016,15 @@ namespace DYMO.Rhino.Common.Printers.PrinterCommunication
     {
 
     }
+
+    /// <summary>
+    /// An XTL printer needs no connecting: its communication library talks to it directly, and no
+    /// file transfer progress is reported.
+    /// </summary>
+    public void Connect(RhinoComLibraryProgressChangedHandler comProgressChangeHandler)
+    {
+    }
+
+    public string LastPrinterException => string.Empty;
   }
 }

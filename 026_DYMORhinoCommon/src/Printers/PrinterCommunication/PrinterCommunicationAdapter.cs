@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DYMO.DLS.Runtime;
 using DYMO.Printer.Communication.Base.Enums;
+using TapeCutMode = DYMO.Printer.Communication.Base.Enums.TapeCutMode;
 using DYMO.Printer.Communication.Base.Events;
 using DYMO.Printer.Communication.Base.FileSystem;
 using DYMO.Printer.Communication.Base.Interfaces;

@@ -9,6 +9,7 @@ using DYMO.Prism.Common;
 using DYMO.Prism.Common.Interfaces;
 using DYMO.Printer.Communication.Base;
 using DYMO.Printer.Communication.Base.Enums;
+using TapeCutMode = DYMO.Printer.Communication.Base.Enums.TapeCutMode;
 using DYMO.Printer.Communication.Base.Events;
 using DYMO.Printer.Communication.Base.Exceptions;
 using DYMO.Printer.Communication.Base.FileSystem;
