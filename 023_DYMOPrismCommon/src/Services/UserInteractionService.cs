@@ -270,6 +270,27 @@ namespace DYMO.Prism.Common.Services
 
 		public bool? ShowDialogWindow(IDialogContent content, double lightboxOpacity, double top, double left)
 		{
+			return ShowContentWindow(content, lightboxOpacity, top, left);
+		}
+
+		public virtual bool? ShowWindow(IWindowContent content)
+		{
+			return ShowWindow(content, DEFAULT_LIGHTBOX_OPACITY);
+		}
+
+		public virtual bool? ShowWindow(IWindowContent content, double top, double left)
+		{
+			return ShowContentWindow(content, DEFAULT_LIGHTBOX_OPACITY, top, left);
+		}
+
+		public virtual bool? ShowWindow(IWindowContent content, double lightboxOpacity)
+		{
+			return ShowContentWindow(content, lightboxOpacity, Double.NaN, Double.NaN);
+		}
+
+		// Shows the content (a dialog or window content) in a window titled by its Title property.
+		private bool? ShowContentWindow(object content, double lightboxOpacity, double top, double left)
+		{
 			//// Show lightbox
 			ApplyLightboxEffect(lightboxOpacity);
 
