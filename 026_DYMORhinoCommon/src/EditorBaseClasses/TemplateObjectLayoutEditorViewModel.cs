@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Input;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.Rhino.Common.Events;
+using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.Resources.Localization;
 using DYMO.Rhino.Common.Templates;

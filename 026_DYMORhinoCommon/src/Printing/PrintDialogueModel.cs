@@ -97,7 +97,7 @@ namespace DYMO.Rhino.Common.Printing
             }
             else if (PrintingGroupType.Equals(EPrintingGroup.OfficePrinters))
             {
-                Printers Manager = new(PrinterCategory.Labeling);
+                DYMO.DLS.Runtime.Printers Manager = new(PrinterCategory.Labeling);
                 _spoolerMonitorGateway = Manager.CreateOfficePrinterSpoolerMonitor();
                 _spoolerMonitorGateway.OnSpoolerStatusChanged += HandleSpoolerMonitorChanged;
                 _spoolerMonitorGateway.Start();
@@ -123,7 +123,7 @@ namespace DYMO.Rhino.Common.Printing
         private static bool IsOfficePrinter(InstalledPrinter printer)
         {
             bool isOfficePrinter = false;
-            Printers Manager = new(PrinterCategory.Labeling);
+            DYMO.DLS.Runtime.Printers Manager = new(PrinterCategory.Labeling);
             if (!Manager.DoesPrinterMatchCategories(printer))
             {
                 isOfficePrinter = true;

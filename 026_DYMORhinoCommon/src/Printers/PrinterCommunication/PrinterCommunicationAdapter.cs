@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DYMO.DLS.Runtime;
+using DYMO.Printer.Communication.Base;
 using DYMO.Printer.Communication.Base.Enums;
 using TapeCutMode = DYMO.Printer.Communication.Base.Enums.TapeCutMode;
 using DYMO.Printer.Communication.Base.Events;
