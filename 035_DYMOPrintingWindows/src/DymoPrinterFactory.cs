@@ -68,6 +68,7 @@ namespace DYMO.Printing.Windows
       if (driverName.Contains("Wireless", StringComparison.OrdinalIgnoreCase)) return new LabelManagerWirelessPnpPrinter(printerName);
       if (driverName.Contains("PnP", StringComparison.OrdinalIgnoreCase)) return new LabelManagerPnpPrinter(printerName);
 
+      if (driverName.Contains("DUO Tape", StringComparison.OrdinalIgnoreCase)) return new LabelManager450DuoPrinter(printerName);
       if (driverName.Contains("500", StringComparison.OrdinalIgnoreCase)) return new LabelManager500TsPrinter(printerName);
       if (driverName.Contains("450", StringComparison.OrdinalIgnoreCase)) return new LabelManager450dPrinter(printerName);
       if (driverName.Contains("420", StringComparison.OrdinalIgnoreCase)) return new LabelManager420PPrinter(printerName);

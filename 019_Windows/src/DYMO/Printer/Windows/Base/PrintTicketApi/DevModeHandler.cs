@@ -14,7 +14,10 @@ public class DevModeHandler : IDisposable
     public enum DevModeOrientation:short
     {
         Portrait = 1,
-        Landscape = 2
+        Landscape = 2,
+        // The label manager printers name the same two orientations this way.
+        PortraitMode = Portrait,
+        LandscapeMode = Landscape
     }
     
     private nint _pDevMode;
