@@ -1,33 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.ComponentModel;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
-using System.Threading;
-using System.Windows;
-using DYMO.Common;
-using DYMO.Common.PrinterSupport;
-using DYMO.Common.PrinterSupport.Interfaces;
-using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DLS.Runtime;
-using DYMO.DLS.Runtime.PrinterSupport;
 using DYMO.Prism.Common.Interfaces;
-using DYMO.Printer.Communication.Base.Events;
-using DYMO.Rhino.Common.Enums;
 using DYMO.Rhino.Common.Events;
-using DYMO.Rhino.Common.HelperClasses;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.Printing;
-using DYMO.Rhino.Common.Settings;
-using DYMO.Rhino.Common.Templates;
 using DYMO.Rhino.Services.PrinterServiceStrategies;
-using DYMO.WPFCommon.Controls;
-using DYMO.WPFCommon.HelperClasses;
 
 namespace DYMO.Rhino.Services;
 

@@ -20,7 +20,6 @@ using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.WPFCommon.Controls.SheetLabelViewerControl;
 using DYMO.WPFCommon.Exceptions;
-using IXpsPrinterSettings = DYMO.Rhino.Common.Interfaces.IXpsPrinterSettings;
 
 namespace DYMO.Rhino.Services.PrinterServiceStrategies
 {
