@@ -158,7 +158,7 @@ namespace DYMO.Rhino.Services
         {
             get
             {
-                string strResult = Resources.JobFiles;
+                string strResult = Properties.Resources.JobFiles;
                 string strFileType = "(";
                 string strExtensions = "";
                 foreach (string strExtension in JobFileExtensions)

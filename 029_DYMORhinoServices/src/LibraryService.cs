@@ -8,13 +8,13 @@ namespace DYMO.Rhino.Services
     [DYMOServiceExport(typeof(ILibraryService))]
     public class LibraryService : ILibraryService
     {
-        public String ImageFileLibraryPath => System.IO.Path.Combine(LibraryPathRoot, Resources.ImageFiles);
+        public String ImageFileLibraryPath => System.IO.Path.Combine(LibraryPathRoot, Properties.Resources.ImageFiles);
 
         private static String LibraryPathRoot
         {
             get => System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-                Resources.DYMO, Resources.Rhino,
-                Resources.Library);
+                Properties.Resources.DYMO, Properties.Resources.Rhino,
+                Properties.Resources.Library);
         }
 
     }

@@ -11,7 +11,7 @@ using DYMO.Prism.Common.Interfaces;
 using DYMO.Prism.Common.Services;
 using DYMO.WPFCommon.Windows;
 using DYMO.Rhino.Common.Interfaces.Services;
-using DYMO.Rhino.Services.Resources;
+using LocalizationResources = DYMO.Rhino.Services.Resources.LocalizationResources;
 
 using System.Windows.Controls;
 using DYMO.WPFCommon;

@@ -11,7 +11,7 @@ using DYMO.Prism.Common.Interfaces;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.Settings;
-using DYMO.Rhino.Services.Resources;
+using LocalizationResources = DYMO.Rhino.Services.Resources.LocalizationResources;
 
 namespace DYMO.Rhino.Services.HelpService
 {

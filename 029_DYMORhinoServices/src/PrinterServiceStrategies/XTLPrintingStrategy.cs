@@ -16,8 +16,9 @@ using DYMO.Rhino.Common.Enums;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Printing;
-using DYMO.Rhino.Services.Resources;
+using LocalizationResources = DYMO.Rhino.Services.Resources.LocalizationResources;
 using DYMO.Common;
+using TapeCutMode = DYMO.DLS.Runtime.TapeCutMode;
 using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.Rhino.Services.PrinterServiceStrategies
@@ -461,7 +462,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
             }
             catch
             {
-                this.InteractionService.ShowErrorMessage(LocalizationResources.MiscLoc.ResumePrintingErrorBody, LocalizationResources.MiscLoc.PrintingError);
+                this.InteractionService.ShowErrorMessage(LocalizationResources.MiscLoc.ResumePrintingErrorBody, LocalizationResources.MiscLoc.PrintingError, MessageBoxButton.OK);
             }
             finally
             {

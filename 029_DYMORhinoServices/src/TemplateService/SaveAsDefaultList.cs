@@ -136,7 +136,7 @@ namespace DYMO.Rhino.Services.TemplateService
 			var appDataPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
 
 			// localappdata + vendor and product folders
-			var innerPath = string.Format("{0}\\{1}\\", Resources.DYMO, Resources.Rhino);
+			var innerPath = string.Format("{0}\\{1}\\", Properties.Resources.DYMO, Properties.Resources.Rhino);
 			var assemblyPath = Path.Combine(appDataPath, innerPath);
 
 			return Path.Combine(assemblyPath, Filename);
