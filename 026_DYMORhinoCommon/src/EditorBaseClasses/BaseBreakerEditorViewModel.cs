@@ -406,7 +406,7 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
 
         private void HidePolesPopup()
         {
-            PoleBarHelper.HideFormattingBar(ignoreSuppress: true);
+            PoleBarHelper.HideFormattingBar(relaxed: false);
         }
 
         public BreakerDescriptor CurrentSelectedBreaker

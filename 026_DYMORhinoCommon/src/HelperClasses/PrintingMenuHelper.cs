@@ -49,7 +49,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                 BitmapImage source = new BitmapImage();
                 source.BeginInit();
 
-                if (Menu_Type == EPrintingGroup.XTLSeries)
+                if (Menu_Type == EPrintingGroup.XTLPrinters)
                     source.UriSource = new Uri(imageXTL);
                 else if (Menu_Type == EPrintingGroup.LabelWriter4XL)
                     source.UriSource = new Uri(image4XL);

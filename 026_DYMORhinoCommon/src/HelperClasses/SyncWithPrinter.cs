@@ -130,7 +130,7 @@ namespace DYMO.Rhino.Common.HelperClasses
 
         private IDYMOLogging logger { get; set; }
 
-        private static T TryResolveService<T>() where T : class, IDYMOService
+        private static T TryResolveService<T>() where T : class
         {
             try
             {

@@ -7,7 +7,7 @@ using System.IO;
 using System.Reflection;
 using System.Xml;
 using System.Xml.Schema;
-using DYMO.Common;
+using System.Xml.Serialization;
 
 namespace DYMO.Rhino.Common.JobFile
 {
@@ -67,16 +67,31 @@ namespace DYMO.Rhino.Common.JobFile
                 throw new ArgumentNullException(nameof(job));
             }
             XmlDocument doc = new XmlDocument();
-            doc.SafeLoadXmlLegacy(XMLSerializationHelpers.SerializeToString(job));
+            using (StringWriter text = new StringWriter())
+            {
+                new XmlSerializer(typeof(JobFile)).Serialize(text, job);
+                using (XmlReader reader = XmlReader.Create(new StringReader(text.ToString()), ReaderSettings))
+                {
+                    doc.Load(reader);
+                }
+            }
             ValidateJobFileDoc(doc);
         }
 
         public static void ValidateJobFile(string fileName)
         {
             XmlDocument doc = new XmlDocument();
-            doc.SafeLoadLegacy(fileName);
+            using (XmlReader reader = XmlReader.Create(fileName, ReaderSettings))
+            {
+                doc.Load(reader);
+            }
             ValidateJobFileDoc(doc);
         }
+
+        /// <summary>
+        /// No DTDs and no external entities in a job file.
+        /// </summary>
+        private static XmlReaderSettings ReaderSettings => new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
 
         /// <summary>
         /// True when the file can be read and matches the jobs file schema.
