@@ -203,7 +203,7 @@ namespace DYMO.Managed {
 
         internal unsafe void OnNativePrinterSpoolerStatusChangedEvent(dymo.native.TPrinterInfoEx* nativePrinter, int newStatus) {
             DYMO.Common.PrinterSupport.InstalledPrinter printer;
-            char* secondName = *(char**)((nint)nativePrinter + 4);
+            char* secondName = *(char**)((nint)nativePrinter + sizeof(char*));
             printer = new DYMO.Common.PrinterSupport.InstalledPrinter(new string(*(char**)nativePrinter), new string(secondName));
             ThrowPrinterSpoolerStatusChangedEvent(printer, newStatus);
         }

@@ -1,0 +1,274 @@
+// Stand-in for the native spooler and printer-status library behind 024's DYMO.Managed gateways.
+// The Windows print spooler is not rebuilt: the installed printers are the sub-folders of the folder
+// named by the environment variable RHINO_SPOOLER_DIR (default <temp>/SpoolerStandIn); a printer's
+// driver name is the text of its driver.txt. The spooler monitor reports a folder added (1), changed
+// (2, only for printers handed to AddPrinter), renamed (3) or removed (4) to its listener. A printer's
+// raw status answer is the content of <model>.status (<model>.wireless.status over the network) in its
+// folder: what the managed code reads back is what was put there. Compiled into 024 (internal types).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace dymo.native
+{
+    internal enum TapePrinterModel
+    {
+        Tape,
+        Mls
+    }
+
+    /// <summary>A printer as the spooler names it: printer name, then driver name.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal unsafe struct TPrinterInfoEx
+    {
+        public char* PrinterName;
+        public char* DriverName;
+    }
+
+    internal static class NativeSpooler
+    {
+        public static string RootFolder =>
+            Environment.GetEnvironmentVariable("RHINO_SPOOLER_DIR") is string dir && dir.Length > 0
+                ? dir
+                : Path.Combine(Path.GetTempPath(), "SpoolerStandIn");
+
+        /// <summary>The printer's raw status answer, or null when there is no such printer or it gives none.</summary>
+        public static byte[] ReadPrinterStatus(string printerName, TapePrinterModel model, bool wireless)
+        {
+            string file = Path.Combine(RootFolder, printerName ?? string.Empty, model + (wireless ? ".wireless.status" : ".status"));
+            return string.IsNullOrEmpty(printerName) || !File.Exists(file) ? null : File.ReadAllBytes(file);
+        }
+    }
+
+    /// <summary>Listener through which the native monitor reports to its managed gateway.</summary>
+    internal unsafe struct INativeSpoolerListener
+    {
+        private IntPtr _gateway;
+
+        public static INativeSpoolerListener* Create(DYMO.Managed.SpoolerMonitorGateway gateway)
+        {
+            var listener = (INativeSpoolerListener*)Marshal.AllocHGlobal(sizeof(INativeSpoolerListener));
+            listener->_gateway = GCHandle.ToIntPtr(GCHandle.Alloc(gateway, GCHandleType.Weak));
+            return listener;
+        }
+
+        public static void Destroy(INativeSpoolerListener* listener)
+        {
+            GCHandle.FromIntPtr(listener->_gateway).Free();
+            Marshal.FreeHGlobal((IntPtr)listener);
+        }
+
+        public static void PrinterChanged(INativeSpoolerListener* listener, string printerName, string driverName, int status)
+        {
+            var gateway = (DYMO.Managed.SpoolerMonitorGateway)GCHandle.FromIntPtr(listener->_gateway).Target;
+            if (gateway == null)
+            {
+                return;
+            }
+
+            TPrinterInfoEx info;
+            info.PrinterName = (char*)Marshal.StringToHGlobalUni(printerName);
+            info.DriverName = (char*)Marshal.StringToHGlobalUni(driverName);
+            try
+            {
+                gateway.OnNativePrinterSpoolerStatusChangedEvent(&info, status);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal((IntPtr)info.PrinterName);
+                Marshal.FreeHGlobal((IntPtr)info.DriverName);
+            }
+        }
+    }
+
+    /// <summary>The spooler monitor: watches the printers folder while started.</summary>
+    internal unsafe struct CNativeSpoolerMonitor
+    {
+        private IntPtr _state;
+
+        public static CNativeSpoolerMonitor* Create(INativeSpoolerListener* listener)
+        {
+            var monitor = (CNativeSpoolerMonitor*)Marshal.AllocHGlobal(sizeof(CNativeSpoolerMonitor));
+            monitor->_state = GCHandle.ToIntPtr(GCHandle.Alloc(new SpoolerWatch(listener)));
+            return monitor;
+        }
+
+        public static void Destroy(CNativeSpoolerMonitor* monitor)
+        {
+            var handle = GCHandle.FromIntPtr(monitor->_state);
+            ((SpoolerWatch)handle.Target).Stop();
+            handle.Free();
+            Marshal.FreeHGlobal((IntPtr)monitor);
+        }
+
+        internal static SpoolerWatch Watch(CNativeSpoolerMonitor* monitor) => (SpoolerWatch)GCHandle.FromIntPtr(monitor->_state).Target;
+
+        public static void AddPrinter(CNativeSpoolerMonitor* monitor, string printerName) => Watch(monitor).AddPrinter(printerName);
+    }
+
+    internal unsafe class SpoolerWatch
+    {
+        private const int Added = 1;
+        private const int Changed = 2;
+        private const int Renamed = 3;
+        private const int Deleted = 4;
+
+        private readonly INativeSpoolerListener* _listener;
+        private readonly HashSet<string> _watchedPrinters = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private FileSystemWatcher _watcher;
+
+        public SpoolerWatch(INativeSpoolerListener* listener)
+        {
+            _listener = listener;
+        }
+
+        public bool Start()
+        {
+            if (_watcher != null)
+            {
+                return true;
+            }
+
+            Directory.CreateDirectory(NativeSpooler.RootFolder);
+            _watcher = new FileSystemWatcher(NativeSpooler.RootFolder) { IncludeSubdirectories = true };
+            _watcher.Created += (s, e) => Report(e.FullPath, Added);
+            _watcher.Deleted += (s, e) => Report(e.FullPath, Deleted);
+            _watcher.Renamed += (s, e) => Report(e.FullPath, Renamed);
+            _watcher.Changed += (s, e) => Report(e.FullPath, Changed);
+            _watcher.EnableRaisingEvents = true;
+            return true;
+        }
+
+        public void Stop()
+        {
+            _watcher?.Dispose();
+            _watcher = null;
+        }
+
+        public void AddPrinter(string printerName)
+        {
+            lock (_watchedPrinters)
+            {
+                _watchedPrinters.Add(printerName);
+            }
+        }
+
+        private void Report(string path, int status)
+        {
+            string relative = path.Substring(NativeSpooler.RootFolder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            string[] parts = relative.Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            string printer = parts[0];
+            if (printer.Length == 0)
+            {
+                return;
+            }
+
+            if (parts.Length > 1)
+            {
+                // A change inside a printer's folder is a change of that printer, reported for monitored printers only.
+                lock (_watchedPrinters)
+                {
+                    if (!_watchedPrinters.Contains(printer))
+                    {
+                        return;
+                    }
+                }
+
+                status = Changed;
+            }
+            else if (status == Changed)
+            {
+                return;
+            }
+
+            string driverFile = Path.Combine(NativeSpooler.RootFolder, printer, "driver.txt");
+            string driver = File.Exists(driverFile) ? File.ReadAllText(driverFile).Trim() : string.Empty;
+            INativeSpoolerListener.PrinterChanged(_listener, printer, driver, status);
+        }
+    }
+}
+
+internal unsafe struct CStringData
+{
+}
+
+internal struct fc
+{
+}
+
+/// <summary>
+/// Stand-in for the native runtime functions the module calls (names as the code calls them).
+/// </summary>
+internal static unsafe class Module1
+{
+    // frees a native buffer
+    internal static void bgo(void* buffer)
+    {
+        if (buffer != null)
+        {
+            Marshal.FreeHGlobal((IntPtr)buffer);
+        }
+    }
+
+    // std::vector buffer (data pointer at 0, size at 16, capacity at 20): empty it, freeing the data when built
+    internal static void aru(std.NativeVectorBuffer* target, bool built, uint newSize)
+    {
+        byte** data = (byte**)target;
+        if (built && *data != null)
+        {
+            Marshal.FreeHGlobal((IntPtr)(*data));
+        }
+
+        *data = null;
+        *(int*)((byte*)target + 16) = 0;
+        *(int*)((byte*)target + 20) = 0;
+    }
+
+    // std::vector buffer: take count bytes of source from position on
+    internal static void ars(std.NativeVectorBuffer* target, std.NativeVectorBuffer* source, uint position, uint count)
+    {
+        uint length = (uint)*(int*)((byte*)source + 16);
+        if (position > length)
+        {
+            throw new ArgumentOutOfRangeException(nameof(position));
+        }
+
+        uint copied = Math.Min(count, length - position);
+        byte* copy = null;
+        if (copied > 0)
+        {
+            copy = (byte*)Marshal.AllocHGlobal((int)copied);
+            Buffer.MemoryCopy(*(byte**)source + position, copy, copied, copied);
+        }
+
+        aru(target, true, 0u);
+        *(byte**)target = copy;
+        *(int*)((byte*)target + 16) = (int)copied;
+        *(int*)((byte*)target + 20) = (int)copied;
+    }
+
+    // ATL string data: the string header the handle points at
+    internal static CStringData* asr(int header) => (CStringData*)header;
+
+    // ATL string release: the stand-in shares no string data, so there is nothing to free
+    internal static void arr(fc* target)
+    {
+    }
+
+    // gcroot copy and release: the reference is one handle-sized slot (as the struct is laid out)
+    internal static void bau(NativeReference* target, NativeReference* source)
+    {
+        *(int*)target = *(int*)source;
+    }
+
+    internal static void bav(NativeReference* target)
+    {
+        *(int*)target = 0;
+    }
+
+    // spooler monitor start and stop
+    internal static bool bhp(dymo.native.CNativeSpoolerMonitor* monitor) => dymo.native.CNativeSpoolerMonitor.Watch(monitor).Start();
+
+    internal static void bhq(dymo.native.CNativeSpoolerMonitor* monitor) => dymo.native.CNativeSpoolerMonitor.Watch(monitor).Stop();
+}
