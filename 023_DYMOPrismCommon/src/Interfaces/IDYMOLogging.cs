@@ -2,7 +2,7 @@ using System;
 
 namespace DYMO.Prism.Common.Interfaces
 {
-	public interface IDYMOLogging
+	public interface IDYMOLogging : DYMO.CrossPlatform.Common.Interfaces.IDYMOService
 	{
 		void Info(string message);
 		void Warning(string message);
