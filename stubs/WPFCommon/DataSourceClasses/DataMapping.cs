@@ -73,15 +73,4 @@ namespace DYMO.WPFCommon.DataSourceClasses
             return mapping;
         }
     }
-
-    /// <summary>The items of one mapping, in the order their values are put together.</summary>
-    [Serializable]
-    public class DataMappingItemCollection : List<DataMappingItem>
-    {
-        /// <summary>The field item that takes its value from the named column, or null.</summary>
-        public DataMappingFieldItem FindFieldItem(string fieldName)
-        {
-            return this.OfType<DataMappingFieldItem>().FirstOrDefault(f => f.FieldName == fieldName);
-        }
-    }
 }

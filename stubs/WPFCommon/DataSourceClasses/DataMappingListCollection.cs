@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows.Media;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
@@ -47,6 +48,26 @@ namespace DYMO.WPFCommon.DataSourceClasses
                 foreach (var mapping in this)
                 {
                     mapping.Items.RemoveAll(i => i is DataMappingFieldItem);
+                }
+            }
+            finally
+            {
+                IsBeginInvok = false;
+            }
+        }
+
+        /// <summary>Gives every mapped style the cassette's colours (text colour blended with the background by hue scale).</summary>
+        public void UpDateColors(Color foreground, Color background)
+        {
+            IsBeginInvok = true;
+            try
+            {
+                foreach (var mapping in this)
+                {
+                    foreach (var item in mapping.Items)
+                    {
+                        MappingItemColors.Update(item, foreground, background);
+                    }
                 }
             }
             finally

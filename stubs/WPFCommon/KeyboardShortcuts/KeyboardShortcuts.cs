@@ -3,6 +3,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
+using DYMO.Common;
 
 namespace DYMO.WPFCommon.KeyboardShortcuts
 {
@@ -25,6 +26,9 @@ namespace DYMO.WPFCommon.KeyboardShortcuts
 
         string LimitTilesToChildrenOfAnother { get; }
 
+        /// <summary>When this is disposed the shortcut is unregistered (with the others of the same owner).</summary>
+        IEventedDisposable UnRegisterOnDispose { get; }
+
         IKeyboardShortcut Clone();
     }
 
@@ -38,6 +42,7 @@ namespace DYMO.WPFCommon.KeyboardShortcuts
         public bool ShowOnlyMyTiles { get; set; }
         public string LimitTilesToChildrenOf { get; set; }
         public string LimitTilesToChildrenOfAnother { get; set; }
+        public IEventedDisposable UnRegisterOnDispose { get; set; }
 
         public IKeyboardShortcut Clone()
         {
