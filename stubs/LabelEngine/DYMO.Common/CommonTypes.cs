@@ -8,7 +8,7 @@ namespace DYMO.Common
     /// <summary>Something that tells when it is being disposed.</summary>
     public interface IEventedDisposable : IDisposable
     {
-        event EventHandler Disposing;
+        event EventHandler<EventArgs> Disposing;
     }
 
     /// <summary>A printer's page size in dots.</summary>

@@ -182,6 +182,7 @@ namespace DYMO.Common
         Generic,
         White,
         Blue,
+        Red,
         WasabiGreen,
     }
 }

@@ -12,12 +12,12 @@ namespace DYMO.Common
         /// <summary>Lengths closer than this (in twips) are equal: a twentieth of a point.</summary>
         private const double TwipsTolerance = 1.0;
 
-        public static double TwipsToDips(double twips) { return twips * DipsPerInch / TwipsPerInch; }
+        public static double TwipsToDips(this double twips) { return twips * DipsPerInch / TwipsPerInch; }
 
-        public static double DipsToTwips(double dips) { return dips * TwipsPerInch / DipsPerInch; }
+        public static double DipsToTwips(this double dips) { return dips * TwipsPerInch / DipsPerInch; }
 
         /// <summary>A length in the given unit, in twips.</summary>
-        public static double ToTWIPS(double value, MeasureUnits units)
+        public static double ToTWIPS(this double value, MeasureUnits units)
         {
             switch (units)
             {
@@ -28,7 +28,7 @@ namespace DYMO.Common
         }
 
         /// <summary>A length in twips, in the given unit.</summary>
-        public static double FromTWIPS(double twips, MeasureUnits units)
+        public static double FromTWIPS(this double twips, MeasureUnits units)
         {
             switch (units)
             {
@@ -38,9 +38,13 @@ namespace DYMO.Common
             }
         }
 
-        public static double ToDIPS(double value, MeasureUnits units) { return TwipsToDips(ToTWIPS(value, units)); }
+        public static double ToDIPS(this double value, MeasureUnits units = MeasureUnits.Inches) { return TwipsToDips(ToTWIPS(value, units)); }
 
         public static double FromDIPS(double dips, MeasureUnits units) { return FromTWIPS(DipsToTwips(dips), units); }
+
+        public static double DipToInch(this double dips) { return dips / DipsPerInch; }
+
+        public static double DipToCm(this double dips) { return dips / DipsPerInch * MillimetersPerInch / 10.0; }
 
         /// <summary>True when two twip lengths are equal within a twip.</summary>
         public static bool CompareTWIPS(double a, double b) { return Math.Abs(a - b) < TwipsTolerance; }

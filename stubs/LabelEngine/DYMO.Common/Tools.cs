@@ -66,7 +66,7 @@ namespace DYMO.Common
         }
 
         /// <summary>The number tied to an enum member by <see cref="AssociatedValueAttribute"/>; 0 when there is none.</summary>
-        public static double GetAssociatedValue(Enum value)
+        public static double GetAssociatedValue(this Enum value)
         {
             var field = value.GetType().GetField(value.ToString());
             var attr = field == null ? null : field.GetCustomAttribute<AssociatedValueAttribute>(false);
@@ -100,9 +100,11 @@ namespace DYMO.Common
             return Color.FromArgb(Mix(color.A, background.A), Mix(color.R, background.R), Mix(color.G, background.G), Mix(color.B, background.B));
         }
 
-        public static void SaveXmlDocument(XmlDocument document, string fileName)
+        public static void SaveXmlDocument(XmlDocument document, string fileName) { SaveXmlDocument(document, fileName, new System.Text.UTF8Encoding(false)); }
+
+        public static void SaveXmlDocument(XmlDocument document, string fileName, System.Text.Encoding encoding)
         {
-            var settings = new XmlWriterSettings { Indent = true };
+            var settings = new XmlWriterSettings { Indent = true, Encoding = encoding };
             using (var writer = XmlWriter.Create(fileName, settings))
                 document.Save(writer);
         }

@@ -7,8 +7,9 @@
 //     <ContinuousLabel Id="" PaperName="" CassettePlatform="WireMarker" />
 //     <DieCutLabel Id="" PaperName="" Platform="DieCut" />
 //     <SheetLabel SKU="" LabelID="" DisplayName="" Rows="" Columns="" />
-//     <ContinuousPaper Driver="" Name="" Width="" PrintableWidth="" Leader="" Trailer="" Offset="" />
-//     <DieCutPaper Driver="" Name="" Width="" Height="" PrintableX="" PrintableY="" PrintableWidth="" PrintableHeight="" Offset="" />
+//     <ContinuousPaper Driver="" Name="" Width="" PrintableWidth="" Leader="" Trailer="" OffsetX="" OffsetY="" />
+//     <Printer Driver="" Category="XTTPrinter" Resolutions="3507x4960" />
+//     <DieCutPaper Driver="" Name="" Width="" Height="" PrintableX="" PrintableY="" PrintableWidth="" PrintableHeight="" OffsetX="" OffsetY="" />
 //   </LabelEngineData>
 // Lengths of papers are in device-independent pixels, tape widths in twips.
 using System;
@@ -183,12 +184,12 @@ namespace DYMO.DLS.Runtime
             foreach (var e in CatalogFile.Elements("ContinuousPaper"))
                 ContinuousPapers.Add(CatalogFile.Text(e, "Driver"), new ContinuousPaperInfo(CatalogFile.Text(e, "Name"),
                     CatalogFile.Number(e, "Width"), CatalogFile.Number(e, "PrintableWidth"), CatalogFile.Number(e, "Leader"),
-                    CatalogFile.Number(e, "Trailer"), CatalogFile.Number(e, "Offset"), true));
+                    CatalogFile.Number(e, "Trailer"), new System.Windows.Point(CatalogFile.Number(e, "OffsetX"), CatalogFile.Number(e, "OffsetY")), true));
             foreach (var e in CatalogFile.Elements("DieCutPaper"))
                 DieCutPapers.Add(CatalogFile.Text(e, "Driver"), new DieCutPaperInfo(CatalogFile.Text(e, "Name"),
                     CatalogFile.Number(e, "Width"), CatalogFile.Number(e, "Height"), CatalogFile.Number(e, "PrintableX"),
                     CatalogFile.Number(e, "PrintableY"), CatalogFile.Number(e, "PrintableWidth"), CatalogFile.Number(e, "PrintableHeight"),
-                    CatalogFile.Number(e, "Offset"), true));
+                    CatalogFile.Number(e, "OffsetX"), CatalogFile.Number(e, "OffsetY"), true));
         }
 
         public PaperCollection<ContinuousPaperInfo> ContinuousPapers { get; private set; }

@@ -24,6 +24,8 @@ namespace DYMO.DLS.Runtime
         IPaperInfo InternalPaperInfo { get; }
         /// <summary>The label's size (die-cut: the label; continuous: the tape width across, no length).</summary>
         Rect Dimensions { get; }
+        /// <summary>The width of the media (tape, roll or sheet label), in twips.</summary>
+        double TapeWidth { get; }
         PaperOrientation DefaultOrientation { get; }
         Brush HighlightBrush { get; }
         Brush WarningLineBrush { get; }
@@ -36,8 +38,6 @@ namespace DYMO.DLS.Runtime
     {
         ELabelColors LabelColors { get; }
         ECassettePlatform CassettePlatform { get; }
-        /// <summary>The tape's width, in twips.</summary>
-        double TapeWidth { get; }
         /// <summary>The cassette's width, in twips.</summary>
         double CassetteWidth { get; }
         /// <summary>The tape's width, in device-independent pixels.</summary>
@@ -103,6 +103,8 @@ namespace DYMO.DLS.Runtime
         protected abstract Color BackgroundColor { get; }
 
         public bool IsDieCut { get { return InternalPaperInfo is DieCutPaperInfo; } }
+
+        public virtual double TapeWidth { get { var paper = InternalPaperInfo; return paper == null ? 0.0 : LengthConverters.DipsToTwips(paper.Size.Width); } }
 
         public LabelColors Colors { get { return _colors ?? (_colors = new LabelColors(ForegroundColor, BackgroundColor)); } }
 
@@ -185,7 +187,7 @@ namespace DYMO.DLS.Runtime
             }
         }
 
-        public double TapeWidth { get { return _cassette.TapeWidth; } }
+        public override double TapeWidth { get { return _cassette.TapeWidth; } }
         public double CassetteWidth { get { return _cassette.CassetteWidth; } }
         public double TapeWidthPixels { get { return LengthConverters.TwipsToDips(_cassette.TapeWidth); } }
 

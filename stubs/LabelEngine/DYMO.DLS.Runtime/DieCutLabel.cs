@@ -45,10 +45,14 @@ namespace DYMO.DLS.Runtime
 
         public DieCutLabel(PaperOrientation orientation, DieCutLabelInfo info) : this(orientation, info, new DieCutObjectInfoCollection()) { }
 
-        public DieCutLabel(PaperOrientation orientation, DieCutLabelInfo info, DieCutObjectInfoCollection objects) : base(orientation)
+        public DieCutLabel(PaperOrientation orientation, DieCutLabelInfo info, DieCutObjectInfoCollection objects) : this(orientation, info, objects, true) { }
+
+        /// <param name="fireAllChangeEvents">False to start with change events held back (see <see cref="Label.FireAllChangeEvents"/>).</param>
+        public DieCutLabel(PaperOrientation orientation, DieCutLabelInfo info, DieCutObjectInfoCollection objects, bool fireAllChangeEvents) : base(orientation)
         {
             _info = info;
             Attach(objects ?? new DieCutObjectInfoCollection());
+            FireAllChangeEvents = fireAllChangeEvents;
         }
 
         public override LabelInfo Info { get { return _info; } }
@@ -86,6 +90,17 @@ namespace DYMO.DLS.Runtime
             return true;
         }
 
+        /// <summary>Adds the object wherever it lies.</summary>
+        public void Add(ObjectInfo objectInfo) { _objects.Add(objectInfo); }
+
+        public ObjectInfo FindObjectByName(string name) { return _objects.FirstOrDefault(o => o.LabelObject != null && o.LabelObject.Name == name); }
+
+        /// <summary>The objects that copy their content from the named object.</summary>
+        public IEnumerable<ObjectInfo> FindObjectsLinkedTo(string objectName)
+        {
+            return _objects.Where(o => o.LabelObject != null && !string.IsNullOrEmpty(o.LabelObject.LinkedObjectName) && o.LabelObject.LinkedObjectName == objectName);
+        }
+
         public bool Remove(LabelObject labelObject)
         {
             var info = _objects.FirstOrDefault(o => ReferenceEquals(o.LabelObject, labelObject));
@@ -100,7 +115,7 @@ namespace DYMO.DLS.Runtime
             var info = _objects.FirstOrDefault(o => ReferenceEquals(o.LabelObject, labelObject));
             if (info == null) throw new ArgumentException("The object is not on this label.", "labelObject");
             info.Bounds = newBounds;
-            OnLabelChanged("Bounds", true);
+            OnLabelChanged(new LabelChangedEventArgs(ELabelChangeType.Moved, "Bounds", labelObject.Name), true);
         }
 
         public override void MoveObjectIndex(int oldIndex, int newIndex) { _objects.Move(oldIndex, newIndex); }
@@ -114,7 +129,21 @@ namespace DYMO.DLS.Runtime
             _objects.CollectionChanged += ObjectsChanged;
         }
 
-        private void ObjectsChanged(object sender, NotifyCollectionChangedEventArgs e) { OnLabelChanged("Objects", true); }
+        private void ObjectsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            ELabelChangeType type;
+            IList<ObjectInfo> items;
+            switch (e.Action)
+            {
+                case NotifyCollectionChangedAction.Add: type = ELabelChangeType.Created; items = e.NewItems?.Cast<ObjectInfo>().ToList(); break;
+                case NotifyCollectionChangedAction.Remove: type = ELabelChangeType.Deleted; items = e.OldItems?.Cast<ObjectInfo>().ToList(); break;
+                case NotifyCollectionChangedAction.Move: type = ELabelChangeType.Moved; items = e.NewItems?.Cast<ObjectInfo>().ToList(); break;
+                default: OnLabelChanged("Objects", true); return;
+            }
+            if (items == null || items.Count == 0) { OnLabelChanged(new LabelChangedEventArgs(type, "Objects", null), true); return; }
+            foreach (var item in items)
+                OnLabelChanged(new LabelChangedEventArgs(type, "Objects", item.LabelObject?.Name), true);
+        }
 
         protected override void CloneContent(Label original)
         {

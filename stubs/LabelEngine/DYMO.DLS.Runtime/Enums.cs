@@ -43,11 +43,16 @@ namespace DYMO.DLS.Runtime
         Ellipse,
     }
 
+    /// <summary>Horizontal alignment of text.</summary>
     public enum TextAlignment
     {
         Left,
         Center,
         Right,
+    }
+
+    public enum TextVerticalAlignment
+    {
         Top,
         Middle,
         Bottom,
@@ -75,24 +80,25 @@ namespace DYMO.DLS.Runtime
         Top,
     }
 
+    /// <summary>Which roll of a twin-roll LabelWriter prints.</summary>
     public enum RollSelection
     {
         Auto,
         Left,
         Right,
+        /// <summary>The roll holding the largest labels (30252 address labels on a twin printer).</summary>
+        LargestLabelWriter30252,
     }
 
     public enum PrintQuality
     {
         Text,
-        BarcodeAndGraphics,
-        Auto,
+        Graphics,
     }
 
     public enum MediaType
     {
         UseDefault,
-        Default,
         Durable,
     }
 }

@@ -13,11 +13,30 @@ using DYMO.Common;
 
 namespace DYMO.DLS.Runtime
 {
+    public enum ELabelChangeType
+    {
+        PropertyChanged,
+        Created,
+        Deleted,
+        Moved,
+    }
+
     public class LabelChangedEventArgs : EventArgs
     {
-        public LabelChangedEventArgs(string propertyName) { PropertyName = propertyName; }
+        public LabelChangedEventArgs(string propertyName) : this(ELabelChangeType.PropertyChanged, propertyName, null) { }
+
+        public LabelChangedEventArgs(ELabelChangeType changeType, string propertyName, string labelObjectName)
+        {
+            ChangeType = changeType;
+            PropertyName = propertyName;
+            LabelObjectName = labelObjectName;
+        }
+
+        public ELabelChangeType ChangeType { get; private set; }
         /// <summary>What changed (a property name, or "Objects").</summary>
         public string PropertyName { get; private set; }
+        /// <summary>The object added, removed or moved (null when the change is the label's own).</summary>
+        public string LabelObjectName { get; private set; }
     }
 
     public enum DimensionChangeType
@@ -106,6 +125,11 @@ namespace DYMO.DLS.Runtime
 
         protected internal void OnLabelChanged(string what, bool layout)
         {
+            OnLabelChanged(new LabelChangedEventArgs(what), layout);
+        }
+
+        protected internal void OnLabelChanged(LabelChangedEventArgs args, bool layout)
+        {
             if (!_fireAllChangeEvents)
             {
                 _changedWhileSuspended = true;
@@ -113,7 +137,7 @@ namespace DYMO.DLS.Runtime
                 return;
             }
             if (layout) LabelLayoutChanged?.Invoke(this, EventArgs.Empty);
-            LabelChanged?.Invoke(this, new LabelChangedEventArgs(what));
+            LabelChanged?.Invoke(this, args);
         }
 
         protected void OnDimensionChanged(DimensionChangeType type)
@@ -140,15 +164,22 @@ namespace DYMO.DLS.Runtime
         /// <summary>Moves the object at one place of the drawing order to another.</summary>
         public abstract void MoveObjectIndex(int oldIndex, int newIndex);
 
-        /// <summary>The objects that copy their content from the named object.</summary>
-        public IEnumerable<LabelObject> FindObjectsLinkedTo(string objectName)
+        /// <summary>How far the label starts from the start of its paper (the paper's offset along the feed).</summary>
+        public double LabelOffset
         {
-            return LabelObjects.Where(o => !string.IsNullOrEmpty(o.LinkedObjectName) && o.LinkedObjectName == objectName);
+            get
+            {
+                var paper = Info is DieCutLabelInfo d ? (IPaperInfo)d.PaperInfo : Info is ContinuousLabelInfo c ? c.CustomPaperInfo : null;
+                return paper == null ? 0.0 : paper.Offset.Y;
+            }
         }
 
-        public IEnumerable<LabelObject> FindObjectsLinkedTo(LabelObject labelObject)
+        /// <summary>Prints this label alone on the printer.</summary>
+        public void Print(IDYMOPrinter printer, LabelPrintParams printParams)
         {
-            return labelObject == null ? Enumerable.Empty<LabelObject>() : FindObjectsLinkedTo(labelObject.Name);
+            var job = new PrintJob(printer);
+            job.Add(this, printParams);
+            job.Print();
         }
 
         public LabelObject FindObject(string name) { return LabelObjects.FirstOrDefault(o => o.Name == name); }

@@ -40,6 +40,8 @@ namespace DYMO.DLS.Runtime
         public string Id { get; set; }
         public string PaperName { get; set; }
         public string Name { get { return Id; } }
+        /// <summary>Whether the label is laid out the same from both ends (its leader matches its trailer).</summary>
+        public bool SymetricLabel { get; set; }
     }
 
     public class ContinuousLabelInfo : LabelInfo
@@ -50,6 +52,9 @@ namespace DYMO.DLS.Runtime
         }
 
         public ECassettePlatform CassettePlatform { get; set; }
+
+        /// <summary>A paper the program set for this label; when null the driver's paper of that name is used.</summary>
+        public ContinuousPaperInfo CustomPaperInfo { get; set; }
     }
 
     public class DieCutLabelInfo : LabelInfo
@@ -72,6 +77,22 @@ namespace DYMO.DLS.Runtime
         }
 
         public ELabelPlatform Platform { get; set; }
+
+        /// <summary>Whether the label is on a paper the program set (rather than a driver's paper).</summary>
+        public bool IsCustomPaper { get { return CustomPaperInfo != null; } }
+
+        /// <summary>The size of the label's outline: the union of its draw commands (in twips), else its paper's size.</summary>
+        public Size GetLabelShapeSize()
+        {
+            if (_drawCommands.Count > 0)
+            {
+                var union = Rect.Empty;
+                foreach (var command in _drawCommands) union.Union(command.Bounds);
+                return union.Size;
+            }
+            var paper = PaperInfo;
+            return paper == null ? Size.Empty : paper.Size;
+        }
         public IList<IDrawCommand> DrawCommands { get { return _drawCommands; } }
 
         /// <summary>A paper the program set for this label; when null the driver's paper of that name is used.</summary>

@@ -23,8 +23,13 @@ namespace DYMO.DLS.Runtime
         public Color BackgroundColor { get; set; }
         public WidgetRotation Rotation { get; set; }
         public bool IsOutlined { get; set; }
+        /// <summary>The colour of the object's outline when <see cref="IsOutlined"/> is set.</summary>
+        public Color OutlineColor { get; set; }
         /// <summary>Name of the object this one copies its content from (empty when none).</summary>
         public string LinkedObjectName { get; set; }
+
+        /// <summary>The object's text (empty for objects without text).</summary>
+        public virtual TextData TextData { get { return new TextData(string.Empty); } set { } }
 
         /// <summary>A copy of the object (a text object's text is copied too).</summary>
         public LabelObject Clone() { return CloneCore(); }
@@ -42,16 +47,23 @@ namespace DYMO.DLS.Runtime
         public TextData() : this(new StyledText()) { }
         public TextData(StyledText styledText) { StyledText = styledText ?? new StyledText(); }
 
+        /// <summary>Plain text, in no particular style.</summary>
+        public TextData(string text) : this(new StyledText(text, null)) { }
+
         public StyledText StyledText { get; set; }
         public string Text { get { return StyledText.String; } }
 
         public object Clone() { return new TextData((StyledText)StyledText.Clone()); }
+
+        public override string ToString() { return Text; }
     }
 
     /// <summary>A text block's layout settings.</summary>
     public class DymoTextBlock
     {
         public TextFitMode FitMode { get; set; }
+        /// <summary>Letters stacked one under the other.</summary>
+        public bool Verticalized { get; set; }
     }
 
     public class TextObject : LabelObject
@@ -68,11 +80,17 @@ namespace DYMO.DLS.Runtime
             var font = text == null ? null : text.FontInfo;
             if (font != null && text.Elements.Count > 0) DefaultTextStyle = text.Elements[0].Attributes;
             HorizontalAlignment = TextAlignment.Center;
-            VerticalAlignment = TextAlignment.Middle;
+            VerticalAlignment = TextVerticalAlignment.Middle;
             UseFullFontHeight = true;
         }
 
-        public TextData TextData
+        /// <summary>The object's data: its text.</summary>
+        public TextData Data { get { return TextData; } }
+
+        /// <summary>Whether the text is being edited in place.</summary>
+        public bool InEditMode { get; set; }
+
+        public override TextData TextData
         {
             get { return _textData; }
             set { _textData = value ?? new TextData(); }
@@ -105,10 +123,10 @@ namespace DYMO.DLS.Runtime
         private TextStyle _override;
 
         public TextAlignment HorizontalAlignment { get; set; }
-        public TextAlignment VerticalAlignment { get; set; }
+        public TextVerticalAlignment VerticalAlignment { get; set; }
         public TextFitMode FitMode { get { return _textBlock.FitMode; } set { _textBlock.FitMode = value; } }
         public DymoTextBlock DymoTextBlock { get { return _textBlock; } }
-        public bool Verticalized { get; set; }
+        public bool Verticalized { get { return _textBlock.Verticalized; } set { _textBlock.Verticalized = value; } }
         public bool UseFullFontHeight { get; set; }
         public bool IsAutoLayout { get; set; }
 
@@ -124,15 +142,35 @@ namespace DYMO.DLS.Runtime
             }
         }
 
-        /// <summary>The font size of the first run, in points.</summary>
+        /// <summary>The font size of the first run, in points; setting it sets every run's size.</summary>
         public double FontSizeInPoints
         {
             get { var f = StyledText.FontInfo ?? (DefaultTextStyle == null ? null : DefaultTextStyle.FontInfo); return f == null ? 0 : f.Size; }
+            set { foreach (var font in Fonts()) font.Size = value; }
         }
 
+        /// <summary>The font style of the first run; setting it sets every run's style.</summary>
         public FontInfo.Style FontStyle
         {
-            get { var f = StyledText.FontInfo; return f == null ? FontInfo.Style.Regular : f.CompositStyle; }
+            get { var f = StyledText.FontInfo ?? (DefaultTextStyle == null ? null : DefaultTextStyle.FontInfo); return f == null ? FontInfo.Style.Regular : f.CompositStyle; }
+            set { foreach (var font in Fonts()) font.CompositStyle = value; }
+        }
+
+        private System.Collections.Generic.IEnumerable<FontInfo> Fonts()
+        {
+            foreach (var e in StyledText.Elements)
+                if (e.Attributes != null && e.Attributes.FontInfo != null) yield return e.Attributes.FontInfo;
+            if (DefaultTextStyle != null && DefaultTextStyle.FontInfo != null) yield return DefaultTextStyle.FontInfo;
+        }
+
+        /// <summary>Gives the object and all its text the colours (text in the foreground colour).</summary>
+        public void ResetToDefaultColors(Color background, Color foreground)
+        {
+            BackgroundColor = background;
+            ForegroundColor = foreground;
+            foreach (var e in StyledText.Elements)
+                if (e.Attributes != null) e.Attributes.Color = foreground;
+            if (DefaultTextStyle != null) DefaultTextStyle.Color = foreground;
         }
 
         protected override LabelObject CloneCore()
@@ -141,6 +179,30 @@ namespace DYMO.DLS.Runtime
             copy._textData = (TextData)_textData.Clone();
             return copy;
         }
+    }
+
+    /// <summary>Where a line lies in its frame (or an image in its frame).</summary>
+    public enum ImageAlignment
+    {
+        Left,
+        Center,
+        Right,
+        Top,
+        Middle,
+        Bottom,
+    }
+
+    /// <summary>How an image fills its frame.</summary>
+    public enum ScaleMode
+    {
+        /// <summary>At its own size.</summary>
+        Original,
+        /// <summary>Stretched to the frame.</summary>
+        Fill,
+        /// <summary>As large as fits, keeping its shape.</summary>
+        Uniform,
+        /// <summary>Filling the frame, keeping its shape; what overflows is cut off.</summary>
+        AspectCrop,
     }
 
     public enum ShapeStrokeDashPattern
@@ -169,6 +231,7 @@ namespace DYMO.DLS.Runtime
         public Color LineColor { get { return ForegroundColor; } set { ForegroundColor = value; } }
         public double LineWidth { get; set; }
         public ShapeStrokeDashPattern DashPenPattern { get; set; }
+        public ImageAlignment LineAlignment { get; set; }
     }
 
     public enum BarcodeType
@@ -194,6 +257,13 @@ namespace DYMO.DLS.Runtime
 
         public BarcodeType BarcodeType { get; set; }
         public string BarcodeText { get; set; }
+
+        /// <summary>The text the barcode encodes.</summary>
+        public override TextData TextData
+        {
+            get { return new TextData(BarcodeText ?? string.Empty); }
+            set { BarcodeText = value == null ? string.Empty : value.Text; }
+        }
     }
 
     public class ImageObject : LabelObject, IRenderResolutionProvider
@@ -203,6 +273,8 @@ namespace DYMO.DLS.Runtime
         public ImageObject(string name, BitmapSource image) : base(name) { Image = image; }
 
         public BitmapSource Image { get; set; }
+        public ScaleMode ScaleMode { get; set; }
+        public Color BorderColor { get; set; }
         /// <summary>Whether the image is turned into a bitmap before printing, and at what scale.</summary>
         public bool IsConvertToBMPRequired { get; set; }
         public double PrefferedScaleToBMP { get; set; }

@@ -65,7 +65,7 @@ namespace DYMO.DLS.Runtime
                     ReadDouble(reader, "PaperWidth"), ReadDouble(reader, "PaperHeight"),
                     ReadDouble(reader, "PrintableX"), ReadDouble(reader, "PrintableY"),
                     ReadDouble(reader, "PrintableWidth"), ReadDouble(reader, "PrintableHeight"),
-                    ReadDouble(reader, "Offset"), ReadBool(reader, "IsDriverDefined"));
+                    ReadDouble(reader, "OffsetX"), ReadDouble(reader, "OffsetY"), ReadBool(reader, "IsDriverDefined"));
             }
             reader.Skip();
             return info;
@@ -87,7 +87,8 @@ namespace DYMO.DLS.Runtime
                 writer.WriteAttributeString("PrintableY", XmlConvert.ToString(custom.PrintableOrigin.Y));
                 writer.WriteAttributeString("PrintableWidth", XmlConvert.ToString(custom.PrintableSize.Width));
                 writer.WriteAttributeString("PrintableHeight", XmlConvert.ToString(custom.PrintableSize.Height));
-                writer.WriteAttributeString("Offset", XmlConvert.ToString(custom.Offset));
+                writer.WriteAttributeString("OffsetX", XmlConvert.ToString(custom.Offset.X));
+                writer.WriteAttributeString("OffsetY", XmlConvert.ToString(custom.Offset.Y));
                 writer.WriteAttributeString("IsDriverDefined", XmlConvert.ToString(custom.IsDriverDefined));
             }
             writer.WriteEndElement();
@@ -148,6 +149,7 @@ namespace DYMO.DLS.Runtime
             writer.WriteAttributeString("BackgroundColor", ColorText(obj.BackgroundColor));
             writer.WriteAttributeString("Rotation", obj.Rotation.ToString());
             writer.WriteAttributeString("IsOutlined", XmlConvert.ToString(obj.IsOutlined));
+            writer.WriteAttributeString("OutlineColor", ColorText(obj.OutlineColor));
             if (!string.IsNullOrEmpty(obj.LinkedObjectName)) writer.WriteAttributeString("LinkedObjectName", obj.LinkedObjectName);
             switch (obj)
             {
@@ -166,12 +168,15 @@ namespace DYMO.DLS.Runtime
                     writer.WriteAttributeString("FillColor", ColorText(shape.FillColor));
                     writer.WriteAttributeString("LineWidth", XmlConvert.ToString(shape.LineWidth));
                     writer.WriteAttributeString("DashPenPattern", shape.DashPenPattern.ToString());
+                    writer.WriteAttributeString("LineAlignment", shape.LineAlignment.ToString());
                     break;
                 case BarcodeObject barcode:
                     writer.WriteAttributeString("BarcodeType", barcode.BarcodeType.ToString());
                     writer.WriteAttributeString("BarcodeText", barcode.BarcodeText ?? string.Empty);
                     break;
                 case ImageObject image:
+                    writer.WriteAttributeString("ScaleMode", image.ScaleMode.ToString());
+                    writer.WriteAttributeString("BorderColor", ColorText(image.BorderColor));
                     if (image.Image != null)
                     {
                         var encoder = new PngBitmapEncoder();
@@ -228,7 +233,7 @@ namespace DYMO.DLS.Runtime
                     var text = new TextObject(name, new StyledText())
                     {
                         HorizontalAlignment = ReadEnum(reader, "HorizontalAlignment", TextAlignment.Center),
-                        VerticalAlignment = ReadEnum(reader, "VerticalAlignment", TextAlignment.Middle),
+                        VerticalAlignment = ReadEnum(reader, "VerticalAlignment", TextVerticalAlignment.Middle),
                         FitMode = ReadEnum(reader, "FitMode", TextFitMode.None),
                         Verticalized = ReadBool(reader, "Verticalized"),
                         UseFullFontHeight = ReadBool(reader, "UseFullFontHeight"),
@@ -242,13 +247,18 @@ namespace DYMO.DLS.Runtime
                     {
                         LineWidth = ReadDouble(reader, "LineWidth"),
                         DashPenPattern = ReadEnum(reader, "DashPenPattern", ShapeStrokeDashPattern.Solid),
+                        LineAlignment = ReadEnum(reader, "LineAlignment", ImageAlignment.Left),
                     };
                     break;
                 case "BarcodeObject":
                     obj = new BarcodeObject(name, ReadEnum(reader, "BarcodeType", BarcodeType.Code128Auto), reader.GetAttribute("BarcodeText"));
                     break;
                 case "ImageObject":
-                    obj = new ImageObject(name, null);
+                    obj = new ImageObject(name, null)
+                    {
+                        ScaleMode = ReadEnum(reader, "ScaleMode", ScaleMode.Original),
+                        BorderColor = ReadColor(reader, "BorderColor", Colors.Transparent),
+                    };
                     break;
                 default:
                     throw new InvalidDataException("Unknown label object: " + kind);
@@ -257,6 +267,7 @@ namespace DYMO.DLS.Runtime
             obj.BackgroundColor = ReadColor(reader, "BackgroundColor", Colors.Transparent);
             obj.Rotation = ReadEnum(reader, "Rotation", WidgetRotation.Rotate0);
             obj.IsOutlined = ReadBool(reader, "IsOutlined");
+            obj.OutlineColor = ReadColor(reader, "OutlineColor", Colors.Black);
             obj.LinkedObjectName = reader.GetAttribute("LinkedObjectName");
 
             if (reader.IsEmptyElement) { reader.Read(); return obj; }

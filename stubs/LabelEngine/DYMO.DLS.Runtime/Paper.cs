@@ -14,7 +14,8 @@ namespace DYMO.DLS.Runtime
         Size Size { get; }
         Size PrintableSize { get; }
         Point PrintableOrigin { get; }
-        double Offset { get; }
+        /// <summary>Where the paper's first label starts on the media.</summary>
+        Point Offset { get; }
         Rect GetPrintableArea(PaperOrientation orientation);
     }
 
@@ -22,16 +23,27 @@ namespace DYMO.DLS.Runtime
     {
         protected double _width, _height, _printableX, _printableY, _printableWidth, _printableHeight;
 
-        protected PaperInfo(string name, double offset, bool isDriverDefined)
+        protected double _offsetX, _offsetY;
+
+        protected PaperInfo(string name, Point offset, bool isDriverDefined)
         {
             Name = name;
-            Offset = offset;
+            _offsetX = offset.X;
+            _offsetY = offset.Y;
+            IsDriverDefined = isDriverDefined;
+        }
+
+        protected PaperInfo(string name, double offsetX, double offsetY, bool isDriverDefined)
+        {
+            Name = name;
+            _offsetX = offsetX;
+            _offsetY = offsetY;
             IsDriverDefined = isDriverDefined;
         }
 
         public string Name { get; protected set; }
         public bool IsDriverDefined { get; protected set; }
-        public double Offset { get; protected set; }
+        public Point Offset { get { return new Point(_offsetX, _offsetY); } }
         public double Width { get { return _width; } }
         public double Height { get { return _height; } }
         public Size Size { get { return new Size(_width, _height); } }
@@ -52,7 +64,7 @@ namespace DYMO.DLS.Runtime
     /// <summary>A paper of fixed-size labels.</summary>
     public class DieCutPaperInfo : PaperInfo
     {
-        public DieCutPaperInfo(string name, Size size, Size printableSize, Point printableOrigin, double offset, bool isDriverDefined)
+        public DieCutPaperInfo(string name, Size size, Size printableSize, Point printableOrigin, Point offset, bool isDriverDefined)
             : base(name, offset, isDriverDefined)
         {
             _width = size.Width;
@@ -64,8 +76,8 @@ namespace DYMO.DLS.Runtime
         }
 
         internal DieCutPaperInfo(string name, double width, double height, double printableX, double printableY,
-            double printableWidth, double printableHeight, double offset, bool isDriverDefined)
-            : base(name, offset, isDriverDefined)
+            double printableWidth, double printableHeight, double offsetX, double offsetY, bool isDriverDefined)
+            : base(name, offsetX, offsetY, isDriverDefined)
         {
             _width = width;
             _height = height;
@@ -82,7 +94,7 @@ namespace DYMO.DLS.Runtime
     /// <summary>A paper of endless tape: a width, a printable band across it, and unprintable leader and trailer.</summary>
     public class ContinuousPaperInfo : PaperInfo
     {
-        public ContinuousPaperInfo(string name, double width, double printableWidth, double leader, double trailer, double offset, bool isDriverDefined)
+        public ContinuousPaperInfo(string name, double width, double printableWidth, double leader, double trailer, Point offset, bool isDriverDefined)
             : base(name, offset, isDriverDefined)
         {
             _width = width;

@@ -31,14 +31,18 @@ namespace DYMO.DLS.Runtime
 
     public class PrinterInfo
     {
-        public PrinterInfo(string driverName, PrinterCategory category)
+        public PrinterInfo(string driverName, PrinterCategory category) : this(driverName, category, null) { }
+
+        public PrinterInfo(string driverName, PrinterCategory category, IEnumerable<Resolution> resolutions)
         {
             DriverName = driverName;
             Category = category;
+            Resolutions = resolutions == null ? new List<Resolution>() : resolutions.ToList();
         }
 
         public string DriverName { get; private set; }
         public PrinterCategory Category { get; private set; }
+        public IList<Resolution> Resolutions { get; private set; }
     }
 
     /// <summary>The label printer models by driver name; a driver name that names no label printer has no entry.</summary>
@@ -53,7 +57,12 @@ namespace DYMO.DLS.Runtime
         {
             foreach (var e in CatalogFile.Elements("Printer"))
             {
-                var info = new PrinterInfo(CatalogFile.Text(e, "Driver"), CatalogFile.Enum(e, "Category", PrinterCategory.None));
+                // Resolutions="3507x4960;1200x600": page sizes in dots.
+                var resolutions = (CatalogFile.Text(e, "Resolutions") ?? string.Empty)
+                    .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Select(r => r.Split('x'))
+                    .Select(p => new Resolution(int.Parse(p[0].Trim()), int.Parse(p[1].Trim())));
+                var info = new PrinterInfo(CatalogFile.Text(e, "Driver"), CatalogFile.Enum(e, "Category", PrinterCategory.None), resolutions);
                 _extra[info.DriverName] = info;
             }
         }
@@ -104,14 +113,16 @@ namespace DYMO.DLS.Runtime
         bool IsDummy { get; }
         bool IsDefault { get; }
         bool IsAutoCutSupported { get; }
+        /// <summary>The page sizes (in dots) the printer prints at; none when the catalogue gives none.</summary>
+        IEnumerable<Resolution> Resolutions { get; }
     }
 
     /// <summary>An XTL label printer.</summary>
     public interface IDYMODZPrinter : IDYMOPrinter
     {
         /// <summary>The consumables this printer's driver has papers for.</summary>
-        IEnumerable<IDZConsumable> CompatiblePapers { get; }
-        IEnumerable<IDZConsumable> DZConsumables { get; }
+        PrinterPapers<DZConsumable> CompatiblePapers { get; }
+        PrinterPapers<DZConsumable> DZConsumables { get; }
     }
 
     /// <summary>A LabelWriter roll printer.</summary>
@@ -141,6 +152,11 @@ namespace DYMO.DLS.Runtime
         public bool IsDefault { get; set; }
         public virtual bool IsAutoCutSupported { get { return true; } }
 
+        public IEnumerable<Resolution> Resolutions
+        {
+            get { return PrinterInfoDictionary.Instance.TryGetValue(DriverName, out var info) ? info.Resolutions : Enumerable.Empty<Resolution>(); }
+        }
+
         /// <summary>The printer's folder in the spooler stand-in (none for a dummy printer).</summary>
         public string Folder { get { return IsDummy ? null : Path.Combine(InstalledPrinters.RootFolder, Name); } }
 
@@ -164,12 +180,12 @@ namespace DYMO.DLS.Runtime
         /// <summary>A printer of the given model that is not installed.</summary>
         public static DZPrinter CreateDummyPrinter(string driverName, string name) { return new DZPrinter(name, driverName, true); }
 
-        public IEnumerable<IDZConsumable> CompatiblePapers { get { return ConsumablesFor(DriverName); } }
+        public PrinterPapers<DZConsumable> CompatiblePapers { get { return new PrinterPapers<DZConsumable>(ConsumablesFor(DriverName)); } }
 
-        public IEnumerable<IDZConsumable> DZConsumables { get { return CompatiblePapers; } }
+        public PrinterPapers<DZConsumable> DZConsumables { get { return CompatiblePapers; } }
 
         /// <summary>The catalogue's cassettes whose papers the driver has.</summary>
-        internal static IEnumerable<IDZConsumable> ConsumablesFor(string driverName)
+        internal static IEnumerable<DZConsumable> ConsumablesFor(string driverName)
         {
             var cassettes = CassetteInfoDictionary.instance;
             var labels = new LabelInfos();
