@@ -45,7 +45,13 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations.EventService
         {
             var token = ticket as SubscriptionToken;
             if (token != null)
-                Unsubscribe(token);
+                base.Unsubscribe(token);
+        }
+
+        /// <summary>Removes every subscription of this handler (declared here so a method group binds to it, not to object).</summary>
+        public new void Unsubscribe(Action<T> subscriber)
+        {
+            base.Unsubscribe(subscriber);
         }
 
         /// <summary>Publishes the payload type's default value.</summary>

@@ -212,6 +212,12 @@ namespace DYMO.CrossPlatform.Common.ServiceLocator
 
         private static IEnumerable<ExportEntry> ScanAssembly(Assembly assembly)
         {
+            // Only an assembly that references this one or MEF can carry the export attributes.
+            if (assembly != typeof(ServiceLocator).Assembly && !assembly.GetReferencedAssemblies().Any(reference =>
+                    reference.Name == typeof(ServiceLocator).Assembly.GetName().Name ||
+                    reference.Name == typeof(ExportAttribute).Assembly.GetName().Name))
+                return Enumerable.Empty<ExportEntry>();
+
             Type[] types;
             try
             {
