@@ -215,7 +215,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
             List<Label> labels = new List<Label>();
 
             // Any other PrintRange value matches none of the branches and yields an empty list.
-            if (printOptions.Print_Range == DYMO.Common.PrintRange.AllPages)
+            if (printOptions.Print_Range == DYMO.Common.PrintRange.All)
             {
                 // Produces one clone of the master per row, in table order.
                 foreach (DataRow row in DataService.CurrentDataTable.Rows)
@@ -223,7 +223,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
                     labels.AddRange(CreateLabel(masterLabel, row, mappings));
                 }
             }
-            else if (printOptions.Print_Range == DYMO.Common.PrintRange.Single)
+            else if (printOptions.Print_Range == DYMO.Common.PrintRange.Current)
             {
                 // Uses the row index cached in the options, not the data service's live position.
                 // An index outside the table throws.
