@@ -32,6 +32,9 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations.EventService
             switch (eventType)
             {
                 case EDYMOEventType.UIRelated:
+                    // Made off the UI thread, the event learns the UI thread from its first UI-related subscriber.
+                    if (SynchronizationContext == null)
+                        SynchronizationContext = System.Threading.SynchronizationContext.Current;
                     return Subscribe(action, ThreadOption.UIThread, true, null);
                 case EDYMOEventType.UniqueWeak:
                     return FindToken(action) ?? Subscribe(action, ThreadOption.PublisherThread, false, null);
