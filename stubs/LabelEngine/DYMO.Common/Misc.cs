@@ -2,6 +2,7 @@
 // scope and other small helpers its callers use.
 using System;
 using System.Globalization;
+using System.Text;
 using System.Threading;
 using DYMO.DLS.Runtime;
 
@@ -182,6 +183,22 @@ namespace DYMO.Common
     {
         /// <summary>A copy of the rectangle.</summary>
         public static System.Windows.Rect Clone(this System.Windows.Rect rect) { return rect; }
+    }
+
+    public static class ExceptionUtils
+    {
+        /// <summary>The exception's type, message and stack, and those of its inner exceptions.</summary>
+        public static string GetExceptionTraceInfo(Exception exception)
+        {
+            var sb = new StringBuilder();
+            for (var e = exception; e != null; e = e.InnerException)
+            {
+                if (sb.Length > 0) sb.AppendLine().Append("Inner: ");
+                sb.Append(e.GetType().FullName).Append(": ").Append(e.Message);
+                if (!string.IsNullOrEmpty(e.StackTrace)) sb.AppendLine().Append(e.StackTrace);
+            }
+            return sb.ToString();
+        }
     }
 
     /// <summary>Centimetres and device-independent pixels (96 per inch).</summary>

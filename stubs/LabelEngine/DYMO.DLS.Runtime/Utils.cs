@@ -1,7 +1,6 @@
 // Stand-in for the maker's label engine (DYMO.DLS.Runtime): unit helpers and small collections.
 using System;
 using System.Collections.Generic;
-using System.Text;
 
 namespace DYMO.DLS.Runtime
 {
@@ -11,19 +10,6 @@ namespace DYMO.DLS.Runtime
         public static double PointsToDip(double points) { return points * 96.0 / 72.0; }
 
         public static double DipToPoints(double dips) { return dips * 72.0 / 96.0; }
-
-        /// <summary>The exception's type, message and stack, and those of its inner exceptions.</summary>
-        public static string GetExceptionTraceInfo(Exception exception)
-        {
-            var sb = new StringBuilder();
-            for (var e = exception; e != null; e = e.InnerException)
-            {
-                if (sb.Length > 0) sb.AppendLine().Append("Inner: ");
-                sb.Append(e.GetType().FullName).Append(": ").Append(e.Message);
-                if (!string.IsNullOrEmpty(e.StackTrace)) sb.AppendLine().Append(e.StackTrace);
-            }
-            return sb.ToString();
-        }
     }
 
     /// <summary>The consumables a printer takes.</summary>
