@@ -35,7 +35,7 @@ namespace Windows.Win32
             fixed (char* pPrinterNameLocal = pPrinterName)
             {
                 PRINTER_DEFAULTSW pDefaultLocal = pDefault ?? default(PRINTER_DEFAULTSW);
-                PRINTER_HANDLE phPrinterLocal;
+                PRINTER_HANDLE phPrinterLocal = default;
                 BOOL __result = OpenPrinter(pPrinterNameLocal, &phPrinterLocal, pDefault.HasValue ? &pDefaultLocal : null);
                 phPrinter = new ClosePrinterSafeHandle((nint)phPrinterLocal, ownsHandle: true);
                 return __result;
@@ -142,7 +142,7 @@ namespace Windows.Win32
         {
             fixed (char* pszPrinterNameLocal = pszPrinterName)
             {
-                HPTPROVIDER phProviderLocal;
+                HPTPROVIDER phProviderLocal = default;
                 HRESULT __result = PTOpenProvider(pszPrinterNameLocal, dwVersion, &phProviderLocal);
                 phProvider = new PTCloseProviderSafeHandle((nint)phProviderLocal, ownsHandle: true);
                 return __result;
