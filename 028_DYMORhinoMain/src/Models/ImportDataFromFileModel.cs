@@ -13,6 +13,7 @@ using System.IO;
 using DYMO.Rhino.Main.Resources;
 using DYMO.Rhino.Common.Settings;
 using DYMO.Rhino.Common.Misc;
+using LocalizationResources = DYMO.Rhino.Main.Resources.LocalizationResources;
 
 namespace DYMO.Rhino.Main.Models
 {

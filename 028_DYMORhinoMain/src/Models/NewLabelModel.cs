@@ -167,7 +167,7 @@ namespace DYMO.Rhino.Main.Models
                         var skusAvailable = ConsumableService.GetAvailableSKUsForEditor(LabelTypeService.CurrentLabelType, LabelTypeService.CurrentLabelType.LabelLayout, PrinterService.CurrentPrinter);
                         if (skusAvailable.Contains(ConsumableService.CurrentSKU))
                         {
-                            ConsumableService.SetCurrentStrategy(Common.Enums.EConsumableStrategyType.Editor);
+                            ConsumableService.SetCurrentStrategy(Common.Enums.EConsumableStrategyType.Standard);
                             PrinterService.CurrentPrinter = PrinterService.CurrentPrinter;
                             ConsumableService.CurrentSKU = ConsumableService.CurrentSKU;
                         }

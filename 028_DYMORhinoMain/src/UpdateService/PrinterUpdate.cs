@@ -12,6 +12,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Windows;
 using System.Xml;
+using LocalizationResources = DYMO.Rhino.Main.Resources.LocalizationResources;
 
 namespace DYMO.Rhino.Main.UpdateService
 {

@@ -24,6 +24,7 @@ using System.Windows;
 using System.Threading;
 using System.Threading.Tasks;
 using DYMO.Rhino.Common.Misc;
+using LocalizationResources = DYMO.Rhino.Main.Resources.LocalizationResources;
 
 namespace DYMO.Rhino.Main.UpdateService
 {

@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using DYMO.CrossPlatform.Services.HelpAccessibilityURLService;
+using LocalizationResources = DYMO.Rhino.Main.Resources.LocalizationResources;
 
 namespace DYMO.Rhino.Main.ViewModels
 {

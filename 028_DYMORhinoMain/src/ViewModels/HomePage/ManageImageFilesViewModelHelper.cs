@@ -51,7 +51,7 @@ namespace DYMO.Rhino.Main.ViewModels.HomePage
                                 // and to the temp folder on the pc             
                                 File.Copy(file.FileName, Path.Combine(model.TempPrinterImageLocation, file.FileNameNoPath), true);
                             }
-                            catch (FileNotFoundException)
+                            catch (System.IO.FileNotFoundException)
                             {
                                 userInteractionService.ShowErrorMessage(ManageFilesViewLoc.ImageCannotBeRead, UpdateLoc.ErrorMessage, MessageBoxButton.OK);
                             }
@@ -77,7 +77,7 @@ namespace DYMO.Rhino.Main.ViewModels.HomePage
                 }
                 bDoForAll = false;
             }
-            catch (FileNotFoundException)
+            catch (System.IO.FileNotFoundException)
             {
                 userInteractionService.ShowErrorMessage(ManageFilesViewLoc.ImageCannotBeRead, UpdateLoc.ErrorMessage, MessageBoxButton.OK);
             }
@@ -148,7 +148,7 @@ namespace DYMO.Rhino.Main.ViewModels.HomePage
                         break;
                 }
             }
-            catch (FileNotFoundException)
+            catch (System.IO.FileNotFoundException)
             {
                 userInteractionService.ShowErrorMessage(ManageFilesViewLoc.ImageCannotBeRead, UpdateLoc.ErrorMessage, MessageBoxButton.OK);
             }

@@ -21,6 +21,7 @@ using System.ComponentModel.Design;
 using DYMO.WPFCommon.Controls.FilterControl;
 using System.Collections.ObjectModel;
 using DYMO.WPFCommon.AttachedProperties;
+using LocalizationResources = DYMO.Rhino.Main.Resources.LocalizationResources;
 
 namespace DYMO.Rhino.Main.ViewModels.HomePage
 {

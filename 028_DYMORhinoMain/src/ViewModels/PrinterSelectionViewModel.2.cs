@@ -1,0 +1,26 @@
+/*
+ * The printer picker's choice within a group: the first printer of the asked kind that is a real
+ * (not dummy) printer, preferring a connected one.
+ */
+using System.Collections;
+using System.Linq;
+using DYMO.Rhino.Common.Interfaces;
+
+namespace DYMO.Rhino.Main.ViewModels
+{
+    public partial class PrinterSelectionViewModel
+    {
+        private bool TrySelectDescriptor<T>(IList list) where T : class, IPrinterDescriptor
+        {
+            var candidates = list.OfType<T>().Where(d => d.Printer != null && !d.Printer.IsDummy).ToList();
+            var descriptor = candidates.FirstOrDefault(d => d.IsConnected) ?? candidates.FirstOrDefault();
+            if (descriptor == null)
+            {
+                return false;
+            }
+
+            CurrentPrinterDescriptor = descriptor;
+            return true;
+        }
+    }
+}
