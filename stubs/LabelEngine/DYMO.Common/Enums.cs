@@ -17,20 +17,23 @@ namespace DYMO.Common
         Landscape,
     }
 
-    /// <summary>Nominal label widths; the value is the width in tenths of a millimetre, so widths compare by size.</summary>
+    /// <summary>
+    /// Nominal label widths (inch names for the inch tapes: 3/8" is the 9 mm tape, 1" the 24 mm one);
+    /// the value is the width in tenths of a millimetre, so widths compare by size.
+    /// </summary>
     public enum ELabelWidth
     {
         Tiny = 0,
         ThreePointFive = 35,
         W6 = 60,
         SixPointSix = 66,
-        W9 = 90,
-        W12 = 120,
-        W19 = 190,
-        W24 = 240,
-        Printable38mm = 380,
+        ThreeEighths = 90,
+        OneHalf = 120,
+        ThreeQuarter = 190,
+        One = 240,
+        OneAndAHalf = 380,
         W41 = 410,
-        Printable50mm = 500,
+        Two = 500,
         W53 = 530,
         Printable98mm = 980,
         Printable194mm = 1940,

@@ -21,10 +21,49 @@ namespace DYMO.Common
         _1,
     }
 
-    public enum CompareDirection
+    /// <summary>Two values kept together.</summary>
+    public class Pair<TFirst, TSecond>
     {
-        Ascending,
-        Descending,
+        public Pair(TFirst first, TSecond second)
+        {
+            First = first;
+            Second = second;
+        }
+
+        public TFirst First { get; set; }
+        public TSecond Second { get; set; }
+
+        public override bool Equals(object obj)
+        {
+            return obj is Pair<TFirst, TSecond> p && Equals(p.First, First) && Equals(p.Second, Second);
+        }
+
+        public override int GetHashCode() { return (First == null ? 0 : First.GetHashCode()) ^ (Second == null ? 0 : Second.GetHashCode()); }
+    }
+
+    /// <summary>A value before and after a change.</summary>
+    public class OldNewValuePair<T>
+    {
+        public T OldValue { get; set; }
+        public T NewValue { get; set; }
+    }
+
+    /// <summary>An observable collection that can take many items with one change notice.</summary>
+    public class RangeObservableCollection<T> : System.Collections.ObjectModel.ObservableCollection<T>
+    {
+        public RangeObservableCollection() { }
+
+        public RangeObservableCollection(System.Collections.Generic.IEnumerable<T> items) : base(items) { }
+
+        /// <summary>Adds the items and tells listeners once (as a reset).</summary>
+        public void AddRange(System.Collections.Generic.IEnumerable<T> items)
+        {
+            CheckReentrancy();
+            foreach (var item in items) Items.Add(item);
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
+        }
     }
 
     public enum TextOrientation
@@ -176,6 +215,17 @@ namespace DYMO.Common
             document.XmlResolver = null;
             using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml), SafeSettings()))
                 document.Load(reader);
+        }
+    }
+
+    public static class StreamExtensions
+    {
+        /// <summary>Reads an XML schema from the stream without processing DTDs or resolving outside resources.</summary>
+        public static System.Xml.Schema.XmlSchema SafeReadLegacy(this System.IO.Stream stream)
+        {
+            var settings = new System.Xml.XmlReaderSettings { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null };
+            using (var reader = System.Xml.XmlReader.Create(stream, settings))
+                return System.Xml.Schema.XmlSchema.Read(reader, null);
         }
     }
 

@@ -218,7 +218,7 @@ namespace DYMO.DLS.Runtime
         public static Label Load(string fileName)
         {
             using (var stream = File.OpenRead(fileName))
-            using (var reader = XmlReader.Create(stream, new XmlReaderSettings { IgnoreWhitespace = true }))
+            using (var reader = XmlReader.Create(stream, new XmlReaderSettings()))
             {
                 reader.MoveToContent();
                 Label label;
