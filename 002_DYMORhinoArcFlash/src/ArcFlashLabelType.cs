@@ -133,8 +133,8 @@ namespace DYMO.Rhino.ArcFlash
         }
         private void setTemplateViewModel()
         {
-            this.TemplateAdapterProperty = new ArcFlashTemplateAdapter(this.TemplateService.GetTemplates(this), this.SKUService.RelatedDZSKU, false);
-            vm = new ArcFlashTemplateViewModel(TemplateAdapter, this.SKUService.RelatedDZSKU, null, this.SKUService.RelatedDZSKU.HighlightBrush, true);
+            this.TemplateAdapterProperty = new ArcFlashTemplateAdapter(this.TemplateService.GetTemplates(this), this.ConsumableService.RelatedDZSKU, false);
+            vm = new ArcFlashTemplateViewModel(TemplateAdapter, this.ConsumableService.RelatedDZSKU, null, this.ConsumableService.RelatedDZSKU.HighlightBrush, true);
         }
         #endregion
 

@@ -1,0 +1,32 @@
+/*
+ * Editor state of the asset tracking editor: the template-based object layout state under the
+ * editor's name, with a fixed label length and a symmetric label, as the other template editors.
+ */
+using System;
+using DYMO.Rhino.Common.EditorBaseClasses;
+
+namespace DYMO.Rhino.AssetTracking
+{
+    [Serializable]
+    public class AssetTrackingEditorState : TemplateObjectLayoutEditorState, ICloneable
+    {
+        public AssetTrackingEditorState() : base("AssetTrackingEditor")
+        {
+            IsAutoResize = false;
+            SetSymmetricLabel(true);
+        }
+
+        public AssetTrackingEditorState(EditorState source)
+            : this()
+        {
+            source.CopyPropertiesToOther(this);
+        }
+
+        public object Clone()
+        {
+            AssetTrackingEditorState result = new AssetTrackingEditorState();
+            CopyPropertiesToOther(result);
+            return result;
+        }
+    }
+}
