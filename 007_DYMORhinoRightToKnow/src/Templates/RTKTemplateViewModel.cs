@@ -65,7 +65,7 @@ namespace DYMO.Rhino.RightToKnow.Templates
             TemplateData = templateData as RTKTemplateAdapter;
             _currentCassette = currentCassette;
 
-            foreach (var item in TemplateData.Templates)
+            foreach (RTKTemplate item in TemplateData.Templates)
             {
                 item.ForManagementScreen = _ForManagementScreen;
                 if ((item.ID.ToString()).Equals(selectedID, StringComparison.CurrentCultureIgnoreCase))

@@ -1,0 +1,45 @@
+/*
+ * The right-to-know label type: safety labels laid out from the "Safety" template pack, edited by
+ * the RightToKnowEditor.
+ */
+using System;
+using System.ComponentModel.Composition;
+using DYMO.Common;
+using DYMO.Rhino.Common;
+using DYMO.Rhino.Common.Enums;
+using DYMO.Rhino.Common.Interfaces;
+using DYMO.Rhino.Common.Labels;
+using DYMO.Rhino.Common.MetadataHelpers;
+using DYMO.Rhino.Common.Templates;
+using DYMO.Rhino.RightToKnow.Templates;
+using DYMO.WPFCommon.DataSerialization;
+
+namespace DYMO.Rhino.RightToKnow
+{
+    [Export(typeof(ILabelType))]
+    public class RightToKnowLabelType : BaseLabelType<RightToKnowEditorState>
+    {
+        private ITemplateAdapter _templateAdapter;
+
+        public RightToKnowLabelType()
+        {
+            MetadataName = MetadataValues.RTK_LABELTYPE;
+            DisplayName = MetadataValues.RTK_LABELTYPE;
+            LabelLayout = ELabelLayoutType.RightToKnow;
+            Editor = MetadataValues.RTK_EDITOR;
+            FileExtension = ".RTKJob";
+            TemplateExtension = ".RTKTemplate";
+            LabelFactory = new FixedLengthLabelFactory();
+            DefaultDataSerializationDirection = ESerializationDirection.Writing;
+            TemplateType = ETemplateType.Layout;
+            DataRecallType = DataRecallLauout.Multiple;
+            GroupType = ELabelTypeGroup.Safety;
+            EditorIcon = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/DYMO.Rhino.RightToKnow;component/Resources/Images/right-to-know.png"));
+        }
+
+        public override ITemplateAdapter TemplateAdapter
+        {
+            get { return _templateAdapter ?? (_templateAdapter = new RTKTemplateAdapter()); }
+        }
+    }
+}
