@@ -1,0 +1,32 @@
+/*
+ * Editor state of the materials management editor: the template-based object layout state under the
+ * editor's name, with a fixed label length and a symmetric label, as the other template editors.
+ */
+using System;
+using DYMO.Rhino.Common.EditorBaseClasses;
+
+namespace DYMO.Rhino.MaterialsManagement
+{
+    [Serializable]
+    public class MaterialsManagementEditorState : TemplateObjectLayoutEditorState, ICloneable
+    {
+        public MaterialsManagementEditorState() : base("MaterialsManagementEditor")
+        {
+            IsAutoResize = false;
+            SetSymmetricLabel(true);
+        }
+
+        public MaterialsManagementEditorState(EditorState source)
+            : this()
+        {
+            source.CopyPropertiesToOther(this);
+        }
+
+        public object Clone()
+        {
+            MaterialsManagementEditorState result = new MaterialsManagementEditorState();
+            CopyPropertiesToOther(result);
+            return result;
+        }
+    }
+}
