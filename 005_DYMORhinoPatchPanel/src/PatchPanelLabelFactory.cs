@@ -32,12 +32,12 @@ namespace DYMO.Rhino.PatchPanel
        /// </summary>
        protected double C2CInches
        {
-           get { return EditorState.GetCenterToCenterDistance(); }
+           get { return EditorState.GetCenterToCenterDistance(MeasureUnits.Inch); }
        }
 
        protected double GGInches
        {
-           get { return EditorState.GetGroupGap(); }
+           get { return EditorState.GetGroupGap(MeasureUnits.Inch); }
        }
 
        protected double CenterToCenterDistance
