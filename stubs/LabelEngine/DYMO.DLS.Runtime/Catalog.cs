@@ -184,7 +184,7 @@ namespace DYMO.DLS.Runtime
             foreach (var e in CatalogFile.Elements("ContinuousPaper"))
                 ContinuousPapers.Add(CatalogFile.Text(e, "Driver"), new ContinuousPaperInfo(CatalogFile.Text(e, "Name"),
                     CatalogFile.Number(e, "Width"), CatalogFile.Number(e, "PrintableWidth"), CatalogFile.Number(e, "Leader"),
-                    CatalogFile.Number(e, "Trailer"), new System.Windows.Point(CatalogFile.Number(e, "OffsetX"), CatalogFile.Number(e, "OffsetY")), true));
+                    CatalogFile.Number(e, "Trailer"), CatalogFile.Number(e, "OffsetX"), CatalogFile.Number(e, "OffsetY"), true));
             foreach (var e in CatalogFile.Elements("DieCutPaper"))
                 DieCutPapers.Add(CatalogFile.Text(e, "Driver"), new DieCutPaperInfo(CatalogFile.Text(e, "Name"),
                     CatalogFile.Number(e, "Width"), CatalogFile.Number(e, "Height"), CatalogFile.Number(e, "PrintableX"),

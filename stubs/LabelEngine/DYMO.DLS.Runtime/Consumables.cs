@@ -205,7 +205,13 @@ namespace DYMO.DLS.Runtime
             }
         }
 
-        public Point LabelImageOrigin { get; set; }
+        /// <summary>Where the cassette's picture sits on the label (kept as numbers so the type loads without WPF).</summary>
+        public Point LabelImageOrigin
+        {
+            get { return new Point(_imageOriginX, _imageOriginY); }
+            set { _imageOriginX = value.X; _imageOriginY = value.Y; }
+        }
+        private double _imageOriginX, _imageOriginY;
 
         public override bool Equals(object obj) { return obj is DZConsumable other && other.SKU == SKU && other.LabelID == LabelID; }
         public override int GetHashCode() { return (SKU ?? string.Empty).GetHashCode(); }

@@ -94,8 +94,8 @@ namespace DYMO.DLS.Runtime
     /// <summary>A paper of endless tape: a width, a printable band across it, and unprintable leader and trailer.</summary>
     public class ContinuousPaperInfo : PaperInfo
     {
-        public ContinuousPaperInfo(string name, double width, double printableWidth, double leader, double trailer, Point offset, bool isDriverDefined)
-            : base(name, offset, isDriverDefined)
+        public ContinuousPaperInfo(string name, double width, double printableWidth, double leader, double trailer, double offsetX, double offsetY, bool isDriverDefined)
+            : base(name, offsetX, offsetY, isDriverDefined)
         {
             _width = width;
             _printableWidth = printableWidth;
