@@ -5,6 +5,7 @@ using DYMO.Rhino.Common.Enums;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Labels;
 using DYMO.Rhino.General.Resources.LocalizationResources;
+using LocalizationResources = DYMO.Rhino.General.Resources.LocalizationResources;
 using DYMO.WPFCommon.DataSerialization;
 using System;
 using System.Windows.Media.Imaging;

@@ -18,11 +18,11 @@ namespace DYMO.Rhino.Flag
 
         #region Constants
 
-		public static readonly double MIN_CABLE_DIAMETER = LengthConverters.ToTWIPS(4, MeasureUnits.MILIMETER);
-		public static readonly double MAX_CABLE_DIAMETER = LengthConverters.ToTWIPS(50.8, MeasureUnits.MILIMETER);
+		public static readonly double MIN_CABLE_DIAMETER = LengthConverters.ToTWIPS(4, MeasureUnits.Metric);
+		public static readonly double MAX_CABLE_DIAMETER = LengthConverters.ToTWIPS(50.8, MeasureUnits.Metric);
 
-		public static readonly double MIN_FLAGLENGTH = LengthConverters.ToTWIPS(11.1, MeasureUnits.MILIMETER);
-		public static readonly double MAX_FLAGLENGTH = LengthConverters.ToTWIPS(10.0, MeasureUnits.INCH);
+		public static readonly double MIN_FLAGLENGTH = LengthConverters.ToTWIPS(11.1, MeasureUnits.Metric);
+		public static readonly double MAX_FLAGLENGTH = LengthConverters.ToTWIPS(10.0, MeasureUnits.Inches);
 
 		private const string CABLE_TYPE = "CableType";
 		private const string CABLE_DIAMETER = "CableDiameter";
@@ -33,7 +33,7 @@ namespace DYMO.Rhino.Flag
         public FlagEditorState(): base("FlagEditor")
         {
             SymmetricLabel = false;
-			FlagLengthDIPS = LengthConverters.ToDIPS(1.25, MeasureUnits.INCH);
+			FlagLengthDIPS = LengthConverters.ToDIPS(1.25, MeasureUnits.Inches);
         }
 
 		public FlagEditorState(EditorState source) : this()
@@ -50,7 +50,7 @@ namespace DYMO.Rhino.Flag
 			AddProperty<ECableSize>(CABLE_TYPE, ECableSize.ThreeEighths);
 
 			AddProperty<double>(
-				CABLE_DIAMETER, LengthConverters.ToTWIPS(Tools.GetAssociatedValue(ECableSize.ThreeEighths), MeasureUnits.MILIMETER),
+				CABLE_DIAMETER, LengthConverters.ToTWIPS(Tools.GetAssociatedValue(ECableSize.ThreeEighths), MeasureUnits.Metric),
 				LengthConverters.CompareTWIPS);
 		}
 

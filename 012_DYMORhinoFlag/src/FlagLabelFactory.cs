@@ -18,7 +18,7 @@ namespace DYMO.Rhino.Flag
 		{
 			get
 			{
-				return EditorStateService.CurrentEditorState as FlagEditorState;
+				return EditorState as FlagEditorState;
 			}
 		}
 

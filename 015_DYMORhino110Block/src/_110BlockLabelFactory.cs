@@ -1,5 +1,6 @@
 using DYMO.Common;
 using DYMO.DLS.Runtime;
+using DYMO.Rhino.Common;
 using DYMO.Rhino.Common.Labels;
 using DYMO.WPFCommon.HelperClasses;
 using System;
@@ -201,8 +202,8 @@ namespace DYMO.Rhino._110Block
                 }
                 else
                 {
-                    EditorState.TextRotation = TextEditorHelper.getAngleFromWidge(WidgetRotation.UpsideDown);
-                    EditorState.textformattingModel.FontRotation = WidgetRotation.UpsideDown;
+                    EditorState.TextRotation = TextEditorHelper.getAngleFromWidge(WidgetRotation.Rotate180);
+                    EditorState.textformattingModel.FontRotation = WidgetRotation.Rotate180;
                 }
             }
             else if (xAngle == 180.0 && (int)rValue == (int)TextOrientation.Horizontal)
@@ -210,8 +211,8 @@ namespace DYMO.Rhino._110Block
 
                 if(!EditorState.oldAngleValue.HasValue)
                 {
-                    EditorState.TextRotation = TextEditorHelper.getAngleFromWidge(WidgetRotation.UpsideDown);
-                    EditorState.textformattingModel.FontRotation = WidgetRotation.UpsideDown;
+                    EditorState.TextRotation = TextEditorHelper.getAngleFromWidge(WidgetRotation.Rotate180);
+                    EditorState.textformattingModel.FontRotation = WidgetRotation.Rotate180;
                 }
                 else
                 {
@@ -223,8 +224,8 @@ namespace DYMO.Rhino._110Block
             {
                 if(EditorState.oldAngleValue.HasValue && EditorState.oldAngleValue == 180.0)
                 {
-                    EditorState.TextRotation = TextEditorHelper.getAngleFromWidge(WidgetRotation.UpsideDown);
-                    EditorState.textformattingModel.FontRotation = WidgetRotation.UpsideDown;
+                    EditorState.TextRotation = TextEditorHelper.getAngleFromWidge(WidgetRotation.Rotate180);
+                    EditorState.textformattingModel.FontRotation = WidgetRotation.Rotate180;
                 }
                 else
                 {
@@ -241,8 +242,8 @@ namespace DYMO.Rhino._110Block
                 }
                 else
                 {
-                    EditorState.TextRotation = TextEditorHelper.getAngleFromWidge(WidgetRotation.UpsideDown);
-                    EditorState.textformattingModel.FontRotation = WidgetRotation.UpsideDown;
+                    EditorState.TextRotation = TextEditorHelper.getAngleFromWidge(WidgetRotation.Rotate180);
+                    EditorState.textformattingModel.FontRotation = WidgetRotation.Rotate180;
                 }
             }
         }

@@ -24,9 +24,9 @@ namespace DYMO.Rhino.HeatShrink
 
             //set the initial orientation
             if (CurrentSKU.LabelLayoutType.ValueInCommon(ELabelLayoutType.DIE_CUT_ON_TAPE))
-                Orientation = PaperOrientation.LANDSCAPE;
+                Orientation = PaperOrientation.Landscape;
             else
-                Orientation = PaperOrientation.PORTRAIT;
+                Orientation = PaperOrientation.Portrait;
 
         }
 

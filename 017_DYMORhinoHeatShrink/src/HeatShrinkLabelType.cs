@@ -1,5 +1,5 @@
 using DYMO.Common;
-using DYMO.Rhino.Common.BaseLabelTypes;
+using DYMO.Rhino.Common;
 using DYMO.Rhino.Common.Enums;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Labels;

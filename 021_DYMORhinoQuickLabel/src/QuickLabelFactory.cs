@@ -69,7 +69,7 @@ namespace DYMO.Rhino.QuickLabel
 					txtObj.IsOutlined = EditorState.OutlineObject;
 				}
 
-                var fitMode = EditorState.FontAutoSize ? TextFitMode.WholeWord : TextFitMode.None;
+                var fitMode = EditorState.FontAutoSize ? TextFitMode.ShrinkToFit : TextFitMode.None;
                 if (txtObj.FitMode != fitMode)
                 {
                     txtObj.FitMode = fitMode;

@@ -30,8 +30,8 @@ namespace DYMO.Rhino.TerminalBlock
         /// The size limits are converted to twips so they compare directly with GroupDistance and
         /// TerminalBlockSize.
         /// </summary>
-        public static readonly double MIN_BLOCK_SIZE = LengthConverters.ToTWIPS(3.8, MeasureUnits.Millimeter);
-        public static readonly double MAX_BLOCK_SIZE = LengthConverters.ToTWIPS(508.0, MeasureUnits.Millimeter);
+        public static readonly double MIN_BLOCK_SIZE = LengthConverters.ToTWIPS(3.8, MeasureUnits.Metric);
+        public static readonly double MAX_BLOCK_SIZE = LengthConverters.ToTWIPS(508.0, MeasureUnits.Metric);
 
         /// <summary>
         /// Default constructor.

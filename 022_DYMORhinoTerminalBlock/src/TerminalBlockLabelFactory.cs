@@ -30,7 +30,7 @@ namespace DYMO.Rhino.TerminalBlock
         public int NumberOfBlocks => EditorState.NumberOfBlocks;
         public double BlockSize => EditorState.TerminalBlockSize;
         protected override double FontSize => 10.0;
-        protected override FontInfo.Style FontStyle => FontInfo.Style.Normal;
+        protected override FontInfo.Style FontStyle => FontInfo.Style.Regular;
         /// <summary>
         /// Equals GroupDistance in twips, since BlockSize is that value divided by the count.
         /// </summary>
@@ -38,7 +38,7 @@ namespace DYMO.Rhino.TerminalBlock
 
         protected override void AddDefaultObjects(Label label)
         {
-            LabelObjects = label.ObjectInfos;
+            LabelObjects = ((DieCutLabel)label).ObjectInfos;
             // Muted so that clearing and refilling the list does not raise a change per object;
             // only the last object added goes in with events on.
             label.FireAllChangeEvents = false;
@@ -106,7 +106,7 @@ namespace DYMO.Rhino.TerminalBlock
                     UseFullFontHeight = false,
                     VerticalAlignment = EditorState.VerticalAlignment.DLSVerticalAlignment(),
                     HorizontalAlignment = EditorState.HorizontalAlignment.DLSHorizontalAlignment(),
-                    FitMode = EditorState.FontAutoSize ? TextFitMode.Shrink : TextFitMode.None,
+                    FitMode = EditorState.FontAutoSize ? TextFitMode.ShrinkToFit : TextFitMode.None,
                     FontStyle = EditorState.FontStyle,
                     FontSizeInPoints = EditorState.FontSize,
                     FontName = RhinoFonts.LabelFontName,

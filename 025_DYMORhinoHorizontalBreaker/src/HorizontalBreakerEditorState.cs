@@ -12,8 +12,8 @@ namespace DYMO.Rhino.HorizontalBreaker
 
         public static readonly int MIN_NUMBER_OF_BREAKERS = 1;
         public static readonly int MAX_NUMBER_OF_BREAKERS = 99;
-        public static readonly double MIN_BREAKER_WIDTH = LengthConverters.ToTWIPS(0.25, MeasureUnits.Inch);
-        public static readonly double MAX_BREAKER_WIDTH = LengthConverters.ToTWIPS(5, MeasureUnits.Inch);
+        public static readonly double MIN_BREAKER_WIDTH = LengthConverters.ToTWIPS(0.25, MeasureUnits.Inches);
+        public static readonly double MAX_BREAKER_WIDTH = LengthConverters.ToTWIPS(5, MeasureUnits.Inches);
         public static readonly int MAX_NUMBER_OF_POLES = 4;
 
         public HorizontalBreakerEditorState() : base("HorizontalBreakerEditor")

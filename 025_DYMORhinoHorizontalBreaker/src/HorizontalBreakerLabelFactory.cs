@@ -28,7 +28,7 @@ namespace DYMO.Rhino.HorizontalBreaker
         // Properties
         protected double BreakerLength => this.EditorState.BreakerLength;
 
-        protected double BreakerWidthInches => this.EditorState.GetBreakerLength(MeasureUnits.Inch);
+        protected double BreakerWidthInches => this.EditorState.GetBreakerLength(MeasureUnits.Inches);
 
         protected BreakerList BreakerList => this.EditorState.CreateTemporaryBreakerList();
 
@@ -87,7 +87,7 @@ namespace DYMO.Rhino.HorizontalBreaker
             var topMargin = this.TopMargin;
             var dimension = this.PrintableWidth;
 
-            var breakerWidthInches = DYMO.Common.LengthConverters.ToDIPS(this.BreakerWidthInches, DYMO.Common.MeasureUnits.Inch);
+            var breakerWidthInches = DYMO.Common.LengthConverters.ToDIPS(this.BreakerWidthInches, DYMO.Common.MeasureUnits.Inches);
 
             var breakerList = this.BreakerList;
             for (int index = 0; index < breakerList.Count; index++)

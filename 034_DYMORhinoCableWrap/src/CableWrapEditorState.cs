@@ -10,8 +10,8 @@ namespace DYMO.Rhino.CableWrap
     [Serializable]
     public class CableWrapEditorState : AutoLayoutEditorState, ICloneable
     {
-        public static readonly double MIN_CABLE_DIAMETER = LengthConverters.ToTWIPS(4.0, MeasureUnits.mm);
-        public static readonly double MAX_CABLE_DIAMETER = LengthConverters.ToTWIPS(50.8, MeasureUnits.mm);
+        public static readonly double MIN_CABLE_DIAMETER = LengthConverters.ToTWIPS(4.0, MeasureUnits.Metric);
+        public static readonly double MAX_CABLE_DIAMETER = LengthConverters.ToTWIPS(50.8, MeasureUnits.Metric);
 
         private const string CABLE_TYPE = "CableType";
         private const string CABLE_DIAMETER = "CableDiameter";
@@ -28,7 +28,7 @@ namespace DYMO.Rhino.CableWrap
         {
             base.InitializeProperties();
             AddProperty<ECableSize>(CABLE_TYPE, ECableSize.x24AWG);
-            AddProperty<double>(CABLE_DIAMETER, LengthConverters.ToTWIPS(Tools.GetAssociatedValue(ECableSize.x24AWG), MeasureUnits.mm), LengthConverters.CompareTWIPS);
+            AddProperty<double>(CABLE_DIAMETER, LengthConverters.ToTWIPS(Tools.GetAssociatedValue(ECableSize.x24AWG), MeasureUnits.Metric), LengthConverters.CompareTWIPS);
         }
 
         public ECableSize CableType

@@ -20,12 +20,12 @@ namespace DYMO.Rhino.General.Models
             get
             {
                 PaperOrientation DisplayOrientation;
-                if (CassetteService.CurrentSKU.DefaultOrientation == PaperOrientation.Vertical)
+                if (ConsumableService.CurrentSKU.DefaultOrientation == PaperOrientation.Portrait)
                 {
-                    if (EditorState.Orientation != PaperOrientation.Horisontal)
-                        DisplayOrientation = PaperOrientation.Horisontal;
+                    if (EditorState.Orientation != PaperOrientation.Landscape)
+                        DisplayOrientation = PaperOrientation.Landscape;
                     else
-                        DisplayOrientation = PaperOrientation.Vertical;
+                        DisplayOrientation = PaperOrientation.Portrait;
                 }
                 else
                     DisplayOrientation = EditorState.Orientation;
@@ -33,9 +33,9 @@ namespace DYMO.Rhino.General.Models
             }
             set
             {
-                if (CassetteService.CurrentSKU.DefaultOrientation == PaperOrientation.Vertical)
+                if (ConsumableService.CurrentSKU.DefaultOrientation == PaperOrientation.Portrait)
                 {
-                    EditorState.Orientation = value == PaperOrientation.Horisontal ? PaperOrientation.Vertical : PaperOrientation.Horisontal;
+                    EditorState.Orientation = value == PaperOrientation.Landscape ? PaperOrientation.Portrait : PaperOrientation.Landscape;
                 }
                 else
                 {
@@ -52,10 +52,10 @@ namespace DYMO.Rhino.General.Models
         protected override void SubscribeToEvents()
         {
             base.SubscribeToEvents();
-            ConsumableChangeInitiatedEvent = _eventAggregator.GetEvent<ConsumableChangeInitiatedEvent>();
+            ConsumableChangeInitiatedEvent = EventAggregator.GetEvent<ConsumableChangeInitiatedEvent>();
             ConsumableChangeInitiatedEvent.Subscribe(HandleCassetteChanging);
 
-            EditorStatePropertyChangedEvent = _eventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
+            EditorStatePropertyChangedEvent = EventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
             EditorStatePropertyChangedEvent.Subscribe(HandleStatePropertyChanged);
         }
 
@@ -76,12 +76,12 @@ namespace DYMO.Rhino.General.Models
                 }
                 else if (property == ObjectLayoutEditorState.LABEL_LENGTH)
                 {
-                    if (CassetteService.CurrentSKU.IsDieCut)
-                        base.EditorState.LabelLength = CassetteService.CurrentSKU.Dimensions.Height;
+                    if (ConsumableService.CurrentSKU.IsDieCut)
+                        base.EditorState.LabelLength = ConsumableService.CurrentSKU.Dimensions.Height;
                 }
                 else if (property == "IsAutoResize")
                 {
-                    (LabelTypeService.CurrentLabelType as GeneralLabelType).SetCurrentLabelFactory(CassetteService.CurrentSKU.IsDieCut);
+                    (LabelTypeService.CurrentLabelType as GeneralLabelType).SetCurrentLabelFactory(ConsumableService.CurrentSKU.IsDieCut);
                 }
                 else if (property == "Orientation")
                 {
@@ -101,11 +101,11 @@ namespace DYMO.Rhino.General.Models
 
                 DieCutLabelInfo lastDieCutLabelInfo = LabelService.CurrentLabel.Info as DieCutLabelInfo;
 
-                if (CassetteService.CurrentSKU.IsDieCut)
+                if (ConsumableService.CurrentSKU.IsDieCut)
                 {
-                    if (CassetteService.CurrentSKU.DefaultOrientation == PaperOrientation.Vertical)
+                    if (ConsumableService.CurrentSKU.DefaultOrientation == PaperOrientation.Portrait)
                     {
-                        EditorState.Orientation = EditorState.Orientation == PaperOrientation.Horisontal ? PaperOrientation.Vertical : PaperOrientation.Horisontal;
+                        EditorState.Orientation = EditorState.Orientation == PaperOrientation.Landscape ? PaperOrientation.Portrait : PaperOrientation.Landscape;
                     }
                     if (lastDieCutLabelInfo.CustomPaperInfo != null)
                     {
@@ -113,7 +113,7 @@ namespace DYMO.Rhino.General.Models
                     }
                     LabelService.UpdateLabel();
                     UpdateLabelLayout();
-                    EditorState.LabelLength = CassetteService.CurrentSKU.Dimensions.Height;
+                    EditorState.LabelLength = ConsumableService.CurrentSKU.Dimensions.Height;
                 }
                 else if (((GeneralEditorState)EditorState).IsAutoResize)
                 {
@@ -152,9 +152,9 @@ namespace DYMO.Rhino.General.Models
             get
             {
                 double MinLabelLength = 0;
-                if (CassetteService.CurrentSKU.IsDieCut)
+                if (ConsumableService.CurrentSKU.IsDieCut)
                 {
-                    MinLabelLength = CassetteService.CurrentSKU.Dimensions.Height;
+                    MinLabelLength = ConsumableService.CurrentSKU.Dimensions.Height;
                 }
                 else
                 {

@@ -96,8 +96,8 @@ namespace DYMO.Rhino.General.ViewModels
         {
             get
             {
-                if (_model.CassetteService.CurrentSKU.DefaultOrientation == PaperOrientation.Vertical)
-                    return _model.CassetteService.CurrentSKU.Dimensions.Width;
+                if (_model.ConsumableService.CurrentSKU.DefaultOrientation == PaperOrientation.Portrait)
+                    return _model.ConsumableService.CurrentSKU.Dimensions.Width;
                 else
                     return EditorState.LabelLengthWithMargins;
             }

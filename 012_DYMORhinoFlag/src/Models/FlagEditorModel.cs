@@ -55,7 +55,7 @@ namespace DYMO.Rhino.Flag.Models
             if (dcl != null)
             {
                 DieCutLabel.ObjectInfo currObjectInfo = dcl.LinkedObjects.OrderByDescending(i => i.Bounds.Right).FirstOrDefault();
-                double CanvasleftMargin = CassetteService.CurrentMargin.Right;
+                double CanvasleftMargin = ConsumableService.CurrentMargin.Right;
 
                 if (currObjectInfo != null )
                 {

@@ -20,6 +20,7 @@ using DYMO.WPFCommon.Controls;
 using DYMO.WPFCommon.HelperClasses;
 
 using DYMO.DLS.Runtime;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.Rhino.Flag.ViewModels
 {

@@ -220,7 +220,7 @@ namespace DYMO.Rhino._110Block.ViewModels
             }
             else
             {
-                return LengthConverters.FromTWIPS(_model.GetBlockLength(), MeasureUnits.Millimeters);
+                return LengthConverters.FromTWIPS(_model.GetBlockLength(), MeasureUnits.Metric);
             }
         }
         private double GetLabelHeight(MeasureUnits mUnit)
@@ -231,7 +231,7 @@ namespace DYMO.Rhino._110Block.ViewModels
             }
             else
             {
-                return LengthConverters.FromTWIPS(LengthConverters.DipsToTwips(PrintableArea.Bottom + PrintableArea.Y), MeasureUnits.Millimeters);
+                return LengthConverters.FromTWIPS(LengthConverters.DipsToTwips(PrintableArea.Bottom + PrintableArea.Y), MeasureUnits.Metric);
             }
         }
 

@@ -12,7 +12,7 @@ namespace DYMO.Rhino.HeatShrink.Models
 {
     public class HeatShrinkEditorModel : ObjectLayoutEditorModel<HeatShrinkEditorState>
     {
-        public static readonly double MIN_DISTANCE = LengthConverters.ToTWIPS(1.25, MeasureUnits.INCH);
+        public static readonly double MIN_DISTANCE = LengthConverters.ToTWIPS(1.25, MeasureUnits.Inches);
 
         private Dictionary<double, System.Tuple<string, string, string>> _hstCableDiameters;
         private string _cableSize;
@@ -28,10 +28,12 @@ namespace DYMO.Rhino.HeatShrink.Models
         #endregion
 
         #region Public Interface
+        public const string CABLE_SIZE = "CableSize";
+        public const string CABLE_NAME = "CableName";
 
         public bool IsDieCut
         {
-            get { return CassetteService.CurrentSKU.IsDieCut; }
+            get { return ConsumableService.CurrentSKU.IsDieCut; }
         }
 
         public string CableSize
@@ -64,17 +66,17 @@ namespace DYMO.Rhino.HeatShrink.Models
         {
             get
             {
-                if (CassetteService.CurrentSKU.LabelLayoutType == ELabelLayoutType.DIE_CUT_ON_ROLL)
+                if (ConsumableService.CurrentSKU.LabelLayoutType == ELabelLayoutType.DIE_CUT_ON_ROLL)
                 {
-                    return EditorState.Orientation != PaperOrientation.LANDSCAPE ? PaperOrientation.LANDSCAPE : PaperOrientation.PORTRAIT;
+                    return EditorState.Orientation != PaperOrientation.Landscape ? PaperOrientation.Landscape : PaperOrientation.Portrait;
                 }
                 return EditorState.Orientation;
             }
             set
             {
-                if (CassetteService.CurrentSKU.LabelLayoutType == ELabelLayoutType.DIE_CUT_ON_ROLL)
+                if (ConsumableService.CurrentSKU.LabelLayoutType == ELabelLayoutType.DIE_CUT_ON_ROLL)
                 {
-                    EditorState.Orientation = value == PaperOrientation.LANDSCAPE ? PaperOrientation.PORTRAIT : PaperOrientation.LANDSCAPE;
+                    EditorState.Orientation = value == PaperOrientation.Landscape ? PaperOrientation.Portrait : PaperOrientation.Landscape;
                 }
                 else
                 {
@@ -99,15 +101,15 @@ namespace DYMO.Rhino.HeatShrink.Models
 
 
 
-            _previousLayoutType = CassetteService.CurrentSKU.LabelLayoutType;
+            _previousLayoutType = ConsumableService.CurrentSKU.LabelLayoutType;
         }
 
         protected override void SubscribeToEvents()
         {
             base.SubscribeToEvents();
-            ConsumableChangeInitiatedEvent = _eventAggregator.GetEvent<ConsumableChangeInitiatedEvent>();
+            ConsumableChangeInitiatedEvent = EventAggregator.GetEvent<ConsumableChangeInitiatedEvent>();
             ConsumableChangeInitiatedEvent.Subscribe(HandleCassetteChanging);
-            EditorStatePropertyChangedEvent = _eventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
+            EditorStatePropertyChangedEvent = EventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
             EditorStatePropertyChangedEvent.Subscribe(HandleStatePropertyChanged);
         }
 
@@ -133,9 +135,9 @@ namespace DYMO.Rhino.HeatShrink.Models
                 }
                 if (prop == ObjectLayoutEditorState.LABEL_LENGTH)
                 {
-                    if (CassetteService.CurrentSKU.IsDieCut == true)
+                    if (ConsumableService.CurrentSKU.IsDieCut == true)
                     {
-                        EditorState.LabelLength = CassetteService.CurrentSKU.Dimensions.Height;
+                        EditorState.LabelLength = ConsumableService.CurrentSKU.Dimensions.Height;
                     }
                 }
             }
@@ -150,14 +152,14 @@ namespace DYMO.Rhino.HeatShrink.Models
                 {
                     return;
                 }
-                if (_previousLayoutType != CassetteService.CurrentSKU.LabelLayoutType)
+                if (_previousLayoutType != ConsumableService.CurrentSKU.LabelLayoutType)
                 {
-                    EditorState.Orientation = EditorState.Orientation == PaperOrientation.LANDSCAPE ? PaperOrientation.PORTRAIT : PaperOrientation.LANDSCAPE;
+                    EditorState.Orientation = EditorState.Orientation == PaperOrientation.Landscape ? PaperOrientation.Portrait : PaperOrientation.Landscape;
                 }
 
                 var customPaperInfo = LabelService.CurrentLabel.Info as DieCutLabelInfo;
 
-                if (CassetteService.CurrentSKU.IsDieCut == false && EditorState.IsAutoResize)
+                if (ConsumableService.CurrentSKU.IsDieCut == false && EditorState.IsAutoResize)
                 {
                     if (LabelTypeService.CurrentLabelType.LabelLayout.ValueInCommon(cassette.LabelLayoutType) == false)
                     {
@@ -172,7 +174,7 @@ namespace DYMO.Rhino.HeatShrink.Models
                     LabelService.UpdateLabel();
                     UpdateLabelLayout();
                 }
-                else if (CassetteService.CurrentSKU.IsDieCut == true)
+                else if (ConsumableService.CurrentSKU.IsDieCut == true)
                 {
                     if (customPaperInfo.CustomPaperInfo != null)
                     {
@@ -182,7 +184,7 @@ namespace DYMO.Rhino.HeatShrink.Models
                     LabelService.UpdateLabel();
                     UpdateLabelLayout();
 
-                    EditorState.LabelLength = CassetteService.CurrentSKU.Dimensions.Width;
+                    EditorState.LabelLength = ConsumableService.CurrentSKU.Dimensions.Width;
                 }
                 else
                 {
@@ -194,7 +196,7 @@ namespace DYMO.Rhino.HeatShrink.Models
             OnPropertyChanged("PrintableArea");
             OnPropertyChanged("DisplayOrientation");
             OnPropertyChanged("IsDieCut");
-            _previousLayoutType = CassetteService.CurrentSKU.LabelLayoutType;
+            _previousLayoutType = ConsumableService.CurrentSKU.LabelLayoutType;
         }
 
         private void HandleCassetteChanging(IConsumable cassette)
@@ -207,9 +209,9 @@ namespace DYMO.Rhino.HeatShrink.Models
             get
             {
                 double ret = 0;
-                if (CassetteService.CurrentSKU.IsDieCut)
+                if (ConsumableService.CurrentSKU.IsDieCut)
                 {
-                    ret = CassetteService.CurrentSKU.Dimensions.Width;
+                    ret = ConsumableService.CurrentSKU.Dimensions.Width;
                 }
                 else
                 {
@@ -229,13 +231,13 @@ namespace DYMO.Rhino.HeatShrink.Models
         private void UpdateCableWidth()
         {
             double mm = 0;
-            if (CassetteService.CurrentSKU.LabelLayoutType == ELabelLayoutType.DIE_CUT_ON_ROLL)
+            if (ConsumableService.CurrentSKU.LabelLayoutType == ELabelLayoutType.DIE_CUT_ON_ROLL)
             {
-                mm = LengthConverters.FromDIPS((CassetteService.RelatedDZSKU.InternalPaperInfo as DieCutPaperInfo).Dimensions.Size.Height, MeasureUnits.MM);
+                mm = LengthConverters.FromDIPS((ConsumableService.RelatedDZSKU.InternalPaperInfo as DieCutPaperInfo).Dimensions.Size.Height, MeasureUnits.Metric);
             }
             else
             {
-                mm = LengthConverters.FromTWIPS(CassetteService.RelatedDZSKU.TapeWidth, MeasureUnits.MM);
+                mm = LengthConverters.FromTWIPS(ConsumableService.RelatedDZSKU.TapeWidth, MeasureUnits.Metric);
             }
 
             var closest = _hstCableDiameters.Keys.Cast<double>().OrderBy((double width) => { return System.Math.Abs(mm - width); }).First();

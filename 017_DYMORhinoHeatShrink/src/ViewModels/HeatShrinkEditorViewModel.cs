@@ -165,9 +165,9 @@ namespace DYMO.Rhino.HeatShrink.ViewModels
         {
             get
             {
-                if (_model.CassetteService.CurrentSKU.LabelLayoutType == ELabelLayoutType.ShrinkableWire)
+                if (_model.ConsumableService.CurrentSKU.LabelLayoutType == ELabelLayoutType.ShrinkableWire)
                 {
-                    return _model.CassetteService.CurrentSKU.Dimensions.Width;
+                    return _model.ConsumableService.CurrentSKU.Dimensions.Width;
                 }
                 else
                 {
@@ -204,18 +204,18 @@ namespace DYMO.Rhino.HeatShrink.ViewModels
             get
             {
                 double left = -_model.CurrentPrinterMargin.Left + 350;
-                if (_model.CassetteService.CurrentSKU.IsDieCut)
+                if (_model.ConsumableService.CurrentSKU.IsDieCut)
                 {
                     left = 350;
                 }
                 double top = 0;
-                if (_model.CassetteService.CurrentSKU.IsDieCut)
+                if (_model.ConsumableService.CurrentSKU.IsDieCut)
                 {
-                    top = LengthConverters.TwipsToDips(_model.CassetteService.CurrentSKU.Dimensions.Height)+80;
+                    top = LengthConverters.TwipsToDips(_model.ConsumableService.CurrentSKU.Dimensions.Height)+80;
                 }
                 else
                 {
-                    top = _model.CassetteService.RelatedDZSKU.TapeWidthPixels + 80;
+                    top = _model.ConsumableService.RelatedDZSKU.TapeWidthPixels + 80;
                 }
                 return new Thickness(left, top, 0, 0);
             }
@@ -228,17 +228,17 @@ namespace DYMO.Rhino.HeatShrink.ViewModels
                 double left = -_model.CurrentPrinterMargin.Left + 200;
             
                 double top = 0;
-                if (_model.CassetteService.CurrentSKU.IsDieCut)
+                if (_model.ConsumableService.CurrentSKU.IsDieCut)
                 {
                     left = 200;
                 }
-                if (_model.CassetteService.CurrentSKU.IsDieCut)
+                if (_model.ConsumableService.CurrentSKU.IsDieCut)
                 {
-                    top = LengthConverters.TwipsToDips(_model.CassetteService.CurrentSKU.Dimensions.Height) * .75 + 190;
+                    top = LengthConverters.TwipsToDips(_model.ConsumableService.CurrentSKU.Dimensions.Height) * .75 + 190;
                 }
                 else
                 {
-                    top = _model.CassetteService.RelatedDZSKU.TapeWidthPixels * .75 + 190;
+                    top = _model.ConsumableService.RelatedDZSKU.TapeWidthPixels * .75 + 190;
                 }
                 return new Thickness(top, left, 0, 0);
             }

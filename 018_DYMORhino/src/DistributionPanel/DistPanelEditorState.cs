@@ -59,8 +59,8 @@ namespace DYMO.Rhino.DistributionPanel
             base.AddProperty<int>(DistPanelEditorState.CONNECTORS, 24);
             base.AddProperty<double>(GROUPDISTANCE, 877 * this.NumberOfConnectors, LengthConverters.CompareTWIPS64);
         }
-        public static readonly double MIN_C2C_DISTANCE = LengthConverters.ToTWIPS(3.8, MeasureUnits.Millimeters);
-        public static readonly double MAX_C2C_DISTANCE = LengthConverters.ToTWIPS(508, MeasureUnits.Millimeters);
+        public static readonly double MIN_C2C_DISTANCE = LengthConverters.ToTWIPS(3.8, MeasureUnits.Metric);
+        public static readonly double MAX_C2C_DISTANCE = LengthConverters.ToTWIPS(508, MeasureUnits.Metric);
         #endregion
 
         #region Properties

@@ -41,7 +41,7 @@ namespace DYMO.Rhino.DistributionPanel
 
         private TextObject CreatePortObject(int connector)
         {
-            var text = this.StyledText(EditorState.TokenizeMasonicText ? EditorState.Connector.ToMasonicString(connector) : connector.ToString());
+            var text = this.StyledText(connector.ToString());
 
             var to = new TextObject(string.Format("Connector_{0}", connector), text)
             {
@@ -49,7 +49,7 @@ namespace DYMO.Rhino.DistributionPanel
                 UseFullFontHeight = false,
                 VerticalAlignment = EnumExtensionAlignment.DLSVerticalAlignment(this.EditorState.VerticalAlignment),
                 HorizontalAlignment = EnumExtensionAlignment.DLSHorizontalAlignment(this.EditorState.HorizontalAlignment),
-                FitMode = this.EditorState.FontAutoSize ? TextFitMode.AlwaysFit : TextFitMode.NoFit,
+                FitMode = this.EditorState.FontAutoSize ? TextFitMode.AlwaysFit : TextFitMode.None,
                 FontStyle = this.EditorState.FontStyle,
                 FontSizeInPoints = this.EditorState.FontSize,
                 FontName = RhinoFonts.LabelFontName,

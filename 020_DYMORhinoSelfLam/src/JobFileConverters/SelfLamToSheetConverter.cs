@@ -10,7 +10,7 @@ namespace DYMO.Rhino.SelfLam.JobFileConverters
     {
         public void Transform(JobFile jf, EJobFileConversionType parameters)
         {
-            if (!parameters.HasFlag(EJobFileConversionType.SelfLamToSheet))
+            if (!parameters.HasFlag(EJobFileConversionType.SwapToSheet))
             {
                 return;
             }

@@ -10,7 +10,7 @@ namespace DYMO.Rhino.SelfLam.JobFileConverters
     {
         public void Transform(JobFile jf, EJobFileConversionType parameters)
         {
-            if (!parameters.HasFlag(EJobFileConversionType.SheetToSelfLam))
+            if (!parameters.HasFlag(EJobFileConversionType.SwapToCassette))
             {
                 return;
             }
@@ -28,7 +28,7 @@ namespace DYMO.Rhino.SelfLam.JobFileConverters
             SelfLamEditorState sEditorState = new SelfLamEditorState();
             jf.EditorState.CopyPropertiesToOther(sEditorState);
             jf.EditorState = sEditorState;
-            jf.ConsumableType = DLS.Runtime.EConsumableType.Tape;
+            jf.ConsumableType = DLS.Runtime.EConsumableType.Cassette;
         }
     }
 }

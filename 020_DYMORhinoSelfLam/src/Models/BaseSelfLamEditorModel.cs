@@ -27,13 +27,13 @@ namespace DYMO.Rhino.SelfLam.Models
             _selfLamCableDiameters = new Dictionary<string, KeyValuePair<KeyValuePair<string, string>, string>>();
             this._cableSize = String.Empty;
             this._cableName = String.Empty;
-            UpdateCabelType(this.CassetteService.CurrentSKU.LabelID, this.CassetteService.RelatedDZSKU.LabelImageSource);
+            UpdateCabelType(this.ConsumableService.CurrentSKU.LabelID, this.ConsumableService.RelatedDZSKU.LabelImageSource);
         }
 
         protected virtual void HandleStatePropertyChanged(EditorStateChanges changes)
         {
             setSelfLamCableDictionary();
-            UpdateCabelType(CassetteService.CurrentSKU.LabelID, CassetteService.RelatedDZSKU.LabelImageSource);
+            UpdateCabelType(ConsumableService.CurrentSKU.LabelID, ConsumableService.RelatedDZSKU.LabelImageSource);
             OnPropertyChanged("CableSize");
             OnPropertyChanged("CableName");
             OnPropertyChanged("LabelImageSource");
@@ -50,7 +50,7 @@ namespace DYMO.Rhino.SelfLam.Models
 
                 var paperInfo = (LabelService.CurrentLabel.Info as DieCutLabelInfo);
 
-                if (CassetteService.CurrentSKU.IsDieCut)
+                if (ConsumableService.CurrentSKU.IsDieCut)
                 {
                     if (paperInfo.CustomPaperInfo != null)
                     {
@@ -61,10 +61,10 @@ namespace DYMO.Rhino.SelfLam.Models
 
                     this.UpdateLabelLayout();
 
-                    this.EditorState.LabelLength = this.CassetteService.CurrentSKU.Dimensions.Height;
-                    var _dkCassette = (this.CassetteService.RelatedDZSKU as IDZConsumable);
+                    this.EditorState.LabelLength = this.ConsumableService.CurrentSKU.Dimensions.Height;
+                    var _dkCassette = (this.ConsumableService.RelatedDZSKU as IDZConsumable);
                     if (_dkCassette != null)
-                        UpdateCabelType(cassette.LabelID, (this.CassetteService.RelatedDZSKU as IDZConsumable).LabelImageSource);
+                        UpdateCabelType(cassette.LabelID, (this.ConsumableService.RelatedDZSKU as IDZConsumable).LabelImageSource);
                     OnPropertyChanged("CableSize");
                     OnPropertyChanged("CableName");
                     OnPropertyChanged("LabelImageSource");

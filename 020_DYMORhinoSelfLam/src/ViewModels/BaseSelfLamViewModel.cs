@@ -12,6 +12,7 @@ namespace DYMO.Rhino.SelfLam.ViewModels
     using DYMO.Rhino.Common.Enums;
     using System.Windows.Input;
     using DYMO.WPFCommon.MVVM;
+    using DYMO.WPFCommon.DataSerialization;
     using DYMO.Rhino.Common.JobFile;
     using System.ComponentModel.Composition;
 
@@ -77,10 +78,10 @@ namespace DYMO.Rhino.SelfLam.ViewModels
 
             XMLSerializationHelpers.Serialize(path, jobFile);
 
-            var temp = JobFileService.JobfileOpenType;
-            JobFileService.JobfileOpenType = this is SelfLamEditorViewModel ? EPrinterMismatchType.Opposing : EPrinterMismatchType.Current;
+            var temp = JobFileService.JobFileOpenType;
+            JobFileService.JobFileOpenType = this is SelfLamEditorViewModel ? EPrinterMismatchType.SwapToSheet : EPrinterMismatchType.SwapToCartridge;
             JobFileService.OpenJobFile(path, true);
-            JobFileService.JobfileOpenType = temp;
+            JobFileService.JobFileOpenType = temp;
         }
 
         protected virtual bool CanSwap() { return true; }

@@ -38,13 +38,13 @@ namespace DYMO.Rhino.SelfLam.ViewModels
         {
             get
             {
-                return EJobFileConversionType.SelfLamToSheet;
+                return EJobFileConversionType.SwapToSheet;
             }
         }
 
         protected override bool CanSwap()
         {
-            return this._model.CassetteService
+            return this._model.ConsumableService
                 .GetLinkedComsumableListWithCurrentCassette<DLS.Runtime.IConsumable>().Count > 1;
         }
     }

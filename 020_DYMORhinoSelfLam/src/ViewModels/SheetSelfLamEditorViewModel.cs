@@ -86,7 +86,7 @@ namespace DYMO.Rhino.SelfLam.ViewModels
         {
             get
             {
-                return EJobFileConversionType.SELF_LAM_SHEET;
+                return EJobFileConversionType.SwapToCassette;
             }
         }
 
@@ -228,7 +228,7 @@ namespace DYMO.Rhino.SelfLam.ViewModels
                 if (_sheetInfo == null)
                 {
                     //get the sheet attributes from the Consumable
-                    SheetConsumable consumable = this._model.CassetteService.GetLinkedComsumableListWithCurrentCassette<SheetConsumable>().FirstOrDefault();
+                    SheetConsumable consumable = this._model.ConsumableService.GetLinkedComsumableListWithCurrentCassette<SheetConsumable>().FirstOrDefault();
                     if (consumable != null)
                     {
                         //create the sheet object, it will parse the string in the attributes collection for the layout.

@@ -58,7 +58,7 @@ namespace DYMO.Rhino.QuickLabel.Models
 		{
 			base.SubscribeToEvents();
 
-			EditorStatePropertyChangedEvent = _eventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
+			EditorStatePropertyChangedEvent = EventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
 			EditorStatePropertyChangedEvent.Subscribe(HandleStatePropertyChanged);
 		}
 
@@ -78,7 +78,7 @@ namespace DYMO.Rhino.QuickLabel.Models
 			
 			base.HandleCassetteChanged(cassette);
 			var info = LabelService.CurrentLabel.Info as ContinuousLabelInfo;
-			if (info.CustomPaperInfo == null || info.CustomPaperInfo.Width != CassetteService.RelatedDZSKU.TapeWidthPixels)
+			if (info.CustomPaperInfo == null || info.CustomPaperInfo.Width != ConsumableService.RelatedDZSKU.TapeWidthPixels)
 			{
 				UpdateLabelLayout();
 			}			

@@ -34,11 +34,11 @@ namespace DYMO.Rhino.DistPanel.Models
         protected override void SubscribeToEvents()
         {
             base.SubscribeToEvents();
-            this.EditorStatePropertyChangedEvent = this._eventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
+            this.EditorStatePropertyChangedEvent = this.EventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
             this.EditorStatePropertyChangedEvent.Subscribe(HandleStatePropertyChanged);
-            this.EditorStateBulkChangeEnd = this._eventAggregator.GetEvent<EditorStateBulkChangeEnd>();
+            this.EditorStateBulkChangeEnd = this.EventAggregator.GetEvent<EditorStateBulkChangeEnd>();
             this.EditorStateBulkChangeEnd.Subscribe(HandleStateBulkChangeEnd);
-            EditorStateBulkChangeBegin = this._eventAggregator.GetEvent<EditorStateBulkChangeBegin>();
+            EditorStateBulkChangeBegin = this.EventAggregator.GetEvent<EditorStateBulkChangeBegin>();
             EditorStateBulkChangeBegin.Subscribe(HandleStateBulkChangeBegin);
         }
         protected override void UnSubscribeToEvents()
