@@ -37,7 +37,10 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
             for (int i = 0; i < StickersPerSheet; i++)
             {
                 int row = sheetIndex * StickersPerSheet + i;
-                stickers.Add(new StickerInfo(i / Columns, i % Columns, row < dataRowCount ? row : -row));
+                var sticker = new StickerInfo(i / Columns, i % Columns, row < dataRowCount ? row : -row);
+                sticker.Location = new Point(SheetVisualCollection.PageMargin + sticker.Column * SheetVisualCollection.CellWidth(this),
+                    SheetVisualCollection.PageMargin + sticker.Row * SheetVisualCollection.CellHeight(this));
+                stickers.Add(sticker);
             }
             return stickers;
         }
@@ -56,6 +59,12 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
         public int Row { get; }
         public int Column { get; }
         public int DataRowNumber { get; }
+
+        /// <summary>Top left of the sticker's cell on the drawn page.</summary>
+        public Point Location { get; internal set; }
+
+        /// <summary>Where the label's contents start inside the sticker (the cell's text inset).</summary>
+        public Vector LabelContentsOffset => new Vector(SheetVisualCollection.TextInset, SheetVisualCollection.TextInset);
 
         /// <summary>Stickers on the sheet can be clicked to edit their row.</summary>
         public bool IsOnSheet => true;
@@ -89,7 +98,11 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
     {
         private const double PageWidth = 8.5 * 96;
         private const double PageHeight = 11 * 96;
-        private const double PageMargin = 0.5 * 96;
+        internal const double PageMargin = 0.5 * 96;
+        internal const double TextInset = 4;
+
+        internal static double CellWidth(SheetInfo sheet) => (PageWidth - 2 * PageMargin) / sheet.Columns;
+        internal static double CellHeight(SheetInfo sheet) => (PageHeight - 2 * PageMargin) / sheet.Rows;
 
         private readonly Label _label;
         private readonly DataTable _dataTable;
@@ -156,8 +169,8 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
             public Visual SheetLabelDrawing()
             {
                 var visual = new DrawingVisual();
-                double cellWidth = (PageWidth - 2 * PageMargin) / _sheet.Columns;
-                double cellHeight = (PageHeight - 2 * PageMargin) / _sheet.Rows;
+                double cellWidth = CellWidth(_sheet);
+                double cellHeight = CellHeight(_sheet);
                 var pen = new Pen(Brushes.LightGray, 0.5);
                 var typeface = new Typeface("Arial");
                 using (var dc = visual.RenderOpen())
@@ -169,10 +182,10 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
                         var text = new FormattedText(string.Join(Environment.NewLine, _texts[i]), CultureInfo.CurrentCulture,
                             FlowDirection.LeftToRight, typeface, 10, Brushes.Black, 1.0)
                         {
-                            MaxTextWidth = Math.Max(1, cellWidth - 8),
-                            MaxTextHeight = Math.Max(1, cellHeight - 8)
+                            MaxTextWidth = Math.Max(1, cellWidth - 2 * TextInset),
+                            MaxTextHeight = Math.Max(1, cellHeight - 2 * TextInset)
                         };
-                        dc.DrawText(text, new Point(cell.X + 4, cell.Y + 4));
+                        dc.DrawText(text, new Point(cell.X + TextInset, cell.Y + TextInset));
                     }
                 }
                 return visual;
