@@ -69,7 +69,7 @@ namespace DYMO.DLS.Runtime
             Platform = platform;
         }
 
-        /// <summary>A label on a paper the program defines itself (not one of the driver's papers).</summary>
+        /// <summary>A label on the given paper (one of a driver's papers, or one the program made).</summary>
         public DieCutLabelInfo(string id, DieCutPaperInfo customPaper, IEnumerable<IDrawCommand> drawCommands)
             : this(id, customPaper == null ? null : customPaper.Name, drawCommands)
         {
@@ -78,8 +78,8 @@ namespace DYMO.DLS.Runtime
 
         public ELabelPlatform Platform { get; set; }
 
-        /// <summary>Whether the label is on a paper the program set (rather than a driver's paper).</summary>
-        public bool IsCustomPaper { get { return CustomPaperInfo != null; } }
+        /// <summary>Whether the label is on a paper the program made (rather than one of a driver's papers).</summary>
+        public bool IsCustomPaper { get { return CustomPaperInfo != null && !CustomPaperInfo.IsDriverDefined; } }
 
         /// <summary>The size of the label's outline: the union of its draw commands (in twips), else its paper's size.</summary>
         public Size GetLabelShapeSize()
