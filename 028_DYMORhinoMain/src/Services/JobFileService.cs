@@ -177,7 +177,11 @@ namespace DYMO.Rhino.Main.Services
                 return;
             }
 
-            LoadJobFile(jobFile);
+            if (!LoadJobFile(jobFile))
+            {
+                return;
+            }
+
             JobFileFullPath = ignorePath ? null : filename;
             if (!ignorePath)
             {
@@ -205,14 +209,14 @@ namespace DYMO.Rhino.Main.Services
             }
         }
 
-        private void LoadJobFile(JobFile jobFile)
+        private bool LoadJobFile(JobFile jobFile)
         {
             IConsumable sku = GetSKUAndMore(jobFile);
             ILabelType labelType = LabelTypeService.GetLabelTypeFromString(jobFile.EditorState.EditorName);
             if (labelType == null || sku == null)
             {
                 ShowError(string.Format(MiscLoc.JobFileInvalidFormatMessage, jobFile.EditorState.EditorName), MiscLoc.JobFileInvalidFormat);
-                return;
+                return false;
             }
 
             bool changingEditors = LabelTypeService.CurrentLabelType != labelType;
@@ -245,6 +249,7 @@ namespace DYMO.Rhino.Main.Services
 
             EventAggregator.GetEvent<JobFileLoadedEvent>().Publish(changingEditors);
             UpdateDirtyFlagCount();
+            return true;
         }
 
         /// <summary>
