@@ -81,7 +81,7 @@ namespace DYMO.Rhino.AssetTracking.Templates
 
         public bool IsThreeEighths
         {
-            get { return (_currentCassette.LabelWidth == ELabelWidth.ThreeEights); }
+            get { return (_currentCassette.LabelWidth == ELabelWidth.ThreeEighths); }
         }
         public bool IsOneHalf
         {
@@ -89,7 +89,7 @@ namespace DYMO.Rhino.AssetTracking.Templates
         }
         public bool IsThreeQuarters
         {
-            get { return (_currentCassette.LabelWidth == ELabelWidth.ThreeQuaters); }
+            get { return (_currentCassette.LabelWidth == ELabelWidth.ThreeQuarter); }
         }
         public bool IsOne
         {

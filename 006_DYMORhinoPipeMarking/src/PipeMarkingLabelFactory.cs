@@ -12,6 +12,7 @@ using DYMO.Rhino.Common.Labels.LabelFactories;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.WPFCommon.HelperClasses;
 using System.Linq;
+using Label = DYMO.DLS.Runtime.Label;
 
 namespace DYMO.Rhino.PipeMarking
 {

@@ -3,12 +3,9 @@ using DYMO.DLS.Runtime;
 using DYMO.DLS.Runtime.Objects.GraphicObjects;
 using DYMO.Rhino.Common;
 using DYMO.Rhino.Common.Cassettes;
-using DYMO.Rhino.Common.Consumable;
 using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Labels;
-using DYMO.Rhino.Common.Objects;
-using DYMO.Rhino.Common.Services;
 using DYMO.Rhino.ArcFlash;
 using DYMO.Rhino.ArcFlash.Templates;
 using Microsoft.Practices.Prism.Events;
@@ -40,10 +37,10 @@ namespace DYMO.Rhino.ArcFlash.Models
         protected override void SubscribeToEvents()
         {
             base.SubscribeToEvents();
-            ConsumableChangeInitiatedEvent = _eventAggregator.GetEvent<ConsumableChangeInitiatedEvent>();
+            ConsumableChangeInitiatedEvent = EventAggregator.GetEvent<ConsumableChangeInitiatedEvent>();
             ConsumableChangeInitiatedEvent.Subscribe(HandleCassetteChanging);
 
-            EditorStatePropertyChangedEvent = _eventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
+            EditorStatePropertyChangedEvent = EventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
             EditorStatePropertyChangedEvent.Subscribe(HandleStatePropertyChanged);
         }
 
@@ -74,9 +71,9 @@ namespace DYMO.Rhino.ArcFlash.Models
                 }
                 else if (property == ObjectLayoutEditorState.LABEL_LENGTH)
                 {
-                    if (CassetteService.CurrentSKU.IsDieCut)
+                    if (ConsumableService.CurrentSKU.IsDieCut)
                     {
-                        EditorState.LabelLength = CassetteService.CurrentSKU.Dimensions.Height;                        
+                        EditorState.LabelLength = ConsumableService.CurrentSKU.Dimensions.Height;                        
                     }                  
                 }               
             }
@@ -132,9 +129,9 @@ namespace DYMO.Rhino.ArcFlash.Models
             {
                 double value = 0.0;
 
-                if (CassetteService.CurrentSKU.IsDieCut)
+                if (ConsumableService.CurrentSKU.IsDieCut)
                 {
-                    value = CassetteService.CurrentSKU.Dimensions.Height;
+                    value = ConsumableService.CurrentSKU.Dimensions.Height;
                 }
                 else
                 {

@@ -114,12 +114,12 @@ namespace DYMO.Rhino.ArcFlash.ViewModels
         {
             var templateAdapter = new ArcFlashTemplateAdapter(
                 ServiceLocator.Current.GetInstance<ITemplateService>().AvailableTemplates,
-                this._model.CassetteService.RelatedDZSKU,
+                this._model.ConsumableService.RelatedDZSKU,
                 true);
 
             var vm = new ArcFlashTemplateViewModel(
                 templateAdapter,
-                _model.CassetteService.RelatedDZSKU,
+                _model.ConsumableService.RelatedDZSKU,
                 EditorState.TemplateID,
                 HighlightBrush);
 

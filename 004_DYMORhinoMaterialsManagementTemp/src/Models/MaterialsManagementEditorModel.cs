@@ -16,7 +16,7 @@ namespace DYMO.Rhino.MaterialsManagement.Models
         protected override void SubscribeToEvents()
         {
             base.SubscribeToEvents();
-            EditorStatePropertyChangedEvent = _eventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
+            EditorStatePropertyChangedEvent = EventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
             EditorStatePropertyChangedEvent.Subscribe(HandleStatePropertyChanged);
         }
 

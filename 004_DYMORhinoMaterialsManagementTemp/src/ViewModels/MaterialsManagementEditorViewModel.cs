@@ -54,7 +54,7 @@ namespace DYMO.Rhino.MaterialsManagement.ViewModels
         {
             var adapter = new MaterialsManagementTemplateAdapter(
                 ServiceLocator.Current.GetInstance<ITemplateService>().AvailableTemplates,
-                _model.CassetteService.RelatedDZSKU,
+                _model.ConsumableService.RelatedDZSKU,
                 true);
             adapter.Templates.CurrentChanged += (sender, args) => OnTemplateChanged(adapter.Templates.CurrentItem as ITemplate);
             return adapter;

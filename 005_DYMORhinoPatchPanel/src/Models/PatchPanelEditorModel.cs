@@ -157,16 +157,16 @@ namespace DYMO.Rhino.PatchPanel.Models
         protected override void SubscribeToEvents()
         {
             base.SubscribeToEvents();
-            EditorStatePropertyChangedEvent = _eventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
+            EditorStatePropertyChangedEvent = EventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
             EditorStatePropertyChangedEvent.Subscribe(HandleStatePropertyChanged);
 
-            EditorStateBulkChangeEnd = _eventAggregator.GetEvent<EditorStateBulkChangeEnd>();
+            EditorStateBulkChangeEnd = EventAggregator.GetEvent<EditorStateBulkChangeEnd>();
             EditorStateBulkChangeEnd.Subscribe(HandleStateBulkChangeEnd);
 
-            EditorStateBulkChangeBegin = _eventAggregator.GetEvent<EditorStateBulkChangeBegin>();
+            EditorStateBulkChangeBegin = EventAggregator.GetEvent<EditorStateBulkChangeBegin>();
             EditorStateBulkChangeBegin.Subscribe(HandleStateBulkChangeBegin);
 
-            AppSettingChangedEvent = _eventAggregator.GetEvent<ApplicationSettingChangedEvent>();
+            AppSettingChangedEvent = EventAggregator.GetEvent<ApplicationSettingChangedEvent>();
             AppSettingChangedEvent.Subscribe(SettingChanged);
         }
 

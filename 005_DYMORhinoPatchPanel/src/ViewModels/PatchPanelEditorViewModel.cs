@@ -16,6 +16,7 @@ using System.Windows.Media;
 using DYMO.Rhino.PatchPanel.Resources.LocalizationResources;
 using DYMO.Rhino.Common.Templates;
 using DYMO.WPFCommon.MVVM;
+using Thickness = System.Windows.Thickness;
 
 
 namespace DYMO.Rhino.PatchPanel.ViewModels

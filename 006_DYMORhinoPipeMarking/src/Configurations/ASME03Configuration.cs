@@ -14,9 +14,6 @@ using System.ComponentModel.Composition;
 using System.Windows.Media.Imaging;
 using DYMO.Common;
 using DYMO.DLS.Runtime;
-using DYMO.Rhino.Common.Extensions;
-using DYMO.Rhino.PipeMarking.Components.Helpers;
-using DYMO.Rhino.PipeMarking.Components.Models;
 
 namespace DYMO.Rhino.PipeMarking.Configurations
 {

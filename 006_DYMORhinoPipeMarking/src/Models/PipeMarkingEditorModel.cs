@@ -34,7 +34,7 @@ namespace DYMO.Rhino.PipeMarking.Models
         {
             base.SubscribeToEvents();
 
-            EditorStatePropertyChangedEvent = _eventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
+            EditorStatePropertyChangedEvent = EventAggregator.GetEvent<EditorStatePropertyChangedEvent>();
             EditorStatePropertyChangedEvent.Subscribe(HandleStatePropertyChanged);
         }
 
@@ -56,7 +56,7 @@ namespace DYMO.Rhino.PipeMarking.Models
 
             var labelInfo = LabelService.CurrentLabel.Info as ContinuousLabelInfo;
 
-            if (labelInfo.CustomPaperInfo == null || labelInfo.CustomPaperInfo.Width != CassetteService.RelatedDZSKU.TapeWidthPixels)
+            if (labelInfo.CustomPaperInfo == null || labelInfo.CustomPaperInfo.Width != ConsumableService.RelatedDZSKU.TapeWidthPixels)
             {
                 UpdateLabelLayout();
             }
@@ -72,7 +72,7 @@ namespace DYMO.Rhino.PipeMarking.Models
 
         private double GetMinFromStandard()
         {
-            return EditorState.CurrentLabelConfiguration.GetMinLength(CassetteService.RelatedDZSKU.LabelWidth, EditorState.PipeDiameter);
+            return EditorState.CurrentLabelConfiguration.GetMinLength(ConsumableService.RelatedDZSKU.LabelWidth, EditorState.PipeDiameter);
         }
         #endregion
     }

@@ -242,7 +242,7 @@ namespace DYMO.Rhino.PipeMarking.ViewModels
         void UpdateRecTapeMessage()
         {
             var units = SettingsService.GetValue<MeasureUnits>(SettingsKeys.MEASURE_UNIT);
-            string recTapeMessage = EditorState.CurrentLabelConfiguration.GetRecommendedTapeSize(EditorState.PipeDiameter, _model.CassetteService.RelatedDZSKU.LabelWidth, units);
+            string recTapeMessage = EditorState.CurrentLabelConfiguration.GetRecommendedTapeSize(EditorState.PipeDiameter, _model.ConsumableService.RelatedDZSKU.LabelWidth, units);
             if (!String.IsNullOrEmpty(recTapeMessage) && !ShowLargePipeBalloon)
             {
                 RecTapeMessage = recTapeMessage;
@@ -260,7 +260,7 @@ namespace DYMO.Rhino.PipeMarking.ViewModels
             {
                 var units = SettingsService.GetValue<MeasureUnits>(SettingsKeys.MEASURE_UNIT);
                 var fontSize = EditorState.FontSize;
-                var fontSizeMessage = LabelConfiguration.GetRecommendedFontSize(EditorState.PipeDiameter, _model.CassetteService.RelatedDZSKU.LabelWidth, units, fontSize);
+                var fontSizeMessage = LabelConfiguration.GetRecommendedFontSize(EditorState.PipeDiameter, _model.ConsumableService.RelatedDZSKU.LabelWidth, units, fontSize);
 
                 if (!String.IsNullOrEmpty(fontSizeMessage))
                 {

@@ -110,12 +110,12 @@ namespace DYMO.Rhino.RightToKnow.ViewModels
         {
             var templateAdapter = new RTKTemplateAdapter(
                 ServiceLocator.Current.GetInstance<ITemplateService>().AvailableTemplates,
-                this._model.CassetteService.RelatedDZSKU,
+                this._model.ConsumableService.RelatedDZSKU,
                 true);
 
             var vm = new RTKTemplateViewModel(
                 templateAdapter,
-                _model.CassetteService.RelatedDZSKU,
+                _model.ConsumableService.RelatedDZSKU,
                 EditorState.TemplateID,
                 HighlightBrush);
 

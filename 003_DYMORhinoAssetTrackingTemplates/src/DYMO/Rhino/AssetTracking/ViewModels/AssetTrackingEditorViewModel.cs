@@ -111,8 +111,8 @@ namespace DYMO.Rhino.AssetTracking.ViewModels
 
         protected override object GetTemplateSelectorContent()
         {
-            var adapter = new Templates.AssetTemplateAdapter(ServiceLocator.Current.GetInstance<Rhino.Common.Interfaces.Services.ITemplateService>().AvailableTemplates, this._model.CassetteService.RelatedDZSKU, true);
-            var vm = new Templates.AssetTemplateViewModel(adapter, this._model.CassetteService.RelatedDZSKU, this.EditorState.TemplateID, this.HighlightBrush);
+            var adapter = new Templates.AssetTemplateAdapter(ServiceLocator.Current.GetInstance<Rhino.Common.Interfaces.Services.ITemplateService>().AvailableTemplates, this._model.ConsumableService.RelatedDZSKU, true);
+            var vm = new Templates.AssetTemplateViewModel(adapter, this._model.ConsumableService.RelatedDZSKU, this.EditorState.TemplateID, this.HighlightBrush);
             vm.SelectedAssetTrackingTemplateChanged += vm_SelectedAssetTrackingTemplateChanged;
             return vm;
         }
