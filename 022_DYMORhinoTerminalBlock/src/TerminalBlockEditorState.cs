@@ -11,11 +11,9 @@ using System.ComponentModel;
 using DYMO.Common;
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.EditorBaseClasses;
-using DYMO.Rhino.Common.LogAndExcepitonHandling;
 using DYMO.WPFCommon.CommandsAndCommons;
 using DYMO.Rhino.Common;
 using DYMO.Rhino.Common.Enums;
-using DYMO.Rhino.Common.ModelServices.Interfaces;
 
 #nullable disable
 

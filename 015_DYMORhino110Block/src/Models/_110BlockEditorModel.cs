@@ -1,6 +1,5 @@
 using DYMO.Common;
 using DYMO.WPFCommon;
-using DYMO.Rhino.Common.CombinedControlCommon;
 using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Common.Events;
 using DYMO.WPFCommon.DataSourceClasses;

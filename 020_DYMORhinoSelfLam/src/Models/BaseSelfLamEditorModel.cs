@@ -6,8 +6,6 @@ namespace DYMO.Rhino.SelfLam.Models
     using DYMO.Rhino.Common.Events;
     using DYMO.Rhino.Common.Interfaces;
     using DYMO.Rhino.Common.Labels;
-    using DYMO.Rhino.Common.Models;
-    using DYMO.Rhino.Common.MeasurementConversion;
     using System.Collections.Generic;
     using System.Windows;
     using System.Windows.Media;

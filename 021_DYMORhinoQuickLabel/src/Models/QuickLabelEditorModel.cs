@@ -17,7 +17,6 @@ using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.Rhino.QuickLabel.Resources.LocalizationResources;
 using DYMO.WPFCommon.HelperClasses;
 using Microsoft.Practices.Prism.Events;
-using DYMO.Rhino.Common.Extensions;
 
 #endregion
 

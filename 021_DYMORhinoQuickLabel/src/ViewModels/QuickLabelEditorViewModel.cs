@@ -7,10 +7,8 @@ using DYMO.Rhino.Common.MetadataHelpers;
 using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Common.Enums;
 using DYMO.Rhino.Common.Interfaces;
-using DYMO.Rhino.Common.Commands;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.ViewModels;
-using DYMO.Rhino.Common.ViewModels.StatusBarModel;
 #endregion
 
 namespace DYMO.Rhino.QuickLabel.ViewModels

@@ -10,10 +10,7 @@ using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
 using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Common.Enums;
 using DYMO.Rhino.Common.Events;
-using DYMO.Rhino.Common.Exceptions;
-using DYMO.Rhino.Common.LogAndExcepitonHandling;
 using DYMO.Rhino.Common.Misc;
-using DYMO.Rhino.Common.ModelServices.Interfaces;
 using DYMO.WPFCommon.Diagnostics;
 
 namespace DYMO.Rhino.TerminalBlock.Models

@@ -6,7 +6,6 @@ using DYMO.Common.Shapes;
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Common.Events;
-using DYMO.Rhino.Common.Services;
 using DYMO.Rhino.Common.Misc;
 using DYMO.Rhino.DistributionPanel;
 
