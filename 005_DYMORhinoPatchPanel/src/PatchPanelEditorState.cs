@@ -20,14 +20,14 @@ namespace DYMO.Rhino.PatchPanel
         public const string imagePort = "pack://application:,,,/DYMO.Rhino.PatchPanel;component/Resources/Images/Port.png";
         public const string imageMiniPort = "pack://application:,,,/DYMO.Rhino.PatchPanel;component/Resources/Images/MiniPort.png";
 
-        public static readonly double MIN_GROUP_GAP = 0.15.ToTWIPS(MeasureUnits.Inch);
-        public static readonly double MAX_GROUP_GAP = 20.0f.ToTWIPS(MeasureUnits.Inch);
+        public static readonly double MIN_GROUP_GAP = 0.15.ToTWIPS(MeasureUnits.Inches);
+        public static readonly double MAX_GROUP_GAP = 20.0.ToTWIPS(MeasureUnits.Inches);
 
-        public static readonly double MIN_GROUP_GAP_DIPS = 0.15.ToDIPS(MeasureUnits.Inch);
-        public static readonly double MAX_GROUP_GAP_DIPS = 20.0f.ToDIPS(MeasureUnits.Inch);
+        public static readonly double MIN_GROUP_GAP_DIPS = 0.15.ToDIPS(MeasureUnits.Inches);
+        public static readonly double MAX_GROUP_GAP_DIPS = 20.0.ToDIPS(MeasureUnits.Inches);
 
-        public static readonly double MIN_C2C_DISTANCE = 0.15.ToTWIPS(MeasureUnits.Inch);
-        public static readonly double MAX_C2C_DISTANCE = 20.0f.ToTWIPS(MeasureUnits.Inch);
+        public static readonly double MIN_C2C_DISTANCE = 0.15.ToTWIPS(MeasureUnits.Inches);
+        public static readonly double MAX_C2C_DISTANCE = 20.0.ToTWIPS(MeasureUnits.Inches);
 
         public const double minC2CDistance = 700f;
 

@@ -32,12 +32,12 @@ namespace DYMO.Rhino.PatchPanel
        /// </summary>
        protected double C2CInches
        {
-           get { return EditorState.GetCenterToCenterDistance(MeasureUnits.Inch); }
+           get { return EditorState.GetCenterToCenterDistance(MeasureUnits.Inches); }
        }
 
        protected double GGInches
        {
-           get { return EditorState.GetGroupGap(MeasureUnits.Inch); }
+           get { return EditorState.GetGroupGap(MeasureUnits.Inches); }
        }
 
        protected double CenterToCenterDistance
@@ -111,7 +111,7 @@ namespace DYMO.Rhino.PatchPanel
                UseFullFontHeight = false,
                VerticalAlignment = EditorState.VerticalAlignment.DLSVerticalAlignment(),
                HorizontalAlignment = EditorState.HorizontalAlignment.DLSHorizontalAlignment(),
-               FitMode = EditorState.FontAutoSize ? TextFitMode.ShrinkText : TextFitMode.None,
+               FitMode = EditorState.FontAutoSize ? TextFitMode.ShrinkToFit : TextFitMode.None,
                FontStyle = EditorState.FontStyle,
                FontSizeInPoints = EditorState.FontSize,
                FontName = RhinoFonts.LabelFontName,

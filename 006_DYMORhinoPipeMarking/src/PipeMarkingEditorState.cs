@@ -14,11 +14,11 @@ namespace DYMO.Rhino.PipeMarking
         public static readonly String FLOW_DIRECTION = "FlowDirection";
         public static readonly String PIPE_DIAMETER = "PipeDiameter";
 
-        public static readonly Double MIN_PIPE_DIAMETER_DIPS = LengthConverters.ToDIPS(0.75, MeasureUnits.INCH);
-        public static readonly Double MAX_PIPE_DIAMETER_DIPS = LengthConverters.ToDIPS(10, MeasureUnits.INCH);
+        public static readonly Double MIN_PIPE_DIAMETER_DIPS = LengthConverters.ToDIPS(0.75, MeasureUnits.Inches);
+        public static readonly Double MAX_PIPE_DIAMETER_DIPS = LengthConverters.ToDIPS(10, MeasureUnits.Inches);
 
-        public static readonly double MIN_PIPE_DIAMETER_TWIPS = LengthConverters.ToTWIPS(0.75, MeasureUnits.INCH);
-        public static readonly double MAX_PIPE_DIAMETER_TWIPS = LengthConverters.ToTWIPS(10, MeasureUnits.INCH);
+        public static readonly double MIN_PIPE_DIAMETER_TWIPS = LengthConverters.ToTWIPS(0.75, MeasureUnits.Inches);
+        public static readonly double MAX_PIPE_DIAMETER_TWIPS = LengthConverters.ToTWIPS(10, MeasureUnits.Inches);
 
         private ObservableCollection<IPipeMarkingConfiguration> _labelConfigurations = null;
         
@@ -80,7 +80,7 @@ namespace DYMO.Rhino.PipeMarking
             base.InitializeProperties();
             AddProperty(LABEL_CONFIGURATION, EPipeConfiguration.ASME01.ToString());
             AddProperty(FLOW_DIRECTION, EFlowDirection.Right.ToString());
-            AddProperty(PIPE_DIAMETER, LengthConverters.ToTWIPS(0.75, MeasureUnits.INCH), LengthConverters.CompareTWIPS64);   
+            AddProperty(PIPE_DIAMETER, LengthConverters.ToTWIPS(0.75, MeasureUnits.Inches), LengthConverters.CompareTWIPS64);   
             
         }
         

@@ -97,7 +97,7 @@ namespace DYMO.Rhino.PipeMarking
             foreach (TextObject texobj in label.LabelObjects.Where(o => o is TextObject))
             {
                 texobj.IsOutlined = EditorState.OutlineObject;
-                texobj.FitMode = (EditorState.FontAutoSize) ? TextFitMode.ShrinkToFit : TextFitMode.AlwaysFitToBoundingBox;
+                texobj.FitMode = (EditorState.FontAutoSize) ? TextFitMode.ShrinkToFit : TextFitMode.AlwaysFit;
                 texobj.Rotation = TextEditorHelper.getWidgetfromAngle(EditorState.TextRotation);
                 texobj.DymoTextBlock.Verticalized = EditorState.TextVertical;
                 texobj.FontSizeInPoints = EditorState.FontSize;

@@ -15,28 +15,28 @@ namespace DYMO.Rhino.PipeMarking.Configurations
 
             if (pipeDiameter <= LengthConverters.ToTWIPS(51, MeasureUnits.Metric))
             {
-                length = LengthConverters.ToTWIPS(8, MeasureUnits.Inch);
+                length = LengthConverters.ToTWIPS(8, MeasureUnits.Inches);
             }
             else if (pipeDiameter <= LengthConverters.ToTWIPS(150, MeasureUnits.Metric))
             {
-                length = LengthConverters.ToTWIPS(12, MeasureUnits.Inch);
+                length = LengthConverters.ToTWIPS(12, MeasureUnits.Inches);
             }
             else if (pipeDiameter <= LengthConverters.ToTWIPS(250, MeasureUnits.Metric))
             {
-                length = LengthConverters.ToTWIPS(24, MeasureUnits.Inch);
+                length = LengthConverters.ToTWIPS(24, MeasureUnits.Inches);
             }
             else
             {
-                length = LengthConverters.ToTWIPS(32, MeasureUnits.Inch);
+                length = LengthConverters.ToTWIPS(32, MeasureUnits.Inches);
             }
 
-            if (labelWidth <= ELabelWidth.W24)
+            if (labelWidth <= ELabelWidth.One)
             {
-                return Math.Max(LengthConverters.ToTWIPS(8, MeasureUnits.Inch), length);
+                return Math.Max(LengthConverters.ToTWIPS(8, MeasureUnits.Inches), length);
             }
             else
             {
-                return Math.Max(LengthConverters.ToTWIPS(12, MeasureUnits.Inch), length);
+                return Math.Max(LengthConverters.ToTWIPS(12, MeasureUnits.Inches), length);
             }
         }
 
@@ -46,11 +46,11 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             double imdMeters = LengthConverters.FromTWIPS(pipeDiameter, MeasureUnits.Metric);
             double realDiameterMm = 0;
 
-            if (labelWidth <= ELabelWidth.W19 && imdMeters > 32)
+            if (labelWidth <= ELabelWidth.ThreeQuarter && imdMeters > 32)
             {
                 realDiameterMm = 32;
             }
-            else if (labelWidth <= ELabelWidth.W24 && imdMeters > 51)
+            else if (labelWidth <= ELabelWidth.One && imdMeters > 51)
             {
                 realDiameterMm = 51;
             }
@@ -78,7 +78,7 @@ namespace DYMO.Rhino.PipeMarking.Configurations
         {
             string recommended = null;
             double imdMeters = LengthConverters.FromTWIPS(pipeDiameter, MeasureUnits.Metric);
-            double imdInches = LengthConverters.FromTWIPS(pipeDiameter, MeasureUnits.Inch);
+            double imdInches = LengthConverters.FromTWIPS(pipeDiameter, MeasureUnits.Inches);
             double realFontSize = 0;
 
             if (imdMeters >= 19)

@@ -39,25 +39,25 @@ namespace DYMO.Rhino.PipeMarking.Configurations
 
             label.PaperOrientation = PaperOrientation;
 
-            CellLayoutManager.Cell leftArrowCell = new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal, CellLayoutManager.LengthMode.Content, 1, textObj);
+            CellLayoutManager.Cell leftArrowCell = new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal, CellLayoutManager.LengthMode.AutoSize, 1, textObj);
             ContinuousPaperInfo ci = currentSku.InternalPaperInfo as ContinuousPaperInfo;
             double areaWidth = ci.PrintableWidth;            
             ImageObject leftArrow = new ImageObject("aasd", GetArrow(DYMO.Common.PaperOrientation.Landscape, currentSku.LabelWidth))
             {
-                Rotation = DYMO.Common.WidgetRotation.Rot180,
+                Rotation = DYMO.Common.WidgetRotation.Rotate180,
                 
             };
             SetImageColors(leftArrow, dymoSku);
-            CellLayoutManager.Cell leftArrowAreaCell = new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal, CellLayoutManager.LengthMode.Fixed, areaWidth * 1.5, leftArrow);
+            CellLayoutManager.Cell leftArrowAreaCell = new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal, CellLayoutManager.LengthMode.FixedSize, areaWidth * 1.5, leftArrow);
 
             ImageObject rightArrow = new ImageObject("aasd", GetArrow(DYMO.Common.PaperOrientation.Landscape, currentSku.LabelWidth))
             {
-                Rotation = DYMO.Common.WidgetRotation.Rot0,
+                Rotation = DYMO.Common.WidgetRotation.Rotate0,
             };
             SetImageColors(rightArrow, dymoSku);
-            CellLayoutManager.Cell rightArrowAreaCell = new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal, CellLayoutManager.LengthMode.Fixed, areaWidth * 1.5, rightArrow);
+            CellLayoutManager.Cell rightArrowAreaCell = new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal, CellLayoutManager.LengthMode.FixedSize, areaWidth * 1.5, rightArrow);
 
-            label.RootCell.LengthMode = DYMO.DLS.Runtime.CellLayoutManager.LengthMode.Auto;
+            label.RootCell.LengthMode = DYMO.DLS.Runtime.CellLayoutManager.LengthMode.AutoSize;
             label.RootCell.SubcellsOrientation = DYMO.DLS.Runtime.CellLayoutManager.Orientation.Horizontal;
             label.RootCell.Subcells.Clear();
             if (flowDirection == EFlowDirection.Left || flowDirection == EFlowDirection.Both)

@@ -48,14 +48,14 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             var internalPaperInfo = currentSku.InternalPaperInfo as ContinuousPaperInfo;
             double printableWidth = internalPaperInfo.PrintableWidth;
             WidgetRotation rotation = flowDirection == EFlowDirection.Right ? WidgetRotation.Rotate0 : WidgetRotation.Rotate180;
-            var leftObj = new ImageObject("aasd", GetArrow(PaperOrientation.Left, currentSku.LabelWidth));
+            var leftObj = new ImageObject("aasd", GetArrow(PaperOrientation.Landscape, currentSku.LabelWidth));
             leftObj.Rotation = rotation;
             var leftImage = leftObj;
             SetImageColors(leftImage, sku);
             var leftCell = new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal,
                             CellLayoutManager.LengthMode.FixedSize, printableWidth * 1.5 , leftImage);
             WidgetRotation rightRotation = flowDirection == EFlowDirection.Left ? WidgetRotation.Rotate180 : WidgetRotation.Rotate0;
-            var rightObj = new ImageObject("aasd", GetArrow(PaperOrientation.Left, currentSku.LabelWidth));
+            var rightObj = new ImageObject("aasd", GetArrow(PaperOrientation.Landscape, currentSku.LabelWidth));
             rightObj.Rotation = rightRotation;
             var rigthImage = rightObj;
             SetImageColors(rigthImage, sku);

@@ -70,11 +70,11 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             // setup the current label - text only, no arrow
             var textCell = new CellLayoutManager.Cell(
                 CellLayoutManager.Orientation.Horizontal,
-                CellLayoutManager.LengthMode.Dynamic,
+                CellLayoutManager.LengthMode.PercentOfParent,
                 1,
                 textObj);
 
-            label.RootCell.LengthMode = CellLayoutManager.LengthMode.Fixed;
+            label.RootCell.LengthMode = CellLayoutManager.LengthMode.FixedSize;
             label.RootCell.SubcellsOrientation = CellLayoutManager.Orientation.Horizontal;
             // Old subcells are dropped first so repeated calls do not stack text cells; the root
             // ends up holding only the text cell.
@@ -92,7 +92,7 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             var trailer = contInfo.Trailer;
             var printWidth = contInfo.PrintableWidth;
 
-            var arrow = GetArrow(PaperOrientation.Vertical, currentSku.LabelWidth);
+            var arrow = GetArrow(PaperOrientation.Portrait, currentSku.LabelWidth);
             // The arrow is scaled so its width fills the printable width while keeping its
             // proportions; for example, a 32 by 32 bitmap on a printable width of 64 gives 32 ×
             // (64 / 32) = 64.
@@ -111,7 +111,7 @@ namespace DYMO.Rhino.PipeMarking.Configurations
 
             // arrow points same direction as text
             var frontLabel = new ContinuousLabel(
-                PaperOrientation.Vertical,
+                PaperOrientation.Portrait,
                 minLabelInfo,
                 LabelLengthMode.Fixed,
                 totalCIFLength)
@@ -121,10 +121,10 @@ namespace DYMO.Rhino.PipeMarking.Configurations
 
             // Head arrows point along the flow: unrotated for right flow and turned 180 degrees
             // otherwise; the tail label uses the opposite rotation.
-            var flipHead = flowDirection == EFlowDirection.Right ? WidgetRotation.Deg0 : WidgetRotation.Deg180;
+            var flipHead = flowDirection == EFlowDirection.Right ? WidgetRotation.Rotate0 : WidgetRotation.Rotate180;
 
             ImageObject headImage;
-            headImage = new ImageObject("aasd", GetArrow(PaperOrientation.Horizontal, currentSku.LabelWidth))
+            headImage = new ImageObject("aasd", GetArrow(PaperOrientation.Landscape, currentSku.LabelWidth))
             {
                 Rotation = flipHead
             };
@@ -133,7 +133,7 @@ namespace DYMO.Rhino.PipeMarking.Configurations
 
             var headArrowCell = new CellLayoutManager.Cell(
                 CellLayoutManager.Orientation.Vertical,
-                CellLayoutManager.LengthMode.Fixed,
+                CellLayoutManager.LengthMode.FixedSize,
                 0,
                 headImage);
 
@@ -146,7 +146,7 @@ namespace DYMO.Rhino.PipeMarking.Configurations
 
             // arrow points opposite direction as text
             var tailLabel = new ContinuousLabel(
-                PaperOrientation.Vertical,
+                PaperOrientation.Portrait,
                 minLabelInfo,
                 LabelLengthMode.Fixed,
                 totalCIFLength)
@@ -154,10 +154,10 @@ namespace DYMO.Rhino.PipeMarking.Configurations
                 MinLengthOverride = totalCIFLength
             };
 
-            var flipTail = flowDirection == EFlowDirection.Right ? WidgetRotation.Deg180 : WidgetRotation.Deg0;
+            var flipTail = flowDirection == EFlowDirection.Right ? WidgetRotation.Rotate180 : WidgetRotation.Rotate0;
 
             ImageObject tailImage;
-            tailImage = new ImageObject("aasd", GetArrow(PaperOrientation.Horizontal, currentSku.LabelWidth))
+            tailImage = new ImageObject("aasd", GetArrow(PaperOrientation.Landscape, currentSku.LabelWidth))
             {
                 Rotation = flipTail
             };
@@ -166,7 +166,7 @@ namespace DYMO.Rhino.PipeMarking.Configurations
 
             var tailArrowCell = new CellLayoutManager.Cell(
                 CellLayoutManager.Orientation.Vertical,
-                CellLayoutManager.LengthMode.Fixed,
+                CellLayoutManager.LengthMode.FixedSize,
                 0,
                 tailImage);
 
@@ -196,32 +196,32 @@ namespace DYMO.Rhino.PipeMarking.Configurations
 
             switch (labelWidth)
             {
-                case ELabelWidth.Width6mm:
+                case ELabelWidth.W6:
                     name = "Arrow6mm.png";
                     imageWidth = 18;
                     imageHeight = 18;
                     break;
-                case ELabelWidth.Width9mm:
+                case ELabelWidth.ThreeEighths:
                     name = "Arrow9mm.png";
                     imageWidth = 29;
                     imageHeight = 30;
                     break;
-                case ELabelWidth.Width12mm:
+                case ELabelWidth.OneHalf:
                     name = "Arrow12mm.png";
                     imageWidth = 32;
                     imageHeight = 32;
                     break;
-                case ELabelWidth.Width19mm:
+                case ELabelWidth.ThreeQuarter:
                     name = "Arrow19mm.png";
                     imageWidth = 58;
                     imageHeight = 58;
                     break;
-                case ELabelWidth.Width24mm:
+                case ELabelWidth.One:
                     name = "Arrow24mm.png";
                     imageWidth = 77;
                     imageHeight = 78;
                     break;
-                case ELabelWidth.Width41mm:
+                case ELabelWidth.W41:
                     name = "Arrow41mm.png";
                     imageWidth = 142;
                     imageHeight = 142;

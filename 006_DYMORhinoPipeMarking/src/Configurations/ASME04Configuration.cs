@@ -38,7 +38,7 @@ namespace DYMO.Rhino.PipeMarking.Configurations
         {
             get
             {
-                return PaperOrientation.Right;
+                return PaperOrientation.Portrait;
             }
         }
 
@@ -69,15 +69,15 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             }
             label.PaperOrientation = this.PaperOrientation;
 
-            var image = flowDirection == EFlowDirection.Both ? GetBothArrow(currentSku.LabelWidth) : GetArrow(PaperOrientation.Right, currentSku.LabelWidth);
-            var ntObj = new ImageObject("aasd", GetArrow(PaperOrientation.Left, currentSku.LabelWidth));
+            var image = flowDirection == EFlowDirection.Both ? GetBothArrow(currentSku.LabelWidth) : GetArrow(PaperOrientation.Portrait, currentSku.LabelWidth);
+            var ntObj = new ImageObject("aasd", GetArrow(PaperOrientation.Landscape, currentSku.LabelWidth));
             ntObj.Rotation = WidgetRotation.Rotate180;
             var ngImage = ntObj;
             ngImage.ScaleMode = ScaleMode.Fill;
             SetImageColors(ngImage, sku);
             var ngCell = new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal,
                 CellLayoutManager.LengthMode.PercentOfParent, 1, ngImage);
-            var pvObj = new ImageObject("aasd", GetArrow(PaperOrientation.Left, currentSku.LabelWidth));
+            var pvObj = new ImageObject("aasd", GetArrow(PaperOrientation.Landscape, currentSku.LabelWidth));
             pvObj.Rotation = WidgetRotation.Rotate0;
             var pgImage = pvObj;
             pgImage.ScaleMode = ScaleMode.Fill;
@@ -135,35 +135,35 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             int decodePixelWidth, decodePixelHeight = 0;
             switch (labelWidth)
             {
-                case ELabelWidth.Printable12mm:
+                case ELabelWidth.OneHalf:
                     {
                         fileName = "Arrow6mm.png";
                         decodePixelWidth = 18;
                         decodePixelHeight = 18;
                         break;
                     }
-                case ELabelWidth.Printable19mm:
+                case ELabelWidth.ThreeQuarter:
                     {
                         fileName = "Arrow9mm.png";
                         decodePixelWidth = 29;
                         decodePixelHeight = 30;
                         break;
                     }
-                case ELabelWidth.Printable24mm:
+                case ELabelWidth.One:
                     {
                         fileName = "Arrow12mm.png";
                         decodePixelWidth = 32;
                         decodePixelHeight = 32;
                         break;
                     }
-                case ELabelWidth.Printable38mm:
+                case ELabelWidth.OneAndAHalf:
                     {
                         fileName = "Arrow19mm.png";
                         decodePixelWidth = 58;
                         decodePixelHeight = 58;
                         break;
                     }
-                case ELabelWidth.Printable50mm:
+                case ELabelWidth.Two:
                     {
                         fileName = "Arrow24mm.png";
                         decodePixelWidth = 77;
@@ -200,35 +200,35 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             int decodePixelWidth, decodePixelHeight = 0;
             switch (labelWidth)
             {
-                case ELabelWidth.Printable12mm:
+                case ELabelWidth.OneHalf:
                     {
                         fileName = "ArrowBoth6mm.png";
                         decodePixelWidth = 18;
                         decodePixelHeight = 18;
                         break;
                     }
-                case ELabelWidth.Printable19mm:
+                case ELabelWidth.ThreeQuarter:
                     {
                         fileName = "ArrowBoth9mm.png";
                         decodePixelWidth = 29;
                         decodePixelHeight = 30;
                         break;
                     }
-                case ELabelWidth.Printable24mm:
+                case ELabelWidth.One:
                     {
                         fileName = "ArrowBoth12mm.png";
                         decodePixelWidth = 32;
                         decodePixelHeight = 32;
                         break;
                     }
-                case ELabelWidth.Printable38mm:
+                case ELabelWidth.OneAndAHalf:
                     {
                         fileName = "ArrowBoth19mm.png";
                         decodePixelWidth = 58;
                         decodePixelHeight = 58;
                         break;
                     }
-                case ELabelWidth.Printable50mm:
+                case ELabelWidth.Two:
                     {
                         fileName = "ArrowBoth24mm.png";
                         decodePixelWidth = 77;

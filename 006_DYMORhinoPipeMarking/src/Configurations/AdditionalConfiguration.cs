@@ -39,11 +39,11 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             double imdMeters = LengthConverters.FromTWIPS(pipeDiameter, MeasureUnits.Metric);
             double realDiameterMm = 0;
 
-            if (labelWidth <= ELabelWidth.W19 && imdMeters > 30)
+            if (labelWidth <= ELabelWidth.ThreeQuarter && imdMeters > 30)
             {
                 realDiameterMm = 30;
             }
-            else if (labelWidth <= ELabelWidth.W24 && imdMeters > 50)
+            else if (labelWidth <= ELabelWidth.One && imdMeters > 50)
             {
                 realDiameterMm = 50;
             }
@@ -75,7 +75,7 @@ namespace DYMO.Rhino.PipeMarking.Configurations
         {
             string recommended = null;
             double imdMeters = LengthConverters.FromTWIPS(pipeDiameter, MeasureUnits.Metric);
-            double imdInches = LengthConverters.FromTWIPS(pipeDiameter, MeasureUnits.Inch);
+            double imdInches = LengthConverters.FromTWIPS(pipeDiameter, MeasureUnits.Inches);
             double realFontSize = 0;
             double fontSizeMm = fontSize * 25.4 / 96;
 

@@ -75,23 +75,23 @@ namespace DYMO.Rhino.PipeMarking.Configurations
         {
             string labelString = string.Empty;
 
-            if (units == MeasureUnits.Inch)
+            if (units == MeasureUnits.Inches)
             {
                 switch (labelWidth)
                 {
                     case ELabelWidth.W6:
                         labelString = "1/4"; 
                         break;
-                    case ELabelWidth.W9:
+                    case ELabelWidth.ThreeEighths:
                         labelString = "3/8"; 
                         break;
-                    case ELabelWidth.W12:
+                    case ELabelWidth.OneHalf:
                         labelString = "1/2"; 
                         break;
-                    case ELabelWidth.W19:
+                    case ELabelWidth.ThreeQuarter:
                         labelString = "3/4"; 
                         break;
-                    case ELabelWidth.W24:
+                    case ELabelWidth.One:
                         labelString = "1"; 
                         break;
                     case ELabelWidth.W41:
@@ -109,16 +109,16 @@ namespace DYMO.Rhino.PipeMarking.Configurations
                     case ELabelWidth.W6:
                         labelString = "6";
                         break;
-                    case ELabelWidth.W9:
+                    case ELabelWidth.ThreeEighths:
                         labelString = "9";
                         break;
-                    case ELabelWidth.W12:
+                    case ELabelWidth.OneHalf:
                         labelString = "12";
                         break;
-                    case ELabelWidth.W19:
+                    case ELabelWidth.ThreeQuarter:
                         labelString = "19";
                         break;
-                    case ELabelWidth.W24:
+                    case ELabelWidth.One:
                         labelString = "24";
                         break;
                     case ELabelWidth.W41:
@@ -151,16 +151,16 @@ namespace DYMO.Rhino.PipeMarking.Configurations
                     case ELabelWidth.W6:
                         sourceName = "Arrow6mm.png";
                         break;
-                    case ELabelWidth.W9:
+                    case ELabelWidth.ThreeEighths:
                         sourceName = "Arrow9mm.png";
                         break;
-                    case ELabelWidth.W12:
+                    case ELabelWidth.OneHalf:
                         sourceName = "Arrow12mm.png";
                         break;
-                    case ELabelWidth.W19:
+                    case ELabelWidth.ThreeQuarter:
                         sourceName = "Arrow19mm.png";
                         break;
-                    case ELabelWidth.W24:
+                    case ELabelWidth.One:
                         sourceName = "Arrow24mm.png";
                         break;
                     case ELabelWidth.W41:
@@ -178,16 +178,16 @@ namespace DYMO.Rhino.PipeMarking.Configurations
                     case ELabelWidth.W6:
                         sourceName = "Arrow6mm.png";
                         break;
-                    case ELabelWidth.W9:
+                    case ELabelWidth.ThreeEighths:
                         sourceName = "Arrow9mm.png";
                         break;
-                    case ELabelWidth.W12:
+                    case ELabelWidth.OneHalf:
                         sourceName = "Arrow12mm.png";
                         break;
-                    case ELabelWidth.W19:
+                    case ELabelWidth.ThreeQuarter:
                         sourceName = "Arrow19mm.png";
                         break;
-                    case ELabelWidth.W24:
+                    case ELabelWidth.One:
                         sourceName = "Arrow24mm.png";
                         break;
                     case ELabelWidth.W41:
@@ -215,16 +215,16 @@ namespace DYMO.Rhino.PipeMarking.Configurations
                 case ELabelWidth.W6:
                     sourceName = "ArrowOutline6mm.png";
                     break;
-                case ELabelWidth.W9:
+                case ELabelWidth.ThreeEighths:
                     sourceName = "ArrowOutline9mm.png";
                     break;
-                case ELabelWidth.W12:
+                case ELabelWidth.OneHalf:
                     sourceName = "ArrowOutline12mm.png";
                     break;
-                case ELabelWidth.W19:
+                case ELabelWidth.ThreeQuarter:
                     sourceName = "ArrowOutline19mm.png";
                     break;
-                case ELabelWidth.W24:
+                case ELabelWidth.One:
                     sourceName = "ArrowOutline24mm.png";
                     break;
                 case ELabelWidth.W41:

@@ -38,7 +38,7 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             }
             label.PaperOrientation = this.PaperOrientation;
 
-            double lineWidth = LengthConverters.FromTWIPS(sku.CassetteWidth, MeasureUnits.Millimeters) * 0.025 * 72;
+            double lineWidth = LengthConverters.FromTWIPS(sku.CassetteWidth, MeasureUnits.Metric) * 0.025 * 72;
 
             var rightCell = new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal,
                 CellLayoutManager.LengthMode.FixedSize, lineWidth, new ShapeObject("shape0", Colors.Transparent, currentSku.Colors.ForegroundColor, ShapeType.VerticalLine)
@@ -118,15 +118,15 @@ namespace DYMO.Rhino.PipeMarking.Configurations
         private double GetLineWidth(ELabelWidth labelWidth)
         {
             double multiplier = 0;
-            if (labelWidth <= ELabelWidth.Printable24mm)
+            if (labelWidth <= ELabelWidth.One)
             {
                 multiplier = 1;
             }
-            else if (labelWidth == ELabelWidth.Printable38mm)
+            else if (labelWidth == ELabelWidth.OneAndAHalf)
             {
                 multiplier = 1.5;
             }
-            else if (labelWidth == ELabelWidth.Printable50mm)
+            else if (labelWidth == ELabelWidth.Two)
             {
                 multiplier = 2;
             }

@@ -38,7 +38,7 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             }
             label.PaperOrientation = this.PaperOrientation;
 
-            double lineWidth = LengthConverters.FromTWIPS(sku.CassetteWidth, MeasureUnits.Millimeters) * 0.025 * 72;
+            double lineWidth = LengthConverters.FromTWIPS(sku.CassetteWidth, MeasureUnits.Metric) * 0.025 * 72;
             var rightCell = new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal,
                 CellLayoutManager.LengthMode.FixedSize, lineWidth, new ShapeObject("shape0", Colors.Transparent, currentSku.Colors.ForegroundColor, ShapeType.VerticalLine)
                                                                                             {

@@ -302,7 +302,7 @@ namespace DYMO.Rhino.PipeMarking.ViewModels
             if(args.PropertyName == "PipeDiameter")
             {
                 //the check if the rec tape count is applicable must be here to be accurate to pipe diameter update
-                if(LengthConverters.FromTWIPS(EditorState.PipeDiameter, MeasureUnits.Millimeters) > 150 && LengthConverters.FromTWIPS(_previousPipeDiameter, MeasureUnits.Millimeters) <= 150)
+                if(LengthConverters.FromTWIPS(EditorState.PipeDiameter, MeasureUnits.Metric) > 150 && LengthConverters.FromTWIPS(_previousPipeDiameter, MeasureUnits.Metric) <= 150)
                 {
                     ShowRecTapeWidthBalloon = false;
                     ShowLargePipeBalloon = true;
