@@ -486,7 +486,7 @@ namespace DYMO.Rhino.Common.Printing
         public void Dispose()
         {
             Model.UnsubscribeEvents();
-            SheetLabelViewerControl.SheetLabelMediator.Instance.DataTable = DataService.CurrentDataTable;
+            DYMO.WPFCommon.Controls.SheetLabelViewerControl.SheetLabelMediator.Instance.DataTable = DataService.CurrentDataTable;
         }
         #endregion
 

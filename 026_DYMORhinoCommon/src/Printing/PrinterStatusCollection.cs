@@ -31,8 +31,8 @@ namespace DYMO.Rhino.Common.Printing
         public event InfoItemChangedHandler CollectionItemChanged;
 
         /// <summary>
-        /// Assigned by the enumerable constructor. Delegate removal matches by target and method, so
-        /// it equals the handler InsertItem attached.
+        /// Assigned only by the enumerable constructor and used by RemoveItem to detach. Delegate
+        /// removal matches by target and method, so it equals the handler InsertItem attached.
         /// </summary>
         private PropertyChangedEventHandler _innerChangeHandler;
         #endregion
@@ -50,6 +50,8 @@ namespace DYMO.Rhino.Common.Printing
         /// <param name="objects">Enumeration of objects of type <see cref="PrinterStatusInfo"/>.</param>
         public PrinterStatusCollection(IEnumerable<PrinterStatusInfo> objects) : base(objects)
         {
+            // Gives RemoveItem a delegate to detach; with the parameterless constructor this field
+            // stays null.
             _innerChangeHandler = new PropertyChangedEventHandler(item_PropertyChanged);
         }
 
@@ -81,7 +83,7 @@ namespace DYMO.Rhino.Common.Printing
         protected override void RemoveItem(int index)
         {
             //unregister for item notification
-            this[index].PropertyChanged -= item_PropertyChanged;
+            this[index].PropertyChanged -= _innerChangeHandler;
             // The handler is detached before the base removal, while this[index] still refers to
             // the entry being removed.
             base.RemoveItem(index);
