@@ -360,7 +360,7 @@ namespace DYMO.Rhino.Services
                     {
                         try
                         {
-                            CurrentSKU = _availableSkus.Value.First((s) => s.ConsumableType == EConsumableType.Standard) as IDZConsumable;
+                            CurrentSKU = _availableSkus.Value.First((s) => s.ConsumableType == EConsumableType.Cassette) as IDZConsumable;
                         }
                         catch (InvalidOperationException) { }
                     }
@@ -377,7 +377,7 @@ namespace DYMO.Rhino.Services
                     if (skuTmp == null) //not associated with selected printer
                     {
                         LoadAllSkus();
-                        skuTmp = AllSKUs.FirstOrDefault(s => s.ConsumableType == EConsumableType.Standard) as IDZConsumable;
+                        skuTmp = AllSKUs.FirstOrDefault(s => s.ConsumableType == EConsumableType.Cassette) as IDZConsumable;
                     }
 
                     if (skuTmp != null)

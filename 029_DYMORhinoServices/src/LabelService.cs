@@ -149,7 +149,7 @@ namespace DYMO.Rhino.Services
                     if (CurrentLabel is ContinuousLabel)
                     {
                         var continuousLabel = CurrentLabel as ContinuousLabel;
-                        continuousLabel.RootCell.Subcells.Add(new DYMO.DLS.Runtime.CellLayoutManager.Cell(DYMO.DLS.Runtime.CellLayoutManager.Orientation.Horizontal, DYMO.DLS.Runtime.CellLayoutManager.LengthMode.Natural, 0, _currentSelectedObject));
+                        continuousLabel.RootCell.Subcells.Add(new DYMO.DLS.Runtime.CellLayoutManager.Cell(DYMO.DLS.Runtime.CellLayoutManager.Orientation.Horizontal, DYMO.DLS.Runtime.CellLayoutManager.LengthMode.AutoSize, 0, _currentSelectedObject));
                     }
 
                     EndBulkChange();

@@ -919,7 +919,7 @@ public partial class PrinterService : IPrinterService, IDYMOService
         IGenericPrinter<IConsumable> selectedPrinter;
         switch (sku)
         {
-            case IDZConsumable dz when dz.ConsumableType == EConsumableType.Label:
+            case IDZConsumable dz when dz.CassettePlatform == ECassettePlatform.Roll:
                 selectedPrinter = GetPrintersByType<IRollPrinter>().OrderByDescending(p => p.IsConnected).First();
                 break;
             case IDZConsumable dz when CurrentPrinter is IRhinoPrinter:

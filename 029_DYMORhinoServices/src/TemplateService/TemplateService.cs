@@ -219,10 +219,6 @@ namespace DYMO.Rhino.Services.TemplateService
             get
             {
                 var currentLabelType = LabelTypeService.CurrentLabelType;
-                if (currentLabelType.TemplateType == ETemplateType.Lot)
-                {
-                    throw new NotSupportedException();
-                }
 
                 var template = new LabelTemplate()
                 {
@@ -232,7 +228,7 @@ namespace DYMO.Rhino.Services.TemplateService
                     GUID = Guid.NewGuid(),
                     EditorState = EditorStateService.CurrentEditorState
                 };
-                if (template.TemplateType == ETemplateType.Simple)
+                if (template.TemplateType == ETemplateType.Layout)
                 {
                     template.Labels.Add(LabelService.CurrentLabel);
                 }
@@ -333,7 +329,7 @@ namespace DYMO.Rhino.Services.TemplateService
         {
             EditorState actualState;
 
-            if (CurrentTemplate.TemplateType == ETemplateType.Default)
+            if (CurrentTemplate.TemplateType == ETemplateType.EditorState)
             {
                 actualState = LabelTypeService.CurrentLabelType.StateConverter(CurrentTemplate.EditorState);
                 EditorStateService.ReplaceEditorState(actualState, true);
