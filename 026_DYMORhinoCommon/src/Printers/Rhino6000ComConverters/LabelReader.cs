@@ -37,6 +37,11 @@ namespace DYMO.Rhino.Common.Printers.Rhino6000ComConverters
             _ni.NumberDecimalSeparator = ".";
         }
 
+        /// <summary>
+        /// The job file the last Read made.
+        /// </summary>
+        public JobFile.JobFile JobFile => _jobFile;
+
         public void Read() {
             // reset job file
             _jobFile = new JobFile.JobFile();

@@ -112,6 +112,7 @@ namespace DYMO.Rhino.Common.Printers.Rhino6000ComConverters
       // passed for both float arguments.
       LabelReader reader = (Activator.CreateInstance(converterInfo.ReaderType, new object[] { labelPath, templatePath, mediaHeightInInches, mediaWidthInInches }) as LabelReader);
       reader.Read();
+      jobFile = reader.JobFile;
     }
   }
 
