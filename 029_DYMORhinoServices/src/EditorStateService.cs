@@ -136,7 +136,7 @@ namespace DYMO.Rhino.Services
             if (suppressEvents == true)
             {
                 // clone the state
-                _cachedState = (EditorState)CurrentEditorState.Clone();
+                _cachedState = (EditorState)((ICloneable)CurrentEditorState).Clone();
 
                 _state.PropertyChanged -= this.StatePropertyChanged;
                 _state.PreviewPropertyChanged -= this.StatePreviewPropertyChanged;

@@ -107,7 +107,7 @@ public partial class PrinterService : IPrinterService, IDYMOService
                 xtlPrinterWithCommLib.IsPrinterTypeOf((IDYMODZPrinter)printer))
             {
                 Logger.Debug($"Found a Printer: {((DZPrinter)printer).DriverName}");
-                var xtlPrinter = (IXTLPrinterWithCommLib)xtlPrinterWithCommLib.Clone();
+                var xtlPrinter = (IXTLPrinterWithCommLib)((ICloneable)xtlPrinterWithCommLib).Clone();
                 xtlPrinter.Printer = (DZPrinter)printer;
                 
                 if(!xtlPrinter.IsDummy)
@@ -129,7 +129,7 @@ public partial class PrinterService : IPrinterService, IDYMOService
                 labelPrinterWithCommLib.IsPrinterTypeOf((IDYMOLabelWriterPrinter)printer))
             {
                 Logger.Debug($"Found a Printer: {((LabelWriterPrinter)printer).DriverName}");
-                var labelPrinter = (IRollPrinter)labelPrinterWithCommLib.Clone();
+                var labelPrinter = (IRollPrinter)((ICloneable)labelPrinterWithCommLib).Clone();
                 labelPrinter.Printer = (LabelWriterPrinter)printer;
                 
                 if(!labelPrinter.IsDummy && labelPrinter.IsConnected)
@@ -146,7 +146,7 @@ public partial class PrinterService : IPrinterService, IDYMOService
                 rhinoPrinter.IsPrinterTypeOf((IDYMOTapePrinter)printer))
             {
                 Logger.Debug($"Found a Printer: {((TapePrinter)printer).DriverName}");
-                var newPrinter = (IRhinoPrinter)rhinoPrinter.Clone();
+                var newPrinter = (IRhinoPrinter)((ICloneable)rhinoPrinter).Clone();
                 newPrinter.Printer = (TapePrinter)printer;
                 
                 printers.Add(newPrinter);
@@ -780,7 +780,7 @@ public partial class PrinterService : IPrinterService, IDYMOService
                             case DZPrinter when supportedPrinter is IXTLPrinterWithCommLib xtlPrinterWithCommLib &&
                                                 xtlPrinterWithCommLib.IsPrinterTypeOf((IDYMODZPrinter)printer):
                             {
-                                var xtlPrinter = (IXTLPrinterWithCommLib)supportedPrinter.Clone();
+                                var xtlPrinter = (IXTLPrinterWithCommLib)((ICloneable)supportedPrinter).Clone();
                                 xtlPrinter.Printer = (DZPrinter)printer;
                                 newPrinter = xtlPrinter;
                                 break;
@@ -789,7 +789,7 @@ public partial class PrinterService : IPrinterService, IDYMOService
                             case LabelWriterPrinter when supportedPrinter is IRollPrinter labelPrinterWithCommLib &&
                                                          labelPrinterWithCommLib.IsPrinterTypeOf((IDYMOLabelWriterPrinter)printer):
                             {
-                                var labelPrinter = (IRollPrinter)supportedPrinter.Clone();
+                                var labelPrinter = (IRollPrinter)((ICloneable)supportedPrinter).Clone();
                                 labelPrinter.Printer = (LabelWriterPrinter)printer;
                                 newPrinter = labelPrinter;
                                 break;
@@ -798,7 +798,7 @@ public partial class PrinterService : IPrinterService, IDYMOService
                             case TapePrinter when supportedPrinter is IRhinoPrinter rhinoPrinter &&
                                                   rhinoPrinter.IsPrinterTypeOf((IDYMOTapePrinter)printer):
                             {
-                                var newRhinoPrinter = (IRhinoPrinter)supportedPrinter.Clone();
+                                var newRhinoPrinter = (IRhinoPrinter)((ICloneable)supportedPrinter).Clone();
                                 newRhinoPrinter.Printer = (TapePrinter)printer;
                                 newPrinter = newRhinoPrinter;
                                 break;
@@ -862,7 +862,7 @@ public partial class PrinterService : IPrinterService, IDYMOService
                 Printers.FirstOrDefault(o => o.PrinterModel == deletedPrinter.PrinterModel);
                 if (dummyPrinter == null)
                 {
-                    dummyPrinter = (IGenericPrinter<IConsumable>)deletedPrinter.Clone();
+                    dummyPrinter = (IGenericPrinter<IConsumable>)((ICloneable)deletedPrinter).Clone();
                     Printers.Add(dummyPrinter);
                     PrinterDeletedEvent.Publish(dummyPrinter);
                 }

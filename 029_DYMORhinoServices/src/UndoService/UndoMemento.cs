@@ -35,7 +35,7 @@ namespace DYMO.Rhino.Services.UndoService
             {
                 if (value != null)
                 {
-                    _editorState = value.Clone() as EditorState;
+                    _editorState = ((ICloneable)value).Clone() as EditorState;
                     AddType(EMementoType.State);
                 }
             }
