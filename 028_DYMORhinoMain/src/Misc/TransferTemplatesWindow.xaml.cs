@@ -15,6 +15,7 @@ using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.Interfaces;
 using System.ComponentModel;
 using DYMO.Rhino.Common.Interfaces.Services;
+using DYMO.WPFCommon.DataSerialization;
 
 namespace DYMO.Rhino.Main.Misc
 {

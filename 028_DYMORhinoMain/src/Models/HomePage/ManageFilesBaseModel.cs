@@ -31,6 +31,7 @@ using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.MVVM.Models;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
+using DYMO.WPFCommon.DataSerialization;
 
 namespace DYMO.Rhino.Main.Models.HomePage
 {
@@ -282,7 +283,7 @@ namespace DYMO.Rhino.Main.Models.HomePage
 
         private void InflateTemplateLabels(LabelTemplate template)
         {
-            if (template.TemplateType == ETemplateType.TapeTemplate)
+            if (template.TemplateType == ETemplateType.EditorState)
                 return;
 
             List<DieCutLabel> transformedLabels = new List<DieCutLabel>();
@@ -414,15 +415,15 @@ namespace DYMO.Rhino.Main.Models.HomePage
                         scale = 64;
                         break;
 
-                    case ELabelWidth.Twelve:
+                    case ELabelWidth.OneHalf:
                         scale = 96;
                         break;
 
-                    case ELabelWidth.Nine:
+                    case ELabelWidth.ThreeEighths:
                         scale = current.TapeWidth >= 512 ? 48 : 32;
                         break;
 
-                    case ELabelWidth.Six:
+                    case ELabelWidth.W6:
                         scale = 32;
                         break;
                 }

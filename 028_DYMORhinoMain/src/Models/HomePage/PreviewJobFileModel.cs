@@ -52,9 +52,9 @@ namespace DYMO.Rhino.Main.Models.HomePage
                     return _cassette;
                 }
                 // First throws if no SKU's LabelID equals the job file's cassette. A match that is
-                // not DZ leaves the cache null, so the lookup runs again on the next read.
+                // not a cassette leaves the cache null, so the lookup runs again on the next read.
                 var selectedCassette = ConsumableService.AllSKUs.First(c => c.LabelID == JobFile.Cassette);
-                _cassette = selectedCassette.ConsumableType == EConsumableType.DZ ? selectedCassette as IDZConsumable : null;
+                _cassette = selectedCassette.ConsumableType == EConsumableType.Cassette ? selectedCassette as IDZConsumable : null;
                 return _cassette;
             }
         }
