@@ -71,10 +71,10 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
 				DataMappingService.MapData(CurrentLabel, row);
 				if (DataMappingService.IsImportedData)
 				{
-                    EditorState.FontAutoSize = CurrentLabel.LabelObjects.Where(o => o is TextObject && ((TextObject)o).FitMode == TextFitMode.Shrink).Count() <= 0;
+                    EditorState.FontAutoSize = CurrentLabel.LabelObjects.Where(o => o is TextObject && ((TextObject)o).FitMode == TextFitMode.None).Count() <= 0;
 					if (!EditorState.FontAutoSize)
 					{
-						var textObjectsFontSize = CurrentLabel.LabelObjects.Where(o => o is TextObject && ((TextObject)o).FitMode == TextFitMode.Shrink).Min(o => ((TextObject)o).FontSizeInPoints);
+						var textObjectsFontSize = CurrentLabel.LabelObjects.Where(o => o is TextObject && ((TextObject)o).FitMode == TextFitMode.None).Min(o => ((TextObject)o).FontSizeInPoints);
 						if (EditorState.FontSize != textObjectsFontSize)
 						{
 							EditorState.FontSize = textObjectsFontSize;
@@ -158,7 +158,7 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
 				obj.HorizontalAlignment = TextEditorHelper.getRunTimeHAlignmentFromAlignment(EditorState.HorizontalAlignment);
 				obj.VerticalAlignment = TextEditorHelper.getRunTimeVAlignmentFromAlignment(EditorState.VerticalAlignment);
 				
-                obj.FitMode = EditorState.FontAutoSize ? DLS.Runtime.TextFitMode.ShrinkOnOverflow : DLS.Runtime.TextFitMode.Shrink;
+                obj.FitMode = EditorState.FontAutoSize ? DLS.Runtime.TextFitMode.ShrinkToFit : DLS.Runtime.TextFitMode.None;
 				
 				obj.Rotation = TextEditorHelper.getWidgetfromAngle(EditorState.TextRotation);
 				obj.ForegroundColor = ConsumableService.CurrentSKU.Colors.ForegroundColor;

@@ -260,7 +260,7 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
 		{
 			if (textformattingModel == null) return;
 
-            var autoFit = textformattingModel.fitMode == DLS.Runtime.TextFitMode.ShrinkOnOverflow;
+            var autoFit = textformattingModel.fitMode == DLS.Runtime.TextFitMode.ShrinkToFit;
             if (FontAutoSize != autoFit)
             {
                 FontAutoSize = autoFit;
@@ -312,25 +312,25 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
             //Convert runtime TextAlignment to WPF HorizontalAlignment
             if (textformattingModel.HAlignment != null)
             {
-                if (HorizontalAlignment != TextEditorHelper.getHAlignmentFromRuntimeHAlignment((DLS.Runtime.TextAlignment)textformattingModel.HAlignment, (TextVerticalAlignment)textformattingModel.VAlignment, (WidgetRotation.Rotation0)))
+                if (HorizontalAlignment != TextEditorHelper.getHAlignmentFromRuntimeHAlignment((DLS.Runtime.TextAlignment)textformattingModel.HAlignment, (TextVerticalAlignment)textformattingModel.VAlignment, (WidgetRotation.Rotate0)))
                 {
-                    HorizontalAlignment = TextEditorHelper.getHAlignmentFromRuntimeHAlignment((DLS.Runtime.TextAlignment)textformattingModel.HAlignment, (TextVerticalAlignment)textformattingModel.VAlignment, (WidgetRotation.Rotation0));
+                    HorizontalAlignment = TextEditorHelper.getHAlignmentFromRuntimeHAlignment((DLS.Runtime.TextAlignment)textformattingModel.HAlignment, (TextVerticalAlignment)textformattingModel.VAlignment, (WidgetRotation.Rotate0));
                 }
             }
 
             //Covert runtime vertical alignment to wpf vertical alignment
             if (textformattingModel.VAlignment != null)
             {
-                if (VerticalAlignment != TextEditorHelper.getVAlignmentFromRunTimeVAlignment((DLS.Runtime.TextAlignment)textformattingModel.HAlignment, (DLS.Runtime.TextVerticalAlignment)textformattingModel.VAlignment, (WidgetRotation.Rotation0)))
+                if (VerticalAlignment != TextEditorHelper.getVAlignmentFromRunTimeVAlignment((DLS.Runtime.TextAlignment)textformattingModel.HAlignment, (DLS.Runtime.TextVerticalAlignment)textformattingModel.VAlignment, (WidgetRotation.Rotate0)))
                 {
-                    VerticalAlignment = TextEditorHelper.getVAlignmentFromRunTimeVAlignment((DLS.Runtime.TextAlignment)textformattingModel.HAlignment, (DLS.Runtime.TextVerticalAlignment)textformattingModel.VAlignment, (WidgetRotation.Rotation0));
+                    VerticalAlignment = TextEditorHelper.getVAlignmentFromRunTimeVAlignment((DLS.Runtime.TextAlignment)textformattingModel.HAlignment, (DLS.Runtime.TextVerticalAlignment)textformattingModel.VAlignment, (WidgetRotation.Rotate0));
                 }
             }
 		}
 
 		protected virtual TextFormattingModel CreateFormattingModel()
 		{
-			var fittingMode = FontAutoSize ? TextFitMode.ShrinkOnOverflow : TextFitMode.Shrink;
+			var fittingMode = FontAutoSize ? TextFitMode.ShrinkToFit : TextFitMode.None;
 			var model = new TextFormattingModel()
 			{
 				fitMode = fittingMode,

@@ -125,7 +125,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                 if (state is AutoLayoutEditorState textLayoutState)
                 {
                     var currentStyle = new TextStyle(textLayoutState.FontInfo, DYMO.Common.Tools.BlendWithColor(ForegroundColor, ConsumableService.CurrentSKU.Colors.BackgroundColor, textLayoutState.ForeColorHueScale));
-                    currentStyle.setFitmode(textLayoutState.FontAutoSize ? TextFitMode.eToFit : TextFitMode.eFixed);
+                    currentStyle.setFitmode(textLayoutState.FontAutoSize ? TextFitMode.ShrinkToFit : TextFitMode.None);
                     return currentStyle;
                 }
 

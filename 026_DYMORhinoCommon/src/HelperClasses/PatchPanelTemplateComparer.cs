@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using DYMO.Rhino.Common.Templates;
 using DYMO.Common;
 
@@ -18,7 +19,7 @@ namespace DYMO.Rhino.Common.HelperClasses
             {
                 Fraction xFracion = new Fraction(xValue.TrimEnd('\"'));
                 Fraction yFracion = new Fraction(yValue.TrimEnd('\"'));
-                if (Direction == CompareDirection.Ascending)
+                if (Direction == ListSortDirection.Ascending)
                 {
                     return xFracion.CompareTo(yFracion);
                 }
@@ -34,7 +35,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                     {
                         string IDxValue = xTemplate.Properties["OptionalNumber"];
                         string IDyValue = yTemplate.Properties["OptionalNumber"];
-                        if (Direction != CompareDirection.Ascending)
+                        if (Direction != ListSortDirection.Ascending)
                         {
                             return IDyValue.CompareTo(IDxValue);
                         }
@@ -42,7 +43,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                     }
                     else
                     {
-                        if (Direction != CompareDirection.Ascending)
+                        if (Direction != ListSortDirection.Ascending)
                         {
                             return PartyValue.CompareTo(PartxValue);
                         }
@@ -51,7 +52,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                 }
                 else
                 {
-                    if (Direction != CompareDirection.Ascending)
+                    if (Direction != ListSortDirection.Ascending)
                     {
                         return yValue.CompareTo(xValue);
                     }
@@ -69,7 +70,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                     {
                         string IDxValue = xTemplate.Properties["OptionalNumber"];
                         string IDyValue = yTemplate.Properties["OptionalNumber"];
-                        if (Direction != CompareDirection.Ascending)
+                        if (Direction != ListSortDirection.Ascending)
                         {
                             return IDyValue.CompareTo(IDxValue);
                         }
@@ -77,7 +78,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                     }
                     else
                     {
-                        if (Direction != CompareDirection.Ascending)
+                        if (Direction != ListSortDirection.Ascending)
                         {
                             return ManyValue.CompareTo(ManxValue);
                         }
@@ -86,7 +87,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                 }
                 else
                 {
-                    if (Direction != CompareDirection.Ascending)
+                    if (Direction != ListSortDirection.Ascending)
                     {
                         return yValue.CompareTo(xValue);
                     }
@@ -103,7 +104,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                     {
                         string PartxValue = xTemplate.Properties["PartNumber"];
                         string PartyValue = yTemplate.Properties["PartNumber"];
-                        if (Direction != CompareDirection.Ascending)
+                        if (Direction != ListSortDirection.Ascending)
                         {
                             return PartyValue.CompareTo(PartxValue);
                         }
@@ -111,7 +112,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                     }
                     else
                     {
-                        if (Direction != CompareDirection.Ascending)
+                        if (Direction != ListSortDirection.Ascending)
                         {
                             return ManyValue.CompareTo(ManxValue);
                         }
@@ -122,7 +123,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                 {
                     double t = double.Parse(xValue);
                     double s = double.Parse(yValue);
-                    if (Direction != CompareDirection.Ascending)
+                    if (Direction != ListSortDirection.Ascending)
                     {
                         return s.CompareTo(t);
                     }
@@ -131,7 +132,7 @@ namespace DYMO.Rhino.Common.HelperClasses
             }
             else
             {
-                if (Direction != CompareDirection.Ascending)
+                if (Direction != ListSortDirection.Ascending)
                 {
                     return yValue.CompareTo(xValue);
                 }

@@ -52,7 +52,7 @@ namespace DYMO.Rhino.Common.HelperClasses
         {
             switch (value)
             {
-                case DYMO.Common.MeasureUnits.Inch:
+                case DYMO.Common.MeasureUnits.Inches:
                     return "inch";
                 case DYMO.Common.MeasureUnits.Metric:
                     return "mm";

@@ -159,7 +159,7 @@ namespace DYMO.Rhino.Common.Printers
         {
             get
             {
-                EBatteryChargedLevel batteryChargedLevel = EBatteryChargedLevel.BATTERY_CHARGED_EMPTY;
+                EBatteryChargedLevel batteryChargedLevel = EBatteryChargedLevel.None;
 
                 if ((Printer as IPrinterCommunication)?.CommunicationLibrary != null)
                 {
@@ -277,16 +277,16 @@ namespace DYMO.Rhino.Common.Printers
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             switch (BatteryChargedLevel)
             {
-                case EBatteryChargedLevel.BATTERY_CHARGED_MAX:
+                case EBatteryChargedLevel.Full:
                     sb.Append(STATUS_HIGH_CHARGE_ICON);
                     break;
-                case EBatteryChargedLevel.BATTERY_CHARGED_LOW:
+                case EBatteryChargedLevel.Medium:
                     sb.Append(STATUS_MEDIUM_CHARGE_ICON);
                     break;
-                case EBatteryChargedLevel.BATTERY_CHARGED_EMPTY_LOW:
+                case EBatteryChargedLevel.Low:
                     sb.Append(STATUS_LOW_CHARGE_ICON);
                     break;
-                case EBatteryChargedLevel.BATTERY_CHARGED_CRITICALLY_LOW:
+                case EBatteryChargedLevel.CriticallyLow:
                     sb.Append(STATUS_CRITICALLYLOW_CHARGE_ICON);
                     break;
                 default:

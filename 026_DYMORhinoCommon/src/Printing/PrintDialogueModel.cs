@@ -140,15 +140,15 @@ namespace DYMO.Rhino.Common.Printing
 
                 switch (args.Status)
                 {
-                    case EPrinterStatusChanged.eAdded:
+                    case EPrinterStatusChanged.Added:
                         _officePrinterWatcher_PrinterAdded(args.Printer.Name);
                         _spoolerMonitorGateway.AddPrinterMonitor(args.Printer);
                         break;
-                    case EPrinterStatusChanged.eDeleted:
+                    case EPrinterStatusChanged.Deleted:
                         _officePrinterWatcher_PrinterDeleted(args.Printer.Name);
                         break;
-                    case EPrinterStatusChanged.eModified:
-                    case EPrinterStatusChanged.eOnline:
+                    case EPrinterStatusChanged.Changed:
+                    case EPrinterStatusChanged.Connected:
                         _officePrinterWatcher_PrinterStatusChanged(args.Printer.Name);
                         break;
                 }

@@ -10,6 +10,7 @@ using System.Resources;
 using System.Xml;
 using System.Xml.Schema;
 using DYMO.Common;
+using DYMO.WPFCommon.DataSerialization;
 using DYMO.Rhino.Common.JobFile;
 
 namespace DYMO.Rhino.Common.Templates

@@ -129,7 +129,7 @@ namespace DYMO.Rhino.Common.Printers.PrinterCommunication
 
         public virtual EBatteryChargedLevel BatteryChargedLevel
         {
-            get { return EBatteryChargedLevel.eNA; }
+            get { return EBatteryChargedLevel.None; }
         }
 
         public void Refresh()

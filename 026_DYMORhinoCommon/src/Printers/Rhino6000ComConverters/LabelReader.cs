@@ -77,7 +77,7 @@ namespace DYMO.Rhino.Common.Printers.Rhino6000ComConverters
 			_jobFile.EditorState.AddProperty<bool>("ForeColorHueScale", commonSettingsElem["BOX"].InnerText == "true");
 			_jobFile.EditorState.AddProperty<bool>("OutlineLabel", commonSettingsElem["BOX"].InnerText == "true");
 			_jobFile.EditorState.AddProperty<bool>("OutlineObject", commonSettingsElem["BOX"].InnerText == "true");
-			_readUnits = commonSettingsElem["UNITS"].InnerText == "inch" ? MeasureUnits.Inch : MeasureUnits.MilliMeter;
+			_readUnits = commonSettingsElem["UNITS"].InnerText == "inch" ? MeasureUnits.Inches : MeasureUnits.Metric;
 		}
 
 		protected virtual void ReadSpecificLabelPropertiesForAutoLayout(XmlElement labelElem)
