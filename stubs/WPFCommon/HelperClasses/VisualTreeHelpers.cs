@@ -1,4 +1,5 @@
-// Stand-in for the WPFCommon library: walks the visual tree up (to a parent of a type or name) and down.
+// Stand-in for the WPFCommon library: walks the visual tree up (to a parent of a type or name) and down, and
+// tells which part of an element an ancestor shows.
 using System.Windows;
 using System.Windows.Media;
 
@@ -75,6 +76,27 @@ namespace DYMO.WPFCommon.HelperClasses
                 return VisualTreeHelper.GetParent(child) ?? LogicalTreeHelper.GetParent(child);
             }
             return LogicalTreeHelper.GetParent(child);
+        }
+
+        /// <summary>
+        /// The part of the element the ancestor shows, in the ancestor's coordinates: its bounds clipped by every
+        /// element between that clips (scroll viewers among them) and by the ancestor. Empty when none is visible.
+        /// </summary>
+        public static Rect GetVisibleRect(this FrameworkElement element, FrameworkElement ancestor)
+        {
+            Rect visible = element.TransformToAncestor(ancestor).TransformBounds(new Rect(0, 0, element.ActualWidth, element.ActualHeight));
+            DependencyObject parent = VisualTreeHelper.GetParent(element);
+            while (parent != null && parent != ancestor && !visible.IsEmpty)
+            {
+                var clipping = parent as FrameworkElement;
+                if (clipping != null && (clipping.ClipToBounds || clipping is System.Windows.Controls.ScrollContentPresenter))
+                {
+                    visible.Intersect(clipping.TransformToAncestor(ancestor).TransformBounds(new Rect(0, 0, clipping.ActualWidth, clipping.ActualHeight)));
+                }
+                parent = VisualTreeHelper.GetParent(parent);
+            }
+            visible.Intersect(new Rect(0, 0, ancestor.ActualWidth, ancestor.ActualHeight));
+            return visible;
         }
     }
 }
