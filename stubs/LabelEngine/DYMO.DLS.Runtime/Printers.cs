@@ -306,3 +306,22 @@ namespace DYMO.DLS.Runtime
         public RhinoPrinters() : base(PrinterCategory.RhinoPrinter | PrinterCategory.OriginalRhinoPrinter) { }
     }
 }
+
+namespace DYMO.Common.PrinterSupport
+{
+    /// <summary>The spooler's installed printers and their connection state (the stand-in spooler folder).</summary>
+    public static class ManagedPrintingSupportGateway
+    {
+        public static IEnumerable<InstalledPrinter> GetPrinters() { return DYMO.DLS.Runtime.InstalledPrinters.All(); }
+
+        /// <summary>Installed and not marked offline (a file named "offline" in its folder).</summary>
+        public static bool IsPrinterConnected(string printerName)
+        {
+            var folder = Path.Combine(DYMO.DLS.Runtime.InstalledPrinters.RootFolder, printerName ?? string.Empty);
+            return !string.IsNullOrEmpty(printerName) && Directory.Exists(folder) && !File.Exists(Path.Combine(folder, "offline"));
+        }
+
+        /// <summary>A printer connection on a print server: its name is "\\server\printer".</summary>
+        public static bool IsPrinterNetworked(string printerName) { return printerName != null && printerName.StartsWith(@"\\"); }
+    }
+}
