@@ -16,7 +16,7 @@ namespace dymo.rcl
 
 		#region ICommonCommunication
 
-		public virtual unsafe void Open(string printerName, bool lockDevice)
+		public virtual unsafe void Open(string printerName, bool lockDevice = false)
 		{
 			Close();
 			m_pNativeListener = INativeXTLListener.Create(this);
