@@ -1,10 +1,11 @@
-// Stand-in for the WPFCommon library: XmlSerializer round trips to and from files, streams, readers/writers and strings.
+// Stand-in for the WPFCommon library: XmlSerializer round trips to and from files, streams, readers/writers and strings
+// (in DYMO.Common, the namespace all its callers import).
 using System.IO;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 
-namespace DYMO.WPFCommon.DataSerialization
+namespace DYMO.Common
 {
     public static class XMLSerializationHelpers
     {
@@ -82,7 +83,10 @@ namespace DYMO.WPFCommon.DataSerialization
             public override Encoding Encoding => Encoding.UTF8;
         }
     }
+}
 
+namespace DYMO.WPFCommon.DataSerialization
+{
     /// <summary>How a label type lays the rows/columns of its data out onto labels.</summary>
     public enum ESerializationDirection
     {
