@@ -120,7 +120,7 @@ namespace DYMO.DLS.Runtime
     }
 
     /// <summary>Text made of styled runs.</summary>
-    public class StyledText : ICloneable
+    public class StyledText : ICloneable, IEnumerable<StyledTextElement>
     {
         private readonly List<StyledTextElement> _elements = new List<StyledTextElement>();
 
@@ -152,6 +152,10 @@ namespace DYMO.DLS.Runtime
         }
 
         public int Count { get { return _elements.Count; } }
+
+        public IEnumerator<StyledTextElement> GetEnumerator() { return _elements.GetEnumerator(); }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
         public object Clone()
         {
