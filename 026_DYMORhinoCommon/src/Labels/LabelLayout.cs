@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using DYMO.Common;
-using DYMO.WPFCommon.DataSerialization;
 using DYMO.DLS.Runtime;
 
 namespace DYMO.Rhino.Common.Labels

@@ -13,7 +13,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using DYMO.Common;
-using DYMO.WPFCommon.DataSerialization;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.DLS.Runtime;
 using DYMO.Prism.Common.Interfaces;

@@ -10,7 +10,6 @@ using System.Resources;
 using System.Xml;
 using System.Xml.Schema;
 using DYMO.Common;
-using DYMO.WPFCommon.DataSerialization;
 using DYMO.Rhino.Common.JobFile;
 
 namespace DYMO.Rhino.Common.Templates

@@ -13,7 +13,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using DYMO.Common;
-using DYMO.WPFCommon.DataSerialization;
 using DYMO.Rhino.Common.Enums;
 using DYMO.Rhino.Common.Interfaces;
 
