@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using DYMO.Common;
-using DYMO.WPFCommon.DataSerialization;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.Prism.Common.Interfaces;
 using DYMO.Rhino.Common.Settings;

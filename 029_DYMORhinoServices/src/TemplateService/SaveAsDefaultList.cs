@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DYMO.Common;
-using DYMO.WPFCommon.DataSerialization;
 using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Services.Properties;
 

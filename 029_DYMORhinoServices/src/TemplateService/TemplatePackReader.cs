@@ -2,7 +2,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Resources;
 using DYMO.Common;
-using DYMO.WPFCommon.DataSerialization;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Misc;
 using DYMO.Rhino.Common.Templates;
