@@ -15,7 +15,6 @@ using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.Interfaces;
 using System.ComponentModel;
 using DYMO.Rhino.Common.Interfaces.Services;
-using DYMO.WPFCommon.DataSerialization;
 
 namespace DYMO.Rhino.Main.Misc
 {

@@ -519,29 +519,8 @@ namespace DYMO.Rhino.Main.Services
             string fileName;
             if (AskForExportFile(out fileName))
             {
-                ExportTo(CurrentDataTable, fileName);
+                DataTableCsv.Write(CurrentDataTable, fileName);
             }
-        }
-
-        /// <summary>
-        /// Writes the table as CSV: a header line with the column names, then one line a row.
-        /// </summary>
-        internal static void ExportTo(DataTable table, string fileName)
-        {
-            var text = new StringBuilder();
-            text.AppendLine(string.Join(",", table.Columns.Cast<DataColumn>().Select(c => CsvField(c.ColumnName))));
-            foreach (DataRow row in table.Rows)
-            {
-                text.AppendLine(string.Join(",", row.ItemArray.Select(v => CsvField(Convert.ToString(v, CultureInfo.CurrentCulture)))));
-            }
-
-            File.WriteAllText(fileName, text.ToString(), Encoding.UTF8);
-        }
-
-        private static string CsvField(string value)
-        {
-            value = value ?? string.Empty;
-            return value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0 ? "\"" + value.Replace("\"", "\"\"") + "\"" : value;
         }
 
         public bool ReadyToPasteData => ClipboardHasText();
@@ -700,5 +679,30 @@ namespace DYMO.Rhino.Main.Services
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// Writes a table as CSV: a header line with the column names, then one line a row; fields holding
+    /// a comma, quote or line break are quoted.
+    /// </summary>
+    internal static class DataTableCsv
+    {
+        public static void Write(DataTable table, string fileName)
+        {
+            var text = new StringBuilder();
+            text.AppendLine(string.Join(",", table.Columns.Cast<DataColumn>().Select(c => Field(c.ColumnName))));
+            foreach (DataRow row in table.Rows)
+            {
+                text.AppendLine(string.Join(",", row.ItemArray.Select(v => Field(Convert.ToString(v, CultureInfo.CurrentCulture)))));
+            }
+
+            File.WriteAllText(fileName, text.ToString(), Encoding.UTF8);
+        }
+
+        private static string Field(string value)
+        {
+            value = value ?? string.Empty;
+            return value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0 ? "\"" + value.Replace("\"", "\"\"") + "\"" : value;
+        }
     }
 }

@@ -27,7 +27,7 @@ using DYMO.Rhino.Common.JobFile;
 using DYMO.Rhino.Common.Labels;
 using DYMO.Rhino.Common.Settings;
 using DYMO.Rhino.Main.Resources.LocalizationResources;
-using DYMO.WPFCommon.DataSerialization;
+using DYMO.Common;
 using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.Rhino.Main.Services

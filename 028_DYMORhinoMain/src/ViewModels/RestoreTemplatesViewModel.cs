@@ -17,7 +17,6 @@ using DYMO.Rhino.Common.Templates;
 using DYMO.Rhino.Main.Resources.LocalizationResources;
 using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.MVVM.ViewModels;
-using DYMO.WPFCommon.DataSerialization;
 
 namespace DYMO.Rhino.Main.ViewModels
 {

@@ -31,7 +31,6 @@ using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.MVVM.Models;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
-using DYMO.WPFCommon.DataSerialization;
 
 namespace DYMO.Rhino.Main.Models.HomePage
 {

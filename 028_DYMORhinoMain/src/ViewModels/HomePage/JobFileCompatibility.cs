@@ -7,7 +7,6 @@ using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.JobFile;
 using DYMO.Printer.Communication.Base.FileSystem;
 using DYMO.Common;
-using DYMO.WPFCommon.DataSerialization;
 
 namespace DYMO.Rhino.Main.ViewModels.HomePage
 {

@@ -1,0 +1,296 @@
+// Jobs of the desktop program's own services (028) that run without WPF: the settings store,
+// favourite files, reading a data file for import and writing one for export, job files and unsaved
+// work, and the update check against an update server on this machine. (The data service itself
+// implements a member that takes a WPF TextBox, so it cannot be loaded here.)
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using DYMO.Common;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.DLS.Runtime;
+using DYMO.Prism.Common.Interfaces;
+using DYMO.Rhino.Common.EditorBaseClasses;
+using DYMO.Rhino.Common.Events;
+using DYMO.Rhino.Common.Interfaces;
+using DYMO.Rhino.Common.Interfaces.Services;
+using DYMO.Rhino.Common.JobFile;
+using DYMO.Rhino.Common.Settings;
+using DYMO.Rhino.Main.Models;
+using DYMO.Rhino.Main.Services;
+using Xunit;
+
+namespace Rhino.Tests.Main
+{
+    /// <summary>
+    /// These tests hand the service locator (one for the whole test run) stand-ins for some services, so
+    /// they run apart from the other test classes.
+    /// </summary>
+    [CollectionDefinition(nameof(MainProgramTests), DisableParallelization = true)]
+    public class MainProgramTestsCollection
+    {
+    }
+
+    [Collection(nameof(MainProgramTests))]
+    public class MainProgramTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "rhino-main-" + Guid.NewGuid().ToString("N"));
+        private readonly IApplicationSettings _settings;
+
+        public MainProgramTests()
+        {
+            Directory.CreateDirectory(_folder);
+            var locator = ServiceLocator.Instance;
+            locator.RegisterAssembly(typeof(ApplicationSettings).Assembly);
+            locator.RegisterAssembly(typeof(DYMO.Rhino.Services.HttpService.HttpService).Assembly);
+            locator.RegisterInstance<ILabelTypeService>(Fake<ILabelTypeService>.Create(new Dictionary<string, Func<object[], object>>()));
+            locator.RegisterInstance<IDYMOLogging>(Fake<IDYMOLogging>.Create(new Dictionary<string, Func<object[], object>>()));
+            _settings = locator.CreateTypeFromInterface<IApplicationSettings>();
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        private static IDYMOEventService Events => ServiceLocator.Instance.CreateTypeFromInterface<IDYMOEventService>();
+
+        [Fact]
+        public void SettingsStoreKeepsAValueUnderItsKeyAndAnnouncesTheChange()
+        {
+            var changed = new List<string>();
+            var ticket = Events.GetEvent<ApplicationSettingChangedEvent>().Subscribe(changed.Add);
+            try
+            {
+                _settings.SetValue(SettingsKeys.LAST_BROWSED_IMPORT_FOLDER, _folder);
+
+                Assert.Equal(_folder, _settings.GetStringValue(SettingsKeys.LAST_BROWSED_IMPORT_FOLDER));
+                Assert.Contains(SettingsKeys.LAST_BROWSED_IMPORT_FOLDER, changed);
+            }
+            finally
+            {
+                Events.GetEvent<ApplicationSettingChangedEvent>().Unsubscribe(ticket);
+            }
+        }
+
+        [Fact]
+        public void SettingsStoreConvertsValuesToTheSettingsTypeAndRefusesUnknownKeys()
+        {
+            _settings.SetValue(SettingsKeys.MEASURE_UNIT, "Metric");
+            Assert.Equal(MeasureUnits.Metric, _settings.GetValue<MeasureUnits>(SettingsKeys.MEASURE_UNIT));
+            _settings.SetValue(SettingsKeys.MEASURE_UNIT, MeasureUnits.Inches);
+            Assert.Equal(MeasureUnits.Inches, _settings.GetValue<MeasureUnits>(SettingsKeys.MEASURE_UNIT));
+
+            _settings.SetValue(SettingsKeys.PRINT_COPIES, "3");
+            Assert.Equal(3, _settings.GetValue<int>(SettingsKeys.PRINT_COPIES));
+            Assert.Equal(3L, _settings.GetLongValue(SettingsKeys.PRINT_COPIES));
+
+            Assert.Contains(SettingsKeys.UPDATE_SERVER_URL, _settings.GetListOfSettings());
+            Assert.Throws<SettingsPropertyNotFoundException>(() => _settings.GetValue("NoSuchSetting"));
+        }
+
+        [Fact]
+        public void FavouritesOutliveTheServiceAndGoneFilesAreDropped()
+        {
+            _settings.SetStringValue(SettingsKeys.FAVOURITE_JOBS_LIST, string.Empty);
+            string kept = Path.Combine(_folder, "kept.job");
+            string gone = Path.Combine(_folder, "gone.job");
+            File.WriteAllText(kept, "x");
+            File.WriteAllText(gone, "x");
+
+            var favourites = new FavoriteFilesService();
+            favourites.SetFavorite(new Uri(kept), true);
+            favourites.SetFavorite(new Uri(gone), true);
+            File.Delete(gone);
+
+            var later = new FavoriteFilesService();
+            Assert.True(later.IsFavorite(new Uri(kept)));
+            Assert.Equal(1, later.RemoveAllInvalidFavorites());
+            Assert.Equal(new[] { new Uri(kept) }, later.Favorites);
+
+            later.SetFavorite(new Uri(kept), false);
+            Assert.Empty(new FavoriteFilesService().Favorites);
+        }
+
+        [Fact]
+        public void ImportedCsvBecomesTheDataTableWithItsHeaderRow()
+        {
+            string csv = Path.Combine(_folder, "ports.csv");
+            File.WriteAllText(csv, "Name,Port\nA,1\nB,2\n");
+            var model = new ImportDataFromFileModel();
+
+            Assert.True(model.SetDataFile(csv));
+            Assert.True(model.CanUseFirstRowAsHeaders);
+            Assert.Equal(3, model.DataTable.Rows.Count);
+            model.UseFirstRowAsHeaders = true;
+
+            DataTable table = model.DataTable;
+            Assert.Equal(new[] { "Name", "Port" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(2, table.Rows.Count);
+            Assert.Equal("A", table.Rows[0]["Name"].ToString());
+            Assert.Equal(csv, model.DataSource.FileName);
+        }
+
+        [Fact]
+        public void ExportedTableImportsBackWithCommasAndQuotesKept()
+        {
+            string csv = Path.Combine(_folder, "export.csv");
+            var table = new DataTable();
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Note", typeof(string));
+            table.Rows.Add("A, B", "say \"hi\"");
+            table.Rows.Add("C", "plain");
+
+            DataTableCsv.Write(table, csv);
+            var model = new ImportDataFromFileModel();
+            Assert.True(model.SetDataFile(csv));
+            model.UseFirstRowAsHeaders = true;
+
+            Assert.Equal("A, B", model.DataTable.Rows[0]["Name"].ToString());
+            Assert.Equal("say \"hi\"", model.DataTable.Rows[0]["Note"].ToString());
+            Assert.Equal("plain", model.DataTable.Rows[1]["Note"].ToString());
+        }
+
+        [Fact]
+        public void DataFileThatCannotBeReadIsRefused()
+        {
+            var model = new ImportDataFromFileModel();
+
+            Assert.False(model.SetDataFile(Path.Combine(_folder, "missing.csv")));
+            Assert.False(model.CanUseFirstRowAsHeaders);
+            Assert.False(string.IsNullOrEmpty(model.InvalidFileMessage));
+        }
+
+        [Fact]
+        public void JobFileWrittenAsTheServiceSavesItOpensAgain()
+        {
+            string path = Path.Combine(_folder, "job.gen");
+            var job = new JobFile { Cassette = "C1", EditorState = new EditorState("GeneralEditor") };
+            var table = new DataTable();
+            table.Columns.Add("Port", typeof(string));
+            table.Rows.Add("P1");
+            job.DataTable.DataTable = table;
+            XMLSerializationHelpers.Serialize(path, job);
+
+            JobFile read = JobFileService.ReadJobFile(path);
+
+            Assert.NotNull(read);
+            Assert.Equal("C1", read.Cassette);
+            Assert.Equal("GeneralEditor", read.EditorState.EditorName);
+            Assert.Equal("P1", read.DataTable.DataTable.Rows[0]["Port"]);
+        }
+
+        [Fact]
+        public void FileThatIsNoJobFileIsNotOpened()
+        {
+            string path = Path.Combine(_folder, "other.gen");
+            File.WriteAllText(path, "<JobFile><Cassette>x</Cassette></JobFile>");
+            Assert.Null(JobFileService.ReadJobFile(path));
+
+            File.WriteAllText(path, "not xml");
+            Assert.Null(JobFileService.ReadJobFile(path));
+        }
+
+        [Fact]
+        public void UnsavedWorkFollowsTheUndoCount()
+        {
+            var jobFiles = ServiceLocator.Instance.CreateTypeFromInterface<IJobFileService>();
+            var undoCount = Events.GetEvent<UnDoCountChangedEvent>();
+
+            undoCount.Publish(3);
+            jobFiles.UpdateDirtyFlagCount();
+            Assert.False(jobFiles.DirtyFlag);
+            Assert.True(jobFiles.PromptUserToSaveWork(true));
+
+            undoCount.Publish(4);
+            Assert.True(jobFiles.DirtyFlag);
+
+            undoCount.Publish(3);
+            Assert.False(jobFiles.DirtyFlag);
+        }
+
+        [Fact]
+        public void UpdateCheckReadsVersionsFromTheUpdateServer()
+        {
+            var culture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
+            int port = FreePort();
+            using var server = new HttpListener();
+            server.Prefixes.Add($"http://127.0.0.1:{port}/");
+            server.Start();
+            var serving = new Thread(() => Serve(server, "/dymo/Software/DYMO ID/swupdate/DZUpdate.en-US.xml",
+                "<dz_updates><desktop_sw_update PatchPanel=\"2.1.0.0\"><product_name>P</product_name><version>99.0.0.0</version>" +
+                "<download_url>x</download_url><info>i</info></desktop_sw_update><printer_updates><printer device_id=\"5\">" +
+                "<product_name>XTL</product_name><version>3.2.0.0</version></printer></printer_updates></dz_updates>")) { IsBackground = true };
+            serving.Start();
+            ServiceLocator.Instance.RegisterInstance<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["GetDeviceVersion"] = a => 5
+            }));
+            try
+            {
+                _settings.SetValue(SettingsKeys.UPDATE_SERVER_URL, $"http://127.0.0.1:{port}");
+                _settings.SetValue(SettingsKeys.UPDATE_INITIATED, false);
+                var updates = new DYMO.Rhino.Main.UpdateService.UpdateService();
+
+                Assert.Equal(new Version(2, 1, 0, 0), updates.GetAvailableTemplateVersion("Patch Panel"));
+                Assert.Null(updates.GetAvailableTemplateVersion("Safety"));
+                Assert.Equal(new Version(3, 2, 0, 0), updates.GetAvailablePrinterVersion(null));
+                Assert.True(updates.CheckForSoftwareUpdates(true));
+
+                server.Stop();
+                Assert.Equal(new Version(0, 0, 0, 0), updates.GetAvailableTemplateVersion("Patch Panel"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+                _settings.SetValue(SettingsKeys.UPDATE_SERVER_URL, "http://127.0.0.1");
+            }
+        }
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        private static void Serve(HttpListener server, string path, string xml)
+        {
+            try
+            {
+                for (int i = 0; i < 20 && server.IsListening; i++)
+                {
+                    var context = server.GetContext();
+                    bool found = Uri.UnescapeDataString(context.Request.Url.AbsolutePath) == path;
+                    context.Response.StatusCode = found ? 200 : 404;
+                    byte[] body = found ? Encoding.UTF8.GetBytes(xml) : new byte[0];
+                    context.Response.ContentType = "text/xml";
+                    context.Response.ContentLength64 = body.Length;
+                    if (context.Request.HttpMethod != "HEAD")
+                    {
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                    }
+
+                    context.Response.Close();
+                }
+            }
+            catch (HttpListenerException)
+            {
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+        }
+    }
+}
