@@ -72,7 +72,8 @@ namespace DYMO.Rhino.Common.Enums
     {
         EditorState,
         Layout,
-        None
+        None,
+        Lot
     }
 
     public enum LabelTypes

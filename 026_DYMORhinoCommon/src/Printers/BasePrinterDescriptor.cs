@@ -142,7 +142,7 @@ namespace DYMO.Rhino.Common.Printers
 
         public Uri GetUriSource(string imagePath)
         {
-            return new Uri("pack://application:,,,/DYMOID;component" + imagePath);
+            return new Uri("pack://application:,,,/WELLADEX;component" + imagePath);
         }
 
         public abstract BitmapImage PrinterIcon { get; }

@@ -219,6 +219,10 @@ namespace DYMO.Rhino.Services.TemplateService
             get
             {
                 var currentLabelType = LabelTypeService.CurrentLabelType;
+                if (currentLabelType.TemplateType == ETemplateType.Lot)
+                {
+                    throw new NotSupportedException();
+                }
 
                 var template = new LabelTemplate()
                 {
