@@ -30,6 +30,9 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
 {
     public class BaseLabelEditorModel<T> : BaseModel, IDisposable where T : EditorState, new()
     {
+        public const string PROPERTY_PRINTABLEAREA = "PrintableArea";
+        public const string CURRENTLABEL = "CurrentLabel";
+
         #region Private Fields
         
         private readonly Lazy<ITemplateService> _templateService = ServiceLocator.Instance.CreateServiceFromInterface<ITemplateService>();

@@ -15,6 +15,9 @@ namespace DYMO.Rhino.Common.EditorBaseClasses;
 [Serializable]
 public class EditorState : BasePropertyNotify, IXmlSerializable
 {
+    public const string ORIENTATION = "Orientation";
+    public const string SYMMETRICLABEL = "SymmetricLabel";
+
     public event PropertyChangedEventHandler PreviewPropertyChanged;
 
     private Dictionary<string, IEditorProperty> _properties = new Dictionary<string, IEditorProperty>();

@@ -9,6 +9,8 @@ namespace DYMO.Rhino.Common.EditorBaseClasses;
 
 public class ObjectLayoutEditorState : EditorState
 {
+    public const string LABEL_LENGTH = "LabelLength";
+
     protected IConsumable CurrentSKU => ConsumableService.CurrentSKU;
 
     readonly Lazy<ISKUService> _consumableService =

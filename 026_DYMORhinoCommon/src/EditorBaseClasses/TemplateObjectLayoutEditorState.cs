@@ -6,6 +6,8 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
 {
     public class TemplateObjectLayoutEditorState : ObjectLayoutEditorState
     {
+        public const string SHOW_OUTLINE = "ShowOutline";
+
         public string TemplateID
         {
             get { return GetValue<string>("TemplateID"); }

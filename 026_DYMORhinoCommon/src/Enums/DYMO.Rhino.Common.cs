@@ -73,7 +73,9 @@ namespace DYMO.Rhino.Common.Enums
         EditorState,
         Layout,
         None,
-        Lot
+        Lot,
+        Template, XML, Address, Single, Multi, BreakerVertical, MainAndAlternate, CableWrapping, Full, DYMOConnect,
+        NewAndClipart, Portrait, Numbering, SameLabels
     }
 
     public enum LabelTypes
