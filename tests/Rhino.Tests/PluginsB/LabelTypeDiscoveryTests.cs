@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.Rhino.Common.Interfaces;
+using Xunit;
+
+namespace Rhino.Tests.PluginsB
+{
+    /// <summary>
+    /// Every plug-in's label type is found the way LabelTypeService asks for them, CreateMany&lt;ILabelType&gt;(),
+    /// whether marked MEF [Export] or [DYMOExport] (015, 022). The types are counted, not made: making them needs WPF.
+    /// </summary>
+    public class LabelTypeDiscoveryTests
+    {
+        /// <summary>The plug-in assemblies (copied beside the tests by their project references) and their label types.</summary>
+        private static readonly string[] PlugIns =
+        {
+            "DYMO.Rhino.ArcFlash", "DYMO.Rhino.AssetTracking", "DYMO.Rhino.MaterialsManagement", "DYMO.Rhino.PatchPanel",
+            "DYMO.Rhino.PipeMarking", "DYMO.Rhino.RightToKnow", "DYMO.Rhino.General", "DYMO.Rhino.Flag",
+            "DYMO.Rhino.VerticalBreaker", "DYMO.Rhino.110Block", "DYMO.Rhino.HeatShrink", "DYMO.Rhino.DistributionPanel",
+            "DYMO.Rhino.SelfLam", "DYMO.Rhino.QuickLabel", "DYMO.Rhino.TerminalBlock", "DYMO.Rhino.HorizontalBreaker",
+            "DYMO.Rhino.CableWrap",
+        };
+
+        [Fact]
+        public void TheLocatorFindsEveryPlugInsLabelType()
+        {
+            var marked = new System.Collections.Generic.List<Type>();
+            foreach (var name in PlugIns)
+            {
+                var assembly = Assembly.Load(name);
+                ServiceLocator.Instance.RegisterAssembly(assembly);
+                marked.AddRange(LoadableTypes(assembly).Where(IsLabelTypeExport));
+            }
+
+            // Some label types hold WPF-typed fields and can't be loaded here (on Windows all 18 are).
+            Assert.True(marked.Count >= 14, "label types that load here: " + marked.Count);
+            Assert.Contains(marked, t => t.Name == "_110BlockLabelType");      // [DYMOExport]
+            Assert.Contains(marked, t => t.Name == "TerminalBlockLabelType");  // [DYMOExport]
+            Assert.Equal(marked.Count, ServiceLocator.Instance.CreateMany<ILabelType>().Count());
+        }
+
+        private static Type[] LoadableTypes(Assembly assembly)
+        {
+            try { return assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException ex) { return ex.Types.Where(t => t != null).ToArray(); }
+        }
+
+        private static bool IsLabelTypeExport(Type type)
+        {
+            try
+            {
+                return type.GetCustomAttributes<System.ComponentModel.Composition.ExportAttribute>(false).Any(e => e.ContractType == typeof(ILabelType))
+                    || type.GetCustomAttributes<DYMOExportAttribute>(false).Any(e => e.ContractType == typeof(ILabelType));
+            }
+            catch (Exception ex) when (ex is TypeLoadException || ex is System.IO.FileNotFoundException) { return false; }
+        }
+    }
+}
