@@ -12,7 +12,6 @@ namespace DYMO.Rhino.SelfLam.ViewModels
     using DYMO.Rhino.Common.Enums;
     using System.Windows.Input;
     using DYMO.WPFCommon.MVVM;
-    using DYMO.WPFCommon.DataSerialization;
     using DYMO.Rhino.Common.JobFile;
     using System.ComponentModel.Composition;
 
