@@ -11,6 +11,7 @@ using Xunit;
 namespace Rhino.Tests.Device
 {
     // The native XTL stand-in keeps the printer in RHINO_XTL_PRINTER_DIR/<name>; every test makes its own.
+    [Collection("Rhino printer folders")]
     public class ManagedXTLDeviceGatewayTests : IDisposable
     {
         private readonly string _root = Path.Combine(Path.GetTempPath(), "XtlGatewayTests-" + Guid.NewGuid().ToString("N"));
