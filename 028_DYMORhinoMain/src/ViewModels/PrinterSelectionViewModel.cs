@@ -42,6 +42,12 @@ namespace DYMO.Rhino.Main.ViewModels
                 _model.Initialize();
                 _model.PropertyChanged += (o, a) =>
                             {
+                                if (a.PropertyName == "PrinterDescriptors")
+                                {
+                                    OnPropertyChanged("PrinterDescriptors");
+                                    OnPropertyChanged("CurrentPrinterDescriptor");
+                                }
+
                                 if (a.PropertyName != "CurrentPrinter")
                                 {
                                     return;

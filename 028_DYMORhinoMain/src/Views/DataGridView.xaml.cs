@@ -1,0 +1,130 @@
+/*
+ * The data grid under the label editor. It shows the data service's table (again whenever the
+ * service announces a new or changed table), makes the selected row the current row (the label
+ * shown) and follows the service when it moves the current row, gives the service the current
+ * column for pasting, pastes copied cells (tab-separated text, as Excel copies) into the table,
+ * and offers the data commands: import, export, recall the table replaced last, clear the data
+ * mapping, refresh or break the link to the data file, and add a row.
+ */
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
+using DYMO.Rhino.Common.Events;
+using DYMO.Rhino.Common.Interfaces.Services;
+
+namespace DYMO.Rhino.Main.Views
+{
+    public partial class DataGridView : UserControl
+    {
+        private readonly Lazy<IDataService> _dataService = ServiceLocator.Instance.CreateServiceFromInterface<IDataService>();
+        private readonly Lazy<IJobFileService> _jobFileService = ServiceLocator.Instance.CreateServiceFromInterface<IJobFileService>();
+        private readonly Lazy<IDYMOEventService> _eventAggregator = ServiceLocator.Instance.CreateServiceFromInterface<IDYMOEventService>();
+
+        // WPF holds RequerySuggested handlers weakly: this field keeps the view's one alive.
+        private readonly EventHandler _requery;
+        private object _tableChangedTicket;
+        private object _rowChangedTicket;
+
+        public DataGridView()
+        {
+            InitializeComponent();
+            _requery = (s, e) => UpdateButtons();
+            grid.CommandBindings.Add(new CommandBinding(ApplicationCommands.Paste,
+                (s, e) => DataService.PasteDataFromExcel(null),
+                (s, e) => e.CanExecute = DataService.CurrentDataTable != null && DataService.ReadyToPasteData));
+            Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
+        }
+
+        private IDataService DataService => _dataService.Value;
+        private IJobFileService JobFileService => _jobFileService.Value;
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            _tableChangedTicket = _eventAggregator.Value.GetEvent<DataTableChangedEvent>().Subscribe(c => ShowTable(), EDYMOEventType.UIRelated);
+            _rowChangedTicket = _eventAggregator.Value.GetEvent<DataTableRowChangedEvent>().Subscribe(r => SelectCurrentRow(), EDYMOEventType.UIRelated);
+            CommandManager.RequerySuggested += _requery;
+            ShowTable();
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            _eventAggregator.Value.GetEvent<DataTableChangedEvent>().Unsubscribe(_tableChangedTicket);
+            _eventAggregator.Value.GetEvent<DataTableRowChangedEvent>().Unsubscribe(_rowChangedTicket);
+            CommandManager.RequerySuggested -= _requery;
+        }
+
+        private void ShowTable()
+        {
+            grid.CommitEdit(DataGridEditingUnit.Row, true);
+            grid.ItemsSource = null;
+            grid.ItemsSource = DataService.CurrentDataTable?.DefaultView;
+            SelectCurrentRow();
+            UpdateButtons();
+        }
+
+        private void SelectCurrentRow()
+        {
+            int index = DataService.CurrentRowIndex;
+            if (index >= 0 && index < grid.Items.Count && grid.SelectedIndex != index)
+            {
+                grid.SelectedIndex = index;
+                grid.ScrollIntoView(grid.SelectedItem);
+            }
+        }
+
+        private void UpdateButtons()
+        {
+            recallButton.IsEnabled = DataService.RecallDataTableAvailable;
+            clearMappingButton.IsEnabled = DataService.CanClearAllMapping;
+            refreshLinkButton.IsEnabled = breakLinkButton.IsEnabled = JobFileService.IsLinkFile;
+            addRowButton.IsEnabled = DataService.CurrentDataTable != null;
+        }
+
+        private void Grid_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (grid.SelectedIndex >= 0 && grid.SelectedIndex < DataService.NumberOfRows)
+            {
+                DataService.CurrentRowIndex = grid.SelectedIndex;
+            }
+        }
+
+        private void Grid_CurrentCellChanged(object sender, EventArgs e)
+        {
+            int column = grid.CurrentColumn == null ? -1 : grid.Columns.IndexOf(grid.CurrentColumn);
+            if (column >= 0)
+            {
+                DataService.CurrentColumnIndex = column;
+            }
+        }
+
+        private void Recall_Click(object sender, RoutedEventArgs e)
+        {
+            DataService.RecallLastDataTable();
+        }
+
+        private void ClearMapping_Click(object sender, RoutedEventArgs e)
+        {
+            DataService.ClearAllMapping();
+        }
+
+        private void RefreshLink_Click(object sender, RoutedEventArgs e)
+        {
+            JobFileService.RefreshLink();
+        }
+
+        private void BreakLink_Click(object sender, RoutedEventArgs e)
+        {
+            JobFileService.BreakLink();
+        }
+
+        private void AddRow_Click(object sender, RoutedEventArgs e)
+        {
+            DataService.AddRowsToDataTable(1);
+        }
+    }
+}

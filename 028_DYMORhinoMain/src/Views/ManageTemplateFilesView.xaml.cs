@@ -1,0 +1,82 @@
+/*
+ * The template manager's view. It hands the view model its Loaded/Unloaded, the printer list's
+ * selection (templates, or patch panel templates) and "back to the label types"; it makes the
+ * printer list the drop target of the templates dragged from the PC list, and has the view model's
+ * copy and delete commands queried again when WPF suggests it.
+ */
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
+using DYMO.Rhino.Common.Templates;
+using DYMO.Rhino.Main.ViewModels.HomePage;
+using DYMO.WPFCommon.AttachedProperties;
+using DYMO.WPFCommon.MVVM;
+
+namespace DYMO.Rhino.Main.Views
+{
+    public partial class ManageTemplateFilesView : UserControl
+    {
+        // WPF holds RequerySuggested handlers weakly: this field keeps the view's one alive.
+        private readonly EventHandler _requery;
+
+        public ManageTemplateFilesView()
+        {
+            InitializeComponent();
+            printerTemplates.SetBinding(DragDropDataProperties<List<LabelTemplate>>.DropHandlerProperty, new Binding("PRFilteredTemplates"));
+            _requery = (s, e) =>
+            {
+                (ViewModel?.MovePCTemplateCommand as DelegateCommand)?.RaiseCanExecuteChanged();
+                (ViewModel?.DeletePRTemplateCommand as DelegateCommand)?.RaiseCanExecuteChanged();
+            };
+            Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
+        }
+
+        private ManageTemplateFilesViewModel ViewModel => DataContext as ManageTemplateFilesViewModel;
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            CommandManager.RequerySuggested += _requery;
+            ViewModel?.LoadedCommand.Execute(null);
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            CommandManager.RequerySuggested -= _requery;
+            ViewModel?.UnLoadedCommand.Execute(null);
+        }
+
+        private void Back_Click(object sender, RoutedEventArgs e)
+        {
+            ViewModel?.ChangeVisibility();
+        }
+
+        private void PrinterTemplates_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var list = ViewModel?.PRFilteredTemplates;
+            if (list == null)
+            {
+                return;
+            }
+
+            list.SelectedTemplates?.Clear();
+            list.SelectedPPTemplates?.Clear();
+            foreach (var item in printerTemplates.SelectedItems)
+            {
+                if (item is ITemplate template)
+                {
+                    list.SelectedTemplates?.Add(template);
+                }
+                else if (item is LabelTemplate labelTemplate)
+                {
+                    list.SelectedPPTemplates?.Add(labelTemplate);
+                }
+            }
+
+            CommandManager.InvalidateRequerySuggested();
+        }
+    }
+}
