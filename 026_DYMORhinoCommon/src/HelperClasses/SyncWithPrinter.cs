@@ -290,7 +290,7 @@ namespace DYMO.Rhino.Common.HelperClasses
         private string CheckTemplatePath()
         {
             string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            string basePath = Path.Combine(appDataPath, "DYMO\\");
+            string basePath = Path.Combine(appDataPath, "DYMO");
             string devicePath = Path.Combine(basePath, _deviceId);
             if (!IsInsideFolder(basePath, devicePath))
                 throw new InvalidDataException("Device id does not name a folder below the device base folder.");
