@@ -34,9 +34,6 @@ namespace DYMO.Rhino.Main
         private readonly Lazy<IRhinoUserInteractionService> _interactionService = ServiceLocator.Instance.CreateServiceFromInterface<IRhinoUserInteractionService>();
         private readonly Lazy<IDYMOEventService> _eventAggregator = ServiceLocator.Instance.CreateServiceFromInterface<IDYMOEventService>();
 
-        // WPF holds RequerySuggested handlers weakly: this field keeps the window's one alive.
-        private readonly EventHandler _requery;
-
         public MainApplicationWindow()
         {
             InitializeComponent();
@@ -46,11 +43,6 @@ namespace DYMO.Rhino.Main
 
             ApplySavedBounds();
             JoinCommands();
-
-            // The view models' commands tell of a CanExecute change only when raised; the window raises
-            // those it shows whenever WPF suggests that command states be queried again.
-            _requery = (s, e) => RaiseCanExecuteChanged(ViewModel.RestoreTemplatesCommand, (ViewModel.HomePage as HomePageViewModel)?.NewLabelCommand);
-            CommandManager.RequerySuggested += _requery;
 
             _eventAggregator.Value.GetEvent<CassetteSelectionClosedEvent>().Subscribe(c => cassettePopup.IsOpen = false, EDYMOEventType.UIRelated);
 
@@ -106,14 +98,6 @@ namespace DYMO.Rhino.Main
             CommandBindings.Add(new CommandBinding(command,
                 (s, e) => execute(),
                 (s, e) => e.CanExecute = canExecute == null || canExecute()));
-        }
-
-        private static void RaiseCanExecuteChanged(params ICommand[] commands)
-        {
-            foreach (var command in commands)
-            {
-                command?.GetType().GetMethod("RaiseCanExecuteChanged", Type.EmptyTypes)?.Invoke(command, null);
-            }
         }
 
         private bool CanContinueEditing()
@@ -179,7 +163,6 @@ namespace DYMO.Rhino.Main
 
         private void OnClosed(object sender, EventArgs e)
         {
-            CommandManager.RequerySuggested -= _requery;
             SaveBounds();
         }
 

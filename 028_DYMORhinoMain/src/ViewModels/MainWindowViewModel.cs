@@ -1,10 +1,12 @@
 /*
  * The main window: its title (job file name, marked while unsaved), the home page shown over the
  * editor or not, the printer picker, the menu's commands (open, save, print, undo, import and
- * export data, restore templates, updates) and which printers have a firmware update waiting.
+ * export data, restore templates, updates), which printers have a firmware update waiting, and the
+ * editor of the current label type.
  */
 using System;
 using System.Collections.ObjectModel;
+using System.ComponentModel.Composition.Primitives;
 using System.IO;
 using System.Windows.Input;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -34,6 +36,9 @@ namespace DYMO.Rhino.Main.ViewModels
 
         private bool _isHomePageOpen;
         private bool _isSoftwareUpdateAvailable;
+        private ILabelEditor _currentEditor;
+        private Export _currentEditorExport;
+        private string _currentEditorName;
         private ICommand _openCommand, _saveCommand, _saveAsCommand, _printCommand, _undoCommand, _redoCommand;
         private ICommand _importDataCommand, _exportDataCommand, _homeCommand, _restoreTemplatesCommand, _checkForUpdatesCommand;
 
@@ -45,6 +50,7 @@ namespace DYMO.Rhino.Main.ViewModels
             EventAggregator.GetEvent<UpdatesChangedEvent>().Subscribe(u => RefreshSoftwareUpdate());
             EventAggregator.GetEvent<PrinterConnectedEvent>().Subscribe(CheckPrinterUpdate);
             EventAggregator.GetEvent<PrinterChangedEvent>().Subscribe(p => OnPropertyChanged(nameof(IsPrinterUpdateAvailable)));
+            EventAggregator.GetEvent<LabelTypeChangedEvent>().Subscribe(t => SelectEditor(t.Editor));
         }
 
         private IDYMOEventService EventAggregator => _eventAggregator.Value;
@@ -89,6 +95,49 @@ namespace DYMO.Rhino.Main.ViewModels
                 OnPropertyChanged(nameof(IsHomePageOpen));
             }
         }
+
+        #region Editor
+
+        /// <summary>The editor of the current label type (an ILabelEditor view model; its view comes from its plug-in).</summary>
+        public ILabelEditor CurrentEditor
+        {
+            get => _currentEditor;
+            private set
+            {
+                _currentEditor = value;
+                OnPropertyChanged(nameof(CurrentEditor));
+            }
+        }
+
+        /// <summary>Replaces the editor by a new one of the plug-in exported under the editor name, unless it is the same.</summary>
+        private void SelectEditor(string editorName)
+        {
+            if (editorName == _currentEditorName)
+            {
+                return;
+            }
+
+            Export export = Bootstrapper.FindEditor(editorName);
+            if (export == null)
+            {
+                return;
+            }
+
+            EventAggregator.GetEvent<LabelEditorChangeInitiatedEvent>().Publish(editorName);
+            if (_currentEditorExport != null)
+            {
+                Bootstrapper.Container.ReleaseExport(_currentEditorExport);
+            }
+
+            _currentEditorExport = export;
+            _currentEditorName = editorName;
+            var editor = (ILabelEditor)export.Value;
+            editor.Initialize();
+            CurrentEditor = editor;
+            EventAggregator.GetEvent<LabelEditorChangedEvent>().Publish(editorName);
+        }
+
+        #endregion
 
         #region Updates
 

@@ -19,18 +19,10 @@ namespace DYMO.Rhino.Main.Views
 {
     public partial class ManageTemplateFilesView : UserControl
     {
-        // WPF holds RequerySuggested handlers weakly: this field keeps the view's one alive.
-        private readonly EventHandler _requery;
-
         public ManageTemplateFilesView()
         {
             InitializeComponent();
             printerTemplates.SetBinding(DragDropDataProperties<List<LabelTemplate>>.DropHandlerProperty, new Binding("PRFilteredTemplates"));
-            _requery = (s, e) =>
-            {
-                (ViewModel?.MovePCTemplateCommand as DelegateCommand)?.RaiseCanExecuteChanged();
-                (ViewModel?.DeletePRTemplateCommand as DelegateCommand)?.RaiseCanExecuteChanged();
-            };
             Loaded += OnLoaded;
             Unloaded += OnUnloaded;
         }
@@ -39,13 +31,11 @@ namespace DYMO.Rhino.Main.Views
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-            CommandManager.RequerySuggested += _requery;
             ViewModel?.LoadedCommand.Execute(null);
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            CommandManager.RequerySuggested -= _requery;
             ViewModel?.UnLoadedCommand.Execute(null);
         }
 

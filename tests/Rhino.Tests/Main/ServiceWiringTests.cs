@@ -3,22 +3,26 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.Rhino.Common.MetadataHelpers;
+using DYMO.Rhino.Main;
 using Xunit;
 
 namespace Rhino.Tests.Main
 {
     /// <summary>
-    /// The program's services are found by the service locator from its own assemblies (026, 029, 028),
-    /// by their contract, without making them (making most of them needs WPF).
+    /// The start's wiring: from the assemblies the start loads (the program and the DYMO.Rhino.* assemblies beside
+    /// it), the service locator finds every exported service by its contract, and MEF offers an editor, and the
+    /// plug-in a view dictionary, for every exported label editor; nothing is made (making most of them needs WPF).
     /// </summary>
     public class ServiceWiringTests
     {
-        private static readonly Assembly[] ProgramAssemblies =
+        private static readonly Assembly[] ProgramAssemblies = StartAssemblies();
+
+        private static Assembly[] StartAssemblies()
         {
-            typeof(DYMO.Rhino.Common.Interfaces.ILabelType).Assembly,
-            typeof(DYMO.Rhino.Services.TemplateService.TemplatePackReader).Assembly,
-            typeof(DYMO.Rhino.Main.Services.ApplicationSettings).Assembly,
-        };
+            Bootstrapper.LoadPlugIns(AppContext.BaseDirectory);
+            return Bootstrapper.PlugIns.Concat(new[] { typeof(Bootstrapper).Assembly }).ToArray();
+        }
 
         private static Type[] LoadableTypes(Assembly assembly)
         {
@@ -41,6 +45,31 @@ namespace Rhino.Tests.Main
                 var found = (IEnumerable)createMany.MakeGenericMethod(contract.Key).Invoke(ServiceLocator.Instance, null);
                 Assert.True(found.Cast<object>().Count() >= contract.Count(), "not found: " + contract.Key.FullName);
             }
+        }
+
+        [Fact]
+        public void EveryExportedEditorAndItsViewsAreFoundByTheStart()
+        {
+            var editors = ProgramAssemblies.SelectMany(LoadableTypes)
+                .Select(type => new { type, export = SafeEditorExport(type) })
+                .Where(e => e.export != null)
+                .ToList();
+            // Two editor classes hold WPF-typed members and cannot be loaded here (on Windows all 17 are).
+            Assert.True(editors.Count >= 15, "editors found: " + editors.Count);
+
+            var views = Bootstrapper.PlugInViews().Select(uri => uri.OriginalString).ToList();
+            foreach (var editor in editors)
+            {
+                Assert.NotNull(Bootstrapper.FindEditor(editor.export.EditorType));
+                Assert.Contains(views, view => view.StartsWith("/" + editor.type.Assembly.GetName().Name + ";component/views/"));
+            }
+            Assert.Null(Bootstrapper.FindEditor("NoSuchEditor"));
+        }
+
+        private static LabelEditorExportAttribute SafeEditorExport(Type type)
+        {
+            try { return type.GetCustomAttribute<LabelEditorExportAttribute>(false); }
+            catch (Exception ex) when (ex is TypeLoadException || ex is System.IO.FileNotFoundException) { return null; }
         }
 
         private static DYMOExportAttribute[] SafeExports(Type type)

@@ -1,0 +1,122 @@
+/*
+ * The program's wiring, done once at start-up (App.OnStartup) before any window opens: the logger and
+ * CommonServiceLocator's provider, the label-editor plug-ins beside the program handed to the service
+ * locator and to a MEF container (which also serves the imports of the editors from the locator), the
+ * plug-ins' view dictionaries, and the editor that edits a label type. Holds no WPF type itself.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.ComponentModel.Composition.Primitives;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.Prism.Common.Interfaces;
+using DYMO.Prism.Common.Services;
+using DYMO.Rhino.Common.Interfaces;
+using DYMO.Rhino.Common.Interfaces.Services;
+
+namespace DYMO.Rhino.Main
+{
+    public static class Bootstrapper
+    {
+        /// <summary>The label-editor plug-ins, which the build lays beside the program.</summary>
+        public const string PlugInPattern = "DYMO.Rhino.*.dll";
+
+        public static CompositionContainer Container { get; private set; }
+
+        public static IList<Assembly> PlugIns { get; private set; } = new List<Assembly>();
+
+        public static void Run(string programFolder)
+        {
+            var settings = (Properties.Settings)Properties.Settings.Default;
+            ServiceLocator.Instance.RegisterInstance<IDYMOLogging>(new LoggingService(settings.CompanyName, settings.ProductName));
+            Microsoft.Practices.ServiceLocation.ServiceLocator.SetLocatorProvider(() => new CommonServiceLocatorAdapter(ServiceLocator.Instance));
+            LoadPlugIns(programFolder);
+        }
+
+        /// <summary>Loads the plug-ins in the folder and makes their exports known to the locator and to MEF.</summary>
+        public static void LoadPlugIns(string programFolder)
+        {
+            PlugIns = Directory.GetFiles(programFolder, PlugInPattern).Select(Assembly.LoadFrom).ToList();
+            var catalog = new AggregateCatalog();
+            foreach (Assembly plugIn in PlugIns)
+            {
+                ServiceLocator.Instance.RegisterAssembly(plugIn);
+                catalog.Catalogs.Add(new TypeCatalog(LoadableTypes(plugIn)));
+            }
+
+            Container = new CompositionContainer(catalog);
+            var batch = new CompositionBatch();
+            AddLocatorExport<IApplicationSettings>(batch);
+            AddLocatorExport<IJobFileService>(batch);
+            Container.Compose(batch);
+        }
+
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException exception)
+            {
+                return exception.Types.Where(type => type != null);
+            }
+        }
+
+        /// <summary>Serves a MEF import of T with the locator's service, made when first asked.</summary>
+        private static void AddLocatorExport<T>(CompositionBatch batch)
+        {
+            var metadata = new Dictionary<string, object>
+            {
+                { CompositionConstants.ExportTypeIdentityMetadataName, AttributedModelServices.GetTypeIdentity(typeof(T)) }
+            };
+            batch.AddExport(new Export(AttributedModelServices.GetContractName(typeof(T)), metadata,
+                () => ServiceLocator.Instance.CreateTypeFromInterface<T>()));
+        }
+
+        /// <summary>A new editor exported under the editor name a label type gives (ILabelType.Editor), or null.</summary>
+        public static Export FindEditor(string editorName)
+        {
+            var import = new ContractBasedImportDefinition(
+                AttributedModelServices.GetContractName(typeof(ILabelEditor)),
+                AttributedModelServices.GetTypeIdentity(typeof(ILabelEditor)),
+                null, ImportCardinality.ZeroOrMore, false, false, CreationPolicy.NonShared);
+            return Container.GetExports(import)
+                .FirstOrDefault(export => Equals(export.Metadata["EditorType"], editorName));
+        }
+
+        /// <summary>The plug-ins' view dictionaries (views/…view.xaml, templates/…view.xaml), as component URIs.</summary>
+        public static IEnumerable<Uri> PlugInViews()
+        {
+            foreach (Assembly plugIn in PlugIns)
+            {
+                string name = plugIn.GetName().Name;
+                using (Stream stream = plugIn.GetManifestResourceStream(name + ".g.resources"))
+                {
+                    if (stream == null)
+                    {
+                        continue;
+                    }
+
+                    using (var reader = new ResourceReader(stream))
+                    {
+                        foreach (DictionaryEntry entry in reader)
+                        {
+                            string key = (string)entry.Key;
+                            if ((key.StartsWith("views/") || key.StartsWith("templates/")) && key.EndsWith("view.baml"))
+                            {
+                                yield return new Uri("/" + name + ";component/" + Path.ChangeExtension(key, ".xaml"), UriKind.Relative);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+}
