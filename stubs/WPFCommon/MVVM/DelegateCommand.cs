@@ -1,4 +1,4 @@
-// Stand-in for the WPFCommon library: ICommand that runs delegates (System.Windows.Input.ICommand lives outside WPF).
+// Stand-in for the WPFCommon library: ICommand that runs delegates, queried again when WPF's CommandManager asks.
 using System;
 using System.Windows.Input;
 
@@ -19,7 +19,14 @@ namespace DYMO.WPFCommon.MVVM
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        private EventHandler _canExecuteChanged;
+
+        /// <summary>Raised by RaiseCanExecuteChanged and whenever WPF asks its commands to be queried again.</summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add { _canExecuteChanged += value; CommandManager.RequerySuggested += value; }
+            remove { _canExecuteChanged -= value; CommandManager.RequerySuggested -= value; }
+        }
 
         public bool CanExecute()
         {
@@ -40,7 +47,7 @@ namespace DYMO.WPFCommon.MVVM
 
         public void RaiseCanExecuteChanged()
         {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            _canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 
@@ -59,7 +66,14 @@ namespace DYMO.WPFCommon.MVVM
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        private EventHandler _canExecuteChanged;
+
+        /// <summary>Raised by RaiseCanExecuteChanged and whenever WPF asks its commands to be queried again.</summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add { _canExecuteChanged += value; CommandManager.RequerySuggested += value; }
+            remove { _canExecuteChanged -= value; CommandManager.RequerySuggested -= value; }
+        }
 
         public bool CanExecute(T parameter)
         {
@@ -80,7 +94,7 @@ namespace DYMO.WPFCommon.MVVM
 
         public void RaiseCanExecuteChanged()
         {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            _canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private static T Cast(object parameter)

@@ -120,7 +120,7 @@ namespace DYMO.WPFCommon.Windows
 
         private void UpdateFooter()
         {
-            _actionButton.Visibility = ShowActionButtons ? Visibility.Visible : Visibility.Collapsed;
+            _actionButton.Visibility = ShowActionButtons && !string.IsNullOrEmpty(ActionName) ? Visibility.Visible : Visibility.Collapsed;
             _cancelButton.Visibility = string.IsNullOrEmpty(CancelName) ? Visibility.Collapsed : Visibility.Visible;
             if (!ShowActionButtons && !string.IsNullOrEmpty(CancelName))
             {
