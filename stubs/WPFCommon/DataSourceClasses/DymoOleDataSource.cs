@@ -238,7 +238,10 @@ namespace DYMO.WPFCommon.DataSourceClasses
 
         private static IExcelDataReader CreateExcelReader(Stream stream)
         {
+#if !NETFRAMEWORK
+            // .NET Framework has the code pages built in
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+#endif
             return ExcelReaderFactory.CreateReader(stream);
         }
 
