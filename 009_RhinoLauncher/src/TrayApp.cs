@@ -55,7 +55,7 @@ namespace RhinoLauncher
             Visible = false;
             this.ShowInTaskbar = false;
 
-            _spoolerMonitor = (new DZPrinters() as Printers).CreateSpoolerMonitor();
+            _spoolerMonitor = (SpoolerMonitorGateway)(new DZPrinters() as Printers).CreateSpoolerMonitor();
             _spoolerMonitor.OnSpoolerStatusChanged += new SpoolerStatusChangedHandler(HandleSpoolerStatusChanged);
             _spoolerMonitor.Start();
 

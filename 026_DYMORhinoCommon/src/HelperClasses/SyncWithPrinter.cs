@@ -61,10 +61,11 @@ namespace DYMO.Rhino.Common.HelperClasses
             }
 
             bool failed = false;
-            if (_printerNameWorkingOn != printerName & isRobotoMain)
+            // The launcher opens the printer too (nothing else opens it there), but leaves it unlocked for the program it starts.
+            if (_printerNameWorkingOn != printerName)
                 try
                 {
-                    CommLibrary.Open(printerName, true);
+                    CommLibrary.Open(printerName, isRobotoMain);
                     _printerNameWorkingOn = printerName;
                 }
                 catch

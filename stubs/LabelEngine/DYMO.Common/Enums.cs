@@ -144,6 +144,10 @@ namespace DYMO.Common
         Deleted,
         Connected,
         Disconnected,
+        // Other names callers use for the same changes: a printer attached is one added to the spooler,
+        // one that printed is a monitored printer (AddPrinterMonitor) whose own status changed
+        STATUS_ATTACHED = Added,
+        STATUS_PRINTED = Changed,
     }
 
     public enum EBlockType
