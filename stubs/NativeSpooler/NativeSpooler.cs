@@ -116,6 +116,7 @@ namespace dymo.native
 
         private readonly INativeSpoolerListener* _listener;
         private readonly HashSet<string> _watchedPrinters = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private readonly object _reporting = new object();
         private FileSystemWatcher _watcher;
 
         public SpoolerWatch(INativeSpoolerListener* listener)
@@ -142,8 +143,15 @@ namespace dymo.native
 
         public void Stop()
         {
-            _watcher?.Dispose();
-            _watcher = null;
+            // Once stopped, no report is under way or to come, so the listener may be freed.
+            FileSystemWatcher watcher;
+            lock (_reporting)
+            {
+                watcher = _watcher;
+                _watcher = null;
+            }
+
+            watcher?.Dispose();
         }
 
         public void AddPrinter(string printerName)
@@ -155,6 +163,17 @@ namespace dymo.native
         }
 
         private void Report(string path, int status)
+        {
+            lock (_reporting)
+            {
+                if (_watcher != null)
+                {
+                    ReportChange(path, status);
+                }
+            }
+        }
+
+        private void ReportChange(string path, int status)
         {
             string relative = path.Substring(NativeSpooler.RootFolder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             string[] parts = relative.Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);

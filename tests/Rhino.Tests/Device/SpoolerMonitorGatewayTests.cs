@@ -12,6 +12,7 @@ using Xunit;
 namespace Rhino.Tests.Device
 {
     // The native spooler stand-in reports the sub-folders of RHINO_SPOOLER_DIR as installed printers.
+    [Collection("Rhino printer folders")]
     public class SpoolerMonitorGatewayTests : IDisposable
     {
         private readonly string _root = Path.Combine(Path.GetTempPath(), "SpoolerGatewayTests-" + Guid.NewGuid().ToString("N"));
