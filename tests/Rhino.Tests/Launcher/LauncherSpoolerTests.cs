@@ -20,31 +20,23 @@ namespace Rhino.Tests.Launcher
         private readonly string _root = Path.Combine(Path.GetTempPath(), "LauncherTests-" + Guid.NewGuid().ToString("N"));
         private readonly string _deviceId = "Launcher" + Guid.NewGuid().ToString("N");
         private readonly BlockingCollection<SpoolerStatusEventArgs> _raised = new BlockingCollection<SpoolerStatusEventArgs>();
+        private readonly string _dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 
         public LauncherSpoolerTests()
         {
             Environment.SetEnvironmentVariable("RHINO_SPOOLER_DIR", Path.Combine(_root, "spooler"));
             Environment.SetEnvironmentVariable("RHINO_XTL_PRINTER_DIR", Path.Combine(_root, "printers"));
             Directory.CreateDirectory(Path.Combine(_root, "spooler"));
+            // the local application data folder (XDG_DATA_HOME here, handed out only when it exists)
+            Directory.CreateDirectory(Path.Combine(_root, "local"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_root, "local"));
         }
 
-        // composed as SyncWithPrinter does: the DYMO folder, then the device id
-        private string LocalLibrary =>
-            Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DYMO\\"), _deviceId);
+        private string LocalLibrary => Path.Combine(_root, "local", "DYMO", _deviceId);
 
         public void Dispose()
         {
-            if (Directory.Exists(LocalLibrary))
-            {
-                Directory.Delete(LocalLibrary, true);
-            }
-
-            string parent = Path.GetDirectoryName(LocalLibrary);
-            if (Directory.Exists(parent) && Directory.GetFileSystemEntries(parent).Length == 0)
-            {
-                Directory.Delete(parent);
-            }
-
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", _dataHome);
             Directory.Delete(_root, true);
         }
 
