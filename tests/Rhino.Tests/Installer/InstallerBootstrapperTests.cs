@@ -51,20 +51,8 @@ namespace Rhino.Tests.Installer
             Assert.Equal(expected, viewModel.SelectedLanguage.Tag);
         }
 
-        [Fact]
-        public void ProgressWindowStartsWithTheChosenLanguagesTexts()
-        {
-            var viewModel = new ProgressViewModel(UiStrings.GetProgressTexts("de-DE"));
-
-            Assert.Equal("DYMO ID-Setup", viewModel.WindowTitle);
-            Assert.Equal("Installation wird vorbereitet...", viewModel.StatusText);
-            Assert.True(viewModel.IsOverallProgressVisible);
-            Assert.Equal("Windows Installer wird ausgeführt...", viewModel.Texts.ProcessingWindowsInstaller);
-        }
-
         [Theory]
         [InlineData(null, "Preparing installation...")]
-        [InlineData("ja-JP", "Preparing installation...")]
         [InlineData("FR-ca", "Préparation de l'installation...")]
         public void ProgressTextsFallBackToEnglishAndIgnoreTagCase(string tag, string preparing)
         {

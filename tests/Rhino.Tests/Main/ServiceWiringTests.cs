@@ -37,7 +37,15 @@ namespace Rhino.Tests.Main
                 .SelectMany(type => SafeExports(type).Select(export => export.ContractType))
                 .GroupBy(contract => contract)
                 .ToList();
-            Assert.True(exports.Count >= 20, "program services found: " + exports.Count);
+            // The services the program asks the locator for, as far as their classes load here (the data, help,
+            // keyboard-shortcut and user-interaction services hold WPF-typed members).
+            Assert.Superset(new[]
+            {
+                "IApplicationSettings", "IConsumableServiceStrategy", "IDataMappingService", "IDataValidationService",
+                "IEditorStateService", "IFavoriteFilesService", "IHomePageViewModel", "IHttpService", "IJobFileService",
+                "ILabelService", "ILabelTypeService", "ILibraryService", "IPrinterService", "IPrintingStrategy",
+                "IScreenDPIHelper", "ISKUService", "ITemplateService", "IUndoService", "IUpdateService",
+            }.ToHashSet(), exports.Select(contract => contract.Key.Name).ToHashSet());
 
             var createMany = typeof(ServiceLocator).GetMethod(nameof(ServiceLocator.CreateMany));
             foreach (var contract in exports)
@@ -54,8 +62,14 @@ namespace Rhino.Tests.Main
                 .Select(type => new { type, export = SafeEditorExport(type) })
                 .Where(e => e.export != null)
                 .ToList();
-            // Two editor classes hold WPF-typed members and cannot be loaded here (on Windows all 17 are).
-            Assert.True(editors.Count >= 15, "editors found: " + editors.Count);
+            // The patch panel, heat shrink and vertical breaker editors hold WPF-typed members and cannot be loaded
+            // here (on Windows all 18 are).
+            Assert.Superset(new[]
+            {
+                "110BlockEditor", "ArcFlashEditor", "AssetTrackingEditor", "CableWrapEditor", "DistributionPanelEditor",
+                "FlagEditor", "GeneralEditor", "HorizontalBreakerEditor", "MaterialsManagementEditor", "PipeMarkingEditor",
+                "QuickLabelEditor", "RightToKnowEditor", "SelfLamEditor", "SheetEditor", "TerminalBlockEditor",
+            }.ToHashSet(), editors.Select(e => e.export.EditorType).ToHashSet());
 
             var views = Bootstrapper.PlugInViews().Select(uri => uri.OriginalString).ToList();
             foreach (var editor in editors)

@@ -34,10 +34,14 @@ namespace Rhino.Tests.PluginsB
                 marked.AddRange(LoadableTypes(assembly).Where(IsLabelTypeExport));
             }
 
-            // Some label types hold WPF-typed fields and can't be loaded here (on Windows all 18 are).
-            Assert.True(marked.Count >= 14, "label types that load here: " + marked.Count);
-            Assert.Contains(marked, t => t.Name == "_110BlockLabelType");      // [DYMOExport]
-            Assert.Contains(marked, t => t.Name == "TerminalBlockLabelType");  // [DYMOExport]
+            // The arc flash, asset tracking, materials management and patch panel label types hold WPF-typed fields
+            // and can't be loaded here (on Windows all 18 are). _110Block and TerminalBlock are [DYMOExport].
+            Assert.Superset(new[]
+            {
+                "CableWrapLabelType", "DistPanelLabelType", "FlagLabelType", "GeneralLabelType", "HeatShrinkLabelType",
+                "HorizontalBreakerLabelType", "PipeMarkingType", "QuickLabelType", "RightToKnowLabelType", "SelfLamLabelType",
+                "SheetSelfLamLabelType", "TerminalBlockLabelType", "VerticalBreakerLabelType", "_110BlockLabelType",
+            }.ToHashSet(), marked.Select(t => t.Name).ToHashSet());
             Assert.Equal(marked.Count, ServiceLocator.Instance.CreateMany<ILabelType>().Count());
         }
 

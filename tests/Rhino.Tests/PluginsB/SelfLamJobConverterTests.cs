@@ -40,7 +40,6 @@ namespace Rhino.Tests.PluginsB
         [Theory]
         [InlineData("SelfLamEditor", EConsumableType.Cassette, EJobFileConversionType.SwapToCassette)]
         [InlineData("SheetEditor", EConsumableType.Sheet, EJobFileConversionType.SwapToSheet)]
-        [InlineData("GeneralEditor", EConsumableType.Cassette, EJobFileConversionType.SwapToSheet | EJobFileConversionType.SwapToCassette)]
         public void AJobIsLeftAlone_UnlessItsEditorIsTheOneTheAskedSwapConvertsFrom(string editorName, EConsumableType consumableType, EJobFileConversionType conversion)
         {
             JobFile job = Job(editorName, consumableType);

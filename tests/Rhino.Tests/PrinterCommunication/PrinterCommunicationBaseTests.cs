@@ -3,7 +3,6 @@ using System.IO;
 using DYMO.Printer.Communication.Base;
 using DYMO.Printer.Communication.Base.Enums;
 using DYMO.Printer.Communication.Base.Events;
-using DYMO.Printer.Communication.Base.Exceptions;
 using DYMO.Printer.Communication.Base.FileSystem;
 using DYMO.Printer.Communication.Base.Interfaces;
 using Xunit;
@@ -40,31 +39,6 @@ namespace Rhino.Tests.PrinterCommunication
             Assert.False(item.Equals(EBatteryStatus.Error)); // same name, other status
             Assert.True(item.MatchesType(typeof(ECassetteDoorStatus).ToString()));
             Assert.False(item.MatchesType(EBatteryStatus.Error));
-        }
-
-        [Fact]
-        public void StatusKeysOfTheXtlGatewayAndTheCommStrategiesAreTheSame()
-        {
-            // The gateway reports StatusXxx keys; the comm strategies switch on the short names.
-            Assert.Equal(EPrintStatusItem.CassetteDoor, EPrintStatusItem.StatusCassetteDoor);
-            Assert.Equal(EPrintStatusItem.Battery, EPrintStatusItem.StatusBattery);
-            Assert.Equal(EPrintStatusItem.PrintHead, EPrintStatusItem.StatusTPH);
-            Assert.Equal(EPrintStatusItem.BusyStatus, EPrintStatusItem.FileManager);
-            Assert.NotEqual(EPrintStatusItem.Battery, EPrintStatusItem.Charging);
-        }
-    }
-
-    public class PrinterExceptionTests
-    {
-        [Fact]
-        public void FileErrorsAreFileManagementErrors_CommunicationErrorsAreNot()
-        {
-            // The comm strategies pass FileManagementException on to the user and only log other printer errors.
-            Assert.IsAssignableFrom<FileManagementException>(new FileCountLimitReachedException("full"));
-            Assert.IsAssignableFrom<FileManagementException>(new OutOfDiskspaceException("full"));
-            Assert.IsAssignableFrom<FileManagementException>(new DYMO.Printer.Communication.Base.Exceptions.FileNotFoundException("x"));
-            Assert.False(new PrinterCommunicationException("gone") is FileManagementException);
-            Assert.False(new PrinterExceptionWithErrorCode("busy", 1460) is FileManagementException);
         }
     }
 

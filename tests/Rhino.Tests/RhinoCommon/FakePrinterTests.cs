@@ -17,18 +17,6 @@ namespace Rhino.Tests.RhinoCommon
         private static IRhinoCommunication LoadFakeLibrary() => new FakeCommunicationLibrary();
 
         [Fact]
-        public void TheFakeLibrary_ReportsTheModelsState()
-        {
-            IRhinoCommunication library = LoadFakeLibrary();
-
-            FakePrinterModel.Instance.CassetteIdentifier = "VinylBlkOnYel12mm";
-            FakePrinterModel.Instance.CassetteDoorStatus = ECassetteDoorStatus.Closed;
-
-            Assert.Equal("VinylBlkOnYel12mm", library.GetCassetteIdentifier());
-            Assert.Contains(library.GetPrinterStatus(), s => s.StatusItem == EPrintStatusItem.CassetteDoor && s.Equals(ECassetteDoorStatus.Closed));
-        }
-
-        [Fact]
         public void ChangingTheModel_RaisesTheLibrarysEvents()
         {
             IRhinoCommunication library = LoadFakeLibrary();

@@ -95,18 +95,13 @@ namespace Rhino.Tests.RhinoCommon
         }
 
         [Fact]
-        public void APackAndItsTemplates_AsTheyWriteThemselves_AreValid()
+        public void APackAndItsTemplates_AsTheyWriteThemselves_AreValid_ButATemplateMissingItsGuid_OrOfAnUnknownType_IsRefused()
         {
             var pack = new TemplatePack { Version = "1", LabelType = "Patch Panel", TemplateType = ETemplateType.EditorState, DisplayType = default(EDisplayType) };
             pack.Add(NewTemplate("PP-24", "Blue Rack", "24"));
+            Assert.Null(Record.Exception(() => TemplateFileValidation.ValidateTemplatePack(pack)));
+            Assert.Null(Record.Exception(() => TemplateFileValidation.ValidateTemplate(pack.Templates[0])));
 
-            TemplateFileValidation.ValidateTemplatePack(pack);
-            TemplateFileValidation.ValidateTemplate(pack.Templates[0]);
-        }
-
-        [Fact]
-        public void ATemplateFileMissingItsGuid_OrWithAnUnknownTemplateType_IsRefused()
-        {
             string path = Path.Combine(Path.GetTempPath(), "rhino-template-" + Guid.NewGuid().ToString("N") + ".xml");
             try
             {

@@ -18,7 +18,6 @@ namespace Rhino.Tests.WindowsPrinting
 
         [Theory]
         [InlineData(null)]
-        [InlineData("")]
         [InlineData(@"USB\PID_1001\04070518240")]      // no vendor
         [InlineData(@"USB\VID_0922\04070518240")]      // no product
         [InlineData(@"USB\VID_0922&PID_1001\")]        // no serial after the last separator

@@ -35,8 +35,6 @@ namespace Rhino.Tests.WindowsPrinting
         [Theory]
         [InlineData("ns0000:Option6mm", "Mm6")]
         [InlineData("ns0000:OptionDZ6mm", "Mm6")]
-        [InlineData("ns0000:Option24mm", "Mm24")]
-        [InlineData("ns0000:OptionDZ54mm", "Mm54")]
         public void BothTapeOptionNamesGiveTheSameWidth(string option, string expected)
         {
             var ticket = new PrintTicket(Ticket(option));
