@@ -30,7 +30,7 @@ namespace DYMO.Rhino.Services
 
 		#region IUserInteractionService Members
 
-		public bool? ShowWindow(IWindowContent content)
+		public override bool? ShowWindow(IWindowContent content)
 		{
 		    return ShowWindow(content, true);
 		}
@@ -40,7 +40,7 @@ namespace DYMO.Rhino.Services
 		    return ShowWindow(content, 0.5, showCloseButton);
 		}
 
-		public bool? ShowWindow(IWindowContent content, double top, double left)
+		public override bool? ShowWindow(IWindowContent content, double top, double left)
 		{
 		    return ShowWindow(content, top, left, true);
 		}
@@ -50,7 +50,7 @@ namespace DYMO.Rhino.Services
 		    return ShowWindow(content, 0.5, top, left, showCloseButton);
 		}
 
-		public bool? ShowWindow(IWindowContent content, double lightboxOpacity)
+		public override bool? ShowWindow(IWindowContent content, double lightboxOpacity)
 		{
 		    return ShowWindow(content, lightboxOpacity, true);
 		}
