@@ -1,8 +1,3 @@
-/*
- * The program's settings store: one user-scoped setting for each key the code reads, under the key's
- * name (SettingsKeys), with its default. ApplicationSettings hands these out to the services by key.
- * UpdateServerURL and the help addresses point at this machine by default; a user.config may change them.
- */
 using System.Configuration;
 
 namespace DYMO.Rhino.Main.Properties
@@ -49,7 +44,7 @@ namespace DYMO.Rhino.Main.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("WELLADEX")]
+        [DefaultSettingValue("DYMO ID")]
         public string ProductName
         {
             get { return ((string)(this["ProductName"])); }

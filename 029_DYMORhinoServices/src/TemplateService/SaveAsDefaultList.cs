@@ -138,6 +138,7 @@ namespace DYMO.Rhino.Services.TemplateService
 			// localappdata + vendor and product folders
 			var innerPath = string.Format("{0}\\{1}\\", Properties.Resources.DYMO, Properties.Resources.Rhino);
 			var assemblyPath = Path.Combine(appDataPath, innerPath);
+			Directory.CreateDirectory(assemblyPath);
 
 			return Path.Combine(assemblyPath, Filename);
 		}
