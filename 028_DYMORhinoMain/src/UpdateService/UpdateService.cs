@@ -111,7 +111,7 @@ namespace DYMO.Rhino.Main.UpdateService
 
                 this.LoggingService.Info("The current assembly version is " + Assembly.GetExecutingAssembly().GetName().Version);
 
-                if (version < update.Version)
+                if (update != null && version < update.Version)
                 {
                     updateAvailable = true;
 
@@ -124,6 +124,10 @@ namespace DYMO.Rhino.Main.UpdateService
                             this.DownloadAndInstallUpdate(update);
                         }
                     }
+                }
+                else if (!silent)
+                {
+                    this.InteractionService.ShowDialogWindow(new SuccessfulUpdateViewModel(), double.NaN, double.NaN, false);
                 }
             }
 
@@ -287,15 +291,26 @@ namespace DYMO.Rhino.Main.UpdateService
             catch (Exception ex)
             {
                 LoggingService.Exception(ex);
+                ShowCheckUpdateError(silent);
                 return null;
             }
 
             if (string.IsNullOrEmpty(doc.OuterXml))
             {
+                ShowCheckUpdateError(silent);
                 return null;
             }
 
             return this.ParseUpdateXml<T>(doc);
+        }
+
+        /// <summary>A check the user asked for tells when the update server could not be read.</summary>
+        private void ShowCheckUpdateError(bool silent)
+        {
+            if (!silent)
+            {
+                this.InteractionService.ShowErrorMessage(UpdateLoc.CheckUpdateError, MainWindowLoc.NoUpdate, MessageBoxButton.OK);
+            }
         }
 
         private string GetServerURL()

@@ -163,7 +163,8 @@ namespace DYMO.Rhino.Main.ViewModels
             OnPropertyChanged(nameof(IsPrinterUpdateAvailable));
         }
 
-        private void RefreshSoftwareUpdate()
+        /// <summary>Checks the update server quietly; the update menu shows what it found.</summary>
+        public void RefreshSoftwareUpdate()
         {
             IsSoftwareUpdateAvailable = _updateService.Value.CheckForSoftwareUpdates(true);
         }
@@ -209,7 +210,7 @@ namespace DYMO.Rhino.Main.ViewModels
 
         public ICommand ExportDataCommand => _exportDataCommand ?? (_exportDataCommand = new DelegateCommand(() => _dataService.Value.Export()));
 
-        public ICommand CheckForUpdatesCommand => _checkForUpdatesCommand ?? (_checkForUpdatesCommand = new DelegateCommand(() => _updateService.Value.CheckForSoftwareUpdates(false)));
+        public ICommand CheckForUpdatesCommand => _checkForUpdatesCommand ?? (_checkForUpdatesCommand = new DelegateCommand(() => IsSoftwareUpdateAvailable = _updateService.Value.CheckForSoftwareUpdates(false)));
 
         /// <summary>Puts the templates the program ships back onto the current printer.</summary>
         public ICommand RestoreTemplatesCommand => _restoreTemplatesCommand ?? (_restoreTemplatesCommand = new DelegateCommand(
