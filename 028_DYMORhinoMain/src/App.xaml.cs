@@ -1,10 +1,7 @@
-/*
- * The program's start: applies the installer's settings, wires the services and plug-ins (Bootstrapper),
- * merges the editors' views, starts the printer and consumable services, opens the main window and,
- * after a software update, checks how the update went.
- */
 using System;
+using System.IO;
 using System.Windows;
+using System.Windows.Threading;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.Prism.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
@@ -17,6 +14,7 @@ namespace DYMO.Rhino.Main
     {
         protected override void OnStartup(StartupEventArgs e)
         {
+            DispatcherUnhandledException += OnDispatcherUnhandledException;
             base.OnStartup(e);
             InstallerSettingsSync.Apply();
             Bootstrapper.Run(AppDomain.CurrentDomain.BaseDirectory);
@@ -34,11 +32,29 @@ namespace DYMO.Rhino.Main
             MainWindow = new MainApplicationWindow();
             MainWindow.Show();
 
+            string message = Bootstrapper.OpenJobFile(e.Args, ServiceLocator.Instance.CreateTypeFromInterface<IJobFileService>());
+            if (message != null)
+            {
+                ServiceLocator.Instance.CreateTypeFromInterface<IRhinoUserInteractionService>()
+                    .ShowErrorMessage(message, Path.GetFileName(e.Args[0]), MessageBoxButton.OK);
+            }
+
             IApplicationSettings settings = ServiceLocator.Instance.CreateTypeFromInterface<IApplicationSettings>();
             if (settings.GetValue<bool>(SettingsKeys.UPDATE_INITIATED))
             {
                 ServiceLocator.Instance.CreateTypeFromInterface<IUpdateService>().CheckForSoftwareUpdates(true);
             }
+            else
+            {
+                ((MainApplicationWindow)MainWindow).ViewModel.RefreshSoftwareUpdate();
+            }
+        }
+
+        /// <summary>An exception nothing caught is shown to the user, and the program goes on.</summary>
+        private void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            ServiceLocator.Instance.CreateTypeFromInterface<IRhinoUserInteractionService>().ShowExceptionMessage(e.Exception);
+            e.Handled = true;
         }
     }
 }

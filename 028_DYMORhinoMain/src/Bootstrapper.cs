@@ -1,24 +1,22 @@
-/*
- * The program's wiring, done once at start-up (App.OnStartup) before any window opens: the logger and
- * CommonServiceLocator's provider, the label-editor plug-ins beside the program handed to the service
- * locator and to a MEF container (which also serves the imports of the editors from the locator), the
- * plug-ins' view dictionaries, and the editor that edits a label type. Holds no WPF type itself.
- */
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
+using System.Threading;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.Prism.Common.Interfaces;
 using DYMO.Prism.Common.Services;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
+using DYMO.Rhino.Main.Resources.LocalizationResources;
+using DYMO.Rhino.Main.Services;
 
 namespace DYMO.Rhino.Main
 {
@@ -34,9 +32,47 @@ namespace DYMO.Rhino.Main
         public static void Run(string programFolder)
         {
             var settings = (Properties.Settings)Properties.Settings.Default;
+            ApplyLanguage(settings.Language);
             ServiceLocator.Instance.RegisterInstance<IDYMOLogging>(new LoggingService(settings.CompanyName, settings.ProductName));
             Microsoft.Practices.ServiceLocation.ServiceLocator.SetLocatorProvider(() => new CommonServiceLocatorAdapter(ServiceLocator.Instance));
             LoadPlugIns(programFolder);
+        }
+
+        /// <summary>Shows the program's texts in the language (a Windows language id) from here on.</summary>
+        private static void ApplyLanguage(int language)
+        {
+            try
+            {
+                CultureInfo.DefaultThreadCurrentUICulture = Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo(language);
+            }
+            catch (CultureNotFoundException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Opens the job file named first on the command line (a job file opened from the desktop). Returns the
+        /// message for a file that is missing or is no job file, otherwise null.
+        /// </summary>
+        public static string OpenJobFile(string[] args, IJobFileService jobFiles)
+        {
+            if (args.Length == 0)
+            {
+                return null;
+            }
+
+            if (!File.Exists(args[0]))
+            {
+                return CommandLineLoc.JobFileNotFound;
+            }
+
+            if (JobFileService.ReadJobFile(args[0]) == null)
+            {
+                return CommandLineLoc.NoJobFile;
+            }
+
+            jobFiles.OpenJobFile(args[0]);
+            return null;
         }
 
         /// <summary>Loads the plug-ins in the folder and makes their exports known to the locator and to MEF.</summary>

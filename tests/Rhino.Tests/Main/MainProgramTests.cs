@@ -1,7 +1,8 @@
 // Jobs of the desktop program's own services (028) that run without WPF: the settings store,
 // favourite files, reading a data file for import and writing one for export, job files and unsaved
-// work, and the update check against an update server on this machine. (The data service itself
-// implements a member that takes a WPF TextBox, so it cannot be loaded here.)
+// work, a job file given on the command line, and the update check against an update server on this
+// machine. (The data service itself implements a member that takes a WPF TextBox, so it cannot be
+// loaded here.)
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -24,7 +25,9 @@ using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.JobFile;
 using DYMO.Rhino.Common.Settings;
+using DYMO.Rhino.Main;
 using DYMO.Rhino.Main.Models;
+using DYMO.Rhino.Main.Resources.LocalizationResources;
 using DYMO.Rhino.Main.Services;
 using Xunit;
 
@@ -197,6 +200,28 @@ namespace Rhino.Tests.Main
 
             File.WriteAllText(path, "not xml");
             Assert.Null(JobFileService.ReadJobFile(path));
+        }
+
+        [Fact]
+        public void JobFileOnTheCommandLineIsOpenedUnlessMissingOrNoJobFile()
+        {
+            var opened = new List<string>();
+            var jobFiles = Fake<IJobFileService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["OpenJobFile"] = a => { opened.Add((string)a[0]); return null; }
+            });
+            string job = Path.Combine(_folder, "job.gen");
+            XMLSerializationHelpers.Serialize(job, new JobFile { Cassette = "C1", EditorState = new EditorState("GeneralEditor") });
+            string other = Path.Combine(_folder, "other.gen");
+            File.WriteAllText(other, "not xml");
+
+            Assert.Equal(CommandLineLoc.JobFileNotFound, Bootstrapper.OpenJobFile(new[] { Path.Combine(_folder, "missing.gen") }, jobFiles));
+            Assert.Equal(CommandLineLoc.NoJobFile, Bootstrapper.OpenJobFile(new[] { other }, jobFiles));
+            Assert.Empty(opened);
+
+            Assert.Null(Bootstrapper.OpenJobFile(new[] { job }, jobFiles));
+            Assert.Null(Bootstrapper.OpenJobFile(new string[0], jobFiles));
+            Assert.Equal(new[] { job }, opened);
         }
 
         [Fact]
