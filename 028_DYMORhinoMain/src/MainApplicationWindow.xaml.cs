@@ -18,6 +18,7 @@ using DYMO.Prism.Common.Commands;
 using DYMO.Prism.Common.Interfaces;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces.Services;
+using DYMO.Rhino.Common.Settings;
 using DYMO.Rhino.Main.Resources.LocalizationResources;
 using DYMO.Rhino.Main.ViewModels;
 
@@ -33,6 +34,7 @@ namespace DYMO.Rhino.Main
         private readonly Lazy<IKeyboardShortcutService> _keyboardShortcutService = ServiceLocator.Instance.CreateServiceFromInterface<IKeyboardShortcutService>();
         private readonly Lazy<IRhinoUserInteractionService> _interactionService = ServiceLocator.Instance.CreateServiceFromInterface<IRhinoUserInteractionService>();
         private readonly Lazy<IDYMOEventService> _eventAggregator = ServiceLocator.Instance.CreateServiceFromInterface<IDYMOEventService>();
+        private readonly Lazy<IHelpService> _helpService = ServiceLocator.Instance.CreateServiceFromInterface<IHelpService>();
 
         public MainApplicationWindow()
         {
@@ -45,6 +47,7 @@ namespace DYMO.Rhino.Main
             JoinCommands();
 
             _eventAggregator.Value.GetEvent<CassetteSelectionClosedEvent>().Subscribe(c => cassettePopup.IsOpen = false, EDYMOEventType.UIRelated);
+            _eventAggregator.Value.GetEvent<InContextHelpDisplayChangeEvent>().Subscribe(show => inContextHelpItem.IsChecked = show, EDYMOEventType.UIRelated);
 
             Loaded += OnLoaded;
             Closing += OnClosing;
@@ -86,6 +89,8 @@ namespace DYMO.Rhino.Main
             Join(ApplicationCommands.Copy, () => LabelService.CopyObjectsToClipBoard(), () => IsLabelLoaded && LabelService.ReadyToCutCopy);
             Join(ApplicationCommands.Paste, () => LabelService.PasteObjectsFromClipBoard(), () => IsLabelLoaded && LabelService.ReadyToPaste);
             Join(ApplicationCommands.Close, Close, null);
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Help,
+                (s, e) => _helpService.Value.LaunchHelp(e.Parameter as string ?? SettingsKeys.CONTENT_HELP)));
         }
 
         private void Join(RoutedCommand command, ICommand target)
@@ -117,6 +122,11 @@ namespace DYMO.Rhino.Main
             {
                 LabelService.ClearLabel();
             }
+        }
+
+        private void InContextHelp_Click(object sender, RoutedEventArgs e)
+        {
+            _helpService.Value.ShowInContextHelp = inContextHelpItem.IsChecked;
         }
 
         private void PrinterUpdate_Click(object sender, RoutedEventArgs e)

@@ -25,6 +25,8 @@ namespace DYMO.WPFCommon.Windows
         public static readonly DependencyProperty LearnMoreLinkProperty =
             DependencyProperty.Register(nameof(LearnMoreLink), typeof(string), typeof(DYMODialogWindow), new PropertyMetadata(null));
 
+        private static readonly DataTemplate CloseMark = CreateCloseMark();
+
         private readonly Button _actionButton;
         private readonly Button _cancelButton;
         private readonly TextBlock _learnMore;
@@ -122,11 +124,18 @@ namespace DYMO.WPFCommon.Windows
         {
             _actionButton.Visibility = ShowActionButtons && !string.IsNullOrEmpty(ActionName) ? Visibility.Visible : Visibility.Collapsed;
             _cancelButton.Visibility = string.IsNullOrEmpty(CancelName) ? Visibility.Collapsed : Visibility.Visible;
-            if (!ShowActionButtons && !string.IsNullOrEmpty(CancelName))
-            {
-                _cancelButton.Content = "Close";
-            }
+            // Without action buttons the cancel button closes the dialog: it shows a close mark, not its text.
+            _cancelButton.ContentTemplate = ShowActionButtons ? null : CloseMark;
             _learnMore.Visibility = string.IsNullOrEmpty(LearnMoreLink) ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        private static DataTemplate CreateCloseMark()
+        {
+            var mark = new FrameworkElementFactory(typeof(TextBlock));
+            mark.SetValue(TextBlock.TextProperty, "\u2715");
+            var template = new DataTemplate { VisualTree = mark };
+            template.Seal();
+            return template;
         }
 
         private void OnAction()
