@@ -1,10 +1,10 @@
-/*
- * The settings screen: measure unit, language (used from the next start), barcode type, whether
- * the data-recall dialog shows, resetting the help balloons and the label types' custom defaults.
- * Each value is read from and written to the settings store.
- */
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Windows;
 using System.Windows.Input;
 using DYMO.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -13,6 +13,7 @@ using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.Settings;
 using DYMO.Rhino.Main.Models;
+using DYMO.Rhino.Main.Resources.LocalizationResources;
 using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.MVVM.ViewModels;
 
@@ -24,6 +25,7 @@ namespace DYMO.Rhino.Main.ViewModels
         private readonly Lazy<IApplicationSettings> _settings = ServiceLocator.Instance.CreateServiceFromInterface<IApplicationSettings>();
         private readonly Lazy<IHelpService> _helpService = ServiceLocator.Instance.CreateServiceFromInterface<IHelpService>();
         private readonly Lazy<IDataService> _dataService = ServiceLocator.Instance.CreateServiceFromInterface<IDataService>();
+        private readonly Lazy<IRhinoUserInteractionService> _interactionService = ServiceLocator.Instance.CreateServiceFromInterface<IRhinoUserInteractionService>();
         private readonly Lazy<SettingsModel> _model = new Lazy<SettingsModel>(() => ServiceLocator.Instance.CreateType<SettingsModel>());
 
         private DelegateCommand _resetHelpBalloonsCommand;
@@ -48,6 +50,22 @@ namespace DYMO.Rhino.Main.ViewModels
         {
             get => MeasureUnit == MeasureUnits.Metric;
             set => MeasureUnit = value ? MeasureUnits.Metric : MeasureUnits.Inches;
+        }
+
+        /// <summary>
+        /// The languages the program has texts for: its own (English) and the language of each satellite
+        /// resource assembly in a folder beside it named after its culture.
+        /// </summary>
+        public IEnumerable<CultureInfo> Languages
+        {
+            get
+            {
+                string satellite = GetType().Assembly.GetName().Name + ".resources.dll";
+                return new[] { CultureInfo.GetCultureInfo("en-US") }.Concat(
+                    Directory.GetDirectories(AppContext.BaseDirectory)
+                        .Where(folder => File.Exists(Path.Combine(folder, satellite)))
+                        .Select(folder => CultureInfo.GetCultureInfo(Path.GetFileName(folder)))).ToList();
+            }
         }
 
         /// <summary>The language's LCID; the program shows it from its next start.</summary>
@@ -88,11 +106,13 @@ namespace DYMO.Rhino.Main.ViewModels
         private void ResetHelpBalloons()
         {
             _helpService.Value.ClearHelpBalloonCache();
+            _interactionService.Value.ShowInfoMessage(SettingScreenViewLoc.ResetSuccessText, SettingScreenViewLoc.ResetHPBalloons, MessageBoxButton.OK);
         }
 
         private void ResetCustomDefaults(ILabelType labelType)
         {
             _model.Value.ResetCustomDefaults(labelType);
+            _interactionService.Value.ShowInfoMessage(SettingScreenViewLoc.ResetDefaultsLabelSuccessText, SettingScreenViewLoc.ResetCustomDefaults, MessageBoxButton.OK);
         }
     }
 }
