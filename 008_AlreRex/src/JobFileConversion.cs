@@ -8,6 +8,7 @@ using System.IO;
 using System.Windows;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition.Hosting;
+using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.JobFile;
@@ -24,6 +25,11 @@ namespace AlreRex
         [STAThread]
         static void Main(string[] args)
         {
+            // The label types name their icons by pack: URIs, which WPF knows once an application is made;
+            // they ask the locator for the consumables, which read the program's settings.
+            _ = new Application();
+            ServiceLocator.Instance.RegisterAssembly(typeof(DYMO.Rhino.Services.ConsumableService).Assembly);
+            ServiceLocator.Instance.RegisterAssembly(typeof(DYMO.Rhino.Main.Services.ApplicationSettings).Assembly);
             GetArgument(args);
         }
 
