@@ -1,8 +1,9 @@
 // Stand-in for the native spooler and printer-status library behind 024's DYMO.Managed gateways.
 // The Windows print spooler is not rebuilt: the installed printers are the sub-folders of the folder
 // named by the environment variable RHINO_SPOOLER_DIR (default <temp>/SpoolerStandIn); a printer's
-// driver name is the text of its driver.txt. The spooler monitor reports a folder added (1), changed
-// (2, only for printers handed to AddPrinter), renamed (3) or removed (4) to its listener. A printer's
+// driver name is the text of its driver.txt. The spooler monitor reports a folder added (1), a new file
+// in it (2, a print job; only for printers handed to AddPrinter), renamed (3) or removed (4) to its
+// listener, once each, with the printer's driver name. A printer's
 // raw status answer is the content of <model>.status (<model>.wireless.status over the network) in its
 // folder: what the managed code reads back is what was put there. Compiled into 024 (internal types).
 using System;
@@ -116,6 +117,7 @@ namespace dymo.native
 
         private readonly INativeSpoolerListener* _listener;
         private readonly HashSet<string> _watchedPrinters = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, string> _drivers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly object _reporting = new object();
         private FileSystemWatcher _watcher;
 
@@ -132,11 +134,20 @@ namespace dymo.native
             }
 
             Directory.CreateDirectory(NativeSpooler.RootFolder);
-            _watcher = new FileSystemWatcher(NativeSpooler.RootFolder) { IncludeSubdirectories = true };
+            foreach (string folder in Directory.GetDirectories(NativeSpooler.RootFolder))
+            {
+                Driver(Path.GetFileName(folder));
+            }
+
+            // Names only: a file written gives one event (created), not one more for each write.
+            _watcher = new FileSystemWatcher(NativeSpooler.RootFolder)
+            {
+                IncludeSubdirectories = true,
+                NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName
+            };
             _watcher.Created += (s, e) => Report(e.FullPath, Added);
             _watcher.Deleted += (s, e) => Report(e.FullPath, Deleted);
-            _watcher.Renamed += (s, e) => Report(e.FullPath, Renamed);
-            _watcher.Changed += (s, e) => Report(e.FullPath, Changed);
+            _watcher.Renamed += (s, e) => Report(e.FullPath, Renamed, e.OldFullPath);
             _watcher.EnableRaisingEvents = true;
             return true;
         }
@@ -162,21 +173,36 @@ namespace dymo.native
             }
         }
 
-        private void Report(string path, int status)
+        private void Report(string path, int status, string oldPath = null)
         {
             lock (_reporting)
             {
                 if (_watcher != null)
                 {
-                    ReportChange(path, status);
+                    ReportChange(path, status, oldPath);
                 }
             }
         }
 
-        private void ReportChange(string path, int status)
+        private static string[] PathParts(string path) =>
+            path.Substring(NativeSpooler.RootFolder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)
+                .Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+
+        /// <summary>The printer's driver name, read again while its folder is there.</summary>
+        private string Driver(string printer)
         {
-            string relative = path.Substring(NativeSpooler.RootFolder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-            string[] parts = relative.Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            string driverFile = Path.Combine(NativeSpooler.RootFolder, printer, "driver.txt");
+            if (File.Exists(driverFile))
+            {
+                _drivers[printer] = File.ReadAllText(driverFile).Trim();
+            }
+
+            return _drivers.TryGetValue(printer, out string driver) ? driver : string.Empty;
+        }
+
+        private void ReportChange(string path, int status, string oldPath)
+        {
+            string[] parts = PathParts(path);
             string printer = parts[0];
             if (printer.Length == 0)
             {
@@ -185,10 +211,10 @@ namespace dymo.native
 
             if (parts.Length > 1)
             {
-                // A change inside a printer's folder is a change of that printer, reported for monitored printers only.
+                // A new file in a printer's folder is a print job of that printer, reported for monitored printers only.
                 lock (_watchedPrinters)
                 {
-                    if (!_watchedPrinters.Contains(printer))
+                    if (status != Added || !_watchedPrinters.Contains(printer))
                     {
                         return;
                     }
@@ -196,13 +222,20 @@ namespace dymo.native
 
                 status = Changed;
             }
-            else if (status == Changed)
+
+            string driver = Driver(printer);
+            if (status == Deleted || status == Renamed)
             {
-                return;
+                // the printer of that name is gone
+                string gone = status == Deleted ? printer : PathParts(oldPath)[0];
+                lock (_watchedPrinters)
+                {
+                    _watchedPrinters.Remove(gone);
+                }
+
+                _drivers.Remove(gone);
             }
 
-            string driverFile = Path.Combine(NativeSpooler.RootFolder, printer, "driver.txt");
-            string driver = File.Exists(driverFile) ? File.ReadAllText(driverFile).Trim() : string.Empty;
             INativeSpoolerListener.PrinterChanged(_listener, printer, driver, status);
         }
     }

@@ -5,7 +5,10 @@
 // The folder holds the libraries (templates/, images/, jobs/, updates/, logs/) and printer.state
 // (key=value lines: device_id, printer_type, cassette, battery_percent, cutter_mode, the versions and
 // the status fields by their PrinterStatus names). What the managed code reads back is what was put in.
-// Functions return Win32 error codes (0 = done), as the native library does. Compiled into 033.
+// While open, the device reports each change written into printer.state (status, interrupts, battery,
+// cassette) and the removal of its folder (unplugged). An update file's "<name>_version=" lines are the
+// versions it installs. Functions return Win32 error codes (0 = done), as the native library does.
+// Compiled into 033.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,14 +60,9 @@ internal unsafe struct NativeXTLDevice
 
     public static string GetValue(NativeXTLDevice* device, string key) => State(device).GetValue(key);
 
-    public static int SetValue(NativeXTLDevice* device, string key, string value) => State(device).SetValue(key, value);
-
     public static string GetLibraryPath(NativeXTLDevice* device, string library) => State(device).LibraryPath(library);
 
     public static int GetStatus(NativeXTLDevice* device, PrinterStatus* status) => State(device).GetStatus(status);
-
-    /// <summary>The device's own status change (door opened, cassette taken out...): stored and reported to the listener.</summary>
-    public static int SetStatus(NativeXTLDevice* device, PrinterStatus* status) => State(device).SetStatus(status);
 
     public static int CopyFrom(NativeXTLDevice* device, string printerPath, string localPath) => State(device).CopyFrom(printerPath, localPath);
 
@@ -76,10 +74,6 @@ internal unsafe struct NativeXTLDevice
 
     public static int GetDiskSpace(NativeXTLDevice* device, ulong* freeBytes, ulong* usedBytes) => State(device).GetDiskSpace(freeBytes, usedBytes);
 
-    /// <summary>The device stops a print job (out of labels, door opened...) and reports where to resume.</summary>
-    public static void Interrupt(NativeXTLDevice* device, PrinterStatus.PrinterInterruptEvent interrupt, int pageNumber) =>
-        INativeXTLListener.PrintInterrupt(State(device).Listener, interrupt, pageNumber);
-
     /// <summary>Runs a device command (feed, cut, reboot, resume, clear, update) and logs it in logs/device.log.</summary>
     public static int Command(NativeXTLDevice* device, string command, string argument) => State(device).Command(command, argument);
 }
@@ -90,15 +84,27 @@ internal unsafe struct NativeXTLDevice
 internal unsafe class XtlPrinterState
 {
     private static readonly string[] Libraries = { "templates", "images", "jobs", "updates", "logs" };
+    private static readonly string[] Versions = { "os_version", "fw_version", "app_version", "mw_version", "overall_version" };
+
+    // The states in which the device stops a print job
+    private static readonly Dictionary<string, PrinterStatus.PrinterInterruptEvent> Interrupts = new Dictionary<string, PrinterStatus.PrinterInterruptEvent>
+    {
+        { "label_status=LABEL_END", PrinterStatus.PrinterInterruptEvent.PRINTER_INTERRUPT_OUT_OF_LABELS },
+        { "cassette_door_status=CASSETTE_DOOR_OFF", PrinterStatus.PrinterInterruptEvent.PRINTER_INTERRUPT_OPEN_DOOR },
+        { "TPH_status=TPH_HIGH_TEMP", PrinterStatus.PrinterInterruptEvent.PRINTER_INTERRUPT_OVERHEATING }
+    };
+
     private readonly INativeXTLListener* _listener;
+    private readonly object _reporting = new object();
     private string _folder;
+    private FileSystemWatcher _stateWatcher;
+    private FileSystemWatcher _folderWatcher;
+    private Dictionary<string, string> _reported;
 
     public XtlPrinterState(INativeXTLListener* listener)
     {
         _listener = listener;
     }
-
-    public INativeXTLListener* Listener => _listener;
 
     private string StateFile => Path.Combine(_folder, "printer.state");
 
@@ -116,16 +122,114 @@ internal unsafe class XtlPrinterState
             Directory.CreateDirectory(Path.Combine(_folder, library));
         }
 
-        // A device reports its whole status when a host connects.
+        // A device reports its whole status when a host connects, then each change.
+        _reported = Read();
         PrinterStatus status;
         GetStatus(&status);
         INativeXTLListener.PrinterStatusChanged(_listener, &status);
+
+        _stateWatcher = new FileSystemWatcher(_folder, "printer.state");
+        _stateWatcher.Changed += (s, e) => Refresh();
+        _stateWatcher.Created += (s, e) => Refresh();
+        _stateWatcher.Renamed += (s, e) => Refresh();
+        _stateWatcher.EnableRaisingEvents = true;
+        _folderWatcher = new FileSystemWatcher(NativeXTLDevice.RootFolder, printerName) { NotifyFilter = NotifyFilters.DirectoryName };
+        _folderWatcher.Deleted += (s, e) => Unplugged();
+        _folderWatcher.Renamed += (s, e) => Unplugged();
+        _folderWatcher.EnableRaisingEvents = true;
         return NativeXTLDevice.ERROR_SUCCESS;
     }
 
     public void Close()
     {
-        _folder = null;
+        // Once closed, no report is under way or to come, so the listener may be freed.
+        FileSystemWatcher stateWatcher;
+        FileSystemWatcher folderWatcher;
+        lock (_reporting)
+        {
+            stateWatcher = _stateWatcher;
+            folderWatcher = _folderWatcher;
+            _stateWatcher = null;
+            _folderWatcher = null;
+            _folder = null;
+        }
+
+        stateWatcher?.Dispose();
+        folderWatcher?.Dispose();
+    }
+
+    private bool Reporting => _stateWatcher != null;
+
+    private void Unplugged()
+    {
+        lock (_reporting)
+        {
+            if (Reporting)
+            {
+                INativeXTLListener.UsbPrinterDisconnected(_listener);
+            }
+        }
+    }
+
+    /// <summary>Reports what changed in printer.state since the last report, as the device does.</summary>
+    private void Refresh()
+    {
+        lock (_reporting)
+        {
+            if (!Reporting)
+            {
+                return;
+            }
+
+            Dictionary<string, string> values;
+            try
+            {
+                values = Read();
+            }
+            catch (IOException)
+            {
+                // still being written: its next change event reads it again
+                return;
+            }
+
+            var changed = new HashSet<string>(values.Where(v => !_reported.TryGetValue(v.Key, out string old) || old != v.Value).Select(v => v.Key),
+                StringComparer.OrdinalIgnoreCase);
+            foreach (string key in changed)
+            {
+                _reported[key] = values[key];
+            }
+
+            PrinterStatus status = ReadStatus(values, changed.Contains);
+            if (typeof(PrinterStatus).GetFields().Any(f => changed.Contains(f.Name)))
+            {
+                INativeXTLListener.PrinterStatusChanged(_listener, &status);
+            }
+
+            if (Reporting && (changed.Contains("battery_status") || changed.Contains("charging_status")))
+            {
+                INativeXTLListener.BatteryStatusChanged(_listener);
+            }
+
+            if (Reporting && changed.Contains("battery_percent") && uint.TryParse(values["battery_percent"], out uint percent))
+            {
+                INativeXTLListener.BatteryChargedPercentageChanged(_listener, percent);
+            }
+
+            if (Reporting && changed.Contains("cassette"))
+            {
+                INativeXTLListener.CassetteChanged(_listener, values["cassette"]);
+            }
+
+            foreach (string key in changed)
+            {
+                // no print job runs in the stand-in, so there is no page to resume from
+                if (Reporting && Interrupts.TryGetValue(key + "=" + values[key], out var interrupt))
+                {
+                    INativeXTLListener.PrintInterrupt(_listener, interrupt, 0);
+                    INativeXTLListener.PrinterException(_listener);
+                }
+            }
+        }
     }
 
     private Dictionary<string, string> Read()
@@ -146,11 +250,6 @@ internal unsafe class XtlPrinterState
         return values;
     }
 
-    private void Write(Dictionary<string, string> values)
-    {
-        File.WriteAllLines(StateFile, values.Select(v => v.Key + "=" + v.Value));
-    }
-
     public string GetValue(string key)
     {
         if (_folder == null)
@@ -161,34 +260,22 @@ internal unsafe class XtlPrinterState
         return Read().TryGetValue(key, out string value) ? value : null;
     }
 
-    public int SetValue(string key, string value)
-    {
-        if (_folder == null)
-        {
-            return NativeXTLDevice.ERROR_NOT_READY;
-        }
-
-        var values = Read();
-        string old = values.TryGetValue(key, out string found) ? found : null;
-        values[key] = value;
-        Write(values);
-
-        if (old != value && key == "cassette")
-        {
-            INativeXTLListener.CassetteChanged(_listener, value);
-        }
-        else if (old != value && key == "battery_percent" && uint.TryParse(value, out uint percent))
-        {
-            INativeXTLListener.BatteryChargedPercentageChanged(_listener, percent);
-        }
-
-        return NativeXTLDevice.ERROR_SUCCESS;
-    }
-
     public string LibraryPath(string library) => _folder == null ? null : Path.Combine(_folder, library);
 
-    private static T Field<T>(Dictionary<string, string> values, string key) where T : struct, Enum =>
-        values.TryGetValue(key, out string text) && Enum.TryParse(text, out T value) ? value : default;
+    /// <summary>The status fields (named as in printer.state) that are asked for; the others unknown.</summary>
+    private static PrinterStatus ReadStatus(Dictionary<string, string> values, Func<string, bool> asked)
+    {
+        object status = new PrinterStatus();
+        foreach (var field in typeof(PrinterStatus).GetFields())
+        {
+            if (asked(field.Name) && values.TryGetValue(field.Name, out string text) && Enum.IsDefined(field.FieldType, text))
+            {
+                field.SetValue(status, Enum.Parse(field.FieldType, text));
+            }
+        }
+
+        return (PrinterStatus)status;
+    }
 
     public int GetStatus(PrinterStatus* status)
     {
@@ -197,42 +284,7 @@ internal unsafe class XtlPrinterState
             return NativeXTLDevice.ERROR_NOT_READY;
         }
 
-        var v = Read();
-        status->power_status = Field<PrinterStatus.power_status_t>(v, "power_status");
-        status->cassette_door_status = Field<PrinterStatus.cassette_door_status_t>(v, "cassette_door_status");
-        status->cassette_presence_status = Field<PrinterStatus.cassette_presence_t>(v, "cassette_presence_status");
-        status->TPH_status = Field<PrinterStatus.TPH_status_t>(v, "TPH_status");
-        status->cutter_status = Field<PrinterStatus.cutter_status_t>(v, "cutter_status");
-        status->label_status = Field<PrinterStatus.label_status_t>(v, "label_status");
-        status->cassette_memory_status = Field<PrinterStatus.cassette_memory_status_t>(v, "cassette_memory_status");
-        status->print_status = Field<PrinterStatus.print_status_t>(v, "print_status");
-        status->external_power_status = Field<PrinterStatus.external_power_status_t>(v, "external_power_status");
-        status->battery_status = Field<PrinterStatus.battery_status_t>(v, "battery_status");
-        status->charging_status = Field<PrinterStatus.charging_status_t>(v, "charging_status");
-        return NativeXTLDevice.ERROR_SUCCESS;
-    }
-
-    public int SetStatus(PrinterStatus* status)
-    {
-        if (_folder == null)
-        {
-            return NativeXTLDevice.ERROR_NOT_READY;
-        }
-
-        var v = Read();
-        v["power_status"] = status->power_status.ToString();
-        v["cassette_door_status"] = status->cassette_door_status.ToString();
-        v["cassette_presence_status"] = status->cassette_presence_status.ToString();
-        v["TPH_status"] = status->TPH_status.ToString();
-        v["cutter_status"] = status->cutter_status.ToString();
-        v["label_status"] = status->label_status.ToString();
-        v["cassette_memory_status"] = status->cassette_memory_status.ToString();
-        v["print_status"] = status->print_status.ToString();
-        v["external_power_status"] = status->external_power_status.ToString();
-        v["battery_status"] = status->battery_status.ToString();
-        v["charging_status"] = status->charging_status.ToString();
-        Write(v);
-        INativeXTLListener.PrinterStatusChanged(_listener, status);
+        *status = ReadStatus(Read(), key => true);
         return NativeXTLDevice.ERROR_SUCCESS;
     }
 
@@ -382,6 +434,19 @@ internal unsafe class XtlPrinterState
             {
                 return copied;
             }
+
+            // the versions the update installs become the printer's
+            var values = Read();
+            foreach (string line in File.ReadAllLines(argument))
+            {
+                string key = Versions.FirstOrDefault(v => line.StartsWith(v + "=", StringComparison.Ordinal));
+                if (key != null)
+                {
+                    values[key] = line.Substring(key.Length + 1).Trim();
+                }
+            }
+
+            File.WriteAllLines(StateFile, values.Select(v => v.Key + "=" + v.Value));
         }
 
         File.AppendAllText(Path.Combine(LibraryPath("logs"), "device.log"),
@@ -429,6 +494,15 @@ internal unsafe struct INativeXTLListener
 
     public static void BatteryChargedPercentageChanged(INativeXTLListener* listener, uint percent) =>
         Gateway(listener)?.OnNativeBatteryChargedPercentageChanged(percent);
+
+    public static void BatteryStatusChanged(INativeXTLListener* listener) =>
+        Gateway(listener)?.OnNativeBatteryStatusChanged();
+
+    public static void UsbPrinterDisconnected(INativeXTLListener* listener) =>
+        Gateway(listener)?.OnNativeUsbPrinterDisconnect();
+
+    public static void PrinterException(INativeXTLListener* listener) =>
+        Gateway(listener)?.OnNativePrinterException();
 }
 
 /// <summary>

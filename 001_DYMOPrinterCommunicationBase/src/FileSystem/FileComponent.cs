@@ -15,7 +15,7 @@ namespace DYMO.Printer.Communication.Base.FileSystem
         }
 
         /// <summary>
-        /// Full path of the entry
+        /// Name of the entry: without path when a directory lists it, else the path it was made with
         /// </summary>
         public string FileName { get; protected set; }
 
@@ -64,7 +64,7 @@ namespace DYMO.Printer.Communication.Base.FileSystem
 
             foreach (string file in Directory.GetFiles(fullPath))
             {
-                TopLevelFiles.Add(new FileType(file));
+                TopLevelFiles.Add(new FileType(Path.GetFileName(file)));
             }
 
             if (recursive)

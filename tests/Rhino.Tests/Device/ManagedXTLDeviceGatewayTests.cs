@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -78,15 +79,44 @@ namespace Rhino.Tests.Device
         }
 
         [Fact]
-        public void NativeInterrupt_IsMappedToThePrintInterruptIssue()
+        public void ChangesWrittenIntoPrinterState_ReachTheInterruptAndStatusEvents_AndRemovingThePrinterDisconnectsIt()
         {
-            PrintInterruptEventArgs raised = null;
-            _gateway.OnPrintInterrupt += (sender, e) => raised = e;
+            PutState("label_status=LABEL_ON", "battery_status=BATTERY_NORMAL");
+            var raised = new BlockingCollection<string>();
+            _gateway.OnPrintInterrupt += (sender, e) => raised.Add("interrupt " + e.PrintIssue);
+            _gateway.OnPrinterException += (sender, e) => raised.Add("exception");
+            _gateway.OnBatteryStatusChanged += (sender, e) => raised.Add("battery");
+            _gateway.OnPrinterStatusChanged += (sender, e) => raised.Add(string.Join(",", e.StatusList.Select(i => i.EnumValue.GetType().Name + "=" + Convert.ToInt32(i.EnumValue))));
+            _gateway.OnUsbPrinterDisconnect += (sender, e) => raised.Add("disconnected");
+            _gateway.Open("XTL 300", false);
+            Assert.True(raised.TryTake(out _, 1000)); // the whole status, on connect
 
-            _gateway.OnNativePrinterInterruptEvent(PrinterStatus.PrinterInterruptEvent.PRINTER_INTERRUPT_OUT_OF_LABELS, 3);
+            PutState("label_status=LABEL_END", "battery_status=BATTERY_NORMAL");
+            Assert.Equal(new[] { "ELabelStatus=" + (int)ELabelStatus.End, "interrupt " + EPrintInterruptIssue.EndOfTape, "exception" }, Take(raised, 3));
+            PutState("label_status=LABEL_END", "battery_status=BATTERY_LOW");
+            Assert.Equal(new[] { "EBatteryStatus=" + (int)EBatteryStatus.Low, "battery" }, Take(raised, 2));
+            Directory.Delete(Path.Combine(_root, "XTL 300"), true);
+            Assert.Equal(new[] { "disconnected" }, Take(raised, 1));
+            Assert.False(raised.TryTake(out _, 500));
+        }
 
-            Assert.Equal(EPrintInterruptIssue.EndOfTape, raised.PrintIssue);
-            Assert.Equal(3, raised.PageNumberToResume);
+        private static string[] Take(BlockingCollection<string> raised, int count) =>
+            Enumerable.Range(0, count).Select(i => raised.TryTake(out string item, 10000) ? item : "(nothing)").ToArray();
+
+        [Fact]
+        public void AnUpdate_ChangesTheReportedVersion_AndAVersionNotReportedIsNull()
+        {
+            PutState("fw_version=1.0");
+            _gateway.Open("XTL 300", false);
+            _gateway.GetVersions(out _, out string fw, out _, out _, out string overall);
+            Assert.Equal(("1.0", null), (fw, overall));
+
+            string update = Path.Combine(_root, "firmware.bin");
+            File.WriteAllLines(update, new[] { "fw_version=2.0", "overall_version=2.1.0.0" });
+            _gateway.ApplyUpdate(update);
+
+            _gateway.GetVersions(out _, out fw, out _, out _, out overall);
+            Assert.Equal(("2.0", "2.1.0.0"), (fw, overall));
         }
 
         [Fact]

@@ -47,13 +47,22 @@ namespace Rhino.Tests.Device
             string device = Path.Combine(_local, "DYMO", "XTL300-0042");
             Directory.CreateDirectory(Path.Combine(device, "Templates"));
             File.WriteAllText(Path.Combine(device, "Templates", "Gone.PPTemplate"), "no longer on the printer");
+            Sync(true);
+
+            Assert.Equal(new[] { Path.Combine(device, "Templates", "Panel.PPTemplate") }, Directory.GetFiles(Path.Combine(device, "Templates")));
+            Assert.Equal("<template/>", File.ReadAllText(Path.Combine(device, "Templates", "Panel.PPTemplate")));
+            Assert.Equal("png", File.ReadAllText(Path.Combine(device, "Images", "logo.png")));
+        }
+
+        private static void Sync(bool isRobotoMain)
+        {
             var done = new ManualResetEventSlim();
             var released = ServiceLocator.Instance.CreateTypeFromInterface<IDYMOEventService>().GetEvent<MutexReleasedEvent>();
             object ticket = released.Subscribe(_ => done.Set());
             var sync = new SyncWithPrinter();
             try
             {
-                sync.SycToPrinter("XTL 300", true);
+                sync.SycToPrinter("XTL 300", isRobotoMain);
                 Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
             }
             finally
@@ -61,10 +70,24 @@ namespace Rhino.Tests.Device
                 released.Unsubscribe(ticket);
                 sync.CloseCummunicationLibrary();
             }
+        }
 
-            Assert.Equal(new[] { Path.Combine(device, "Templates", "Panel.PPTemplate") }, Directory.GetFiles(Path.Combine(device, "Templates")));
-            Assert.Equal("<template/>", File.ReadAllText(Path.Combine(device, "Templates", "Panel.PPTemplate")));
-            Assert.Equal("png", File.ReadAllText(Path.Combine(device, "Images", "logo.png")));
+        [Fact]
+        public void ASecondSync_CopiesOnlyWhatChanged()
+        {
+            File.WriteAllText(Path.Combine(_printer, "printer.state"), "device_id=XTL300-0043");
+            File.WriteAllText(Path.Combine(_printer, "templates", "Panel.PPTemplate"), "<template/>");
+            // as the tray launcher syncs: not from the desktop program
+            Sync(false);
+            string synced = Path.Combine(_local, "DYMO", "XTL300-0043", "Templates", "Panel.PPTemplate");
+            var before = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            File.SetLastWriteTimeUtc(synced, before);
+            File.WriteAllText(Path.Combine(_printer, "images", "logo.png"), "png");
+
+            Sync(false);
+
+            Assert.Equal(before, File.GetLastWriteTimeUtc(synced));
+            Assert.True(File.Exists(Path.Combine(_local, "DYMO", "XTL300-0043", "Images", "logo.png")));
         }
 
         [Fact]

@@ -67,13 +67,14 @@ namespace dymo.rcl
 			return NativeXTLDevice.GetValue(Device, key) ?? string.Empty;
 		}
 
-		public virtual void GetVersions(out string OSVersion, out string FWVersion, out string AppVersion, out string MWVersion, out string OverallVersion)
+		// A version the printer doesn't report is null, which the callers check before they parse it.
+		public virtual unsafe void GetVersions(out string OSVersion, out string FWVersion, out string AppVersion, out string MWVersion, out string OverallVersion)
 		{
-			OSVersion = Value("os_version");
-			FWVersion = Value("fw_version");
-			AppVersion = Value("app_version");
-			MWVersion = Value("mw_version");
-			OverallVersion = Value("overall_version");
+			OSVersion = NativeXTLDevice.GetValue(Device, "os_version");
+			FWVersion = NativeXTLDevice.GetValue(Device, "fw_version");
+			AppVersion = NativeXTLDevice.GetValue(Device, "app_version");
+			MWVersion = NativeXTLDevice.GetValue(Device, "mw_version");
+			OverallVersion = NativeXTLDevice.GetValue(Device, "overall_version");
 		}
 
 		public virtual unsafe string GetUpdateLibraryPath()
@@ -200,9 +201,12 @@ namespace dymo.rcl
 			}
 		}
 
+		/// <summary>
+		/// The printer's log files as GetFile takes them: full paths, with '/' as the device writes them
+		/// </summary>
 		public virtual unsafe List<string> GetLogFiles()
 		{
-			return Directory.GetFiles(NativeXTLDevice.GetLibraryPath(Device, "logs")).Select(Path.GetFileName).ToList();
+			return Directory.GetFiles(NativeXTLDevice.GetLibraryPath(Device, "logs")).Select(path => path.Replace('\\', '/')).ToList();
 		}
 
 		public virtual unsafe void GetDiskSpaceKb(out ulong freeSpace, out ulong usedSpace)
@@ -317,6 +321,21 @@ namespace dymo.rcl
 		internal void OnNativeBatteryChargedPercentageChanged(uint percent)
 		{
 			this.OnBatteryChargedPercentageChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		internal void OnNativeBatteryStatusChanged()
+		{
+			this.OnBatteryStatusChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		internal void OnNativePrinterException()
+		{
+			this.OnPrinterException?.Invoke(this, EventArgs.Empty);
+		}
+
+		internal void OnNativeUsbPrinterDisconnect()
+		{
+			this.OnUsbPrinterDisconnect?.Invoke(this, EventArgs.Empty);
 		}
 	}
 }
