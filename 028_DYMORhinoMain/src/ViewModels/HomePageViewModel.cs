@@ -28,6 +28,8 @@ namespace DYMO.Rhino.Main.ViewModels
         private readonly Lazy<NewLabelModel> _newLabelModel = new Lazy<NewLabelModel>(() => ServiceLocator.Instance.CreateType<NewLabelModel>());
         private readonly Lazy<SettingsViewModel> _settings = new Lazy<SettingsViewModel>(() => ServiceLocator.Instance.CreateType<SettingsViewModel>());
         private ManageTemplateFilesViewModel _manageTemplates;
+        private ManageJobFilesViewModel _manageJobFiles;
+        private ManageImageFilesViewModel _manageImageFiles;
 
         private ObservableCollection<ILabelTypeWrapper> _labelTypes;
         private DelegateCommand _continueEditingCommand;
@@ -77,6 +79,10 @@ namespace DYMO.Rhino.Main.ViewModels
         public SettingsViewModel Settings => _settings.Value;
 
         public ManageTemplateFilesViewModel ManageTemplates => _manageTemplates ?? (_manageTemplates = new ManageTemplateFilesViewModel());
+
+        public ManageJobFilesViewModel ManageJobFiles => _manageJobFiles ?? (_manageJobFiles = new ManageJobFilesViewModel());
+
+        public ManageImageFilesViewModel ManageImageFiles => _manageImageFiles ?? (_manageImageFiles = new ManageImageFilesViewModel());
 
         public ICommand ContinueEditingCommand => _continueEditingCommand ?? (_continueEditingCommand = new DelegateCommand(ContinueEditing, () => CanContinueEditing));
 

@@ -1,11 +1,7 @@
-/*
- * Models of the manage-files screens for job files and images: where the files lie on the PC,
- * the PC files listed, and putting a file onto the printer. The screens' view-model helpers move
- * files with these between a PC folder and the printer.
- */
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -75,12 +71,74 @@ namespace DYMO.Rhino.Main.Models.HomePage
             library.PutFile(EPrinterFileType.LAB, localFileName, printerFileName);
         }
 
+        /// <summary>Deletes job files from the printer, or from the PC folder and its list.</summary>
+        public void DeleteFiles(IEnumerable<FileType> files, bool onPrinter)
+        {
+            foreach (var file in files)
+            {
+                if (onPrinter)
+                {
+                    CommEnabledPrinter.CommunicationLibrary.DeleteFile(EPrinterFileType.LAB, file.FileNameNoPath);
+                }
+                else
+                {
+                    File.Delete(file.FileName);
+                    PCJobFiles.Remove(file);
+                }
+            }
+        }
+
+        /// <summary>A PC file, marked as bound for the printer (DeviceType Printer): what the transfer helpers copy onto it.</summary>
         internal static void AddFile(ObservableCollection<FileType> files, string fileName)
         {
             if (!files.Any(f => string.Equals(f.FileName, fileName, StringComparison.OrdinalIgnoreCase)))
             {
-                files.Add(new FileType(fileName) { IsCompatible = true });
+                files.Add(new FileType(fileName) { IsCompatible = true, DeviceType = EDeviceType.Printer });
             }
+        }
+
+        /// <summary>The files of a folder with one of the extensions, for a background worker's result.</summary>
+        internal static List<string> ListFiles(string folder, ICollection<string> extensions)
+        {
+            return Directory.GetFiles(folder).Where(f => extensions.Contains(Path.GetExtension(f).ToLowerInvariant())).ToList();
+        }
+
+        /// <summary>Fills a list with what a background worker listed.</summary>
+        internal static void ShowListed(ObservableCollection<FileType> files, RunWorkerCompletedEventArgs e, ManageFilesBaseModel model)
+        {
+            files.Clear();
+            if (e.Error != null)
+            {
+                model.Logger.Exception(e.Error);
+                return;
+            }
+
+            foreach (string file in (List<string>)e.Result)
+            {
+                AddFile(files, file);
+            }
+        }
+    }
+
+    public class ManageJobFilesModel : ManageJobFilesModelBase
+    {
+        /// <summary>Lists the job files of the PC folder (in the background).</summary>
+        public void LoadPCJobFiles()
+        {
+            if (!bgWorker.IsBusy)
+            {
+                bgWorker.RunWorkerAsync(PCJobFilesLocation);
+            }
+        }
+
+        public override void bgWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            e.Result = ListFiles((string)e.Argument, LabelTypeService.JobFileExtensions.Select(x => x.ToLowerInvariant()).ToList());
+        }
+
+        public override void bgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            ShowListed(PCJobFiles, e, this);
         }
     }
 
@@ -103,9 +161,9 @@ namespace DYMO.Rhino.Main.Models.HomePage
             }
         }
 
-        /// <summary>The PC folder that holds copies of the printer's images, one folder a printer.</summary>
+        /// <summary>The PC folder that holds copies of the printer's images, one folder a printer: where the sync with the printer puts them.</summary>
         public string TempPrinterImageLocation =>
-            Path.Combine(Path.GetTempPath(), "DYMO", string.IsNullOrEmpty(deviceID) ? "Printer" : deviceID, "Images");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DYMO", string.IsNullOrEmpty(deviceID) ? "Printer" : deviceID, "Images");
 
         public ObservableCollection<FileType> PCImageFiles { get; } = new ObservableCollection<FileType>();
 
@@ -117,6 +175,46 @@ namespace DYMO.Rhino.Main.Models.HomePage
         public void AddPCImageFile(string fileName)
         {
             ManageJobFilesModelBase.AddFile(PCImageFiles, fileName);
+        }
+
+        /// <summary>Deletes images from the printer (with their copies on the PC), or from the PC folder and its list.</summary>
+        public void DeleteFiles(IEnumerable<FileType> files, bool onPrinter)
+        {
+            foreach (var file in files)
+            {
+                if (onPrinter)
+                {
+                    CommEnabledPrinter.CommunicationLibrary.DeleteFile(EPrinterFileType.bitmap, file.FileNameNoPath);
+                }
+                else
+                {
+                    PCImageFiles.Remove(file);
+                }
+
+                File.Delete(file.FileName);
+            }
+        }
+    }
+
+    public class ManageImageFilesModel : ManageImageFilesModelBase
+    {
+        /// <summary>Lists the images of the PC folder (in the background).</summary>
+        public void LoadPCImageFiles()
+        {
+            if (!bgWorker.IsBusy)
+            {
+                bgWorker.RunWorkerAsync(PCImageFilesLocation);
+            }
+        }
+
+        public override void bgWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            e.Result = ManageJobFilesModelBase.ListFiles((string)e.Argument, ImageFileExtension);
+        }
+
+        public override void bgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            ManageJobFilesModelBase.ShowListed(PCImageFiles, e, this);
         }
     }
 }

@@ -1,9 +1,3 @@
-/*
- * Model of the manage-templates screen: the template packs on the PC (one tile each), the templates
- * of a label type that are on the printer (found by the GUID file names the printer holds), how many
- * of a pack's templates the printer has, and copying templates onto the printer or deleting them
- * there. Printers that must be locked are read in the background worker.
- */
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -13,8 +7,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
 using DYMO.DLS.Runtime;
 using DYMO.Printer.Communication.Base.Enums;
+using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.Templates;
@@ -39,6 +35,11 @@ namespace DYMO.Rhino.Main.Models.HomePage
         private ICollectionView _prRtkAdapter;
         private string _statusofTemplatesInPrinter;
         private string _currentLabelTypeName;
+
+        public ManageTemplateFilesModel()
+        {
+            EventAggregator.GetEvent<PrinterMemoryChangedEvent>().Subscribe(HandlePrinterMemoryChanged, EDYMOEventType.UIRelated);
+        }
 
         private IUpdateService UpdateService => _updateService.Value;
 
@@ -282,6 +283,23 @@ namespace DYMO.Rhino.Main.Models.HomePage
             {
                 UpdatePrAdapter(_currentLabelTypeName);
             }
+        }
+
+        /// <summary>Templates put onto the printer or deleted there, by this screen or a restore: read the printer again.</summary>
+        private void HandlePrinterMemoryChanged(EPrinterFileType fileType)
+        {
+            if (fileType != EPrinterFileType.Template)
+            {
+                return;
+            }
+
+            Initialize();
+            if (_currentLabelTypeName != null)
+            {
+                UpdatePrAdapter(_currentLabelTypeName);
+            }
+
+            OnPropertyChanged("ExecuteupdateStatus");
         }
 
         public override void bgWorker_DoWork(object sender, DoWorkEventArgs e)
