@@ -1,9 +1,9 @@
 // Stand-in for the native spooler and printer-status library behind 024's DYMO.Managed gateways.
 // The Windows print spooler is not rebuilt: the installed printers are the sub-folders of the folder
 // named by the environment variable RHINO_SPOOLER_DIR (default <temp>/SpoolerStandIn); a printer's
-// driver name is the text of its driver.txt. The spooler monitor reports a folder added (1), a new file
-// in it (2, a print job; only for printers handed to AddPrinter), renamed (3) or removed (4) to its
-// listener, once each, with the printer's driver name. A printer's
+// driver name is the text of its driver.txt. The spooler monitor reports a folder added (1), a new entry
+// in its jobs/ folder (2, a print job; only for printers handed to AddPrinter), renamed (3) or removed (4)
+// to its listener, once each, with the printer's driver name. A printer's
 // raw status answer is the content of <model>.status (<model>.wireless.status over the network) in its
 // folder: what the managed code reads back is what was put there. Compiled into 024 (internal types).
 using System;
@@ -116,7 +116,7 @@ namespace dymo.native
         private const int Deleted = 4;
 
         private readonly INativeSpoolerListener* _listener;
-        private readonly HashSet<string> _watchedPrinters = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, FileSystemWatcher> _monitoredPrinters = new Dictionary<string, FileSystemWatcher>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, string> _drivers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly object _reporting = new object();
         private FileSystemWatcher _watcher;
@@ -125,6 +125,10 @@ namespace dymo.native
         {
             _listener = listener;
         }
+
+        // Names only: a file written gives one event (created), not one more for each write.
+        private static FileSystemWatcher Watch(string folder) =>
+            new FileSystemWatcher(folder) { NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName };
 
         public bool Start()
         {
@@ -139,15 +143,10 @@ namespace dymo.native
                 Driver(Path.GetFileName(folder));
             }
 
-            // Names only: a file written gives one event (created), not one more for each write.
-            _watcher = new FileSystemWatcher(NativeSpooler.RootFolder)
-            {
-                IncludeSubdirectories = true,
-                NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName
-            };
-            _watcher.Created += (s, e) => Report(e.FullPath, Added);
-            _watcher.Deleted += (s, e) => Report(e.FullPath, Deleted);
-            _watcher.Renamed += (s, e) => Report(e.FullPath, Renamed, e.OldFullPath);
+            _watcher = Watch(NativeSpooler.RootFolder);
+            _watcher.Created += (s, e) => Report(e.Name, Added);
+            _watcher.Deleted += (s, e) => Report(e.Name, Deleted);
+            _watcher.Renamed += (s, e) => Report(e.Name, Renamed, e.OldName);
             _watcher.EnableRaisingEvents = true;
             return true;
         }
@@ -155,38 +154,42 @@ namespace dymo.native
         public void Stop()
         {
             // Once stopped, no report is under way or to come, so the listener may be freed.
-            FileSystemWatcher watcher;
+            var watchers = new List<FileSystemWatcher>();
             lock (_reporting)
             {
-                watcher = _watcher;
+                watchers.Add(_watcher);
+                watchers.AddRange(_monitoredPrinters.Values);
                 _watcher = null;
+                _monitoredPrinters.Clear();
             }
 
-            watcher?.Dispose();
+            watchers.ForEach(watcher => watcher?.Dispose());
         }
 
+        /// <summary>Watches the printer's queue, its jobs/ folder: each new entry there is a print job (PrintJob.Print saves one folder a job).</summary>
         public void AddPrinter(string printerName)
         {
-            lock (_watchedPrinters)
+            string jobs = Path.Combine(NativeSpooler.RootFolder, printerName, "jobs");
+            if (!Directory.Exists(Path.GetDirectoryName(jobs)))
             {
-                _watchedPrinters.Add(printerName);
+                return;
             }
-        }
 
-        private void Report(string path, int status, string oldPath = null)
-        {
+            Directory.CreateDirectory(jobs);
+            var watcher = Watch(jobs);
+            watcher.Created += (s, e) => Report(printerName, Changed);
             lock (_reporting)
             {
-                if (_watcher != null)
+                if (_monitoredPrinters.ContainsKey(printerName))
                 {
-                    ReportChange(path, status, oldPath);
+                    watcher.Dispose();
+                    return;
                 }
+
+                _monitoredPrinters[printerName] = watcher;
+                watcher.EnableRaisingEvents = true;
             }
         }
-
-        private static string[] PathParts(string path) =>
-            path.Substring(NativeSpooler.RootFolder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)
-                .Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 
         /// <summary>The printer's driver name, read again while its folder is there.</summary>
         private string Driver(string printer)
@@ -200,43 +203,32 @@ namespace dymo.native
             return _drivers.TryGetValue(printer, out string driver) ? driver : string.Empty;
         }
 
-        private void ReportChange(string path, int status, string oldPath)
+        private void Report(string printer, int status, string oldName = null)
         {
-            string[] parts = PathParts(path);
-            string printer = parts[0];
-            if (printer.Length == 0)
+            FileSystemWatcher gone = null;
+            lock (_reporting)
             {
-                return;
-            }
-
-            if (parts.Length > 1)
-            {
-                // A new file in a printer's folder is a print job of that printer, reported for monitored printers only.
-                lock (_watchedPrinters)
+                if (_watcher == null)
                 {
-                    if (status != Added || !_watchedPrinters.Contains(printer))
+                    return;
+                }
+
+                string driver = Driver(printer);
+                if (status == Deleted || status == Renamed)
+                {
+                    // the printer of the old name is gone: its driver forgotten, its queue no longer watched
+                    string name = oldName ?? printer;
+                    _drivers.Remove(name);
+                    if (_monitoredPrinters.TryGetValue(name, out gone))
                     {
-                        return;
+                        _monitoredPrinters.Remove(name);
                     }
                 }
 
-                status = Changed;
+                INativeSpoolerListener.PrinterChanged(_listener, printer, driver, status);
             }
 
-            string driver = Driver(printer);
-            if (status == Deleted || status == Renamed)
-            {
-                // the printer of that name is gone
-                string gone = status == Deleted ? printer : PathParts(oldPath)[0];
-                lock (_watchedPrinters)
-                {
-                    _watchedPrinters.Remove(gone);
-                }
-
-                _drivers.Remove(gone);
-            }
-
-            INativeSpoolerListener.PrinterChanged(_listener, printer, driver, status);
+            gone?.Dispose();
         }
     }
 }

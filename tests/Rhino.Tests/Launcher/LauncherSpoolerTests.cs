@@ -51,10 +51,15 @@ namespace Rhino.Tests.Launcher
             Assert.Equal(EPrinterStatusChanged.STATUS_ATTACHED, attached.Status);
 
             monitor.AddPrinterMonitor(attached.Printer);
-            File.WriteAllText(Path.Combine(printer, "job1"), "printed");
-            Assert.Equal(EPrinterStatusChanged.STATUS_PRINTED, Next().Status);
-            File.WriteAllText(Path.Combine(printer, "job2"), "printed");
-            Assert.Equal(EPrinterStatusChanged.STATUS_PRINTED, Next().Status);
+            // print jobs as the label engine's PrintJob.Print saves them: a folder a job, a file a label
+            for (int job = 1; job <= 2; job++)
+            {
+                string folder = Path.Combine(printer, "jobs", "job" + job);
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(Path.Combine(folder, "0001.label"), "<label/>");
+                File.WriteAllText(Path.Combine(folder, "0002.label"), "<label/>");
+                Assert.Equal(EPrinterStatusChanged.STATUS_PRINTED, Next().Status);
+            }
 
             Directory.Delete(printer, true);
             Assert.Equal(EPrinterStatusChanged.Deleted, Next().Status);
