@@ -226,7 +226,10 @@ internal unsafe class XtlPrinterState
                 if (Reporting && Interrupts.TryGetValue(key + "=" + values[key], out var interrupt))
                 {
                     INativeXTLListener.PrintInterrupt(_listener, interrupt, 0);
-                    INativeXTLListener.PrinterException(_listener);
+                    if (Reporting)
+                    {
+                        INativeXTLListener.PrinterException(_listener);
+                    }
                 }
             }
         }
