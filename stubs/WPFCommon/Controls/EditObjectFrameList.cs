@@ -1,9 +1,15 @@
 // Stand-in for the WPFCommon library: the list of edit frames of a label's objects (one frame per object).
+// No renderer: an object frame shows a text object's text in a box to type in, any other object by its
+// kind; the label edit frame that holds the list keeps the selection, the typing and the mappings.
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
 using DYMO.DLS.Runtime;
 using Label = DYMO.DLS.Runtime.Label;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.WPFCommon.Controls
 {
@@ -31,5 +37,100 @@ namespace DYMO.WPFCommon.Controls
         }
 
         public ObservableCollection<IObjectEditFrame<LabelObject>> ObjectEditFramList { get; } = new ObservableCollection<IObjectEditFrame<LabelObject>>();
+
+        /// <summary>One frame per object of the label, in the label's order; frames of objects still there are kept.</summary>
+        internal void Sync(LabelEditFrame owner)
+        {
+            var frames = (CurrentLabel?.LabelObjects ?? Enumerable.Empty<LabelObject>())
+                .Select(o => ObjectEditFramList.OfType<ObjectEditFrame>().FirstOrDefault(f => ReferenceEquals(f.LabelObject, o)) ?? new ObjectEditFrame(owner, o))
+                .ToList();
+            if (!frames.SequenceEqual(ObjectEditFramList.OfType<ObjectEditFrame>()))
+            {
+                ObjectEditFramList.Clear();
+                frames.ForEach(ObjectEditFramList.Add);
+            }
+            frames.ForEach(f => f.ShowContent());
+        }
+    }
+
+    /// <summary>
+    /// The frame of one label object. A click selects it (Ctrl adds or removes it); a text object's text is
+    /// typed in its box and handed to the label edit frame when the box loses the focus.
+    /// </summary>
+    public class ObjectEditFrame : Border, IObjectEditFrame<LabelObject>
+    {
+        private readonly LabelEditFrame _owner;
+        private readonly TextBlock _caption = new TextBlock { Margin = new Thickness(2), Foreground = Brushes.Gray };
+        private bool _isSelected;
+
+        public ObjectEditFrame(LabelEditFrame owner, LabelObject labelObject)
+        {
+            _owner = owner;
+            LabelObject = labelObject;
+            DataContext = labelObject;
+            Focusable = true;
+            Margin = new Thickness(2);
+            Padding = new Thickness(2);
+            BorderThickness = new Thickness(1);
+            BorderBrush = Brushes.LightGray;
+            var panel = new DockPanel();
+            DockPanel.SetDock(_caption, Dock.Left);
+            panel.Children.Add(_caption);
+            if (labelObject is TextObject)
+            {
+                TextBox = new MapEditBox { AcceptsReturn = true, MinWidth = 120 };
+                TextBox.GotKeyboardFocus += (s, e) => _owner.Select(this, false);
+                TextBox.LostKeyboardFocus += (s, e) => _owner.TextEditEnded(this);
+                TextBox.SelectionChanged += (s, e) => _owner.TextSelectionChanged(this);
+                panel.Children.Add(TextBox);
+            }
+            Child = panel;
+            AddHandler(MouseLeftButtonDownEvent, new MouseButtonEventHandler(OnMouseDown), true);
+        }
+
+        public LabelObject LabelObject { get; }
+
+        /// <summary>The box a text object's text is typed in; null for other objects.</summary>
+        public MapEditBox TextBox { get; }
+
+        public bool IsSelected
+        {
+            get { return _isSelected; }
+            set
+            {
+                _isSelected = value;
+                BorderBrush = value ? SystemColors.HighlightBrush : Brushes.LightGray;
+                BorderThickness = new Thickness(value ? 2 : 1);
+            }
+        }
+
+        /// <summary>Shows the object as it is now (a box being typed in is left alone).</summary>
+        internal void ShowContent()
+        {
+            if (TextBox == null)
+            {
+                _caption.Text = LabelObject is BarcodeObject barcode
+                    ? "Barcode: " + barcode.BarcodeText
+                    : LabelObject.GetType().Name.Replace("Object", string.Empty);
+                return;
+            }
+            TextBox.IsReadOnly = !_owner.CanType(LabelObject);
+            if (!TextBox.IsKeyboardFocused)
+            {
+                TextBox.Text = LabelObject.TextData.Text;
+            }
+        }
+
+        private void OnMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            bool add = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
+            if (!(TextBox?.IsKeyboardFocusWithin ?? false))
+            {
+                // outside a box the keyboard goes to the frame, so cut, copy and paste reach the label service
+                Focus();
+            }
+            _owner.Select(this, add);
+            e.Handled = true;
+        }
     }
 }

@@ -96,10 +96,10 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
             OnPropertyChanged(string.Empty);
         }
 
-        /// <summary>True for the fit mode in which the text sizes itself to its object (shrinks on overflow).</summary>
+        /// <summary>True for the fit mode in which the text sizes itself to its object.</summary>
         private static bool IsAutoFit(TextFitMode mode)
         {
-            return mode.ToString() == "ShrinkOnOverflow";
+            return mode == TextFitMode.ShrinkToFit;
         }
 
         private void Set<T>(ref T field, T value, string propertyName)
