@@ -421,6 +421,13 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
             get { return this._model.SelectedTextContent; }
         }
 
+        /// <summary>The object the edit frame's toolbox adds: the label service places it on the label.</summary>
+        public DYMO.DLS.Runtime.LabelObject CurrentSelectedObject
+        {
+            get { return this._model.LabelService.CurrentSelectedObject; }
+            set { this._model.LabelService.CurrentSelectedObject = value; }
+        }
+
         public DataRow CurrentRow
         {
             get { return this._model.CurrentRow; }
