@@ -137,7 +137,9 @@ namespace DYMO.Rhino.Services
                     try
                     { 
                         BeginBulkChange(false);
+                        _mappings.CollectionChanged -= _mappingChangedHandler;
                         _mappings = value;
+                        _mappings.CollectionChanged += _mappingChangedHandler;
                         PublishChangedEvent(changes);
 
                         if (changes.AutoMappingChanged)

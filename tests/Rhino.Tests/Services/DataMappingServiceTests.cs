@@ -69,6 +69,29 @@ namespace Rhino.Tests.Services
         }
 
         [Fact]
+        public void AfterTheMappingsAreSetAnew_ChangesToTheNewCollectionAreReported_AndToTheOldOneNot()
+        {
+            var service = new DataMappingService();
+            DataMappingListCollection old = service.CurrentDataMapping;
+            var typed = new DataMappingListCollection { new DataMapping("Name_1") };
+            service.CurrentDataMapping = typed;
+            var reports = new List<DataMappingChanges>();
+            object ticket = Events.GetEvent<DataMappingChangedEvent>().Subscribe(c => { if (c.Mappings == typed) reports.Add(c); });
+            try
+            {
+                old.Add(new DataMapping("Stale"));
+                typed.Add(new DataMapping("Name_2"));
+            }
+            finally
+            {
+                Events.GetEvent<DataMappingChangedEvent>().Unsubscribe(ticket);
+            }
+
+            DataMappingChanges report = Assert.Single(reports);
+            Assert.Equal("Name_2", Assert.Single(report.Changes.Changes).TargetFieldName);
+        }
+
+        [Fact]
         public void TurningAutoMappingOn_AnnouncesOldAndNewValue_AndSettingItAgainDoesNothing()
         {
             var service = new DataMappingService();
