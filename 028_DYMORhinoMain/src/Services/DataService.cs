@@ -53,6 +53,13 @@ namespace DYMO.Rhino.Main.Services
         private int _bulkChangeCount;
         private List<DataRow> _listOfInvalidRows = new List<DataRow>();
 
+        public DataService()
+        {
+            EventAggregator.GetEvent<LabelChangedEvent>().Subscribe(HandleLabelChanged);
+            // The table is kept for a new editor and validated again for its label type.
+            EventAggregator.GetEvent<LabelEditorChangedEvent>().Subscribe(e => RunDataTableValidation());
+        }
+
         private IDYMOEventService EventAggregator => _eventAggregator.Value;
         private ILabelTypeService LabelTypeService => _labelTypeService.Value;
         private IDataMappingService DataMappingService => _dataMappingService.Value;
@@ -102,6 +109,17 @@ namespace DYMO.Rhino.Main.Services
         }
 
         public DataTable OldDataTable { get; set; }
+
+        /// <summary>
+        /// A label made while there is no table yet gets the label type's default table.
+        /// </summary>
+        private void HandleLabelChanged(DYMO.DLS.Runtime.Label label)
+        {
+            if (CurrentDataTable == null)
+            {
+                CurrentDataTable = CreateDefaultDataTable();
+            }
+        }
 
         public DataTable CreateDefaultDataTable()
         {
@@ -318,7 +336,7 @@ namespace DYMO.Rhino.Main.Services
 
         /// <summary>
         /// Gives the table exactly numColumns columns: new ones are added at the end, the last ones
-        /// removed. True when the structure changed.
+        /// removed, and validates it again for the changed editor state. True when the structure changed.
         /// </summary>
         public bool UpdateDataTableStructure(int numColumns)
         {
@@ -330,6 +348,7 @@ namespace DYMO.Rhino.Main.Services
             var table = CurrentDataTable;
             if (numColumns < 1 || table.Columns.Count == numColumns)
             {
+                RunDataTableValidation();
                 return false;
             }
 
@@ -347,6 +366,7 @@ namespace DYMO.Rhino.Main.Services
             }
 
             PublishTableChanged(DataTableDifferences.IsUpdate);
+            RunDataTableValidation();
             return true;
         }
 
@@ -405,6 +425,10 @@ namespace DYMO.Rhino.Main.Services
             PublishTableChanged(DataTableDifferences.IsUpdate);
         }
 
+        /// <summary>
+        /// Validates the table for the current label type (as job data while a job file is being
+        /// opened); when the label type finds it invalid, every row counts as invalid.
+        /// </summary>
         public void RunDataTableValidation()
         {
             if (CurrentDataTable == null || LabelTypeService.CurrentLabelType == null)
@@ -416,8 +440,10 @@ namespace DYMO.Rhino.Main.Services
             EventAggregator.GetEvent<DataValidationProcessChangedEvent>().Publish(true);
             try
             {
-                DataValidationService.ValidateDataTable(CurrentDataTable);
-                ListOfInvalidRows = CurrentDataTable.Rows.Cast<DataRow>().Where(r => r.HasErrors).ToList();
+                var result = JobFileService.IsJobFileLoading()
+                    ? DataValidationService.ValidateJobDataTable(CurrentDataTable)
+                    : DataValidationService.ValidateDataTable(CurrentDataTable);
+                ListOfInvalidRows = CurrentDataTable.Rows.Cast<DataRow>().Where(r => !result.IsValid || r.HasErrors).ToList();
             }
             finally
             {
