@@ -1,7 +1,8 @@
 /*
- * The data service: holds the data table whose rows are merged onto labels, the current row, the
- * rows found invalid, and the table it replaced (for recall). It imports a table from a data file
- * (keeping a link to that file for the job file service), exports the table as CSV, pastes
+ * The data service: holds the data table whose rows are merged onto labels (a new label gets the
+ * label type's default table), the current row, the rows the label type's validation finds invalid,
+ * and the table it replaced (for recall). It imports a table from a data file (keeping a link to
+ * that file for the job file service) or from the Fluke cloud service, exports the table as CSV, pastes
  * tab-separated text into it, and gathers, zips and clears the program's log files.
  * Messages, dialogs and the clipboard are kept in the small methods at the end.
  */
@@ -490,18 +491,25 @@ namespace DYMO.Rhino.Main.Services
         #region Import, export, paste
 
         /// <summary>
-        /// Shows the import dialog; on OK its table replaces the current one, linked to the file
-        /// when the user keeps the link.
+        /// Shows the import dialog; on OK the table of the page shown (a data file or the Fluke cloud
+        /// service) replaces the current one, linked to the data file when the user keeps the link.
         /// </summary>
         public void Import()
         {
-            var vm = new ImportDataFromFileViewModel();
+            var vm = new ImportDataViewModel();
             ImportedVM = vm;
             try
             {
                 if (ShowImportDialog(vm) == true)
                 {
-                    ImportFrom(vm.Model, vm.KeepLink);
+                    if (vm.SelectedPage == vm.FromFluke)
+                    {
+                        ImportTable(vm.FromFluke.DataTable, null);
+                    }
+                    else
+                    {
+                        ImportFrom(vm.FromFile.Model, vm.FromFile.KeepLink);
+                    }
                 }
             }
             finally
@@ -521,18 +529,26 @@ namespace DYMO.Rhino.Main.Services
             }
 
             IsFirstRowAsHeader = model.UseFirstRowAsHeaders;
-            ReplaceDataTable(model.DataTable.Copy());
-            if (keepLink)
+            ImportTable(model.DataTable, keepLink ? model.DataSource : null);
+        }
+
+        /// <summary>
+        /// Takes an imported table; the job is linked to linkSource's data file, or to none when null.
+        /// </summary>
+        private void ImportTable(DataTable table, DymoOleDataSource linkSource)
+        {
+            ReplaceDataTable(table.Copy());
+            if (linkSource != null)
             {
-                JobFileService.LinkSource = model.DataSource;
-                JobFileService.DataFileFullPath = model.DataSource.FileName;
+                JobFileService.LinkSource = linkSource;
+                JobFileService.DataFileFullPath = linkSource.FileName;
             }
             else
             {
                 JobFileService.BreakLink();
             }
 
-            EventAggregator.GetEvent<DataFilePathChangeEvent>().Publish(keepLink ? model.DataSource.FileName : null);
+            EventAggregator.GetEvent<DataFilePathChangeEvent>().Publish(linkSource?.FileName);
         }
 
         public void Export()
@@ -677,7 +693,7 @@ namespace DYMO.Rhino.Main.Services
 
         #region Messages, dialogs, clipboard
 
-        private bool? ShowImportDialog(ImportDataFromFileViewModel vm)
+        private bool? ShowImportDialog(ImportDataViewModel vm)
         {
             return InteractionService.ShowDialogWindow(vm);
         }
