@@ -4,9 +4,13 @@
  * shown) and follows the service when it moves the current row, gives the service the current
  * column for pasting, pastes copied cells (tab-separated text, as Excel copies) into the table,
  * and offers the data commands: import, export, recall the table replaced last, clear the data
- * mapping, refresh or break the link to the data file, and add a row.
+ * mapping, refresh or break the link to the data file, add a row, and the auto-map switch. A column
+ * is dragged by its header: the drag carries the table's DataColumn (data format typeof(DataColumn)),
+ * and while it lasts the data service's CurrentDropType names that format and the job file service's
+ * CurrentColumnName the column.
  */
 using System;
+using System.Data;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -15,6 +19,7 @@ using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces.Services;
+using GridColumnHeaderControlBehavior;
 
 namespace DYMO.Rhino.Main.Views
 {
@@ -22,12 +27,15 @@ namespace DYMO.Rhino.Main.Views
     {
         private readonly Lazy<IDataService> _dataService = ServiceLocator.Instance.CreateServiceFromInterface<IDataService>();
         private readonly Lazy<IJobFileService> _jobFileService = ServiceLocator.Instance.CreateServiceFromInterface<IJobFileService>();
+        private readonly Lazy<IDataMappingService> _dataMappingService = ServiceLocator.Instance.CreateServiceFromInterface<IDataMappingService>();
+        private readonly Lazy<ILabelTypeService> _labelTypeService = ServiceLocator.Instance.CreateServiceFromInterface<ILabelTypeService>();
         private readonly Lazy<IDYMOEventService> _eventAggregator = ServiceLocator.Instance.CreateServiceFromInterface<IDYMOEventService>();
 
         // WPF holds RequerySuggested handlers weakly: this field keeps the view's one alive.
         private readonly EventHandler _requery;
         private object _tableChangedTicket;
         private object _rowChangedTicket;
+        private object _autoMappingTicket;
 
         public DataGridView()
         {
@@ -36,6 +44,7 @@ namespace DYMO.Rhino.Main.Views
             grid.CommandBindings.Add(new CommandBinding(ApplicationCommands.Paste,
                 (s, e) => DataService.PasteDataFromExcel(null),
                 (s, e) => e.CanExecute = DataService.CurrentDataTable != null && DataService.ReadyToPasteData));
+            new ColumnHeaderDragBehavior(grid, (DataTemplate)Resources["ColumnDragTemplate"], BeginColumnDrag, () => DataService.CurrentDropType = null);
             Loaded += OnLoaded;
             Unloaded += OnUnloaded;
         }
@@ -47,6 +56,7 @@ namespace DYMO.Rhino.Main.Views
         {
             _tableChangedTicket = _eventAggregator.Value.GetEvent<DataTableChangedEvent>().Subscribe(c => ShowTable(), EDYMOEventType.UIRelated);
             _rowChangedTicket = _eventAggregator.Value.GetEvent<DataTableRowChangedEvent>().Subscribe(r => SelectCurrentRow(), EDYMOEventType.UIRelated);
+            _autoMappingTicket = _eventAggregator.Value.GetEvent<AutoMappingChangedEvent>().Subscribe(on => UpdateButtons(), EDYMOEventType.UIRelated);
             CommandManager.RequerySuggested += _requery;
             ShowTable();
         }
@@ -55,6 +65,7 @@ namespace DYMO.Rhino.Main.Views
         {
             _eventAggregator.Value.GetEvent<DataTableChangedEvent>().Unsubscribe(_tableChangedTicket);
             _eventAggregator.Value.GetEvent<DataTableRowChangedEvent>().Unsubscribe(_rowChangedTicket);
+            _eventAggregator.Value.GetEvent<AutoMappingChangedEvent>().Unsubscribe(_autoMappingTicket);
             CommandManager.RequerySuggested -= _requery;
         }
 
@@ -83,6 +94,29 @@ namespace DYMO.Rhino.Main.Views
             clearMappingButton.IsEnabled = DataService.CanClearAllMapping;
             refreshLinkButton.IsEnabled = breakLinkButton.IsEnabled = JobFileService.IsLinkFile;
             addRowButton.IsEnabled = DataService.CurrentDataTable != null;
+            autoMapBox.IsChecked = _dataMappingService.Value.AutoMappingOn;
+            autoMapBox.IsEnabled = _labelTypeService.Value.CurrentLabelType?.SupportsAutomapping == true;
+        }
+
+        private void AutoMap_Click(object sender, RoutedEventArgs e)
+        {
+            _dataMappingService.Value.AutoMappingOn = autoMapBox.IsChecked == true;
+        }
+
+        /// <summary>The data dragged for a grid column: the table's column (null when the grid shows no table).</summary>
+        private DataObject BeginColumnDrag(DataGridColumn gridColumn)
+        {
+            int index = grid.Columns.IndexOf(gridColumn);
+            if (DataService.Columns == null || index < 0 || index >= DataService.Columns.Count)
+            {
+                return null;
+            }
+
+            DataColumn column = DataService.Columns[index];
+            JobFileService.CurrentColumnName = column.ColumnName;
+            _eventAggregator.Value.GetEvent<LabelEditorSelectedColumnChangedEvent>().Publish(column.ColumnName);
+            DataService.CurrentDropType = typeof(DataColumn).FullName;
+            return new DataObject(typeof(DataColumn), column);
         }
 
         private void Grid_SelectionChanged(object sender, SelectionChangedEventArgs e)
