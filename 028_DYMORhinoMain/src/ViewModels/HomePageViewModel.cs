@@ -116,10 +116,12 @@ namespace DYMO.Rhino.Main.ViewModels
             ContinueEditing();
         }
 
+        /// <summary>Opens a job file and shows it; a cancelled or failed open stays on the home page.</summary>
         private void OpenJobFile()
         {
+            var before = _jobFileService.Value.CurrentJobFile;
             _jobFileService.Value.OpenJobFile();
-            if (_jobFileService.Value.CurrentJobFile != null)
+            if (_jobFileService.Value.CurrentJobFile != before)
             {
                 ContinueEditing();
             }

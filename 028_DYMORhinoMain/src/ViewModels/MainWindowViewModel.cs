@@ -28,6 +28,7 @@ namespace DYMO.Rhino.Main.ViewModels
         private readonly Lazy<IJobFileService> _jobFileService = ServiceLocator.Instance.CreateServiceFromInterface<IJobFileService>();
         private readonly Lazy<IPrinterService> _printerService = ServiceLocator.Instance.CreateServiceFromInterface<IPrinterService>();
         private readonly Lazy<IUndoService> _undoService = ServiceLocator.Instance.CreateServiceFromInterface<IUndoService>();
+        private readonly Lazy<ILabelService> _labelService = ServiceLocator.Instance.CreateServiceFromInterface<ILabelService>();
         private readonly Lazy<IDataService> _dataService = ServiceLocator.Instance.CreateServiceFromInterface<IDataService>();
         private readonly Lazy<IUpdateService> _updateService = ServiceLocator.Instance.CreateServiceFromInterface<IUpdateService>();
         private readonly Lazy<IRhinoUserInteractionService> _interactionService = ServiceLocator.Instance.CreateServiceFromInterface<IRhinoUserInteractionService>();
@@ -193,11 +194,23 @@ namespace DYMO.Rhino.Main.ViewModels
 
         public ICommand HomeCommand => _homeCommand ?? (_homeCommand = new DelegateCommand(() => IsHomePageOpen = !IsHomePageOpen));
 
-        public ICommand OpenCommand => _openCommand ?? (_openCommand = new DelegateCommand(() => JobFileService.OpenJobFile()));
+        /// <summary>Opens a job file; while the home page is open, as the home page's Open does (the job is shown).</summary>
+        public ICommand OpenCommand => _openCommand ?? (_openCommand = new DelegateCommand(() =>
+        {
+            if (IsHomePageOpen && HomePage is HomePageViewModel homePage)
+            {
+                homePage.OpenJobFileCommand.Execute(null);
+            }
+            else
+            {
+                JobFileService.OpenJobFile();
+            }
+        }));
 
-        public ICommand SaveCommand => _saveCommand ?? (_saveCommand = new DelegateCommand(() => JobFileService.SaveJobFile()));
+        /// <summary>Saving is offered while a label is open.</summary>
+        public ICommand SaveCommand => _saveCommand ?? (_saveCommand = new DelegateCommand(() => JobFileService.SaveJobFile(), () => _labelService.Value.CurrentLabel != null));
 
-        public ICommand SaveAsCommand => _saveAsCommand ?? (_saveAsCommand = new DelegateCommand(() => JobFileService.SaveAsJobFile()));
+        public ICommand SaveAsCommand => _saveAsCommand ?? (_saveAsCommand = new DelegateCommand(() => JobFileService.SaveAsJobFile(), () => _labelService.Value.CurrentLabel != null));
 
         public ICommand PrintCommand => _printCommand ?? (_printCommand = new DelegateCommand(() => PrinterService.Print(), () => PrinterService.IsPrintButtonEnabled));
 
