@@ -119,9 +119,18 @@ namespace DYMO.Rhino.Main.ViewModels
         /// <summary>Opens a job file and shows it; a cancelled or failed open stays on the home page.</summary>
         private void OpenJobFile()
         {
-            var before = _jobFileService.Value.CurrentJobFile;
-            _jobFileService.Value.OpenJobFile();
-            if (_jobFileService.Value.CurrentJobFile != before)
+            bool opened = false;
+            var ticket = EventAggregator.GetEvent<OpenedJobFileEvent>().Subscribe(j => opened = true);
+            try
+            {
+                _jobFileService.Value.OpenJobFile();
+            }
+            finally
+            {
+                EventAggregator.GetEvent<OpenedJobFileEvent>().Unsubscribe(ticket);
+            }
+
+            if (opened)
             {
                 ContinueEditing();
             }
