@@ -1,7 +1,8 @@
 /*
- * The data service: holds the data table whose rows are merged onto labels, the current row, the
- * rows found invalid, and the table it replaced (for recall). It imports a table from a data file
- * (keeping a link to that file for the job file service), exports the table as CSV, pastes
+ * The data service: holds the data table whose rows are merged onto labels (a new label gets the
+ * label type's default table), the current row, the rows the label type's validation finds invalid,
+ * and the table it replaced (for recall). It imports a table from a data file (keeping a link to
+ * that file for the job file service) or from the Fluke cloud service, exports the table as CSV, pastes
  * tab-separated text into it, and gathers, zips and clears the program's log files.
  * Messages, dialogs and the clipboard are kept in the small methods at the end.
  */
@@ -53,6 +54,13 @@ namespace DYMO.Rhino.Main.Services
         private int _bulkChangeCount;
         private List<DataRow> _listOfInvalidRows = new List<DataRow>();
 
+        public DataService()
+        {
+            EventAggregator.GetEvent<LabelChangedEvent>().Subscribe(HandleLabelChanged);
+            // The table is kept for a new editor and validated again for its label type.
+            EventAggregator.GetEvent<LabelEditorChangedEvent>().Subscribe(e => RunDataTableValidation());
+        }
+
         private IDYMOEventService EventAggregator => _eventAggregator.Value;
         private ILabelTypeService LabelTypeService => _labelTypeService.Value;
         private IDataMappingService DataMappingService => _dataMappingService.Value;
@@ -102,6 +110,17 @@ namespace DYMO.Rhino.Main.Services
         }
 
         public DataTable OldDataTable { get; set; }
+
+        /// <summary>
+        /// A label made while there is no table yet gets the label type's default table.
+        /// </summary>
+        private void HandleLabelChanged(DYMO.DLS.Runtime.Label label)
+        {
+            if (CurrentDataTable == null)
+            {
+                CurrentDataTable = CreateDefaultDataTable();
+            }
+        }
 
         public DataTable CreateDefaultDataTable()
         {
@@ -318,7 +337,7 @@ namespace DYMO.Rhino.Main.Services
 
         /// <summary>
         /// Gives the table exactly numColumns columns: new ones are added at the end, the last ones
-        /// removed. True when the structure changed.
+        /// removed, and validates it again for the changed editor state. True when the structure changed.
         /// </summary>
         public bool UpdateDataTableStructure(int numColumns)
         {
@@ -330,6 +349,7 @@ namespace DYMO.Rhino.Main.Services
             var table = CurrentDataTable;
             if (numColumns < 1 || table.Columns.Count == numColumns)
             {
+                RunDataTableValidation();
                 return false;
             }
 
@@ -347,6 +367,7 @@ namespace DYMO.Rhino.Main.Services
             }
 
             PublishTableChanged(DataTableDifferences.IsUpdate);
+            RunDataTableValidation();
             return true;
         }
 
@@ -405,6 +426,10 @@ namespace DYMO.Rhino.Main.Services
             PublishTableChanged(DataTableDifferences.IsUpdate);
         }
 
+        /// <summary>
+        /// Validates the table for the current label type (as job data while a job file is being
+        /// opened); when the label type finds it invalid, every row counts as invalid.
+        /// </summary>
         public void RunDataTableValidation()
         {
             if (CurrentDataTable == null || LabelTypeService.CurrentLabelType == null)
@@ -416,8 +441,10 @@ namespace DYMO.Rhino.Main.Services
             EventAggregator.GetEvent<DataValidationProcessChangedEvent>().Publish(true);
             try
             {
-                DataValidationService.ValidateDataTable(CurrentDataTable);
-                ListOfInvalidRows = CurrentDataTable.Rows.Cast<DataRow>().Where(r => r.HasErrors).ToList();
+                var result = JobFileService.IsJobFileLoading()
+                    ? DataValidationService.ValidateJobDataTable(CurrentDataTable)
+                    : DataValidationService.ValidateDataTable(CurrentDataTable);
+                ListOfInvalidRows = CurrentDataTable.Rows.Cast<DataRow>().Where(r => !result.IsValid || r.HasErrors).ToList();
             }
             finally
             {
@@ -464,18 +491,25 @@ namespace DYMO.Rhino.Main.Services
         #region Import, export, paste
 
         /// <summary>
-        /// Shows the import dialog; on OK its table replaces the current one, linked to the file
-        /// when the user keeps the link.
+        /// Shows the import dialog; on OK the table of the page shown (a data file or the Fluke cloud
+        /// service) replaces the current one, linked to the data file when the user keeps the link.
         /// </summary>
         public void Import()
         {
-            var vm = new ImportDataFromFileViewModel();
+            var vm = new ImportDataViewModel();
             ImportedVM = vm;
             try
             {
                 if (ShowImportDialog(vm) == true)
                 {
-                    ImportFrom(vm.Model, vm.KeepLink);
+                    if (vm.SelectedPage == vm.FromFluke)
+                    {
+                        ImportTable(vm.FromFluke.DataTable, null);
+                    }
+                    else
+                    {
+                        ImportFrom(vm.FromFile.Model, vm.FromFile.KeepLink);
+                    }
                 }
             }
             finally
@@ -495,18 +529,26 @@ namespace DYMO.Rhino.Main.Services
             }
 
             IsFirstRowAsHeader = model.UseFirstRowAsHeaders;
-            ReplaceDataTable(model.DataTable.Copy());
-            if (keepLink)
+            ImportTable(model.DataTable, keepLink ? model.DataSource : null);
+        }
+
+        /// <summary>
+        /// Takes an imported table; the job is linked to linkSource's data file, or to none when null.
+        /// </summary>
+        private void ImportTable(DataTable table, DymoOleDataSource linkSource)
+        {
+            ReplaceDataTable(table.Copy());
+            if (linkSource != null)
             {
-                JobFileService.LinkSource = model.DataSource;
-                JobFileService.DataFileFullPath = model.DataSource.FileName;
+                JobFileService.LinkSource = linkSource;
+                JobFileService.DataFileFullPath = linkSource.FileName;
             }
             else
             {
                 JobFileService.BreakLink();
             }
 
-            EventAggregator.GetEvent<DataFilePathChangeEvent>().Publish(keepLink ? model.DataSource.FileName : null);
+            EventAggregator.GetEvent<DataFilePathChangeEvent>().Publish(linkSource?.FileName);
         }
 
         public void Export()
@@ -651,7 +693,7 @@ namespace DYMO.Rhino.Main.Services
 
         #region Messages, dialogs, clipboard
 
-        private bool? ShowImportDialog(ImportDataFromFileViewModel vm)
+        private bool? ShowImportDialog(ImportDataViewModel vm)
         {
             return InteractionService.ShowDialogWindow(vm);
         }

@@ -122,10 +122,21 @@ namespace DYMO.Rhino.Main.ViewModels
             ContinueEditing();
         }
 
+        /// <summary>Opens a job file and shows it; a cancelled or failed open stays on the home page.</summary>
         private void OpenJobFile()
         {
-            _jobFileService.Value.OpenJobFile();
-            if (_jobFileService.Value.CurrentJobFile != null)
+            bool opened = false;
+            var ticket = EventAggregator.GetEvent<OpenedJobFileEvent>().Subscribe(j => opened = true);
+            try
+            {
+                _jobFileService.Value.OpenJobFile();
+            }
+            finally
+            {
+                EventAggregator.GetEvent<OpenedJobFileEvent>().Unsubscribe(ticket);
+            }
+
+            if (opened)
             {
                 ContinueEditing();
             }
