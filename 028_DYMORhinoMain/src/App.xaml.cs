@@ -1,7 +1,7 @@
 /*
  * The program's start: applies the installer's settings, wires the services and plug-ins (Bootstrapper),
- * merges the editors' views, starts the printer and consumable services, opens the main window and,
- * after a software update, checks how the update went.
+ * starts the printer and consumable services, opens the main window and, after a software update,
+ * checks how the update went. Each editor merges its own views when it is initialized.
  */
 using System;
 using System.Windows;
@@ -20,13 +20,6 @@ namespace DYMO.Rhino.Main
             base.OnStartup(e);
             InstallerSettingsSync.Apply();
             Bootstrapper.Run(AppDomain.CurrentDomain.BaseDirectory);
-            foreach (Uri views in Bootstrapper.PlugInViews())
-            {
-                if (LoadComponent(views) is ResourceDictionary dictionary)
-                {
-                    Resources.MergedDictionaries.Add(dictionary);
-                }
-            }
 
             ServiceLocator.Instance.CreateTypeFromInterface<IPrinterService>();
             ServiceLocator.Instance.CreateTypeFromInterface<ISKUService>().Ininitialize();

@@ -1,11 +1,10 @@
 /*
  * The program's wiring, done once at start-up (App.OnStartup) before any window opens: the logger and
  * CommonServiceLocator's provider, the label-editor plug-ins beside the program handed to the service
- * locator and to a MEF container (which also serves the imports of the editors from the locator), the
- * plug-ins' view dictionaries, and the editor that edits a label type. Holds no WPF type itself.
+ * locator and to a MEF container (which also serves the imports of the editors from the locator), and the
+ * editor that edits a label type. Holds no WPF type itself.
  */
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
@@ -13,7 +12,6 @@ using System.ComponentModel.Composition.Primitives;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Resources;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.Prism.Common.Interfaces;
 using DYMO.Prism.Common.Services;
@@ -89,34 +87,6 @@ namespace DYMO.Rhino.Main
                 null, ImportCardinality.ZeroOrMore, false, false, CreationPolicy.NonShared);
             return Container.GetExports(import)
                 .FirstOrDefault(export => Equals(export.Metadata["EditorType"], editorName));
-        }
-
-        /// <summary>The plug-ins' view dictionaries (views/…view.xaml, templates/…view.xaml), as component URIs.</summary>
-        public static IEnumerable<Uri> PlugInViews()
-        {
-            foreach (Assembly plugIn in PlugIns)
-            {
-                string name = plugIn.GetName().Name;
-                using (Stream stream = plugIn.GetManifestResourceStream(name + ".g.resources"))
-                {
-                    if (stream == null)
-                    {
-                        continue;
-                    }
-
-                    using (var reader = new ResourceReader(stream))
-                    {
-                        foreach (DictionaryEntry entry in reader)
-                        {
-                            string key = (string)entry.Key;
-                            if ((key.StartsWith("views/") || key.StartsWith("templates/")) && key.EndsWith("view.baml"))
-                            {
-                                yield return new Uri("/" + name + ";component/" + Path.ChangeExtension(key, ".xaml"), UriKind.Relative);
-                            }
-                        }
-                    }
-                }
-            }
         }
     }
 }

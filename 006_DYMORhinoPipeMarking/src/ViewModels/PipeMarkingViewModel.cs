@@ -20,7 +20,7 @@ using Microsoft.Practices.ServiceLocation;
 namespace DYMO.Rhino.PipeMarking.ViewModels
 {
     [LabelEditorExport("PipeMarkingEditor", ELabelLayoutType.PipeMarkingLabel)]
-    public class PipeMarkingViewModel : BaseLabelEditorViewModel<PipeMarkingEditorState, PipeMarkingEditorModel>
+    public class PipeMarkingViewModel : BaseLabelEditorViewModel<PipeMarkingEditorState, PipeMarkingEditorModel>, ILabelEditor
     {
 
         /* Private fields

@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Primitives;
 using System.Linq;
 using System.Reflection;
 using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.MetadataHelpers;
 using DYMO.Rhino.Main;
 using Xunit;
@@ -11,8 +14,8 @@ namespace Rhino.Tests.Main
 {
     /// <summary>
     /// The start's wiring: from the assemblies the start loads (the program and the DYMO.Rhino.* assemblies beside
-    /// it), the service locator finds every exported service by its contract, and MEF offers an editor, and the
-    /// plug-in a view dictionary, for every exported label editor; nothing is made (making most of them needs WPF).
+    /// it), the service locator finds every exported service by its contract, and MEF makes and initializes the
+    /// editor of every exported label editor as the start does, as far as Linux reaches (making one needs WPF).
     /// </summary>
     public class ServiceWiringTests
     {
@@ -48,22 +51,37 @@ namespace Rhino.Tests.Main
         }
 
         [Fact]
-        public void EveryExportedEditorAndItsViewsAreFoundByTheStart()
+        public void EveryExportedEditorIsCreatedAndInitializedAsTheStartDoes()
         {
             var editors = ProgramAssemblies.SelectMany(LoadableTypes)
                 .Select(type => new { type, export = SafeEditorExport(type) })
                 .Where(e => e.export != null)
                 .ToList();
-            // Two editor classes hold WPF-typed members and cannot be loaded here (on Windows all 17 are).
+            // Three editor classes (013, 017, 005) are built on WPF-typed members and cannot be loaded here (on Windows all 18 are).
             Assert.True(editors.Count >= 15, "editors found: " + editors.Count);
 
-            var views = Bootstrapper.PlugInViews().Select(uri => uri.OriginalString).ToList();
             foreach (var editor in editors)
             {
-                Assert.NotNull(Bootstrapper.FindEditor(editor.export.EditorType));
-                Assert.Contains(views, view => view.StartsWith("/" + editor.type.Assembly.GetName().Name + ";component/views/"));
+                // MainWindowViewModel.SelectEditor: the export made for the label type's editor name, cast and initialized.
+                Assert.True(typeof(ILabelEditor).IsAssignableFrom(editor.type), editor.type + " is no ILabelEditor");
+                Export export = Bootstrapper.FindEditor(editor.export.EditorType);
+                Assert.NotNull(export);
+                try
+                {
+                    ((ILabelEditor)export.Value).Initialize();
+                }
+                catch (CompositionException ex) when (ex.RootCauses.All(cause => IsWpfMissing(cause.GetBaseException())))
+                {
+                    // Linux: every editor's base constructor registers a WPF command binding (BaseLabelEditorViewModel).
+                }
             }
             Assert.Null(Bootstrapper.FindEditor("NoSuchEditor"));
+        }
+
+        private static bool IsWpfMissing(Exception ex)
+        {
+            return ex is System.IO.FileNotFoundException missing
+                && new[] { "PresentationCore", "PresentationFramework", "WindowsBase" }.Any(wpf => missing.FileName.StartsWith(wpf + ","));
         }
 
         private static LabelEditorExportAttribute SafeEditorExport(Type type)
