@@ -87,6 +87,27 @@ namespace DYMO.Rhino.SelfLam.ViewModels
 
         protected BaseSelfLamViewModel() : base() { }
 
+        public override void Initialize()
+        {
+            InitializeModel();
+            base.Initialize();
+        }
+
+        protected override void SubscribeToEvents()
+        {
+            base.SubscribeToEvents();
+            _model.PropertyChanged += PropertyChangedEventHandler;
+        }
+
+        protected override void UnsubscribeToEvents()
+        {
+            base.UnsubscribeToEvents();
+            if (_model != null)
+            {
+                _model.PropertyChanged -= PropertyChangedEventHandler;
+            }
+        }
+
         private void PropertyChangedEventHandler(object sender, PropertyChangedEventArgs args)
         {
             if (args.PropertyName == "CableSize")

@@ -322,6 +322,16 @@ public class EditorState : BasePropertyNotify, IXmlSerializable
                 {
                     _value = (T)value;
                 }
+                else if (value is string name && typeof(T).IsEnum)
+                {
+                    // read back from a file, where an enum is written by name
+                    _value = (T)Enum.Parse(typeof(T), name);
+                }
+                else if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(typeof(T)) && !typeof(T).IsEnum)
+                {
+                    // read back from a file, where every integer is read as Int64
+                    _value = (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+                }
                 else
                 {
                     throw new ArgumentException(

@@ -70,7 +70,8 @@ namespace DYMO.Rhino.Main.Services
         private IApplicationSettings Settings => _settings.Value;
         private IRhinoUserInteractionService InteractionService => _interactionService.Value;
 
-        public JobFile CurrentJobFile { get; private set; }
+        /// <summary>The job being edited, as the services hold it now (so a swap converts the label on screen).</summary>
+        public JobFile CurrentJobFile => CreateJobFile();
 
         public EPrinterMismatchType JobFileOpenType { get; set; } = EPrinterMismatchType.Jobfile;
 
@@ -226,7 +227,7 @@ namespace DYMO.Rhino.Main.Services
             {
                 LabelTypeService.SetLabelType(labelType, false);
                 ConsumableService.CurrentSKU = sku;
-                if (!sku.Equals(ConsumableService.CurrentSKU) || PrinterService.CurrentPrinter == null)
+                if (JobFileOpenType != EPrinterMismatchType.Jobfile || PrinterService.CurrentPrinter == null)
                 {
                     PrinterService.SetPrinterForCassette(sku);
                     ConsumableService.CurrentSKU = sku;
@@ -239,7 +240,6 @@ namespace DYMO.Rhino.Main.Services
                 LabelService.CurrentLabel = LabelFromJobFile(jobFile);
 
                 BreakLink();
-                CurrentJobFile = jobFile;
                 EventAggregator.GetEvent<OpenedJobFileEvent>().Publish(jobFile);
             }
             finally
@@ -337,7 +337,6 @@ namespace DYMO.Rhino.Main.Services
                 return false;
             }
 
-            CurrentJobFile = jobFile;
             UpdateDirtyFlagCount();
             EventAggregator.GetEvent<JobFileSavedEvent>().Publish(jobFile);
             return true;

@@ -119,7 +119,7 @@ namespace DYMO.Rhino.Main.ViewModels
         private void OpenJobFile()
         {
             _jobFileService.Value.OpenJobFile();
-            if (_jobFileService.Value.CurrentJobFile != null)
+            if (!string.IsNullOrEmpty(_jobFileService.Value.JobFileFullPath))
             {
                 ContinueEditing();
             }
