@@ -1,7 +1,8 @@
 /*
  * The materials management label type: labels laid out from the "Materials Management" template
  * pack, edited by the MaterialsManagementEditor. Its labels go on the asset tracking cassettes
- * (the layout has no member of its own). The category filter sits on the left.
+ * (the layout has no member of its own). The category filter sits on the left, the templates it lets
+ * through on the right.
  */
 using System;
 using System.ComponentModel.Composition;
@@ -24,6 +25,7 @@ namespace DYMO.Rhino.MaterialsManagement
     {
         private ITemplateAdapter _templateAdapter;
         private UserControl _leftControl;
+        private UserControl _rightControl;
 
         public MaterialsManagementLabelType()
         {
@@ -58,6 +60,12 @@ namespace DYMO.Rhino.MaterialsManagement
                 return _leftControl;
             }
             set { _leftControl = value; }
+        }
+
+        public override UserControl rightControl
+        {
+            get { return _rightControl ?? (_rightControl = new DisplayTemplate(EditorIcon) { DataContext = leftControl.DataContext }); }
+            set { _rightControl = value; }
         }
     }
 }

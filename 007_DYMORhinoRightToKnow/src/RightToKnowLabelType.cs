@@ -11,6 +11,7 @@ using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Labels;
 using DYMO.Rhino.Common.MetadataHelpers;
 using DYMO.Rhino.Common.Templates;
+using DYMO.Rhino.RightToKnow.Resources.LocalizationResources;
 using DYMO.Rhino.RightToKnow.Templates;
 using DYMO.WPFCommon.DataSerialization;
 
@@ -35,6 +36,11 @@ namespace DYMO.Rhino.RightToKnow
             DataRecallType = DataRecallLauout.Multiple;
             GroupType = ELabelTypeGroup.Safety;
             EditorIcon = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/DYMO.Rhino.RightToKnow;component/Resources/Images/right-to-know.png"));
+        }
+
+        public override string ErrorMessage
+        {
+            get { return TemplateService.AreTemplatesAvailable(this) ? null : RightToKnowLoc.NoTemplates; }
         }
 
         public override ITemplateAdapter TemplateAdapter

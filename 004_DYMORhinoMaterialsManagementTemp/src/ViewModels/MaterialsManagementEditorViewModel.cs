@@ -1,9 +1,10 @@
 /*
  * The materials management editor: the template-based object layout editor whose template popup
- * shows the pack's templates by category; the template made current in that list becomes the
- * label's template.
+ * shows the pack's templates by category; the template the user makes current in that list becomes
+ * the label's template.
  */
 using System;
+using System.Collections.Specialized;
 using System.Windows;
 using DYMO.Common;
 using DYMO.Rhino.Common.EditorBaseClasses;
@@ -56,7 +57,18 @@ namespace DYMO.Rhino.MaterialsManagement.ViewModels
                 ServiceLocator.Current.GetInstance<ITemplateService>().AvailableTemplates,
                 _model.ConsumableService.RelatedDZSKU,
                 true);
-            adapter.Templates.CurrentChanged += (sender, args) => OnTemplateChanged(adapter.Templates.CurrentItem as ITemplate);
+            // A filter refresh resets the list (and moves its current item) before it reports the current item changed;
+            // only a template the user makes current is applied.
+            bool refreshed = false;
+            adapter.Templates.CurrentChanging += (sender, args) => refreshed = false;
+            ((INotifyCollectionChanged)adapter.Templates).CollectionChanged += (sender, args) => refreshed = true;
+            adapter.Templates.CurrentChanged += (sender, args) =>
+            {
+                if (!refreshed)
+                {
+                    OnTemplateChanged(adapter.Templates.CurrentItem as ITemplate);
+                }
+            };
             return adapter;
         }
     }

@@ -1,0 +1,116 @@
+/*
+ * Shows the materials management templates that its category filter lets through; the chosen ones
+ * (several with Ctrl or Shift) can be dragged out as label templates. Written after the asset
+ * tracking template display.
+ */
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using DYMO.Rhino.Common.Templates;
+using DYMO.Rhino.Common;
+using DYMO.Rhino.Common.HelperClasses;
+using DYMO.Rhino.Common.Interfaces.Services;
+using Microsoft.Practices.ServiceLocation;
+using DYMO.WPFCommon.HelperClasses.DragDropHelpers;
+
+namespace DYMO.Rhino.MaterialsManagement.Templates
+{
+    public partial class DisplayTemplate : UserControl, ITemplateDisplay, ISetDragData<List<LabelTemplate>>
+    {
+        public DisplayTemplate()
+        {
+            this.InitializeComponent();
+
+            CleanSelections();
+            this.TemplateListView.AddHandler(PreviewMouseLeftButtonDownEvent, new RoutedEventHandler(HandleLeftKeyDownEvent), true);
+        }
+
+
+        ImageSource EditorIcon;
+        public DisplayTemplate(ImageSource EditorIcon)
+            : this()
+        {
+           
+            this.EditorIcon = EditorIcon;
+        }
+        public System.Windows.Controls.ListView _TemplateListView
+        {
+            get { return this.TemplateListView; }
+        }
+
+        public ObservableCollection<LabelTemplate> SelectedTemplates
+        {
+            get
+            {
+                ObservableCollection<LabelTemplate> labelTemplates = new ObservableCollection<LabelTemplate>();
+                foreach (MaterialsManagementTemplate item in this.SelectedMaterialsManagementTemplates)
+                {
+                    MaterialsManagementTemplate tempTemplate = item;
+                    labelTemplates.Add(tempTemplate.LabelTemplate);
+                }
+                return labelTemplates;
+            }
+        }
+
+        public void CleanSelections()
+        {
+            this.SelectedMaterialsManagementTemplates = new ObservableCollection<MaterialsManagementTemplate>();
+            this.TemplateListView.SelectedItems.Clear();
+        }
+
+
+        ObservableCollection<MaterialsManagementTemplate> SelectedMaterialsManagementTemplates = new ObservableCollection<MaterialsManagementTemplate>();
+
+        private void TemplateListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+
+            bool isKeyModified = ((Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) != ModifierKeys.None);
+
+            if (isKeyModified == false)
+            {
+                SelectedMaterialsManagementTemplates = new ObservableCollection<MaterialsManagementTemplate>();
+            }
+
+            foreach (var item in e.AddedItems)
+            {
+                (this).SelectedMaterialsManagementTemplates.Add(item as MaterialsManagementTemplate);
+            }
+            ListView lv = sender as ListView;
+            TemplateStyleHelper<MaterialsManagementTemplate>.UpdateStatus(lv);
+        }
+        public IDragDropData<List<LabelTemplate>> SetDragData(System.Windows.UIElement source)
+        {
+            List<LabelTemplate> list = new List<LabelTemplate>();
+            if ((this.SelectedTemplates != null) && this.SelectedTemplates.Count > 0)
+            {
+                foreach (LabelTemplate item in SelectedTemplates)
+                {
+                    list.Add(item);
+                }
+            }
+            return new TemplateDragDropData() { Data = list, EditorIcon = EditorIcon };
+        }
+
+        private void HandleLeftKeyDownEvent(object sender, RoutedEventArgs args)
+        {
+            var element = DYMO.WPFCommon.HelperClasses.VisualTreeHelpers.FindVisualParent<ListViewItem>(args.OriginalSource as DependencyObject);
+
+            if (element != null)
+            {
+                TemplateStyleHelper<MaterialsManagementTemplate>.ApplyStyleOnMouseDown(element, args, SelectedMaterialsManagementTemplates);
+            }
+        }
+
+        public ScrollViewer scrollViewer
+        {
+            get
+            {
+                var sv = DYMO.WPFCommon.HelperClasses.VisualTreeHelpers.FindVisualChild<ScrollViewer>(TemplateListView);
+                return sv == null ? null : sv;
+            }
+        }
+    }
+}
