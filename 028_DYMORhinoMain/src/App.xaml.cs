@@ -18,13 +18,6 @@ namespace DYMO.Rhino.Main
             base.OnStartup(e);
             InstallerSettingsSync.Apply();
             Bootstrapper.Run(AppDomain.CurrentDomain.BaseDirectory);
-            foreach (Uri views in Bootstrapper.PlugInViews())
-            {
-                if (LoadComponent(views) is ResourceDictionary dictionary)
-                {
-                    Resources.MergedDictionaries.Add(dictionary);
-                }
-            }
 
             ServiceLocator.Instance.CreateTypeFromInterface<IPrinterService>();
             ServiceLocator.Instance.CreateTypeFromInterface<ISKUService>().Ininitialize();

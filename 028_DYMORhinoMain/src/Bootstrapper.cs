@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
@@ -125,34 +124,6 @@ namespace DYMO.Rhino.Main
                 null, ImportCardinality.ZeroOrMore, false, false, CreationPolicy.NonShared);
             return Container.GetExports(import)
                 .FirstOrDefault(export => Equals(export.Metadata["EditorType"], editorName));
-        }
-
-        /// <summary>The plug-ins' view dictionaries (views/…view.xaml, templates/…view.xaml), as component URIs.</summary>
-        public static IEnumerable<Uri> PlugInViews()
-        {
-            foreach (Assembly plugIn in PlugIns)
-            {
-                string name = plugIn.GetName().Name;
-                using (Stream stream = plugIn.GetManifestResourceStream(name + ".g.resources"))
-                {
-                    if (stream == null)
-                    {
-                        continue;
-                    }
-
-                    using (var reader = new ResourceReader(stream))
-                    {
-                        foreach (DictionaryEntry entry in reader)
-                        {
-                            string key = (string)entry.Key;
-                            if ((key.StartsWith("views/") || key.StartsWith("templates/")) && key.EndsWith("view.baml"))
-                            {
-                                yield return new Uri("/" + name + ";component/" + Path.ChangeExtension(key, ".xaml"), UriKind.Relative);
-                            }
-                        }
-                    }
-                }
-            }
         }
     }
 }
