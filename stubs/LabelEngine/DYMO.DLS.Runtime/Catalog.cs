@@ -1,12 +1,13 @@
 // Stand-in for the maker's label engine (DYMO.DLS.Runtime): the catalogues of cassettes, label
 // definitions, sheets and papers. The maker's catalogues can't be had; this stand-in reads them
-// from the XML file that the environment variable DYMO_LABEL_ENGINE_DATA names (empty when unset):
+// from the XML file that the environment variable DYMO_LABEL_ENGINE_DATA names, else from the
+// LabelEngineData.xml shipped beside this assembly (empty when there is no such file):
 //   <LabelEngineData>
 //     <Cassette Id="" SKU="" DisplayName="" LabelLayoutType="Continuous" LabelWidth="W12" LabelColors="BlackOnWhite"
 //               Foreground="#FF000000" Background="#FFFFFFFF" TapeWidth="680" CassetteWidth="720" DefaultOrientation="Landscape" />
 //     <ContinuousLabel Id="" PaperName="" CassettePlatform="WireMarker" />
 //     <DieCutLabel Id="" PaperName="" Platform="DieCut" />
-//     <SheetLabel SKU="" LabelID="" DisplayName="" Rows="" Columns="" />
+//     <SheetLabel SKU="" LabelID="" DisplayName="" Rows="" Columns="" LabelLayoutType="Sheet" />
 //     <ContinuousPaper Driver="" Name="" Width="" PrintableWidth="" Leader="" Trailer="" OffsetX="" OffsetY="" />
 //     <Printer Driver="" Category="XTTPrinter" Resolutions="3507x4960" />
 //     <DieCutPaper Driver="" Name="" Width="" Height="" PrintableX="" PrintableY="" PrintableWidth="" PrintableHeight="" OffsetX="" OffsetY="" />
@@ -25,11 +26,13 @@ namespace DYMO.DLS.Runtime
     internal static class CatalogFile
     {
         public const string EnvironmentVariable = "DYMO_LABEL_ENGINE_DATA";
+        public const string ShippedFileName = "LabelEngineData.xml";
 
         private static readonly Lazy<XElement> _root = new Lazy<XElement>(() =>
         {
             var path = Environment.GetEnvironmentVariable(EnvironmentVariable);
-            if (string.IsNullOrEmpty(path) || !File.Exists(path)) return new XElement("LabelEngineData");
+            if (string.IsNullOrEmpty(path)) path = Path.Combine(Path.GetDirectoryName(typeof(CatalogFile).Assembly.Location), ShippedFileName);
+            if (!File.Exists(path)) return new XElement("LabelEngineData");
             return XDocument.Load(path).Root;
         });
 
@@ -110,6 +113,7 @@ namespace DYMO.DLS.Runtime
                     DisplayName = CatalogFile.Text(e, "DisplayName"),
                     Rows = (int)CatalogFile.Number(e, "Rows"),
                     Columns = (int)CatalogFile.Number(e, "Columns"),
+                    LabelLayoutType = CatalogFile.Enum(e, "LabelLayoutType", ELabelLayoutType.Sheet),
                 };
                 dict[info.SKU] = info;
             }

@@ -84,6 +84,8 @@ namespace DYMO.DLS.Runtime
         public string DisplayName { get; set; }
         public int Rows { get; set; }
         public int Columns { get; set; }
+        /// <summary>The label layout the sheet offers (the catalogue may name another than Sheet).</summary>
+        public ELabelLayoutType LabelLayoutType { get; set; } = ELabelLayoutType.Sheet;
     }
 
     public abstract class ConsumableBase : IConsumable
@@ -236,7 +238,7 @@ namespace DYMO.DLS.Runtime
         public override string LabelID { get { return _sheet.LabelID; } }
         public override string DisplayName { get { return _sheet.DisplayName ?? SKU; } }
         public override EConsumableType ConsumableType { get { return EConsumableType.Sheet; } }
-        public override ELabelLayoutType LabelLayoutType { get { return ELabelLayoutType.Sheet; } }
+        public override ELabelLayoutType LabelLayoutType { get { return _sheet.LabelLayoutType; } }
         public override ELabelWidth LabelWidth { get { return ELabelWidth.Tiny; } }
         public override LabelInfo LabelInfo { get { return _labelInfo; } }
         public override IPaperInfo InternalPaperInfo { get { return _paper; } }
