@@ -244,7 +244,6 @@ namespace DYMO.Rhino.Services
             ObservableCollection<IConsumable> tmp = new ObservableCollection<IConsumable>();
             if (printer == null)
             {
-                _availableSkus = new Lazy<ObservableCollection<IConsumable>>();
                 foreach (IConsumable sku in AllSKUs)
                 {
                     tmp.Add(sku);
@@ -252,7 +251,6 @@ namespace DYMO.Rhino.Services
             }
             else if (type == null)
             {                
-                _availableSkus = new Lazy<ObservableCollection<IConsumable>>();
                 foreach (IConsumable sku in printer.CompatibleConsumables)
                 {
                     tmp.Add(sku);
