@@ -1,8 +1,9 @@
 /*
- * Model of the printer picker: the program's printers as descriptors (XTL, Rhino and roll
- * printers; office printers when sheets are asked for), narrowed by printer kind, by a SKU the
- * printer must take and, in preview mode, by the label type being previewed. Choosing a descriptor
- * makes its printer the current one, or only the previewed one in preview mode.
+ * Model of the printer picker: the program's printers as descriptors (XTL, Rhino, roll and sheet
+ * printers; office printers when sheets are asked for), narrowed by printer kind, by the current
+ * cassette (a printer that takes its label, as a cassette or as a sheet) and, in preview mode, by
+ * the label type being previewed. Choosing a descriptor makes its printer the current one, kept as
+ * the last used printer for the next start, or only the previewed one in preview mode.
  */
 using System;
 using System.Collections.Generic;
@@ -10,10 +11,12 @@ using System.Linq;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DLS.Runtime;
+using DYMO.Prism.Common.Interfaces;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.Printers;
+using DYMO.Rhino.Common.Settings;
 using DYMO.Rhino.Main.ViewModels;
 using DYMO.WPFCommon.MVVM.Models;
 
@@ -24,6 +27,8 @@ namespace DYMO.Rhino.Main.Models
     {
         private readonly Lazy<IPrinterService> _printerService = ServiceLocator.Instance.CreateServiceFromInterface<IPrinterService>();
         private readonly Lazy<IDYMOEventService> _eventAggregator = ServiceLocator.Instance.CreateServiceFromInterface<IDYMOEventService>();
+        private readonly Lazy<ISKUService> _consumableService = ServiceLocator.Instance.CreateServiceFromInterface<ISKUService>();
+        private readonly Lazy<IApplicationSettings> _applicationSettings = ServiceLocator.Instance.CreateServiceFromInterface<IApplicationSettings>();
 
         private PrinterDescriptors _printerDescriptors = new PrinterDescriptors();
         private EFilterPrinterType _filterByPrinterType;
@@ -45,6 +50,9 @@ namespace DYMO.Rhino.Main.Models
                 EventAggregator.GetEvent<PrinterConnectedEvent>().Subscribe(p => Refresh());
                 EventAggregator.GetEvent<PrinterDisconnectedEvent>().Subscribe(p => Refresh());
                 EventAggregator.GetEvent<PrinterChangedEvent>().Subscribe(HandlePrinterChanged);
+                EventAggregator.GetEvent<ConsumableChangedEvent>().Subscribe(c => FilterBySKU = c?.LabelID);
+                EventAggregator.GetEvent<AppSelectionCassetteChangedEvent>().Subscribe(c => FilterBySKU = c?.LabelID);
+                _filterBySKU = _consumableService.Value.CurrentSKU?.LabelID;
             }
 
             Refresh();
@@ -78,6 +86,7 @@ namespace DYMO.Rhino.Main.Models
                 else
                 {
                     PrinterService.CurrentPrinter = value.Printer;
+                    _applicationSettings.Value.SetValue(SettingsKeys.LAST_USED_PRINTER, value.Printer.Id);
                 }
 
                 OnPropertyChanged("CurrentPrinter");
@@ -96,11 +105,17 @@ namespace DYMO.Rhino.Main.Models
             }
         }
 
+        /// <summary>The label id of the cassette a listed printer must take.</summary>
         public string FilterBySKU
         {
             get => _filterBySKU;
             set
             {
+                if (_filterBySKU == value)
+                {
+                    return;
+                }
+
                 _filterBySKU = value;
                 Refresh();
             }
@@ -164,7 +179,7 @@ namespace DYMO.Rhino.Main.Models
                     return false;
             }
 
-            if (!string.IsNullOrEmpty(_filterBySKU) && !printer.CompatibleConsumables.IsSKUCompatible(_filterBySKU))
+            if (!string.IsNullOrEmpty(_filterBySKU) && !printer.CompatibleConsumables.Any(c => c.LabelID == _filterBySKU))
             {
                 return false;
             }
@@ -184,7 +199,7 @@ namespace DYMO.Rhino.Main.Models
                 return new RollPrinterDescriptor(printer);
             }
 
-            if (printer is IXTLPrinter)
+            if (printer is IXTLPrinter || printer is ISheetPrinter)
             {
                 return new XTLPrinterDescriptor(printer);
             }

@@ -1,6 +1,6 @@
 /*
- * The printer picker's choice within a group: the first printer of the asked kind that is a real
- * (not dummy) printer, preferring a connected one.
+ * The printer picker's choice within a group: the first printer of the asked kind, preferring a
+ * connected one, then an installed one over the model's stand-in (dummy) printer.
  */
 using System.Collections;
 using System.Linq;
@@ -12,8 +12,8 @@ namespace DYMO.Rhino.Main.ViewModels
     {
         private bool TrySelectDescriptor<T>(IList list) where T : class, IPrinterDescriptor
         {
-            var candidates = list.OfType<T>().Where(d => d.Printer != null && !d.Printer.IsDummy).ToList();
-            var descriptor = candidates.FirstOrDefault(d => d.IsConnected) ?? candidates.FirstOrDefault();
+            var candidates = list.OfType<T>().Where(d => d.Printer != null).ToList();
+            var descriptor = candidates.FirstOrDefault(d => d.IsConnected) ?? candidates.FirstOrDefault(d => d.IsInstalled) ?? candidates.FirstOrDefault();
             if (descriptor == null)
             {
                 return false;

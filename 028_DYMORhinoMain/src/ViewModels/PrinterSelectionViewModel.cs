@@ -44,7 +44,7 @@ namespace DYMO.Rhino.Main.ViewModels
                             {
                                 if (a.PropertyName == "PrinterDescriptors")
                                 {
-                                    OnPropertyChanged("PrinterDescriptors");
+                                    OnPropertyChanged("CVS");
                                     OnPropertyChanged("CurrentPrinterDescriptor");
                                 }
 
