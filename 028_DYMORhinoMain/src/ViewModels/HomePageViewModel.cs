@@ -1,7 +1,8 @@
 /*
- * The home page: new label (a tile a label type, one tile for label types of the same name, in the
- * order of their groups), open a job file, manage files, settings, and going back to the label being edited. The
- * text shown on "continue editing" comes from the home page model.
+ * The home page: new label (the cassette picker, and a tile a label type, one tile for label types of the same
+ * name, in the order of their groups), open a job file, manage files, settings, and going back to the label being
+ * edited. While it is open, cassettes are chosen through the preview strategy and the tiles follow the cassette and
+ * printer. The text shown on "continue editing" comes from the home page model.
  */
 using System;
 using System.Collections.ObjectModel;
@@ -9,6 +10,7 @@ using System.Linq;
 using System.Windows.Input;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.Rhino.Common.Enums;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
@@ -28,6 +30,9 @@ namespace DYMO.Rhino.Main.ViewModels
         private readonly Lazy<NewLabelModel> _newLabelModel = new Lazy<NewLabelModel>(() => ServiceLocator.Instance.CreateType<NewLabelModel>());
         private readonly Lazy<SettingsViewModel> _settings = new Lazy<SettingsViewModel>(() => ServiceLocator.Instance.CreateType<SettingsViewModel>());
         private ManageTemplateFilesViewModel _manageTemplates;
+        private CassetteSelectionViewModel _cassetteSelection;
+        private object _cassetteChangedTicket;
+        private object _printerChangedTicket;
 
         private ObservableCollection<ILabelTypeWrapper> _labelTypes;
         private DelegateCommand _continueEditingCommand;
@@ -74,6 +79,9 @@ namespace DYMO.Rhino.Main.ViewModels
             }
         }
 
+        /// <summary>The cassette picker of the new-label page; it offers every cassette of the printer, whatever the label type.</summary>
+        public CassetteSelectionViewModel CassetteSelection => _cassetteSelection ?? (_cassetteSelection = new CassetteSelectionViewModel(true));
+
         public SettingsViewModel Settings => _settings.Value;
 
         public ManageTemplateFilesViewModel ManageTemplates => _manageTemplates ?? (_manageTemplates = new ManageTemplateFilesViewModel());
@@ -86,18 +94,30 @@ namespace DYMO.Rhino.Main.ViewModels
 
         public void Initialize()
         {
+            _newLabelModel.Value.SetConsumableStrategy(EConsumableStrategyType.Preview);
+            CassetteSelection.Refresh();
             Model.Reset();
-            foreach (var wrapper in LabelTypes)
-            {
-                wrapper.UpdateAvailability();
-            }
+            UpdateAvailability();
 
             Model.PropertyChanged += HandleModelChanged;
+            _cassetteChangedTicket = EventAggregator.GetEvent<AppSelectionCassetteChangedEvent>().Subscribe(c => UpdateAvailability());
+            _printerChangedTicket = EventAggregator.GetEvent<PrinterChangedEvent>().Subscribe(p => UpdateAvailability());
         }
 
         public void Uninitialize()
         {
             Model.PropertyChanged -= HandleModelChanged;
+            EventAggregator.GetEvent<AppSelectionCassetteChangedEvent>().Unsubscribe(_cassetteChangedTicket);
+            EventAggregator.GetEvent<PrinterChangedEvent>().Unsubscribe(_printerChangedTicket);
+            _newLabelModel.Value.SetConsumableStrategy(EConsumableStrategyType.Standard);
+        }
+
+        private void UpdateAvailability()
+        {
+            foreach (var wrapper in LabelTypes)
+            {
+                wrapper.UpdateAvailability();
+            }
         }
 
         private void HandleModelChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -12,6 +12,7 @@ namespace DYMO.Rhino.Main.ViewModels
     {
         private bool _isAvailable;
         private string _errorMessage;
+        private string _mismatchMessage;
         private bool _isSelected;
 
         ///<inheritdoc cref="ILabelTypeWrapper.LabelType"/>
@@ -44,6 +45,17 @@ namespace DYMO.Rhino.Main.ViewModels
                 _errorMessage = value;
                 OnPropertyChanged("ErrorMessage");
                 OnPropertyChanged("HasError");
+            }
+        }
+
+        /// <summary>The cassette and printer that starting the label type changes to, where they differ from the current ones.</summary>
+        public string MismatchMessage
+        {
+            get { return _mismatchMessage; }
+            protected set
+            {
+                _mismatchMessage = value;
+                OnPropertyChanged("MismatchMessage");
             }
         }
 

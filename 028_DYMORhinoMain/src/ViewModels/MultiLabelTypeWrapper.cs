@@ -1,22 +1,32 @@
 /*
- * Label type wrappers for the new-label screen. LabelTypeWrapper stands for one label type;
- * MultiLabelTypeWrapper for a group of label types shown as one tile, which launches the first of
- * them the current printer can print.
+ * Label type wrappers for the new-label screen. LabelTypeWrapper stands for one label type, started
+ * with the current cassette and printer when they fit it, else with the first printer that supports
+ * it (as the new-label model finds it) and a cassette for it; MultiLabelTypeWrapper for a group of
+ * label types shown as one tile, which launches the first of them the current printer can print.
  */
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using DYMO.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.DLS.Runtime;
+using DYMO.Rhino.Common.Enums;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
+using DYMO.Rhino.Main.Models;
+using DYMO.Rhino.Main.Resources.LocalizationResources;
 
 namespace DYMO.Rhino.Main.ViewModels
 {
     public class LabelTypeWrapper : BaseLabelTypeWrapper
     {
         private readonly Lazy<ILabelTypeService> _labelTypeService = ServiceLocator.Instance.CreateServiceFromInterface<ILabelTypeService>();
+        private readonly Lazy<IPrinterService> _printerService = ServiceLocator.Instance.CreateServiceFromInterface<IPrinterService>();
+        private readonly Lazy<ISKUService> _consumableService = ServiceLocator.Instance.CreateServiceFromInterface<ISKUService>();
+        private readonly Lazy<NewLabelModel> _newLabelModel = new Lazy<NewLabelModel>(() => ServiceLocator.Instance.CreateType<NewLabelModel>());
+        private IGenericPrinter<IConsumable> _printer;
+        private IConsumable _cassette;
 
         public LabelTypeWrapper(ILabelType labelType)
         {
@@ -32,14 +42,46 @@ namespace DYMO.Rhino.Main.ViewModels
                    && !LabelType.ExcludedPrinters.Contains(printer.DriverName);
         }
 
+        /// <summary>
+        /// Available when a printer and a cassette are found to start the label type with: the current ones when the
+        /// label type fits them, else the first supported printer and its first cassette for the label type (the
+        /// current cassette when that printer takes it).
+        /// </summary>
         public override void UpdateAvailability()
         {
-            IsAvailable = _labelTypeService.Value.AvailableLabelTypes.Contains(LabelType);
+            var printer = _printerService.Value.CurrentPrinter;
+            var cassette = _consumableService.Value.CurrentSKU;
+            _printer = printer;
+            _cassette = cassette;
+            if (!_labelTypeService.Value.AvailableLabelTypes.Contains(LabelType))
+            {
+                _printer = _newLabelModel.Value.GetFirstSupportedPrinter(LabelType);
+                var cassettes = _printer == null ? new ObservableCollection<IConsumable>() : _consumableService.Value.GetAvailableSKUsForEditor(LabelType, _printer, false);
+                _cassette = cassettes.Contains(cassette) ? cassette : cassettes.FirstOrDefault();
+            }
+
+            var changes = new List<string>();
+            if (_cassette != null && !_cassette.Equals(cassette))
+            {
+                changes.Add(HomePageLoc.ProposedCassette + ": " + _cassette.DisplayName);
+            }
+
+            if (_printer != null && !_printer.Equals(printer))
+            {
+                changes.Add(HomePageLoc.RequiredPrinter + ": " + _printer.DisplayName);
+            }
+
+            MismatchMessage = string.Join(Environment.NewLine, changes);
+            IsAvailable = _cassette != null;
             ErrorMessage = LabelType.ErrorMessage;
         }
 
+        /// <summary>Leaves the home page's preview of cassettes and starts the label type on the printer and cassette found for it.</summary>
         public override void ActivateLabelType()
         {
+            _newLabelModel.Value.SetConsumableStrategy(EConsumableStrategyType.Standard);
+            _printerService.Value.CurrentPrinter = _printer;
+            _consumableService.Value.CurrentSKU = _cassette;
             _labelTypeService.Value.SetLabelType(LabelType, true);
         }
     }
@@ -57,12 +99,13 @@ namespace DYMO.Rhino.Main.ViewModels
         public IEnumerable<ILabelTypeWrapper> LabelTypes => _wrappers;
 
         /// <summary>
-        /// The first label type that is available and fits the current printer, else the first.
+        /// The first label type that is available and fits the current printer, else the first available, else the first.
         /// </summary>
         public override ILabelType LabelType => Current.LabelType;
 
         private LabelTypeWrapper Current =>
-            _wrappers.FirstOrDefault(w => w.IsAvailable && w.IsPrinterCompatible(_printerService.Value.CurrentPrinter)) ?? _wrappers.First();
+            _wrappers.FirstOrDefault(w => w.IsAvailable && w.IsPrinterCompatible(_printerService.Value.CurrentPrinter))
+            ?? _wrappers.FirstOrDefault(w => w.IsAvailable) ?? _wrappers.First();
 
         public override bool IsPrinterCompatible(IGenericPrinter<IConsumable> printer)
         {
@@ -74,6 +117,7 @@ namespace DYMO.Rhino.Main.ViewModels
             _wrappers.ForEach(w => w.UpdateAvailability());
             IsAvailable = _wrappers.Any(w => w.IsAvailable);
             ErrorMessage = _wrappers.All(w => w.HasError) ? _wrappers.First().ErrorMessage : null;
+            MismatchMessage = Current.MismatchMessage;
         }
 
         public override void ActivateLabelType()

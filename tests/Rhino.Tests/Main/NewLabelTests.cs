@@ -1,0 +1,81 @@
+// The desktop program's new-label rule (028's NewLabelModel) on the printers and cassettes of the shipped catalogue:
+// a label type starts on the current printer when that printer takes cassettes of its layout, else on the widest
+// XTL printer it may print on, and on none when no printer takes it. The consumable service itself cannot be made
+// here (its list of every consumable is built with WPF's Point), so the printers get their consumables from that
+// list's own filter by driver, over the catalogue's cassettes.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using DYMO.Common;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.DLS.Runtime;
+using DYMO.Rhino.Common;
+using DYMO.Rhino.Common.Cassettes;
+using DYMO.Rhino.Common.EditorBaseClasses;
+using DYMO.Rhino.Common.Enums;
+using DYMO.Rhino.Common.Interfaces;
+using DYMO.Rhino.Common.Interfaces.Services;
+using DYMO.Rhino.Common.Printers.SupportedPrinters;
+using DYMO.Rhino.Main.Models;
+using Xunit;
+
+namespace Rhino.Tests.Main
+{
+    [Collection(nameof(MainProgramTests))]
+    public class NewLabelTests
+    {
+        private class LabelType : BaseLabelType<EditorState>
+        {
+            public LabelType(ELabelLayoutType layout, params string[] excludedPrinters)
+            {
+                LabelLayout = layout;
+                ExcludedPrinters.AddRange(excludedPrinters);
+            }
+        }
+
+        /// <summary>The consumables by driver as the consumable service hands them to the printers; nothing else is asked.</summary>
+        private class Consumables : ISKUService
+        {
+            private readonly ConsumableList<IConsumable> _all;
+
+            public Consumables(ConsumableList<IConsumable> all) { _all = all; }
+
+            public IConsumableList<T> GetComsumableListbyDriverName<T>(string drivername) where T : IConsumable => _all.GetComsumableListbyDriverName<T>(drivername);
+            public ObservableCollection<IConsumable> AvailableSKUs => throw new NotSupportedException();
+            public ConsumableList<IConsumable> AllSKUs => _all;
+            public ObservableCollection<IConsumable> RecentSKUs => throw new NotSupportedException();
+            public IDZConsumable RelatedDZSKU { get; set; }
+            public IConsumable CurrentSKU { get; set; }
+            public IDZConsumable CassetteInPrinter => null;
+            public Thickness CurrentMargin => default;
+            public void SetCurrentStrategy(EConsumableStrategyType strategyType) => throw new NotSupportedException();
+            public ObservableCollection<IConsumable> GetAvailableSKUsForEditor(ILabelType type, IGenericPrinter<IConsumable> printer) => throw new NotSupportedException();
+            public ObservableCollection<IConsumable> GetAvailableSKUsForEditor(ILabelType type, IGenericPrinter<IConsumable> printer, bool useCurrentStrategy) => throw new NotSupportedException();
+            public ObservableCollection<IConsumable> GetAvailableSKUsForEditor(ILabelType type, ELabelLayoutType layoutType, IGenericPrinter<IConsumable> printer) => throw new NotSupportedException();
+            public List<T> GetLinkedComsumableListWithCurrentCassette<T>() where T : IConsumable => throw new NotSupportedException();
+            public void Ininitialize() => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public void ALabelTypeStartsOnTheCurrentPrinterWhenItTakesItsCassettesElseOnTheWidestXtlPrinterAllowed()
+        {
+            var catalogue = new ConsumableList<IConsumable>(new[] { "DYMO XTL 500", "DYMO XTL 300" }
+                .SelectMany(driver => DZPrinter.CreateDummyPrinter(driver, driver).CompatiblePapers).Distinct().Cast<IConsumable>().ToList());
+            ServiceLocator.Instance.RegisterInstance<ISKUService>(new Consumables(catalogue));
+            var xtl300 = new XTL300Printer();
+            var xtl500 = new XTL500Printer();
+            ServiceLocator.Instance.RegisterInstance<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["get_CurrentPrinter"] = a => xtl300,
+                ["get_Printers"] = a => new List<IGenericPrinter<IConsumable>> { xtl300, xtl500 }
+            }));
+            var model = new NewLabelModel();
+
+            Assert.Same(xtl300, model.GetFirstSupportedPrinter(new LabelType(ELabelLayoutType.Flag)));
+            Assert.Same(xtl500, model.GetFirstSupportedPrinter(new LabelType(ELabelLayoutType.Flag, "DYMO XTL 300")));
+            Assert.Same(xtl500, model.GetFirstSupportedPrinter(new LabelType(ELabelLayoutType.CUSTOM)));
+            Assert.Null(model.GetFirstSupportedPrinter(new LabelType(ELabelLayoutType.UpcSheet)));
+        }
+    }
+}
