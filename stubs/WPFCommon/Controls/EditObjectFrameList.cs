@@ -1,7 +1,9 @@
 // Stand-in for the WPFCommon library: the list of edit frames of a label's objects (one frame per object).
 // No renderer: an object frame shows a text object's text in a box to type in, any other object by its
-// kind; the label edit frame that holds the list keeps the selection, the typing and the mappings.
+// kind, and takes a data column dropped on it; the label edit frame that holds the list keeps the
+// selection, the typing and the mappings.
 using System.Collections.ObjectModel;
+using System.Data;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -86,6 +88,20 @@ namespace DYMO.WPFCommon.Controls
             }
             Child = panel;
             AddHandler(MouseLeftButtonDownEvent, new MouseButtonEventHandler(OnMouseDown), true);
+            AllowDrop = true;
+            DragOver += (s, e) =>
+            {
+                e.Effects = e.Data.GetDataPresent(typeof(DataColumn)) ? DragDropEffects.Copy : DragDropEffects.None;
+                e.Handled = true;
+            };
+            Drop += (s, e) =>
+            {
+                if (e.Data.GetData(typeof(DataColumn)) is DataColumn column)
+                {
+                    _owner.ColumnDropped(this, column);
+                    e.Handled = true;
+                }
+            };
         }
 
         public LabelObject LabelObject { get; }

@@ -4,7 +4,7 @@
 // adds), and the selection goes into SelectedObjects with each object's mapping; text selected in a
 // box goes into SelectedTextContent. Text typed into a text object becomes its mapping's fixed text (a
 // new mapping list handed back through CurrentDataMaplist), or the current data row's value when the
-// object shows a single data field. The toolbox's new text object is handed on through
+// object shows a single data field; a data column dropped on an object becomes its mapping. The toolbox's new text object is handed on through
 // CurrentSelectedObject (the label service places it and asks for its focus).
 using System;
 using System.Collections.Generic;
@@ -256,10 +256,27 @@ namespace DYMO.WPFCommon.Controls
             {
                 return;
             }
+            ReplaceMapping(labelObject, style => new DataMappingTextItem(new TextData(new StyledText(text, style))), mappings.AutoMappingOn);
+        }
+
+        /// <summary>A data column dropped on an object becomes its mapping; auto mapping is off from then on, as for a hand-made mapping.</summary>
+        internal void ColumnDropped(ObjectEditFrame frame, DataColumn column)
+        {
+            if (CurrentDataMaplist != null)
+            {
+                ReplaceMapping(frame.LabelObject, style => new DataMappingFieldItem(column.ColumnName, style), false);
+            }
+        }
+
+        /// <summary>The object's mapping becomes the one item (in the object's style), in a new mapping list handed back through CurrentDataMaplist.</summary>
+        private void ReplaceMapping(LabelObject labelObject, Func<TextStyle, DataMappingItem> item, bool autoMappingOn)
+        {
+            var mappings = CurrentDataMaplist;
+            var mapping = mappings.Mapping(labelObject.Name);
             var textObject = labelObject as TextObject;
             var style = textObject?.StyledText.Elements.FirstOrDefault()?.Attributes ?? textObject?.DefaultTextStyle ?? new TextStyle();
-            var replacement = new DataMapping(labelObject.Name, new[] { new DataMappingTextItem(new TextData(new StyledText(text, style))) });
-            var changed = new DataMappingListCollection(mappings.Select(m => ReferenceEquals(m, mapping) ? replacement : m)) { AutoMappingOn = mappings.AutoMappingOn };
+            var replacement = new DataMapping(labelObject.Name, new[] { item(style) });
+            var changed = new DataMappingListCollection(mappings.Select(m => ReferenceEquals(m, mapping) ? replacement : m)) { AutoMappingOn = autoMappingOn };
             if (mapping == null)
             {
                 changed.Add(replacement);
