@@ -329,7 +329,7 @@ public class EditorState : BasePropertyNotify, IXmlSerializable
                 }
                 else if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(typeof(T)) && !typeof(T).IsEnum)
                 {
-                    // read back from a file, where every integer is read as Int64
+                    // read back from a file as the kind of number written (integer, float), not the property's own type
                     _value = (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else

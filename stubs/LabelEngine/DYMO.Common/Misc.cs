@@ -156,7 +156,7 @@ namespace DYMO.Common
         {
             switch ((universalType ?? string.Empty).ToLowerInvariant())
             {
-                case "integer": return typeof(long);
+                case "integer": return typeof(int);
                 case "float": return typeof(double);
                 case "boolean": return typeof(bool);
                 case "datetime": return typeof(DateTime);
@@ -170,6 +170,7 @@ namespace DYMO.Common
             var type = ToWinType(universalType);
             if (type == typeof(string)) return text;
             if (string.IsNullOrEmpty(text)) return DBNull.Value;
+            if (type == typeof(int) && long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out long wide) && (wide > int.MaxValue || wide < int.MinValue)) return wide;
             return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
     }
