@@ -1,8 +1,3 @@
-/*
- * The asset tracking templates of a template pack as a filtered, sortable view. A template shows
- * when it suits the current cassette (unless compatibility is not checked) and has every kind of
- * content whose filter is on; the two header filters together, or neither, let all through.
- */
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Data;

@@ -1,7 +1,3 @@
-/*
- * The asset tracking label type: labels laid out from the "Asset Tracking" template pack, edited by
- * the AssetTrackingEditor. The template list (right) and its filter (left) are built on first use.
- */
 using System;
 using System.ComponentModel.Composition;
 using System.Windows.Controls;

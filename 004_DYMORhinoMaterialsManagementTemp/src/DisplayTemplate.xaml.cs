@@ -1,8 +1,3 @@
-/*
- * Shows the materials management templates that its category filter lets through; the chosen ones
- * (several with Ctrl or Shift) can be dragged out as label templates. Written after the asset
- * tracking template display.
- */
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;

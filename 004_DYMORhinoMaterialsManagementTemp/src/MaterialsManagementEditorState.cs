@@ -1,7 +1,3 @@
-/*
- * Editor state of the materials management editor: the template-based object layout state under the
- * editor's name, with a fixed label length and a symmetric label, as the other template editors.
- */
 using System;
 using DYMO.Rhino.Common.EditorBaseClasses;
 

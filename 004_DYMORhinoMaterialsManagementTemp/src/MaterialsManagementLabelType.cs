@@ -1,9 +1,3 @@
-/*
- * The materials management label type: labels laid out from the "Materials Management" template
- * pack, edited by the MaterialsManagementEditor. Its labels go on the asset tracking cassettes
- * (the layout has no member of its own). The category filter sits on the left, the templates it lets
- * through on the right.
- */
 using System;
 using System.ComponentModel.Composition;
 using System.Windows.Controls;

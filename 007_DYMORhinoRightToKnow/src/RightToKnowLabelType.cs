@@ -1,7 +1,3 @@
-/*
- * The right-to-know label type: safety labels laid out from the "Safety" template pack, edited by
- * the RightToKnowEditor.
- */
 using System;
 using System.ComponentModel.Composition;
 using DYMO.Common;

@@ -1,6 +1,3 @@
-/*
- * One breaker of a breaker label: its place (number, from 1) and how many poles it spans.
- */
 using System.ComponentModel;
 
 namespace DYMO.Rhino.Common

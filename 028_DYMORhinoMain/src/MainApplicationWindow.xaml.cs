@@ -1,11 +1,3 @@
-/*
- * The program's main window: the menu and header (home page, print, printer and cassette), the label
- * editor over the data grid, and the home page over both while it is open. Its DataContext is the
- * shared main window view model. It joins the program's routed commands (AppCommands, undo and redo,
- * open, save, cut, copy, paste, close) to the view model and the services, asks the view model before
- * closing, keeps its bounds in the settings, toggles the keyboard shortcut tiles with Alt, and offers
- * its lightbox element to the user interaction service, which dims it while a dialog is shown.
- */
 using System;
 using System.ComponentModel;
 using System.Globalization;

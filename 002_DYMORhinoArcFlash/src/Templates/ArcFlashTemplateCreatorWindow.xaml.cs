@@ -1,7 +1,3 @@
-/*
- * The template creator window the arc flash editor opens, named after the label type it creates
- * templates for; in its plainest form it shows that name and closes.
- */
 using System.Windows;
 
 namespace DYMO.Rhino.ArcFlash.Templates

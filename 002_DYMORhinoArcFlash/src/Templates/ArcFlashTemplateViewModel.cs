@@ -1,7 +1,3 @@
-/*
- * The arc flash templates offered for choice: the adapter's view, the chosen template (made known
- * through SelectedArcFlashTemplateChanged) and the brush the previews are drawn with.
- */
 using System;
 using System.Windows.Media;
 using DYMO.DLS.Runtime;

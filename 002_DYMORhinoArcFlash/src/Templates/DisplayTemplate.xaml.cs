@@ -1,7 +1,3 @@
-/*
- * Shows the arc flash templates in a list; the chosen ones (several with Ctrl or Shift) can be
- * dragged out as label templates. Written after the asset tracking template display.
- */
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -1,7 +1,3 @@
-/*
- * The arc flash editor: the template-based object layout editor with the arc flash template popup.
- * Written after its right-to-know sibling.
- */
 using System;
 using System.ComponentModel;
 using System.Windows;

@@ -1,7 +1,3 @@
-/*
- * Model of the asset tracking editor: keeps the label outline in step with the state and follows
- * cassette changes of the asset tracking layout by reloading the templates.
- */
 using DYMO.Common;
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.EditorBaseClasses;

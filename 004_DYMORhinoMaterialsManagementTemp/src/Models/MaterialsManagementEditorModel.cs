@@ -1,7 +1,3 @@
-/*
- * Model of the materials management editor: keeps the label outline in step with the state and follows
- * cassette changes of the asset tracking layout (which materials management labels use) by reloading the templates.
- */
 using DYMO.Common;
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.EditorBaseClasses;

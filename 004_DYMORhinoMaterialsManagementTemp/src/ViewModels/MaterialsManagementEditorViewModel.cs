@@ -1,8 +1,3 @@
-/*
- * The materials management editor: the template-based object layout editor whose template popup
- * shows the pack's templates by category; the template the user makes current in that list becomes
- * the label's template.
- */
 using System;
 using System.Collections.Specialized;
 using System.Windows;

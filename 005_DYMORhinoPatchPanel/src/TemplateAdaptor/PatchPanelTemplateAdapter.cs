@@ -1,8 +1,3 @@
-/*
- * The patch-panel templates of a template pack as filter data: the pack's label templates in a
- * view the template selector and the template lists filter and show. Without a pack the view is
- * empty; createIFilterData makes the same kind of data for another pack.
- */
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Data;

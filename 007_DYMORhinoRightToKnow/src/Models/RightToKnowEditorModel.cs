@@ -1,7 +1,3 @@
-/*
- * Model of the right-to-know (safety) editor: keeps the label outline in step with the state and follows
- * cassette changes of the right-to-know layout by reloading the templates.
- */
 using DYMO.Common;
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.EditorBaseClasses;

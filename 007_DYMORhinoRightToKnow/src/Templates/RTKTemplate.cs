@@ -1,7 +1,3 @@
-/*
- * One right-to-know (safety) label template of the "Safety" template pack, read through the
- * template base (widths, supported die-cut cassettes, fixed objects).
- */
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.Templates;
 

@@ -1,7 +1,3 @@
-/*
- * The right-to-know templates of a template pack as a view; with compatibility checked it shows
- * only those the current cassette can print.
- */
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Data;

@@ -1,9 +1,3 @@
-/*
- * The small bar that pops up over a breaker of a breaker label to set its number of poles (or all
- * breakers' at once). Its look comes from its style (BreakerPoleFormattingBarStyle.xaml, merged by the
- * breaker editors' views); the view model binds the breakers (DataContext), the selected breaker, the
- * pole values offered and the commands to it.
- */
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

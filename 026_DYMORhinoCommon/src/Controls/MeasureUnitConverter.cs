@@ -1,9 +1,3 @@
-/*
- * Shows a length that an editor keeps in twips (or in DIPs, with the converter parameter "Dips") in
- * the user's unit, inches or millimetres, and reads a typed length back. The multi-binding's first
- * value is the length, its second the view model's MeasureUnit, so the box follows a change of unit;
- * a typed length is read in the unit of the settings.
- */
 using System;
 using System.Globalization;
 using System.Windows.Data;

@@ -1,7 +1,3 @@
-/*
- * The usage figures of one print, sent (when the user agreed to data collection) through
- * ISendAnalytics.
- */
 namespace DYMO.Rhino.Common.HelperClasses
 {
     public class DYMOPrintAnalytics

@@ -1,7 +1,3 @@
-/*
- * The printer families the program tells apart: Rhino tape printers, LabelWriter roll printers,
- * office (sheet) printers, and XTL printers that talk through the printer communication library.
- */
 using DYMO.DLS.Runtime;
 
 namespace DYMO.Rhino.Common.Interfaces

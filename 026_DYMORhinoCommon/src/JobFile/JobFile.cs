@@ -1,9 +1,3 @@
-/*
- * The job file: everything needed to print a job again later, saved as XML. It holds the editor
- * state of the label type that made the job, the cassette (consumable) it was made for, the label
- * layout, the data table and the data mappings that put the table's values onto the label.
- * XMLSerializationHelpers writes and reads it; the element order is the order of the properties.
- */
 using System;
 using System.Xml.Serialization;
 using DYMO.DLS.Runtime;

@@ -1,7 +1,3 @@
-/*
- * Checks that a job file is one: the XML must match the jobs file schema (with the label file
- * schema for the label layouts it holds). The schemas are XSDs embedded in this assembly.
- */
 using System;
 using System.IO;
 using System.Reflection;

@@ -1,7 +1,3 @@
-/*
- * Factory for continuous labels whose length follows their content (quick label, pipe marking):
- * the label is a ContinuousLabel on the SKU's own continuous label info.
- */
 using System.Windows;
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.EditorBaseClasses;

@@ -1,9 +1,3 @@
-/*
- * The base of every label factory: it makes and updates the label of one label type from an
- * editor state and a consumable (SKU). Where both come from is the SourceStrategy: the services'
- * current ones by default, or the ones handed in (SetLabelFactory, GenerateLabel, Update with a
- * state and SKU).
- */
 using System.Windows;
 using System.Windows.Media;
 using DYMO.Common;

@@ -1,7 +1,3 @@
-/*
- * Where a variable-length label factory takes its margins (leader, trailer, top, bottom) from:
- * the SKU service's current SKU or a SKU handed in.
- */
 using System;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.DLS.Runtime;

@@ -1,7 +1,3 @@
-/*
- * Exports a label editor (ILabelEditor) to MEF with its capabilities as metadata: the editor type
- * name (see MetadataValues) and the label layouts it edits.
- */
 using System;
 using System.ComponentModel.Composition;
 using DYMO.Common;

@@ -1,7 +1,3 @@
-/*
- * The breakers of a breaker label, in order. As a string it is the poles of each breaker joined
- * by '|', e.g. "1|1|2|1" (the BreakerListString editor state property).
- */
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,7 +1,3 @@
-/*
- * The outcome of checking a data table against the current label type (column count against
- * breakers, ports, blocks...). Invalid results carry the caption and message to show the user.
- */
 namespace DYMO.Rhino.Common.Misc
 {
     public class DataValidationResult

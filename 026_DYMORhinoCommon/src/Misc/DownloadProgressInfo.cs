@@ -1,7 +1,3 @@
-/*
- * One progress report of a file download: bytes so far, the total when the server gave one, and
- * the time since the download started.
- */
 using System;
 
 namespace DYMO.Rhino.Common.Misc

@@ -1,7 +1,3 @@
-/*
- * Translates template texts through a template pack's resource manager: the text is the resource
- * key, and a text with no translation for the language stays as it is.
- */
 using System.Globalization;
 using System.Resources;
 using DYMO.Rhino.Common.Interfaces;

@@ -1,7 +1,3 @@
-/*
- * Sends the figures of a print as one analytics event (category Dymo_ID_Print, platform Desktop).
- * The program names no analytics endpoint, so the event goes to the program's log.
- */
 using System;
 using System.Globalization;
 using DYMO.CrossPlatform.Common.ServiceLocator;

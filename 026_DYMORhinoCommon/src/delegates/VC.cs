@@ -1,7 +1,3 @@
-/*
- * Value conversion of the numbers in Rhino 6000 label files: they are written with '.' as the
- * decimal separator whatever the user's culture.
- */
 using System.Globalization;
 
 namespace DYMO.Rhino.Common.delegates

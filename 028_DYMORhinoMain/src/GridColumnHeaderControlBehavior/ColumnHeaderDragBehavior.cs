@@ -1,8 +1,3 @@
-/*
- * Lets the columns of a data grid be dragged by their headers (the grid's own column reordering is
- * turned off for it; a header's resize grip still resizes). While a header is dragged, the drag
- * template is shown over it in a CaTemplatedAdorner, with the column's header as its content.
- */
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,3 @@
-/*
- * A project of the Fluke cloud service as the import-data screen lists it; its sub-projects are
- * read from the service when first asked for.
- */
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,9 +1,3 @@
-/*
- * Model of importing data from the Fluke cloud service: sign in (the user name and, when the user
- * asks to be remembered, the password are kept in the settings store), pick an organization and a
- * project, and read the project's cable IDs as a data table. Over the stand-in service every
- * sign-in is refused, so the model stays signed out with the error text set.
- */
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,10 +1,3 @@
-/*
- * Model of the printer picker: the program's printers as descriptors (XTL, Rhino, roll and sheet
- * printers; office printers when sheets are asked for), narrowed by printer kind, by the current
- * cassette (a printer that takes its label, as a cassette or as a sheet) and, in preview mode, by
- * the label type being previewed. Choosing a descriptor makes its printer the current one, kept as
- * the last used printer for the next start, or only the previewed one in preview mode.
- */
 using System;
 using System.Collections.Generic;
 using System.Linq;

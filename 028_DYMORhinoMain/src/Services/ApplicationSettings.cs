@@ -1,8 +1,3 @@
-/*
- * The settings store behind IApplicationSettings: every key (SettingsKeys) names a setting of
- * Properties.Settings. A value set is converted to the setting's type, saved at once and announced
- * (ApplicationSettingChangedEvent with the key), so that open editors follow e.g. the measure unit.
- */
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,11 +1,3 @@
-/*
- * The data service: holds the data table whose rows are merged onto labels (a new label gets the
- * label type's default table), the current row, the rows the label type's validation finds invalid,
- * and the table it replaced (for recall). It imports a table from a data file (keeping a link to
- * that file for the job file service) or from the Fluke cloud service, exports the table as CSV, pastes
- * tab-separated text into it, and gathers, zips and clears the program's log files.
- * Messages, dialogs and the clipboard are kept in the small methods at the end.
- */
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

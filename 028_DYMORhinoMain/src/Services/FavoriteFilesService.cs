@@ -1,7 +1,3 @@
-/*
- * The user's favourite files (job files and images), kept as a list of file URIs in the settings
- * store, one a line. Marking or unmarking a file announces it to the screens that list files.
- */
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,13 +1,3 @@
-/*
- * The job file service: opens a job file into the program (label type, cassette, editor state,
- * label, data table and mappings, each handed to the service that holds it), saves the program's
- * current job to a file, asks to save unsaved work, and keeps the link to a data file the job's
- * data came from (refresh reads the file again, break forgets it).
- * Unsaved work is counted by the undo stack: the job is dirty while the undo count differs from
- * the count when it was last saved or opened.
- * Messages and file dialogs are kept in the small methods at the end, so that opening and saving
- * by path never touch a window.
- */
 using System;
 using System.IO;
 using System.Linq;

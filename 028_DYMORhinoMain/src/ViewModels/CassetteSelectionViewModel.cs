@@ -1,10 +1,3 @@
-/*
- * The cassette picker: the cassettes the current label type and printer can use, the one inserted in
- * the printer and the recently used ones, narrowed by a search by part number or name and by the
- * filters of FilterType (label type, color, dimensions); choosing one that fits the current printer and
- * label type makes it the current cassette. A cassette's entry is made once, when it first joins a
- * list. Closing the picker is announced so the caller can go on.
- */
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,9 +1,3 @@
-/*
- * The home page: new label (the cassette picker, and a tile a label type, one tile for label types of the same
- * name, in the order of their groups), open a job file, manage files, settings, and going back to the label being
- * edited. While it is open, cassettes are chosen through the preview strategy and the tiles follow the cassette and
- * printer. The text shown on "continue editing" comes from the home page model.
- */
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,8 +1,3 @@
-/*
- * The import-data dialog's page for data files (CSV, text, Excel): browse for a file, choose the
- * sheet, whether the first row holds the column names and whether the job stays linked to the file.
- * On OK the data service takes the model's table.
- */
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,8 +1,3 @@
-/*
- * The import-data screen's page for the Fluke cloud service: sign in and out, the projects of the
- * chosen organization as a tree loaded as it is opened, and the cable IDs of the chosen project as
- * the data to import.
- */
 using System;
 using System.Collections.Generic;
 using System.Data;

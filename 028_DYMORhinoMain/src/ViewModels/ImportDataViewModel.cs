@@ -1,8 +1,3 @@
-/*
- * The import-data dialog: its pages, from a data file and from the Fluke cloud service, one shown at
- * a time (the page shown is initialized, the one left uninitialized). On OK the data service takes
- * the shown page's table.
- */
 using System.Collections.Generic;
 using DYMO.Prism.Common.Interfaces;
 using DYMO.Rhino.Main.Resources.LocalizationResources;

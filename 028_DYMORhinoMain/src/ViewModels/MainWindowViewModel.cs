@@ -1,9 +1,3 @@
-/*
- * The main window: its title (job file name, marked while unsaved), the home page shown over the
- * editor or not, the printer picker, the menu's commands (open, save, print, undo, import and
- * export data, restore templates, updates), which printers have a firmware update waiting, and the
- * editor of the current label type.
- */
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition.Primitives;

@@ -1,9 +1,3 @@
-/*
- * Label type wrappers for the new-label screen. LabelTypeWrapper stands for one label type, started
- * with the current cassette and printer when they fit it, else with the first printer that supports
- * it (as the new-label model finds it) and a cassette for it; MultiLabelTypeWrapper for a group of
- * label types shown as one tile, which launches the first of them the current printer can print.
- */
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,7 +1,3 @@
-/*
- * The printer picker's choice within a group: the first printer of the asked kind, preferring a
- * connected one, then an installed one over the model's stand-in (dummy) printer.
- */
 using System.Collections;
 using System.Linq;
 using DYMO.Rhino.Common.Interfaces;

@@ -1,14 +1,3 @@
-/*
- * The data grid under the label editor. It shows the data service's table (again whenever the
- * service announces a new or changed table), makes the selected row the current row (the label
- * shown) and follows the service when it moves the current row, gives the service the current
- * column for pasting, pastes copied cells (tab-separated text, as Excel copies) into the table,
- * and offers the data commands: import, export, recall the table replaced last, clear the data
- * mapping, refresh or break the link to the data file, add a row, and the auto-map switch. A column
- * is dragged by its header: the drag carries the table's DataColumn (data format typeof(DataColumn)),
- * and while it lasts the data service's CurrentDropType names that format and the job file service's
- * CurrentColumnName the column.
- */
 using System;
 using System.Data;
 using System.Windows;

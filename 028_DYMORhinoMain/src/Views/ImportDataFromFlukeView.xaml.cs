@@ -1,7 +1,3 @@
-/*
- * The Fluke import view: hands the view model the password (a PasswordBox has no bindable text),
- * loads a project's sub-projects when it is opened, and reads the chosen project's cable IDs.
- */
 using System.Windows;
 using System.Windows.Controls;
 using DYMO.Rhino.Main.ViewModels;

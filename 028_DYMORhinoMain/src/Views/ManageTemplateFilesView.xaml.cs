@@ -1,9 +1,3 @@
-/*
- * The template manager's view. It hands the view model its Loaded/Unloaded, the printer list's
- * selection (templates, or patch panel templates) and "back to the label types"; it makes the
- * printer list the drop target of the templates dragged from the PC list, and has the view model's
- * copy and delete commands queried again when WPF suggests it.
- */
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,9 +1,3 @@
-/*
- * The entry points and overloads the library calls that the other PInvoke parts do not hold,
- * written by hand in the generator's style: opening printers and files into SafeHandles, the
- * print-ticket provider (open, convert a ticket to a DEVMODE, read capabilities, free, close),
- * BSTR release, and the service control manager calls used to start, stop and watch the spooler.
- */
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;

@@ -1,7 +1,3 @@
-/*
- * Where a label factory takes its editor state and SKU from: the program's services (the current
- * editor state and SKU) or values handed in.
- */
 using System;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.DLS.Runtime;

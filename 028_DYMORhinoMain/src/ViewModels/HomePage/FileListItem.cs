@@ -1,7 +1,3 @@
-/*
- * A file as the manage-files lists show it: its path, name, whether it is a favourite and whether
- * it is selected. An image item also gives its file as a URI for the preview.
- */
 using System;
 using System.IO;
 using DYMO.CrossPlatform.Common.ServiceLocator;

@@ -1,8 +1,3 @@
-/*
- * The printer-memory bar of the manage-files screens: used and free space of the current printer
- * in KB (what the memory-usage converter takes) and in MB for the labels, read again when the
- * printer or its memory changes.
- */
 using System;
 using System.Globalization;
 using DYMO.CrossPlatform.Common.ServiceLocator;
