@@ -1,5 +1,3 @@
-// Test helper: an object of interface T whose members answer from a table (by member name, property
-// getters and setters as get_X/set_X); members not in the table return the default of their type.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,8 +1,3 @@
-// Jobs of the desktop program's own services (028) that run without WPF: the settings store,
-// favourite files, reading a data file for import and writing one for export, job files and unsaved
-// work, a job file given on the command line, and the update check against an update server on this
-// machine. (The data service itself implements a member that takes a WPF TextBox, so it cannot be
-// loaded here.)
 using System;
 using System.Collections.Generic;
 using System.Configuration;

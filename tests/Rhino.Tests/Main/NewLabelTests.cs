@@ -1,8 +1,3 @@
-// The desktop program's new-label rule (028's NewLabelModel) on the printers and cassettes of the shipped catalogue:
-// a label type starts on the current printer when that printer takes cassettes of its layout, else on the widest
-// XTL printer it may print on, and on none when no printer takes it. The consumable service itself cannot be made
-// here (its list of every consumable is built with WPF's Point), so the printers get their consumables from that
-// list's own filter by driver, over the catalogue's cassettes.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
