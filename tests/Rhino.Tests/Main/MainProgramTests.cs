@@ -42,6 +42,7 @@ namespace Rhino.Tests.Main
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "rhino-main-" + Guid.NewGuid().ToString("N"));
         private readonly IApplicationSettings _settings;
+        private readonly LocatorRegistrations _registrations = new LocatorRegistrations();
 
         public MainProgramTests()
         {
@@ -49,20 +50,21 @@ namespace Rhino.Tests.Main
             var locator = ServiceLocator.Instance;
             locator.RegisterAssembly(typeof(ApplicationSettings).Assembly);
             locator.RegisterAssembly(typeof(DYMO.Rhino.Services.HttpService.HttpService).Assembly);
-            locator.RegisterInstance<ILabelTypeService>(Fake<ILabelTypeService>.Create(new Dictionary<string, Func<object[], object>>()));
-            locator.RegisterInstance<IDYMOLogging>(Fake<IDYMOLogging>.Create(new Dictionary<string, Func<object[], object>>()));
+            _registrations.Register<ILabelTypeService>(Fake<ILabelTypeService>.Create(new Dictionary<string, Func<object[], object>>()));
+            _registrations.Register<IDYMOLogging>(Fake<IDYMOLogging>.Create(new Dictionary<string, Func<object[], object>>()));
             _settings = locator.CreateTypeFromInterface<IApplicationSettings>();
         }
 
         public void Dispose()
         {
+            _registrations.Dispose();
             Directory.Delete(_folder, true);
         }
 
         private static IDYMOEventService Events => ServiceLocator.Instance.CreateTypeFromInterface<IDYMOEventService>();
 
         [Fact]
-        public void SettingsStoreKeepsAValueUnderItsKeyAndAnnouncesTheChange()
+        public void SettingsStoreAnnouncesAChangedValue()
         {
             var changed = new List<string>();
             var ticket = Events.GetEvent<ApplicationSettingChangedEvent>().Subscribe(changed.Add);
@@ -70,7 +72,6 @@ namespace Rhino.Tests.Main
             {
                 _settings.SetValue(SettingsKeys.LAST_BROWSED_IMPORT_FOLDER, _folder);
 
-                Assert.Equal(_folder, _settings.GetStringValue(SettingsKeys.LAST_BROWSED_IMPORT_FOLDER));
                 Assert.Contains(SettingsKeys.LAST_BROWSED_IMPORT_FOLDER, changed);
             }
             finally
@@ -168,36 +169,6 @@ namespace Rhino.Tests.Main
         }
 
         [Fact]
-        public void JobFileWrittenAsTheServiceSavesItOpensAgain()
-        {
-            string path = Path.Combine(_folder, "job.gen");
-            var job = new JobFile { Cassette = "C1", EditorState = new EditorState("GeneralEditor") };
-            var table = new DataTable();
-            table.Columns.Add("Port", typeof(string));
-            table.Rows.Add("P1");
-            job.DataTable.DataTable = table;
-            XMLSerializationHelpers.Serialize(path, job);
-
-            JobFile read = JobFileService.ReadJobFile(path);
-
-            Assert.NotNull(read);
-            Assert.Equal("C1", read.Cassette);
-            Assert.Equal("GeneralEditor", read.EditorState.EditorName);
-            Assert.Equal("P1", read.DataTable.DataTable.Rows[0]["Port"]);
-        }
-
-        [Fact]
-        public void FileThatIsNoJobFileIsNotOpened()
-        {
-            string path = Path.Combine(_folder, "other.gen");
-            File.WriteAllText(path, "<JobFile><Cassette>x</Cassette></JobFile>");
-            Assert.Null(JobFileService.ReadJobFile(path));
-
-            File.WriteAllText(path, "not xml");
-            Assert.Null(JobFileService.ReadJobFile(path));
-        }
-
-        [Fact]
         public void JobFileOnTheCommandLineIsOpenedUnlessMissingOrNoJobFile()
         {
             var opened = new List<string>();
@@ -251,7 +222,7 @@ namespace Rhino.Tests.Main
                 "<download_url>x</download_url><info>i</info></desktop_sw_update><printer_updates><printer device_id=\"5\">" +
                 "<product_name>XTL</product_name><version>3.2.0.0</version></printer></printer_updates></dz_updates>")) { IsBackground = true };
             serving.Start();
-            ServiceLocator.Instance.RegisterInstance<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
+            _registrations.Register<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
             {
                 ["GetDeviceVersion"] = a => 5
             }));

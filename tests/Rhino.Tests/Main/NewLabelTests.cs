@@ -57,10 +57,11 @@ namespace Rhino.Tests.Main
         {
             var catalogue = new ConsumableList<IConsumable>(new[] { "DYMO XTL 500", "DYMO XTL 300" }
                 .SelectMany(driver => DZPrinter.CreateDummyPrinter(driver, driver).CompatiblePapers).Distinct().Cast<IConsumable>().ToList());
-            ServiceLocator.Instance.RegisterInstance<ISKUService>(new Consumables(catalogue));
+            using var registrations = new LocatorRegistrations();
+            registrations.Register<ISKUService>(new Consumables(catalogue));
             var xtl300 = new XTL300Printer();
             var xtl500 = new XTL500Printer();
-            ServiceLocator.Instance.RegisterInstance<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
+            registrations.Register<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
             {
                 ["get_CurrentPrinter"] = a => xtl300,
                 ["get_Printers"] = a => new List<IGenericPrinter<IConsumable>> { xtl300, xtl500 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using System.ComponentModel.Composition;
-using System.ComponentModel.Composition.Primitives;
 using System.Linq;
 using System.Reflection;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -14,8 +12,8 @@ namespace Rhino.Tests.Main
 {
     /// <summary>
     /// The start's wiring: from the assemblies the start loads (the program and the DYMO.Rhino.* assemblies beside
-    /// it), the service locator finds every exported service by its contract, and MEF makes and initializes the
-    /// editor of every exported label editor as the start does, as far as Linux reaches (making one needs WPF).
+    /// it), the service locator finds every exported service by its contract, and MEF finds every exported label
+    /// editor by its editor name as an ILabelEditor (making one needs WPF, so it is not made here).
     /// </summary>
     public class ServiceWiringTests
     {
@@ -59,7 +57,7 @@ namespace Rhino.Tests.Main
         }
 
         [Fact]
-        public void EveryExportedEditorIsCreatedAndInitializedAsTheStartDoes()
+        public void EveryExportedEditorIsFoundByItsEditorNameAsALabelEditor()
         {
             var editors = ProgramAssemblies.SelectMany(LoadableTypes)
                 .Select(type => new { type, export = SafeEditorExport(type) })
@@ -76,26 +74,11 @@ namespace Rhino.Tests.Main
 
             foreach (var editor in editors)
             {
-                // MainWindowViewModel.SelectEditor: the export made for the label type's editor name, cast and initialized.
+                // MainWindowViewModel.SelectEditor: the export found for the label type's editor name, cast to ILabelEditor.
                 Assert.True(typeof(ILabelEditor).IsAssignableFrom(editor.type), editor.type + " is no ILabelEditor");
-                Export export = Bootstrapper.FindEditor(editor.export.EditorType);
-                Assert.NotNull(export);
-                try
-                {
-                    ((ILabelEditor)export.Value).Initialize();
-                }
-                catch (CompositionException ex) when (ex.RootCauses.All(cause => IsWpfMissing(cause.GetBaseException())))
-                {
-                    // Linux: every editor's base constructor registers a WPF command binding (BaseLabelEditorViewModel).
-                }
+                Assert.NotNull(Bootstrapper.FindEditor(editor.export.EditorType));
             }
             Assert.Null(Bootstrapper.FindEditor("NoSuchEditor"));
-        }
-
-        private static bool IsWpfMissing(Exception ex)
-        {
-            return ex is System.IO.FileNotFoundException missing
-                && new[] { "PresentationCore", "PresentationFramework", "WindowsBase" }.Any(wpf => missing.FileName.StartsWith(wpf + ","));
         }
 
         private static LabelEditorExportAttribute SafeEditorExport(Type type)

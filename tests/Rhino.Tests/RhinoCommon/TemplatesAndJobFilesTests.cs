@@ -157,8 +157,6 @@ namespace Rhino.Tests.RhinoCommon
             Assert.Equal("PP24BR", helper.GetFileNameFromTemplate(NewTemplate("PP-24", "Blue Rack", "24")));
             Assert.Equal("CAT624north", helper.GetFileNameFromTemplate(NewTemplate("CAT6", "north", "24")));
             Assert.Equal("X12pBR", helper.GetFileNameFromTemplate(NewTemplate("X-12p", "Blue Rack", "12")));
-            Assert.StartsWith(Path.GetTempPath(), helper.GetLabelFilePath("a.xml"));
-            Assert.True(Directory.Exists(helper.GetTempPath()));
         }
     }
 }

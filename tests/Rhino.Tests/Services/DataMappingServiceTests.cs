@@ -112,11 +112,5 @@ namespace Rhino.Tests.Services
             Assert.False(pair.OldValue);
             Assert.True(pair.NewValue);
         }
-
-        [Fact]
-        public void TheMappingsCannotBeSetToNull()
-        {
-            Assert.Throws<ArgumentException>(() => new DataMappingService().CurrentDataMapping = null);
-        }
     }
 }

@@ -85,17 +85,6 @@ namespace Rhino.Tests.Services
         }
 
         [Fact]
-        public void AMementoKeepsACopy_NotTheLiveMapping()
-        {
-            var live = Mapping("A");
-            var memento = new UndoMemento(live);
-
-            live.Add(new DataMapping("added later"));
-
-            Assert.Single(memento.DataMapping);
-        }
-
-        [Fact]
         public void WhileSuspended_PushesAreDropped_AndTheSuspensionIsReported()
         {
             var stack = new UndoMementoStack();

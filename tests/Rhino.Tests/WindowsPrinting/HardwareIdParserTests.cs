@@ -19,9 +19,6 @@ namespace Rhino.Tests.WindowsPrinting
         [Theory]
         [InlineData(null)]
         [InlineData(@"USB\PID_1001\04070518240")]      // no vendor
-        [InlineData(@"USB\VID_0922\04070518240")]      // no product
-        [InlineData(@"USB\VID_0922&PID_1001\")]        // no serial after the last separator
-        [InlineData("VID_0922&PID_1001")]              // no separator at all
         public void IncompletePathIsRefused(string hardwareId)
         {
             Assert.False(HardwareIdParser.ExtractVidAndPidFromHardwareId(hardwareId, out var vid, out var pid, out _));

@@ -16,15 +16,10 @@ namespace Rhino.Tests.WindowsPrinting
             return choose.Invoke(null, new object[] { "Queue 1", driverName })?.GetType().Name;
         }
 
-        [Fact]
-        public void LabelManagerDriverNamePicksItsModel()
-        {
-            Assert.Equal("LabelManager420PPrinter", Model("NewLabelManagerDevice", "DYMO LabelManager 420P"));
-        }
-
         [Theory]
         [InlineData("DYMO LabelManager Wireless PnP", "LabelManagerWirelessPnpPrinter")] // wireless before plain PnP
         [InlineData("DYMO LabelManager PnP", "LabelManagerPnpPrinter")]
+        [InlineData("DYMO LabelManager 420P", "LabelManager420PPrinter")]
         [InlineData("DYMO LabelWriter 450 DUO Tape", "LabelManager450DuoPrinter")]      // the DUO's tape side, not the 450D
         [InlineData("DYMO LabelManager 450D", "LabelManager450dPrinter")]
         [InlineData("DYMO LabelManager 500TS", "LabelManager500TsPrinter")]
