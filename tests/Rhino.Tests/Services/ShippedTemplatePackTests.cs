@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Xml;
 using DYMO.Common;
+using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.Templates;
 using Xunit;
 
@@ -24,10 +26,18 @@ namespace Rhino.Tests.Services
             return Path.Combine(repository, "028_DYMORhinoMain", "bin", bin.Parent.Name, bin.Name, "TemplatePacks");
         }
 
+        /// <summary>The label layout of each pack's label type (its LabelLayout), by the label type's metadata name.</summary>
+        private static readonly Dictionary<string, ELabelLayoutType> LabelLayouts = new Dictionary<string, ELabelLayoutType>
+        {
+            ["Arc Flash"] = ELabelLayoutType.RTK, ["Safety"] = ELabelLayoutType.RightToKnow, ["Patch Panel"] = ELabelLayoutType.Endless,
+            ["Asset Tracking"] = ELabelLayoutType.AssetTracking, ["Materials Management"] = ELabelLayoutType.AssetTracking,
+        };
+
         [Fact]
-        public void EveryShippedPackIsAValidPackOfItsLabelType_WithOneDefaultTemplateAndItsTexts()
+        public void EveryShippedPackIsAValidPackOfItsLabelType_WithOneDefaultTemplateAndItsTexts_FittingACatalogueCassette()
         {
             var labelTypes = new List<string>();
+            var catalogue = new[] { "DYMO XTL 500", "DYMO XTL 300" }.SelectMany(driver => DZPrinter.CreateDummyPrinter(driver, driver).CompatiblePapers).ToList();
             foreach (string path in Directory.GetFiles(ProgramTemplatePacks(), "*.dll"))
             {
                 string name = Path.GetFileNameWithoutExtension(path);
@@ -45,6 +55,19 @@ namespace Rhino.Tests.Services
                 foreach (XmlElement description in doc.SelectNodes("//TemplateProperty[@Name='Description']"))
                 {
                     Assert.NotNull(texts.GetString(description.GetAttribute("Value")));
+                }
+
+                ELabelLayoutType layout = LabelLayouts[labelTypes.Last()];
+                foreach (XmlElement properties in doc.SelectNodes("//TemplateProperties"))
+                {
+                    var template = new LabelTemplate();
+                    foreach (XmlElement property in properties.ChildNodes)
+                    {
+                        template.SetProperty(property.GetAttribute("Name"), property.GetAttribute("Value"));
+                    }
+                    // the template service's rule for the current cassette (TemplateService.UpdateTemplate)
+                    Assert.Contains(catalogue, c => (c.LabelLayoutType & layout) != 0 &&
+                        (c.IsDieCut ? template.SupportsDieCutCassette(c.LabelID) : template.SupportsContinuousWidth(c.LabelWidth)));
                 }
             }
 
