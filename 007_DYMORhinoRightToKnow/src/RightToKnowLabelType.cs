@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
+using System.Windows.Controls;
 using DYMO.Common;
 using DYMO.Rhino.Common;
 using DYMO.Rhino.Common.Enums;
@@ -17,6 +18,8 @@ namespace DYMO.Rhino.RightToKnow
     public class RightToKnowLabelType : BaseLabelType<RightToKnowEditorState>
     {
         private ITemplateAdapter _templateAdapter;
+        private UserControl _leftControl;
+        private UserControl _rightControl;
 
         public RightToKnowLabelType()
         {
@@ -42,6 +45,26 @@ namespace DYMO.Rhino.RightToKnow
         public override ITemplateAdapter TemplateAdapter
         {
             get { return _templateAdapter ?? (_templateAdapter = new RTKTemplateAdapter()); }
+        }
+
+        public override UserControl leftControl
+        {
+            get
+            {
+                if (_leftControl == null)
+                {
+                    _templateAdapter = new RTKTemplateAdapter(TemplateService.GetTemplates(this), ConsumableService.RelatedDZSKU, false);
+                    _leftControl = new FilterControl { DataContext = _templateAdapter };
+                }
+                return _leftControl;
+            }
+            set { _leftControl = value; }
+        }
+
+        public override UserControl rightControl
+        {
+            get { return _rightControl ?? (_rightControl = new DisplayTemplate(EditorIcon) { DataContext = leftControl.DataContext }); }
+            set { _rightControl = value; }
         }
     }
 }

@@ -34,12 +34,12 @@ namespace Rhino.Tests.PluginsB
                 marked.AddRange(LoadableTypes(assembly).Where(IsLabelTypeExport));
             }
 
-            // The arc flash, asset tracking, materials management and patch panel label types hold WPF-typed fields
-            // and can't be loaded here (on Windows all 18 are). _110Block and TerminalBlock are [DYMOExport].
+            // The arc flash, asset tracking, materials management, patch panel and right-to-know label types hold
+            // WPF-typed members and can't be loaded here (on Windows all 18 are). _110Block and TerminalBlock are [DYMOExport].
             Assert.Superset(new[]
             {
                 "CableWrapLabelType", "DistPanelLabelType", "FlagLabelType", "GeneralLabelType", "HeatShrinkLabelType",
-                "HorizontalBreakerLabelType", "PipeMarkingType", "QuickLabelType", "RightToKnowLabelType", "SelfLamLabelType",
+                "HorizontalBreakerLabelType", "PipeMarkingType", "QuickLabelType", "SelfLamLabelType",
                 "SheetSelfLamLabelType", "TerminalBlockLabelType", "VerticalBreakerLabelType", "_110BlockLabelType",
             }.ToHashSet(), marked.Select(t => t.Name).ToHashSet());
             Assert.Equal(marked.Count, ServiceLocator.Instance.CreateMany<ILabelType>().Count());
