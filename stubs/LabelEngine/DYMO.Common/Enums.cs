@@ -160,14 +160,18 @@ namespace DYMO.Common
         Data,
     }
 
-    /// <summary>Cable sizes; the associated value (Tools.GetAssociatedValue) is the diameter in millimetres.</summary>
+    /// <summary>
+    /// Cable sizes; the associated value (Tools.GetAssociatedValue) is the diameter in millimetres, within the editors'
+    /// cable diameters (4.0 to 50.8 mm): the wire gauges both take the smallest, as the cable-wrap editor's switch
+    /// between them (which skips the diameter's comparison) expects.
+    /// </summary>
     public enum ECableSize
     {
         [AssociatedValue(0.0)] Optional,
         [AssociatedValue(0.0)] Custom,
         [AssociatedValue(9.525)] ThreeEighths,
-        [AssociatedValue(1.29)] x16AWG,
-        [AssociatedValue(0.51)] x24AWG,
+        [AssociatedValue(4.0)] x16AWG,
+        [AssociatedValue(4.0)] x24AWG,
     }
 
     /// <summary>Print and background colour pairs of a consumable.</summary>
