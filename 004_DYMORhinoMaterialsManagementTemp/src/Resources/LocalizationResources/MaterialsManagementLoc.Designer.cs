@@ -53,5 +53,23 @@ namespace DYMO.Rhino.MaterialsManagement.Resources.LocalizationResources {
                 return ResourceManager.GetString("MaterialsManagement", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Certification.
+        /// </summary>
+        public static string Certification {
+            get {
+                return ResourceManager.GetString("Certification", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Custom.
+        /// </summary>
+        public static string Custom {
+            get {
+                return ResourceManager.GetString("Custom", resourceCulture);
+            }
+        }
     }
 }
