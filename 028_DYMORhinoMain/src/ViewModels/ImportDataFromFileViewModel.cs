@@ -93,6 +93,7 @@ namespace DYMO.Rhino.Main.ViewModels
                 if (value != null && Model.DataSource != null)
                 {
                     Model.ChangeTable(value);
+                    HasError = Model.DataTable == null;
                 }
 
                 OnPropertyChanged(nameof(SelectedTable));

@@ -211,12 +211,12 @@ namespace DYMO.WPFCommon.DataSourceClasses
             using (var stream = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             using (var reader = CreateExcelReader(stream))
             {
-                bool found = string.IsNullOrEmpty(TableName);
+                bool found = string.IsNullOrEmpty(TableName) || reader.Name == TableName;
                 while (!found && reader.NextResult())
                 {
                     found = reader.Name == TableName;
                 }
-                if (!found && reader.Name != TableName)
+                if (!found)
                 {
                     throw new ArgumentException("The workbook has no sheet named " + TableName);
                 }

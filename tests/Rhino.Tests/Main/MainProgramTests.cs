@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Data;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -135,6 +136,55 @@ namespace Rhino.Tests.Main
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal("A", table.Rows[0]["Name"].ToString());
             Assert.Equal(csv, model.DataSource.FileName);
+        }
+
+        [Fact]
+        public void EachSheetOfAnExcelWorkbookImports_TheFirstIncluded()
+        {
+            string xlsx = Path.Combine(_folder, "ports.xlsx");
+            WriteWorkbook(xlsx, ("Ports", new[] { "Name", "A", "B" }), ("Cables", new[] { "Cable", "C1", "C2", "C3" }));
+            var model = new ImportDataFromFileModel();
+
+            Assert.True(model.SetDataFile(xlsx));
+            Assert.Equal(new[] { "Ports", "Cables" }, model.TableNames);
+            model.UseFirstRowAsHeaders = true;
+            Assert.Equal(new[] { "A", "B" }, model.DataTable.Rows.Cast<DataRow>().Select(r => r["Name"].ToString()));
+
+            model.ChangeTable("Cables");
+            Assert.Equal(new[] { "C1", "C2", "C3" }, model.DataTable.Rows.Cast<DataRow>().Select(r => r["Cable"].ToString()));
+            model.ChangeTable("Ports");
+            Assert.Equal(2, model.DataTable.Rows.Count);
+        }
+
+        /// <summary>Writes a workbook of one-column sheets: the OOXML parts a reader needs, cells as inline strings.</summary>
+        private static void WriteWorkbook(string path, params (string Name, string[] Cells)[] sheets)
+        {
+            using var zip = ZipFile.Open(path, ZipArchiveMode.Create);
+            void Part(string name, string xml)
+            {
+                using var writer = new StreamWriter(zip.CreateEntry(name).Open());
+                writer.Write("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>" + xml);
+            }
+
+            const string main = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
+            const string rel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+            const string pkg = "http://schemas.openxmlformats.org/package/2006/relationships";
+            var numbers = Enumerable.Range(1, sheets.Length).ToList();
+            Part("[Content_Types].xml", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\">" +
+                "<Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/>" +
+                "<Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\"/>" +
+                string.Concat(numbers.Select(n => $"<Override PartName=\"/xl/worksheets/sheet{n}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/>")) +
+                "</Types>");
+            Part("_rels/.rels", $"<Relationships xmlns=\"{pkg}\"><Relationship Id=\"rId1\" Type=\"{rel}/officeDocument\" Target=\"xl/workbook.xml\"/></Relationships>");
+            Part("xl/workbook.xml", $"<workbook xmlns=\"{main}\" xmlns:r=\"{rel}\"><sheets>" +
+                string.Concat(numbers.Select(n => $"<sheet name=\"{sheets[n - 1].Name}\" sheetId=\"{n}\" r:id=\"rId{n}\"/>")) + "</sheets></workbook>");
+            Part("xl/_rels/workbook.xml.rels", $"<Relationships xmlns=\"{pkg}\">" +
+                string.Concat(numbers.Select(n => $"<Relationship Id=\"rId{n}\" Type=\"{rel}/worksheet\" Target=\"worksheets/sheet{n}.xml\"/>")) + "</Relationships>");
+            foreach (int n in numbers)
+            {
+                var rows = sheets[n - 1].Cells.Select((c, r) => $"<row r=\"{r + 1}\"><c r=\"A{r + 1}\" t=\"inlineStr\"><is><t>{c}</t></is></c></row>");
+                Part($"xl/worksheets/sheet{n}.xml", $"<worksheet xmlns=\"{main}\"><sheetData>{string.Concat(rows)}</sheetData></worksheet>");
+            }
         }
 
         [Fact]
