@@ -16,6 +16,7 @@ using DYMO.Prism.Common.Interfaces;
 using DYMO.Rhino.Common.Data;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces.Services;
+using DYMO.Rhino.Common.Misc;
 using DYMO.Rhino.Common.Settings;
 using DYMO.Rhino.Main.Models;
 using DYMO.Rhino.Main.Resources.LocalizationResources;
@@ -45,12 +46,14 @@ namespace DYMO.Rhino.Main.Services
         private string _currentDropType;
         private int _bulkChangeCount;
         private List<DataRow> _listOfInvalidRows = new List<DataRow>();
+        private bool _showValidationResult;
 
         public DataService()
         {
             EventAggregator.GetEvent<LabelChangedEvent>().Subscribe(HandleLabelChanged);
             // The table is kept for a new editor and validated again for its label type.
             EventAggregator.GetEvent<LabelEditorChangedEvent>().Subscribe(e => RunDataTableValidation());
+            EventAggregator.GetEvent<DataValidatedEvent>().Subscribe(ShowValidationResult);
         }
 
         private IDYMOEventService EventAggregator => _eventAggregator.Value;
@@ -305,7 +308,24 @@ namespace DYMO.Rhino.Main.Services
             return !CloneWorthy(CurrentDataTable);
         }
 
+        /// <summary>
+        /// An imported or opened table replaces the current one; the user is told once when it does not fit the
+        /// label type or fits with a warning.
+        /// </summary>
         public void ReplaceDataTable(DataTable table)
+        {
+            _showValidationResult = true;
+            try
+            {
+                ReplaceTable(table);
+            }
+            finally
+            {
+                _showValidationResult = false;
+            }
+        }
+
+        private void ReplaceTable(DataTable table)
         {
             if (CloneWorthy(CurrentDataTable))
             {
@@ -324,7 +344,7 @@ namespace DYMO.Rhino.Main.Services
 
             var recalled = OldDataTable;
             OldDataTable = null;
-            ReplaceDataTable(recalled);
+            ReplaceTable(recalled);
         }
 
         /// <summary>
@@ -400,7 +420,7 @@ namespace DYMO.Rhino.Main.Services
                 turned.Rows.Add(source.Rows.Cast<DataRow>().Select(row => (object)Convert.ToString(row[column], CultureInfo.CurrentCulture)).ToArray());
             }
 
-            ReplaceDataTable(turned);
+            ReplaceTable(turned);
         }
 
         public void ClearAllMapping()
@@ -441,6 +461,24 @@ namespace DYMO.Rhino.Main.Services
             finally
             {
                 EventAggregator.GetEvent<DataValidationProcessChangedEvent>().Publish(false);
+            }
+        }
+
+        private void ShowValidationResult(DataValidationResult result)
+        {
+            if (!_showValidationResult)
+            {
+                return;
+            }
+
+            _showValidationResult = false;
+            if (result.IsWarning)
+            {
+                InteractionService.ShowWarnMessage(result.Message, result.Caption, MessageBoxButton.OK);
+            }
+            else if (!result.IsValid)
+            {
+                InteractionService.ShowErrorMessage(result.Message, result.Caption, MessageBoxButton.OK);
             }
         }
 
