@@ -130,8 +130,14 @@ namespace DYMO.Rhino.Main.ViewModels
             }
         }
 
+        /// <summary>Asks to save the work before the tile switches printer and cassette; a cancel leaves both and the home page.</summary>
         private void NewLabel(ILabelTypeWrapper wrapper)
         {
+            if (!_jobFileService.Value.PromptUserToSaveWork(true))
+            {
+                return;
+            }
+
             wrapper.ActivateLabelType();
             ContinueEditing();
         }

@@ -18,6 +18,7 @@ namespace DYMO.Rhino.Main.ViewModels
         private readonly Lazy<ILabelTypeService> _labelTypeService = ServiceLocator.Instance.CreateServiceFromInterface<ILabelTypeService>();
         private readonly Lazy<IPrinterService> _printerService = ServiceLocator.Instance.CreateServiceFromInterface<IPrinterService>();
         private readonly Lazy<ISKUService> _consumableService = ServiceLocator.Instance.CreateServiceFromInterface<ISKUService>();
+        private readonly Lazy<IJobFileService> _jobFileService = ServiceLocator.Instance.CreateServiceFromInterface<IJobFileService>();
         private readonly Lazy<NewLabelModel> _newLabelModel = new Lazy<NewLabelModel>(() => ServiceLocator.Instance.CreateType<NewLabelModel>());
         private IGenericPrinter<IConsumable> _printer;
         private IConsumable _cassette;
@@ -70,12 +71,16 @@ namespace DYMO.Rhino.Main.ViewModels
             ErrorMessage = LabelType.ErrorMessage;
         }
 
-        /// <summary>Leaves the home page's preview of cassettes and starts the label type on the printer and cassette found for it.</summary>
+        /// <summary>
+        /// Leaves the home page's preview of cassettes and starts the label type on the printer and cassette found for it.
+        /// The home page has asked to save the work before; the switch of printer and cassette is no work to ask about again.
+        /// </summary>
         public override void ActivateLabelType()
         {
             _newLabelModel.Value.SetConsumableStrategy(EConsumableStrategyType.Standard);
             _printerService.Value.CurrentPrinter = _printer;
             _consumableService.Value.CurrentSKU = _cassette;
+            _jobFileService.Value.UpdateDirtyFlagCount();
             _labelTypeService.Value.SetLabelType(LabelType, true);
         }
     }

@@ -4,15 +4,18 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using DYMO.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common;
 using DYMO.Rhino.Common.Cassettes;
 using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Common.Enums;
+using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.Printers.SupportedPrinters;
 using DYMO.Rhino.Main.Models;
+using DYMO.Rhino.Main.ViewModels;
 using Xunit;
 
 namespace Rhino.Tests.Main
@@ -20,6 +23,8 @@ namespace Rhino.Tests.Main
     [Collection(nameof(MainProgramTests))]
     public class NewLabelTests
     {
+        private static IDYMOEventService Events => ServiceLocator.Instance.CreateTypeFromInterface<IDYMOEventService>();
+
         private class LabelType : BaseLabelType<EditorState>
         {
             public LabelType(ELabelLayoutType layout, params string[] excludedPrinters)
@@ -50,6 +55,58 @@ namespace Rhino.Tests.Main
             public ObservableCollection<IConsumable> GetAvailableSKUsForEditor(ILabelType type, ELabelLayoutType layoutType, IGenericPrinter<IConsumable> printer) => throw new NotSupportedException();
             public List<T> GetLinkedComsumableListWithCurrentCassette<T>() where T : IConsumable => throw new NotSupportedException();
             public void Ininitialize() => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public void ACancelledSavePromptLeavesPrinterCassetteAndHomePage_AnAnsweredOneStartsTheLabelTypeWithoutAskingAgain()
+        {
+            var calls = new List<string>();
+            bool answer = false;
+            var labelType = new LabelType(ELabelLayoutType.Flag);
+            Func<object[], object> Log(string name) => a => { calls.Add(name); return null; };
+            var locator = ServiceLocator.Instance;
+            var jobFiles = locator.CreateTypeFromInterface<IJobFileService>();
+            locator.RegisterInstance<IJobFileService>(Fake<IJobFileService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["PromptUserToSaveWork"] = a => { calls.Add("prompt"); return answer; },
+                ["UpdateDirtyFlagCount"] = Log("work counted as saved")
+            }));
+            locator.RegisterInstance<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["get_CurrentPrinter"] = a => new XTL300Printer(),
+                ["set_CurrentPrinter"] = Log("printer")
+            }));
+            locator.RegisterInstance<ISKUService>(Fake<ISKUService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["get_CurrentSKU"] = a => DZPrinter.CreateDummyPrinter("DYMO XTL 300", "DYMO XTL 300").CompatiblePapers.First(),
+                ["set_CurrentSKU"] = Log("cassette"),
+                ["SetCurrentStrategy"] = Log("standard strategy")
+            }));
+            locator.RegisterInstance<ILabelTypeService>(Fake<ILabelTypeService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["get_AvailableLabelTypes"] = a => new ObservableCollection<ILabelType> { labelType },
+                ["SetLabelType"] = Log("label type")
+            }));
+            var closed = Events.GetEvent<HomePageClosedEvent>();
+            var ticket = closed.Subscribe(b => calls.Add("home page left"));
+            try
+            {
+                var tile = new LabelTypeWrapper(labelType);
+                tile.UpdateAvailability();
+                var homePage = new HomePageViewModel();
+                homePage.NewLabelCommand.Execute(tile);
+                Assert.Equal(new[] { "prompt" }, calls);
+
+                calls.Clear();
+                answer = true;
+                homePage.NewLabelCommand.Execute(tile);
+                Assert.Equal(new[] { "prompt", "standard strategy", "printer", "cassette", "work counted as saved", "label type", "home page left" }, calls);
+            }
+            finally
+            {
+                closed.Unsubscribe(ticket);
+                locator.RegisterInstance(jobFiles);
+            }
         }
 
         [Fact]
