@@ -64,25 +64,24 @@ namespace Rhino.Tests.Main
             bool answer = false;
             var labelType = new LabelType(ELabelLayoutType.Flag);
             Func<object[], object> Log(string name) => a => { calls.Add(name); return null; };
-            var locator = ServiceLocator.Instance;
-            var jobFiles = locator.CreateTypeFromInterface<IJobFileService>();
-            locator.RegisterInstance<IJobFileService>(Fake<IJobFileService>.Create(new Dictionary<string, Func<object[], object>>
+            using var registrations = new LocatorRegistrations();
+            registrations.Register<IJobFileService>(Fake<IJobFileService>.Create(new Dictionary<string, Func<object[], object>>
             {
                 ["PromptUserToSaveWork"] = a => { calls.Add("prompt"); return answer; },
                 ["UpdateDirtyFlagCount"] = Log("work counted as saved")
             }));
-            locator.RegisterInstance<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
+            registrations.Register<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
             {
                 ["get_CurrentPrinter"] = a => new XTL300Printer(),
                 ["set_CurrentPrinter"] = Log("printer")
             }));
-            locator.RegisterInstance<ISKUService>(Fake<ISKUService>.Create(new Dictionary<string, Func<object[], object>>
+            registrations.Register<ISKUService>(Fake<ISKUService>.Create(new Dictionary<string, Func<object[], object>>
             {
                 ["get_CurrentSKU"] = a => DZPrinter.CreateDummyPrinter("DYMO XTL 300", "DYMO XTL 300").CompatiblePapers.First(),
                 ["set_CurrentSKU"] = Log("cassette"),
                 ["SetCurrentStrategy"] = Log("standard strategy")
             }));
-            locator.RegisterInstance<ILabelTypeService>(Fake<ILabelTypeService>.Create(new Dictionary<string, Func<object[], object>>
+            registrations.Register<ILabelTypeService>(Fake<ILabelTypeService>.Create(new Dictionary<string, Func<object[], object>>
             {
                 ["get_AvailableLabelTypes"] = a => new ObservableCollection<ILabelType> { labelType },
                 ["SetLabelType"] = Log("label type")
@@ -105,7 +104,6 @@ namespace Rhino.Tests.Main
             finally
             {
                 closed.Unsubscribe(ticket);
-                locator.RegisterInstance(jobFiles);
             }
         }
 
