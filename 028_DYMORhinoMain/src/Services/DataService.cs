@@ -40,7 +40,6 @@ namespace DYMO.Rhino.Main.Services
 
         private DataTable _currentDataTable;
         private int _currentRowIndex;
-        private int _currentLabelErrorIndex;
         private int _currentMouseOverRowIndex = -1;
         private string _currentDropType;
         private int _bulkChangeCount;
@@ -81,7 +80,6 @@ namespace DYMO.Rhino.Main.Services
                 }
 
                 _currentRowIndex = 0;
-                _currentLabelErrorIndex = 0;
                 PublishTableChanged(DataTableDifferences.IsReset);
                 RunDataTableValidation();
                 EventAggregator.GetEvent<DataTableRowChangedEvent>().Publish(CurrentRow);
@@ -180,6 +178,7 @@ namespace DYMO.Rhino.Main.Services
 
                 _currentRowIndex = index;
                 EventAggregator.GetEvent<DataTableRowChangedEvent>().Publish(CurrentRow);
+                EventAggregator.GetEvent<DataRowErrorCountChangedEvent>().Publish(CurrentLabelErrorIndex);
             }
         }
 
@@ -237,23 +236,22 @@ namespace DYMO.Rhino.Main.Services
             var first = InvalidRowIndexes.DefaultIfEmpty(-1).Min();
             if (first >= 0)
             {
-                CurrentLabelErrorIndex = 0;
                 CurrentRowIndex = first;
             }
         }
 
         /// <summary>
-        /// Index of the current row among the invalid rows; setting it moves to that row.
+        /// Which label with an issue is shown: the current row's place among the invalid rows, counted from 1
+        /// (0 when the current row has none); setting it moves to that row.
         /// </summary>
         public int CurrentLabelErrorIndex
         {
-            get => _currentLabelErrorIndex;
+            get => _listOfInvalidRows.IndexOf(CurrentRow) + 1;
             set
             {
-                _currentLabelErrorIndex = value;
-                if (value >= 0 && value < _listOfInvalidRows.Count)
+                if (value >= 1 && value <= _listOfInvalidRows.Count)
                 {
-                    CurrentRow = _listOfInvalidRows[value];
+                    CurrentRow = _listOfInvalidRows[value - 1];
                 }
             }
         }
@@ -265,7 +263,7 @@ namespace DYMO.Rhino.Main.Services
             {
                 _listOfInvalidRows = value ?? new List<DataRow>();
                 EventAggregator.GetEvent<DataTableRowValidationStatusChangedEvent>().Publish(_listOfInvalidRows);
-                EventAggregator.GetEvent<DataRowErrorCountChangedEvent>().Publish(_listOfInvalidRows.Count);
+                EventAggregator.GetEvent<DataRowErrorCountChangedEvent>().Publish(CurrentLabelErrorIndex);
             }
         }
 
