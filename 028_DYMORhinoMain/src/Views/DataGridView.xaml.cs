@@ -3,6 +3,7 @@ using System.Data;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
@@ -25,6 +26,7 @@ namespace DYMO.Rhino.Main.Views
         private object _tableChangedTicket;
         private object _rowChangedTicket;
         private object _autoMappingTicket;
+        private object _validationTicket;
 
         public DataGridView()
         {
@@ -46,6 +48,7 @@ namespace DYMO.Rhino.Main.Views
             _tableChangedTicket = _eventAggregator.Value.GetEvent<DataTableChangedEvent>().Subscribe(c => ShowTable(), EDYMOEventType.UIRelated);
             _rowChangedTicket = _eventAggregator.Value.GetEvent<DataTableRowChangedEvent>().Subscribe(r => SelectCurrentRow(), EDYMOEventType.UIRelated);
             _autoMappingTicket = _eventAggregator.Value.GetEvent<AutoMappingChangedEvent>().Subscribe(on => UpdateButtons(), EDYMOEventType.UIRelated);
+            _validationTicket = _eventAggregator.Value.GetEvent<DataTableRowValidationStatusChangedEvent>().Subscribe(rows => ShowTable(), EDYMOEventType.UIRelated);
             CommandManager.RequerySuggested += _requery;
             ShowTable();
         }
@@ -55,6 +58,7 @@ namespace DYMO.Rhino.Main.Views
             _eventAggregator.Value.GetEvent<DataTableChangedEvent>().Unsubscribe(_tableChangedTicket);
             _eventAggregator.Value.GetEvent<DataTableRowChangedEvent>().Unsubscribe(_rowChangedTicket);
             _eventAggregator.Value.GetEvent<AutoMappingChangedEvent>().Unsubscribe(_autoMappingTicket);
+            _eventAggregator.Value.GetEvent<DataTableRowValidationStatusChangedEvent>().Unsubscribe(_validationTicket);
             CommandManager.RequerySuggested -= _requery;
         }
 
@@ -113,6 +117,19 @@ namespace DYMO.Rhino.Main.Views
             if (grid.SelectedIndex >= 0 && grid.SelectedIndex < DataService.NumberOfRows)
             {
                 DataService.CurrentRowIndex = grid.SelectedIndex;
+            }
+        }
+
+        /// <summary>A row the data service holds invalid (ListOfInvalidRows) is marked; the grid shows the rows again when that list changes.</summary>
+        private void Grid_LoadingRow(object sender, DataGridRowEventArgs e)
+        {
+            if (DataService.ListOfInvalidRows.Contains((e.Row.Item as DataRowView)?.Row))
+            {
+                e.Row.Background = Brushes.MistyRose;
+            }
+            else
+            {
+                e.Row.ClearValue(BackgroundProperty);
             }
         }
 
