@@ -158,7 +158,7 @@ namespace DYMO.Rhino.Main.ViewModels
 
         private void ContinueEditing()
         {
-            EventAggregator.GetEvent<HomePageClosedEvent>().Publish(true);
+            EventAggregator.GetEvent<HomePageClosedEvent>().Publish(false);
         }
     }
 }
