@@ -401,6 +401,7 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
                 else
                 {
                     _inContextHelpDisplayChangeEventTicket = InContextHelpDisplayChangeEvent.Subscribe(HandleInContextHelpChanged);
+                    OnPropertyChanged("ShowInContextHelp");
                 }
             }
         }

@@ -152,6 +152,7 @@ namespace DYMO.Rhino.Main.Models
 
 					_inContextHelpDisplayChangeEventTicket = EventAggregator.GetEvent<InContextHelpDisplayChangeEvent>()
 						.Subscribe(HandleInContextHelpChanged);
+					OnPropertyChanged("ShowInContextHelp");
 				}
 				else
 				{

@@ -65,6 +65,7 @@ namespace DYMO.Rhino.Main.Models.HomePage
         {
             CurrentPrinter = PrinterService.CurrentPrinter;
             EventAggregator.GetEvent<PrinterChangedEvent>().Subscribe(HandlePrinterChanged);
+            EventAggregator.GetEvent<InContextHelpDisplayChangeEvent>().Subscribe(show => OnPropertyChanged("ShowInContextHelp"));
 
             SetDeviceID();
 

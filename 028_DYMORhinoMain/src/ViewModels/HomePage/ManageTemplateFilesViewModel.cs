@@ -771,6 +771,7 @@ namespace DYMO.Rhino.Main.ViewModels.HomePage
         {
             this.PrinterSpaceViewModel = new PrinterSpaceViewModel();
             SubscribeToEvents();
+            OnPropertyChanged("ShowInContextHelp");
         }
 
         private DelegateCommand _unloadedCommand;
