@@ -48,7 +48,7 @@ namespace DYMO.Rhino.Main.Views
             _tableChangedTicket = _eventAggregator.Value.GetEvent<DataTableChangedEvent>().Subscribe(c => ShowTable(), EDYMOEventType.UIRelated);
             _rowChangedTicket = _eventAggregator.Value.GetEvent<DataTableRowChangedEvent>().Subscribe(r => SelectCurrentRow(), EDYMOEventType.UIRelated);
             _autoMappingTicket = _eventAggregator.Value.GetEvent<AutoMappingChangedEvent>().Subscribe(on => UpdateButtons(), EDYMOEventType.UIRelated);
-            _validationTicket = _eventAggregator.Value.GetEvent<DataTableRowValidationStatusChangedEvent>().Subscribe(rows => ShowTable(), EDYMOEventType.UIRelated);
+            _validationTicket = _eventAggregator.Value.GetEvent<DataTableRowValidationStatusChangedEvent>().Subscribe(rows => MarkInvalidRows(), EDYMOEventType.UIRelated);
             CommandManager.RequerySuggested += _requery;
             ShowTable();
         }
@@ -120,16 +120,33 @@ namespace DYMO.Rhino.Main.Views
             }
         }
 
-        /// <summary>A row the data service holds invalid (ListOfInvalidRows) is marked; the grid shows the rows again when that list changes.</summary>
         private void Grid_LoadingRow(object sender, DataGridRowEventArgs e)
         {
-            if (DataService.ListOfInvalidRows.Contains((e.Row.Item as DataRowView)?.Row))
+            MarkRow(e.Row);
+        }
+
+        /// <summary>The rows shown are marked again when the invalid rows change; the others are marked as they are shown.</summary>
+        private void MarkInvalidRows()
+        {
+            for (int i = 0; i < grid.Items.Count; i++)
             {
-                e.Row.Background = Brushes.MistyRose;
+                if (grid.ItemContainerGenerator.ContainerFromIndex(i) is DataGridRow row)
+                {
+                    MarkRow(row);
+                }
+            }
+        }
+
+        /// <summary>A row the data service holds invalid (ListOfInvalidRows) is marked.</summary>
+        private void MarkRow(DataGridRow row)
+        {
+            if (DataService.ListOfInvalidRows.Contains((row.Item as DataRowView)?.Row))
+            {
+                row.Background = Brushes.MistyRose;
             }
             else
             {
-                e.Row.ClearValue(BackgroundProperty);
+                row.ClearValue(BackgroundProperty);
             }
         }
 
