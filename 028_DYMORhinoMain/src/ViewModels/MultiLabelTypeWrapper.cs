@@ -74,14 +74,27 @@ namespace DYMO.Rhino.Main.ViewModels
         /// <summary>
         /// Leaves the home page's preview of cassettes and starts the label type on the printer and cassette found for it.
         /// The home page has asked to save the work before; the switch of printer and cassette is no work to ask about again.
+        /// While no label type is current (a fresh start) there is no label for the standard strategy's change to be
+        /// undone on: printer and cassette switch under the preview, and the standard strategy takes the cassette once
+        /// the label type is set, as NewLabelModel does when the home page closes.
         /// </summary>
         public override void ActivateLabelType()
         {
-            _newLabelModel.Value.SetConsumableStrategy(EConsumableStrategyType.Standard);
+            bool firstLabelType = _labelTypeService.Value.CurrentLabelType == null;
+            if (!firstLabelType)
+            {
+                _newLabelModel.Value.SetConsumableStrategy(EConsumableStrategyType.Standard);
+            }
+
             _printerService.Value.CurrentPrinter = _printer;
             _consumableService.Value.CurrentSKU = _cassette;
             _jobFileService.Value.UpdateDirtyFlagCount();
             _labelTypeService.Value.SetLabelType(LabelType, true);
+            if (firstLabelType)
+            {
+                _newLabelModel.Value.SetConsumableStrategy(EConsumableStrategyType.Standard);
+                _consumableService.Value.CurrentSKU = _consumableService.Value.CurrentSKU;
+            }
         }
     }
 

@@ -16,6 +16,10 @@ using DYMO.Rhino.Common.Interfaces.Services;
 using DYMO.Rhino.Common.Printers.SupportedPrinters;
 using DYMO.Rhino.Main.Models;
 using DYMO.Rhino.Main.ViewModels;
+using DYMO.Rhino.Services.ConsumableServiceStrategies;
+using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
+using DYMO.Prism.Common.Interfaces;
+using Rhino.Tests.Services;
 using Xunit;
 
 namespace Rhino.Tests.Main
@@ -34,24 +38,36 @@ namespace Rhino.Tests.Main
             }
         }
 
-        /// <summary>The consumables by driver as the consumable service hands them to the printers; nothing else is asked.</summary>
+        /// <summary>
+        /// The consumables by driver as the consumable service hands them to the printers; a cassette set goes through
+        /// the strategy chosen, as the consumable service's does; nothing else is asked.
+        /// </summary>
         private class Consumables : ISKUService
         {
             private readonly ConsumableList<IConsumable> _all;
+            private IConsumable _current;
 
             public Consumables(ConsumableList<IConsumable> all) { _all = all; }
+
+            public Dictionary<EConsumableStrategyType, IConsumableServiceStrategy> Strategies { get; set; }
+            public IConsumableServiceStrategy Strategy { get; set; }
+            public ObservableCollection<IConsumable> ForEditor { get; set; }
 
             public IConsumableList<T> GetComsumableListbyDriverName<T>(string drivername) where T : IConsumable => _all.GetComsumableListbyDriverName<T>(drivername);
             public ObservableCollection<IConsumable> AvailableSKUs => throw new NotSupportedException();
             public ConsumableList<IConsumable> AllSKUs => _all;
             public ObservableCollection<IConsumable> RecentSKUs => throw new NotSupportedException();
             public IDZConsumable RelatedDZSKU { get; set; }
-            public IConsumable CurrentSKU { get; set; }
+            public IConsumable CurrentSKU
+            {
+                get => _current;
+                set { Strategy.PreCassetteChanged(value); _current = value; Strategy.PostCassetteChanged(value, null); }
+            }
             public IDZConsumable CassetteInPrinter => null;
             public Thickness CurrentMargin => default;
-            public void SetCurrentStrategy(EConsumableStrategyType strategyType) => throw new NotSupportedException();
+            public void SetCurrentStrategy(EConsumableStrategyType strategyType) => Strategy = Strategies[strategyType];
             public ObservableCollection<IConsumable> GetAvailableSKUsForEditor(ILabelType type, IGenericPrinter<IConsumable> printer) => throw new NotSupportedException();
-            public ObservableCollection<IConsumable> GetAvailableSKUsForEditor(ILabelType type, IGenericPrinter<IConsumable> printer, bool useCurrentStrategy) => throw new NotSupportedException();
+            public ObservableCollection<IConsumable> GetAvailableSKUsForEditor(ILabelType type, IGenericPrinter<IConsumable> printer, bool useCurrentStrategy) => ForEditor;
             public ObservableCollection<IConsumable> GetAvailableSKUsForEditor(ILabelType type, ELabelLayoutType layoutType, IGenericPrinter<IConsumable> printer) => throw new NotSupportedException();
             public List<T> GetLinkedComsumableListWithCurrentCassette<T>() where T : IConsumable => throw new NotSupportedException();
             public void Ininitialize() => throw new NotSupportedException();
@@ -84,6 +100,7 @@ namespace Rhino.Tests.Main
             registrations.Register<ILabelTypeService>(Fake<ILabelTypeService>.Create(new Dictionary<string, Func<object[], object>>
             {
                 ["get_AvailableLabelTypes"] = a => new ObservableCollection<ILabelType> { labelType },
+                ["get_CurrentLabelType"] = a => labelType,
                 ["SetLabelType"] = Log("label type")
             }));
             var closed = Events.GetEvent<HomePageClosedEvent>();
@@ -105,6 +122,56 @@ namespace Rhino.Tests.Main
             {
                 closed.Unsubscribe(ticket);
             }
+        }
+
+        [Fact]
+        public void FromAFreshStartATileThatChangesTheCassetteStartsItsLabelType_TheStandardStrategyEndsTheCassetteChangeOnceTheLabelTypeIsSet()
+        {
+            var events = new DYMOEventService();
+            var cassettes = DZPrinter.CreateDummyPrinter("DYMO XTL 500", "DYMO XTL 500").CompatiblePapers.Cast<IConsumable>().ToList();
+            var labelType = new LabelType(ELabelLayoutType.Flag);
+            ILabelType current = null;
+            var told = new List<(IConsumable, ILabelType)>();
+            using var registrations = new LocatorRegistrations();
+            registrations.Register<IDYMOEventService>(events);
+            registrations.Register<IApplicationSettings>(Fake<IApplicationSettings>.Create(new Dictionary<string, Func<object[], object>>()));
+            registrations.Register<IJobFileService>(Fake<IJobFileService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["PromptUserToSaveWork"] = a => true
+            }));
+            var xtl500 = new XTL500Printer();
+            registrations.Register<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["get_CurrentPrinter"] = a => xtl500
+            }));
+            var consumables = new Consumables(new ConsumableList<IConsumable>(cassettes))
+            {
+                Strategies = new Dictionary<EConsumableStrategyType, IConsumableServiceStrategy>
+                {
+                    [EConsumableStrategyType.Standard] = new StandardStrategy(new QuietLogger(), events),
+                    [EConsumableStrategyType.Preview] = new PreviewStrategy()
+                },
+                ForEditor = new ObservableCollection<IConsumable> { cassettes[1] }
+            };
+            registrations.Register<ISKUService>(consumables);
+            registrations.Register(new NewLabelModel());
+            registrations.Register<ILabelTypeService>(Fake<ILabelTypeService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["get_AvailableLabelTypes"] = a => new ObservableCollection<ILabelType>(),
+                ["get_CurrentLabelType"] = a => current,
+                ["SetLabelType"] = a => current = (ILabelType)a[0]
+            }));
+            consumables.SetCurrentStrategy(EConsumableStrategyType.Standard);
+            consumables.CurrentSKU = cassettes[0];
+            events.GetEvent<ConsumableBulkChangeEndEvent>().Subscribe(b => told.Add((consumables.CurrentSKU, current)));
+            consumables.SetCurrentStrategy(EConsumableStrategyType.Preview);
+
+            var tile = new LabelTypeWrapper(labelType);
+            tile.UpdateAvailability();
+            new HomePageViewModel().NewLabelCommand.Execute(tile);
+
+            Assert.Same(labelType, current);
+            Assert.Equal(new[] { (cassettes[1], (ILabelType)labelType) }, told);
         }
 
         [Fact]
