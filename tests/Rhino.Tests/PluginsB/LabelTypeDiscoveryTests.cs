@@ -9,7 +9,8 @@ namespace Rhino.Tests.PluginsB
 {
     /// <summary>
     /// Every plug-in's label type is found the way LabelTypeService asks for them, CreateMany&lt;ILabelType&gt;(),
-    /// whether marked MEF [Export] or [DYMOExport] (015, 022). The types are counted, not made: making them needs WPF.
+    /// whether marked MEF [Export] or [DYMOExport] (015, 022). The types are counted, not made: making them needs WPF;
+    /// their display names are read from the resource property each constructor assigns.
     /// </summary>
     public class LabelTypeDiscoveryTests
     {
@@ -43,6 +44,27 @@ namespace Rhino.Tests.PluginsB
                 "SheetSelfLamLabelType", "TerminalBlockLabelType", "VerticalBreakerLabelType", "_110BlockLabelType",
             }.ToHashSet(), marked.Select(t => t.Name).ToHashSet());
             Assert.Equal(marked.Count, ServiceLocator.Instance.CreateMany<ILabelType>().Count());
+
+            // The home page makes one tile per display name: label types of different plug-ins differ in theirs.
+            Assert.All(marked.GroupBy(DisplayName), tile => Assert.Single(tile.Select(t => t.Assembly).Distinct()));
+        }
+
+        /// <summary>The text a label type's constructor gives DisplayName: the static property read just before set_DisplayName.</summary>
+        private static string DisplayName(Type labelType)
+        {
+            byte[] il = labelType.GetConstructor(Type.EmptyTypes).GetMethodBody().GetILAsByteArray();
+            for (int i = 0; i + 10 <= il.Length; i++)
+            {
+                if (il[i] != 0x28 || (il[i + 5] != 0x28 && il[i + 5] != 0x6F)) continue; // call getter; call(virt) setter
+                try
+                {
+                    if (labelType.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)).Name == "set_DisplayName")
+                        return (string)labelType.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)).Invoke(null, null);
+                }
+                catch (ArgumentException) { }
+            }
+
+            throw new InvalidOperationException(labelType + " gives DisplayName no property's text");
         }
 
         private static Type[] LoadableTypes(Assembly assembly)
