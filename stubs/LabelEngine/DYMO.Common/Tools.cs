@@ -92,12 +92,12 @@ namespace DYMO.Common
 
         public static double UnitsToTwips(double value, MeasureUnits units) { return LengthConverters.ToTWIPS(value, units); }
 
-        /// <summary>Blends a colour toward a background: hueScale 0 keeps the colour, 100 gives the background.</summary>
+        /// <summary>Lays a colour over a background: hueScale 100 gives the colour, 0 the background.</summary>
         public static Color BlendWithColor(Color color, Color background, double hueScale)
         {
             double t = Math.Max(0.0, Math.Min(100.0, hueScale)) / 100.0;
             byte Mix(byte a, byte b) { return (byte)Math.Round(a + (b - a) * t); }
-            return Color.FromArgb(Mix(color.A, background.A), Mix(color.R, background.R), Mix(color.G, background.G), Mix(color.B, background.B));
+            return Color.FromArgb(Mix(background.A, color.A), Mix(background.R, color.R), Mix(background.G, color.G), Mix(background.B, color.B));
         }
 
         public static void SaveXmlDocument(XmlDocument document, string fileName) { SaveXmlDocument(document, fileName, new System.Text.UTF8Encoding(false)); }

@@ -219,7 +219,7 @@ namespace DYMO.DLS.Runtime
                 font = new FontInfo(reader.GetAttribute("Font"), ReadDouble(reader, "Size"),
                     ReadEnum(reader, "Style", FontInfo.Style.Regular), ReadBool(reader, "AutoSize"));
             var hue = reader.GetAttribute("HueScale");
-            return new TextStyle(font, ReadColor(reader, "Color", Colors.Black), hue == null ? 0 : XmlConvert.ToInt32(hue));
+            return new TextStyle(font, ReadColor(reader, "Color", Colors.Black), hue == null ? 100 : XmlConvert.ToInt32(hue));
         }
 
         public static LabelObject ReadObject(XmlReader reader)

@@ -58,12 +58,12 @@ namespace DYMO.DLS.Runtime
         public override string ToString() { return FontFamily + " " + Size + " " + CompositStyle; }
     }
 
-    /// <summary>How a run of text looks: font, colour and hue scale (0..100, blend toward the background).</summary>
+    /// <summary>How a run of text looks: font, colour and hue scale (0..100, how much of the colour over the background).</summary>
     public class TextStyle : ICloneable
     {
         public TextStyle() : this(new FontInfo(), Colors.Black) { }
 
-        public TextStyle(FontInfo fontInfo, Color color) : this(fontInfo, color, 0) { }
+        public TextStyle(FontInfo fontInfo, Color color) : this(fontInfo, color, 100) { }
 
         public TextStyle(FontInfo fontInfo, Color color, int hueScale)
         {
