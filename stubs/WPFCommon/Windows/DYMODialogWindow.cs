@@ -68,7 +68,7 @@ namespace DYMO.WPFCommon.Windows
             var border = new FrameworkElementFactory(typeof(Border));
             border.SetValue(Border.BackgroundProperty, SystemColors.WindowBrush);
             var holder = new FrameworkElementFactory(typeof(ContentControl));
-            holder.SetValue(ContentControl.ContentProperty, root);
+            holder.SetBinding(ContentControl.ContentProperty, new Binding { Source = root });
             border.AppendChild(holder);
             template.VisualTree = border;
             Template = template;
