@@ -70,15 +70,14 @@ namespace DYMO.WPFCommon.DataSourceClasses
             }
 
             var names = new List<string>();
-            using (var stream = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (var reader = CreateExcelReader(stream))
+            ReadWorkbook(reader =>
             {
                 do
                 {
                     names.Add(reader.Name);
                 }
                 while (reader.NextResult());
-            }
+            });
             return names;
         }
 
@@ -208,8 +207,7 @@ namespace DYMO.WPFCommon.DataSourceClasses
         private List<string[]> ReadExcelRows()
         {
             var rows = new List<string[]>();
-            using (var stream = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (var reader = CreateExcelReader(stream))
+            ReadWorkbook(reader =>
             {
                 bool found = string.IsNullOrEmpty(TableName) || reader.Name == TableName;
                 while (!found && reader.NextResult())
@@ -232,8 +230,28 @@ namespace DYMO.WPFCommon.DataSourceClasses
                         rows.Add(values);
                     }
                 }
-            }
+            });
             return rows;
+        }
+
+        /// <summary>
+        /// Reads the workbook; a file the reader can't read is reported as the data source it stands in for does,
+        /// with an InvalidOperationException.
+        /// </summary>
+        private void ReadWorkbook(Action<IExcelDataReader> read)
+        {
+            try
+            {
+                using (var stream = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (var reader = CreateExcelReader(stream))
+                {
+                    read(reader);
+                }
+            }
+            catch (ExcelDataReader.Exceptions.ExcelReaderException ex)
+            {
+                throw new InvalidOperationException(ex.Message, ex);
+            }
         }
 
         private static IExcelDataReader CreateExcelReader(Stream stream)

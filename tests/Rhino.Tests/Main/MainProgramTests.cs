@@ -216,6 +216,11 @@ namespace Rhino.Tests.Main
             Assert.False(model.SetDataFile(Path.Combine(_folder, "missing.csv")));
             Assert.False(model.CanUseFirstRowAsHeaders);
             Assert.False(string.IsNullOrEmpty(model.InvalidFileMessage));
+
+            string notes = Path.Combine(_folder, "notes.xlsx");
+            File.WriteAllText(notes, "no workbook");
+            Assert.False(model.SetDataFile(notes));
+            Assert.Equal(ImportDataLoc.SourceFileReadError, model.InvalidFileMessage);
         }
 
         [Fact]
