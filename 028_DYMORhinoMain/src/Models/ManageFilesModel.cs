@@ -67,11 +67,20 @@ namespace DYMO.Rhino.Main.Models
             }
         }
 
+        /// <summary>
+        /// The printer's files are asked for only while its communication library is connected to it (a printer that is
+        /// locked for file management lists its files once connected); until then the printer shows none.
+        /// </summary>
+        private bool IsPrinterFileListAvailable
+        {
+            get { return EnabledFileTransfer && CommEnabledPrinter.CommunicationLibrary.IsPrinterConnected; }
+        }
+
         public ObservableCollection<FileType> JobFilesOnPrinter
         {
             get
             {
-                return _jobFiles ?? (_jobFiles = PrinterHasCommLib ? new ObservableCollection<FileType>(CommEnabledPrinter.CommunicationLibrary.JobFiles) : new ObservableCollection<FileType>());
+                return _jobFiles ?? (_jobFiles = IsPrinterFileListAvailable ? new ObservableCollection<FileType>(CommEnabledPrinter.CommunicationLibrary.JobFiles) : new ObservableCollection<FileType>());
             }
             set
             {
@@ -85,7 +94,7 @@ namespace DYMO.Rhino.Main.Models
             get
             {
                 if (_imageFiles == null)
-                    _imageFiles = PrinterHasCommLib ? new ObservableCollection<FileType>(CommEnabledPrinter.CommunicationLibrary.ImageFiles) : new ObservableCollection<FileType>();
+                    _imageFiles = IsPrinterFileListAvailable ? new ObservableCollection<FileType>(CommEnabledPrinter.CommunicationLibrary.ImageFiles) : new ObservableCollection<FileType>();
 
                 return _imageFiles;
             }
@@ -101,7 +110,7 @@ namespace DYMO.Rhino.Main.Models
             get
             {
                 if (_templateFiles == null)
-                    _templateFiles = PrinterHasCommLib ? new ObservableCollection<FileType>(CommEnabledPrinter.CommunicationLibrary.TemplateFiles) : new ObservableCollection<FileType>();
+                    _templateFiles = IsPrinterFileListAvailable ? new ObservableCollection<FileType>(CommEnabledPrinter.CommunicationLibrary.TemplateFiles) : new ObservableCollection<FileType>();
 
                 return _templateFiles;
             }
