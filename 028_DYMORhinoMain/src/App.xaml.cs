@@ -23,9 +23,8 @@ namespace DYMO.Rhino.Main
             ServiceLocator.Instance.CreateTypeFromInterface<ISKUService>().Ininitialize();
 
             MainWindow = new MainApplicationWindow();
-            MainWindow.Show();
-
             string message = Bootstrapper.OpenJobFile(e.Args, ServiceLocator.Instance.CreateTypeFromInterface<IJobFileService>());
+            MainWindow.Show();
             if (message != null)
             {
                 ServiceLocator.Instance.CreateTypeFromInterface<IRhinoUserInteractionService>()

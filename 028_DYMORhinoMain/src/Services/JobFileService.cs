@@ -225,9 +225,9 @@ namespace DYMO.Rhino.Main.Services
 
                 CurrentCassette = sku.LabelID;
                 EditorStateService.ReplaceEditorState(jobFile.EditorState, true);
+                LabelService.CurrentLabel = LabelFromJobFile(jobFile);
                 DataService.ReplaceDataTable(jobFile.DataTable.DataTable);
                 DataMappingService.ReplaceDataMapping(jobFile.DataMappings);
-                LabelService.CurrentLabel = LabelFromJobFile(jobFile);
 
                 BreakLink();
                 EventAggregator.GetEvent<OpenedJobFileEvent>().Publish(jobFile);
