@@ -1,6 +1,11 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
+using System.Text.RegularExpressions;
+using DYMO.DLS.Runtime;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.Rhino.Common.Interfaces;
 using Xunit;
@@ -47,6 +52,24 @@ namespace Rhino.Tests.PluginsB
 
             // The home page makes one tile per display name: label types of different plug-ins differ in theirs.
             Assert.All(marked.GroupBy(DisplayName), tile => Assert.Single(tile.Select(t => t.Assembly).Distinct()));
+
+            // The self-lam editors (tape, and sheet on an office printer) look up the cable of the current cassette
+            // among the cassettes they name (BaseSelfLamEditorModel.setSelfLamCableDictionary).
+            var selfLam = UserStrings("DYMO.Rhino.SelfLam").Where(s => Regex.IsMatch(s, @"^SelfLam\d")).ToHashSet();
+            var cassettes = new[] { "DYMO XTL 500", "DYMO XTL 300" }.SelectMany(d => DZPrinter.CreateDummyPrinter(d, d).CompatiblePapers).Select(c => c.LabelID);
+            Assert.Equal(9, selfLam.Count);
+            Assert.Subset(cassettes.ToHashSet(), selfLam);
+            Assert.Contains(SheetLabelInfoDictionary.instance.Values, sheet => selfLam.Contains(sheet.LabelID));
+        }
+
+        private static System.Collections.Generic.IEnumerable<string> UserStrings(string assemblyName)
+        {
+            using var pe = new PEReader(System.IO.File.OpenRead(Assembly.Load(assemblyName).Location));
+            MetadataReader metadata = pe.GetMetadataReader();
+            for (var handle = metadata.GetNextHandle(default(UserStringHandle)); !handle.IsNil; handle = metadata.GetNextHandle(handle))
+            {
+                yield return metadata.GetUserString(handle);
+            }
         }
 
         /// <summary>The text a label type's constructor gives DisplayName: the static property read just before set_DisplayName.</summary>
