@@ -245,6 +245,11 @@ namespace DYMO.Rhino.Services
                 JobFileService.UpdateDirtyFlagCount();
             }
             CurrentLabelType = type;
+            if (save)
+            {
+                // The new label as its editor and undo stack start it is its unchanged state.
+                JobFileService.UpdateDirtyFlagCount();
+            }
         }
 
         public ToolBoxItems GetToolBoxItemList

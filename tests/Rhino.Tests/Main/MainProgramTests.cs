@@ -19,12 +19,15 @@ using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
+using DYMO.Rhino.Common.Printers.SupportedPrinters;
 using DYMO.Rhino.Common.JobFile;
 using DYMO.Rhino.Common.Settings;
 using DYMO.Rhino.Main;
 using DYMO.Rhino.Main.Models;
 using DYMO.Rhino.Main.Resources.LocalizationResources;
 using DYMO.Rhino.Main.Services;
+using DYMO.Rhino.Services;
+using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
 using Xunit;
 
 namespace Rhino.Tests.Main
@@ -261,6 +264,33 @@ namespace Rhino.Tests.Main
 
             undoCount.Publish(3);
             Assert.False(jobFiles.DirtyFlag);
+        }
+
+        private class AnyLabelType : DYMO.Rhino.Common.BaseLabelType<EditorState>
+        {
+        }
+
+        [Fact]
+        public void ANewLabelStartsUnchanged_AnEditMarksIt()
+        {
+            var events = new DYMOEventService();
+            using var registrations = new LocatorRegistrations();
+            registrations.Register<IDYMOEventService>(events);
+            var undoCount = events.GetEvent<UnDoCountChangedEvent>();
+            // as the undo service does: a new label type clears the stack and pushes the new label's base
+            events.GetEvent<LabelTypeChangedEvent>().Subscribe(t => { undoCount.Publish(0); undoCount.Publish(1); });
+            var jobFiles = new JobFileService();
+            var printers = Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>> { ["get_CurrentPrinter"] = a => new XTL300Printer() });
+            var labelTypes = new LabelTypeService(Fake<IDYMOLogging>.Create(new Dictionary<string, Func<object[], object>>()), events, jobFiles,
+                printers, Fake<ISKUService>.Create(new Dictionary<string, Func<object[], object>>()));
+            undoCount.Publish(3);
+            jobFiles.UpdateDirtyFlagCount();   // the label before was saved
+
+            labelTypes.SetLabelType(new AnyLabelType(), true);
+            Assert.False(jobFiles.DirtyFlag);
+
+            undoCount.Publish(2);
+            Assert.True(jobFiles.DirtyFlag);
         }
 
         [Fact]
