@@ -64,6 +64,7 @@ namespace DYMO.WPFCommon.Controls
         private readonly LabelEditFrame _owner;
         private readonly TextBlock _caption = new TextBlock { Margin = new Thickness(2), Foreground = Brushes.Gray };
         private bool _isSelected;
+        private string _shownText;
 
         public ObjectEditFrame(LabelEditFrame owner, LabelObject labelObject)
         {
@@ -120,7 +121,7 @@ namespace DYMO.WPFCommon.Controls
             }
         }
 
-        /// <summary>Shows the object as it is now (a box being typed in is left alone).</summary>
+        /// <summary>Shows the object as it is now; a box being typed in is left alone until the object's text changes.</summary>
         internal void ShowContent()
         {
             if (TextBox == null)
@@ -131,9 +132,10 @@ namespace DYMO.WPFCommon.Controls
                 return;
             }
             TextBox.IsReadOnly = !_owner.CanType(LabelObject);
-            if (!TextBox.IsKeyboardFocused)
+            string text = LabelObject.TextData.Text;
+            if (!TextBox.IsKeyboardFocused || text != _shownText)
             {
-                TextBox.Text = LabelObject.TextData.Text;
+                TextBox.Text = _shownText = text;
             }
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the WPFCommon library: puts one data row onto a label through its data mappings —
-// each mapped object gets its mapping's fixed text and field values (in the field's style) in order.
+// each mapped object gets its mapping's fixed text and field values (in the field's style) in order;
+// an object whose mapping holds nothing shows nothing.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -22,10 +23,6 @@ namespace DYMO.WPFCommon.HelperClasses
 
             foreach (DataMapping mapping in mappings)
             {
-                if (mapping.Items.Count == 0)
-                {
-                    continue;
-                }
                 var target = label.LabelObjects.FirstOrDefault(o => o.Name == mapping.TargetFieldName);
                 if (target == null)
                 {
@@ -49,6 +46,10 @@ namespace DYMO.WPFCommon.HelperClasses
                 string plain = string.Concat(runs.Select(r => r.Text));
                 if (target is TextObject textObject)
                 {
+                    if (runs.Count == 0)
+                    {
+                        runs.Add(new StyledTextElement(string.Empty, textObject.StyledText.Elements.FirstOrDefault()?.Attributes ?? textObject.DefaultTextStyle));
+                    }
                     textObject.StyledText = new StyledText(runs);
                 }
                 else if (target is BarcodeObject barcodeObject)
