@@ -74,12 +74,16 @@ namespace DYMO.Rhino.Main.Services
                 if (_currentDataTable != null)
                 {
                     _currentDataTable.ColumnChanged -= HandleCellChanged;
+                    _currentDataTable.RowChanging -= HandleRowChanging;
+                    _currentDataTable.RowChanged -= HandleRowChanged;
                 }
 
                 _currentDataTable = value;
                 if (_currentDataTable != null)
                 {
                     _currentDataTable.ColumnChanged += HandleCellChanged;
+                    _currentDataTable.RowChanging += HandleRowChanging;
+                    _currentDataTable.RowChanged += HandleRowChanged;
                 }
 
                 _currentRowIndex = 0;
@@ -499,6 +503,17 @@ namespace DYMO.Rhino.Main.Services
             }
 
             EventAggregator.GetEvent<DataServiceBulkChangeEnd>().Publish(suppressEvents);
+        }
+
+        /// <summary>A row's change is a change of its own, so the undo service keeps it (and the work counts as changed).</summary>
+        private void HandleRowChanging(object sender, DataRowChangeEventArgs e)
+        {
+            BeginBulkChange(false);
+        }
+
+        private void HandleRowChanged(object sender, DataRowChangeEventArgs e)
+        {
+            EndBulkChange(false);
         }
 
         private void HandleCellChanged(object sender, DataColumnChangeEventArgs e)
