@@ -247,7 +247,7 @@ namespace DYMO.Rhino.Services
             CurrentLabelType = type;
             if (save)
             {
-                // The new label as its editor and undo stack start it is its unchanged state.
+                // The new label, as its editor and undo stack start it, counts as unchanged.
                 JobFileService.UpdateDirtyFlagCount();
             }
         }

@@ -13,21 +13,21 @@ using System.Threading;
 using DYMO.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
 using DYMO.DLS.Runtime;
 using DYMO.Prism.Common.Interfaces;
 using DYMO.Rhino.Common.EditorBaseClasses;
 using DYMO.Rhino.Common.Events;
 using DYMO.Rhino.Common.Interfaces;
 using DYMO.Rhino.Common.Interfaces.Services;
-using DYMO.Rhino.Common.Printers.SupportedPrinters;
 using DYMO.Rhino.Common.JobFile;
+using DYMO.Rhino.Common.Printers.SupportedPrinters;
 using DYMO.Rhino.Common.Settings;
 using DYMO.Rhino.Main;
 using DYMO.Rhino.Main.Models;
 using DYMO.Rhino.Main.Resources.LocalizationResources;
 using DYMO.Rhino.Main.Services;
 using DYMO.Rhino.Services;
-using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
 using Xunit;
 
 namespace Rhino.Tests.Main
