@@ -1,6 +1,9 @@
 using System.Windows;
+using System.Windows.Media;
 using DYMO.DLS.Runtime;
 using DYMO.Rhino.Common.EditorBaseClasses;
+using DYMO.WPFCommon.Controls;
+using DYMO.WPFCommon.HelperClasses;
 
 namespace DYMO.Rhino.Common.Labels
 {
@@ -26,6 +29,23 @@ namespace DYMO.Rhino.Common.Labels
             ContinuousLabel label = new ContinuousLabel(Orientation, (ContinuousLabelInfo)LabelInfo, LabelLengthMode.Auto, 0);
             AddDefaultObjects(label);
             return label;
+        }
+
+        /// <summary>
+        /// One text object in a cell of its own, shrunk to fit, in the cassette's colours; named
+        /// as auto mapping numbers objects (name_number).
+        /// </summary>
+        protected override void AddDefaultObjects(Label label)
+        {
+            var textObject = (TextObject)LabelObjectHelpers.CreateLabelObject(ToolboxItemType.TextualObject, "Text_1", "");
+            Color backgroundColor = CurrentSKU.Colors.BackgroundColor;
+            backgroundColor.A = 0;
+            textObject.UseFullFontHeight = false;
+            textObject.ForegroundColor = CurrentSKU.Colors.ForegroundColor;
+            textObject.FitMode = TextFitMode.ShrinkToFit;
+            textObject.BackgroundColor = backgroundColor;
+
+            ((ContinuousLabel)label).RootCell.Subcells.Add(new CellLayoutManager.Cell(CellLayoutManager.Orientation.Horizontal, CellLayoutManager.LengthMode.AutoSize, 0, textObject));
         }
 
         public override void Update(Label label)
