@@ -19,6 +19,7 @@ namespace DYMO.Rhino.Main.ViewModels
         private readonly Lazy<IPrinterService> _printerService = ServiceLocator.Instance.CreateServiceFromInterface<IPrinterService>();
         private readonly Lazy<ISKUService> _consumableService = ServiceLocator.Instance.CreateServiceFromInterface<ISKUService>();
         private readonly Lazy<IJobFileService> _jobFileService = ServiceLocator.Instance.CreateServiceFromInterface<IJobFileService>();
+        private readonly Lazy<IUndoService> _undoService = ServiceLocator.Instance.CreateServiceFromInterface<IUndoService>();
         private readonly Lazy<NewLabelModel> _newLabelModel = new Lazy<NewLabelModel>(() => ServiceLocator.Instance.CreateType<NewLabelModel>());
         private IGenericPrinter<IConsumable> _printer;
         private IConsumable _cassette;
@@ -76,7 +77,8 @@ namespace DYMO.Rhino.Main.ViewModels
         /// The home page has asked to save the work before; the switch of printer and cassette is no work to ask about again.
         /// While no label type is current (a fresh start) there is no label for the standard strategy's change to be
         /// undone on: printer and cassette switch under the preview, and the standard strategy takes the cassette once
-        /// the label type is set, as NewLabelModel does when the home page closes.
+        /// the label type is set, as NewLabelModel does when the home page closes; the label as that leaves it is the
+        /// start of its undo stack and counts as unchanged. The new label is untitled: it has no job file yet.
         /// </summary>
         public override void ActivateLabelType()
         {
@@ -89,11 +91,14 @@ namespace DYMO.Rhino.Main.ViewModels
             _printerService.Value.CurrentPrinter = _printer;
             _consumableService.Value.CurrentSKU = _cassette;
             _jobFileService.Value.UpdateDirtyFlagCount();
+            _jobFileService.Value.JobFileFullPath = null;
             _labelTypeService.Value.SetLabelType(LabelType, true);
             if (firstLabelType)
             {
                 _newLabelModel.Value.SetConsumableStrategy(EConsumableStrategyType.Standard);
                 _consumableService.Value.CurrentSKU = _consumableService.Value.CurrentSKU;
+                _undoService.Value.SetBase();
+                _jobFileService.Value.UpdateDirtyFlagCount();
             }
         }
     }

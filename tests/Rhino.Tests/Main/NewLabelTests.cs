@@ -84,7 +84,8 @@ namespace Rhino.Tests.Main
             registrations.Register<IJobFileService>(Fake<IJobFileService>.Create(new Dictionary<string, Func<object[], object>>
             {
                 ["PromptUserToSaveWork"] = a => { calls.Add("prompt"); return answer; },
-                ["UpdateDirtyFlagCount"] = Log("work counted as saved")
+                ["UpdateDirtyFlagCount"] = Log("work counted as saved"),
+                ["set_JobFileFullPath"] = a => { calls.Add("untitled: " + (a[0] ?? "no file")); return null; }
             }));
             registrations.Register<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
             {
@@ -116,7 +117,7 @@ namespace Rhino.Tests.Main
                 calls.Clear();
                 answer = true;
                 homePage.NewLabelCommand.Execute(tile);
-                Assert.Equal(new[] { "prompt", "standard strategy", "printer", "cassette", "work counted as saved", "label type", "home page left" }, calls);
+                Assert.Equal(new[] { "prompt", "standard strategy", "printer", "cassette", "work counted as saved", "untitled: no file", "label type", "home page left" }, calls);
             }
             finally
             {
@@ -139,6 +140,7 @@ namespace Rhino.Tests.Main
             {
                 ["PromptUserToSaveWork"] = a => true
             }));
+            registrations.Register<IUndoService>(Fake<IUndoService>.Create(new Dictionary<string, Func<object[], object>>()));
             var xtl500 = new XTL500Printer();
             registrations.Register<IPrinterService>(Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
             {
