@@ -33,6 +33,8 @@ namespace DYMO.Rhino.SelfLam.ViewModels
         public override void Initialize()
         {
             base.Initialize();
+            // the model made its label before the events were subscribed to
+            SheetLabelMediator.Instance.Label = this.CurrentLabel;
 
             _model.PropertyChanged += delegate(object o, PropertyChangedEventArgs a)
             {

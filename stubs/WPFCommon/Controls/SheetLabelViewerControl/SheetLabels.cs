@@ -88,16 +88,20 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
         /// <summary>The sheets as now laid out; null until there is a label.</summary>
         public SheetVisualCollection SheetVisualCollection { get; private set; }
 
+        /// <summary>The sheets were laid out anew.</summary>
+        public event EventHandler Changed;
+
         private void Rebuild()
         {
             SheetVisualCollection = _label == null ? null : new SheetVisualCollection(_label, _dataTable, _dataMappings, _sheetInfo);
+            Changed?.Invoke(this, EventArgs.Empty);
         }
     }
 
     public class SheetVisualCollection
     {
-        private const double PageWidth = 8.5 * 96;
-        private const double PageHeight = 11 * 96;
+        internal const double PageWidth = 8.5 * 96;
+        internal const double PageHeight = 11 * 96;
         internal const double PageMargin = 0.5 * 96;
         internal const double TextInset = 4;
 
