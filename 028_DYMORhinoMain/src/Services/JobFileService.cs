@@ -211,15 +211,23 @@ namespace DYMO.Rhino.Main.Services
             }
 
             bool changingEditors = LabelTypeService.CurrentLabelType != labelType;
+            bool firstLabelType = LabelTypeService.CurrentLabelType == null;
             _isLoading = true;
             EventAggregator.GetEvent<JobFileLoadingEvent>().Publish(changingEditors);
             try
             {
-                LabelTypeService.SetLabelType(labelType, false);
                 ConsumableService.CurrentSKU = sku;
                 if (JobFileOpenType != EPrinterMismatchType.Jobfile || PrinterService.CurrentPrinter == null)
                 {
                     PrinterService.SetPrinterForCassette(sku);
+                    ConsumableService.CurrentSKU = sku;
+                }
+
+                LabelTypeService.SetLabelType(labelType, false);
+                if (firstLabelType)
+                {
+                    // as a tile starts the first label type: the home page's preview strategy hands over to the standard one
+                    ConsumableService.SetCurrentStrategy(EConsumableStrategyType.Standard);
                     ConsumableService.CurrentSKU = sku;
                 }
 

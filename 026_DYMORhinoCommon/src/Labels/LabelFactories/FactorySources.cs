@@ -8,7 +8,8 @@ using DYMO.Rhino.Common.Interfaces.Services;
 namespace DYMO.Rhino.Common.Labels.LabelFactories
 {
     /// <summary>
-    /// The editor state service's current state (when it is a T) and the SKU service's current SKU.
+    /// The editor state service's current state (when it is a T) and the SKU service's tape cassette of the current SKU
+    /// (the current one, or for a sheet the cassette of its label ID).
     /// </summary>
     public class ServiceFactorySource<T> : ILabelFactorySource<T> where T : EditorState
     {
@@ -17,7 +18,7 @@ namespace DYMO.Rhino.Common.Labels.LabelFactories
 
         public T EditorState => _editorStateService.Value.CurrentEditorState as T;
 
-        public IConsumable CurrentDZSKU => _consumableService.Value.CurrentSKU;
+        public IConsumable CurrentDZSKU => _consumableService.Value.RelatedDZSKU;
     }
 
     public class ParameterFactorySource<T> : ILabelFactorySource<T> where T : EditorState
