@@ -261,8 +261,10 @@ namespace DYMO.Rhino.SelfLam.ViewModels
             {
                 _currentSheetIndex = value;
                 OnPropertyChanged("CurrentSheetIndex");
+                OnPropertyChanged("CurrentSheetNumber");
             }
         }
+        public int CurrentSheetNumber => CurrentSheetIndex + 1;
         private int _numberOfSheets;
         public int NumberOfSheets
         {

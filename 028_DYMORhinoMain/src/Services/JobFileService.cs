@@ -217,11 +217,8 @@ namespace DYMO.Rhino.Main.Services
             try
             {
                 ConsumableService.CurrentSKU = sku;
-                if (JobFileOpenType != EPrinterMismatchType.Jobfile || PrinterService.CurrentPrinter == null)
-                {
-                    PrinterService.SetPrinterForCassette(sku);
-                    ConsumableService.CurrentSKU = sku;
-                }
+                PrinterService.SetPrinterForCassette(sku);
+                ConsumableService.CurrentSKU = sku;
 
                 LabelTypeService.SetLabelType(labelType, false);
                 if (firstLabelType)
