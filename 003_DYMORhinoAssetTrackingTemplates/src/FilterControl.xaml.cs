@@ -114,6 +114,7 @@ namespace DYMO.Rhino.AssetTracking.Templates
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
+                _handlers.Remove(value);
                 _propertyChanged -= value;
             }
         }
