@@ -217,7 +217,7 @@ namespace DYMO.Rhino.MaterialsManagement.Templates
             MaterialsManagementTemplate newMMTemplate;
             foreach (LabelTemplate t in templatePack.Templates)
             {
-                newMMTemplate = new MaterialsManagementTemplate(t, _currentCassette);
+                newMMTemplate = new MaterialsManagementTemplate(t, currentCassette);
                 templates.Add(newMMTemplate);
             }
 
