@@ -113,7 +113,7 @@ namespace DYMO.Rhino.PatchPanel
                 {
                     return 0;
                 }
-                return NumberOfPorts % NumberOfGroups;
+                return NumberOfPorts % NumberOfPortsPerGroup;
             }
         }
 
