@@ -1,6 +1,6 @@
 /*
  * Shows patch-panel templates in a ListView and keeps its own collection of the chosen ones.
- * Selection changes rebuild that collection, or extend it while Ctrl or Shift is held. Drag
+ * Selection changes rebuild that collection, or update it while Ctrl or Shift is held. Drag
  * sources read the collection through SetDragData. A preview mouse-down handler lets
  * PPTemplateStyleHelper restyle the pressed item.
  */
@@ -84,10 +84,15 @@ namespace DYMO.Rhino.PatchPanel.TemplateAdaptor
                 _selectedTemplates = new ObservableCollection<LabelTemplate>();
             }
             // A plain click starts a fresh collection, so only the items added by this change
-            // remain; with a modifier held, added items are appended to the earlier ones.
+            // remain; with a modifier held, added items are appended to the earlier ones and
+            // removed items are taken out.
             if (!isMultiselect)
             {
                 _selectedTemplates = new ObservableCollection<LabelTemplate>();
+            }
+            foreach (object removeditem in e.RemovedItems)
+            {
+                _selectedTemplates.Remove(removeditem as LabelTemplate);
             }
             foreach (object addeditem in e.AddedItems)
             {
