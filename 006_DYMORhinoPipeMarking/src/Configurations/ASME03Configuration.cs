@@ -123,25 +123,11 @@ namespace DYMO.Rhino.PipeMarking.Configurations
             // otherwise; the tail label uses the opposite rotation.
             var flipHead = flowDirection == EFlowDirection.Right ? WidgetRotation.Rotate0 : WidgetRotation.Rotate180;
 
-            ImageObject headImage;
-            headImage = new ImageObject("aasd", GetArrow(PaperOrientation.Landscape, currentSku.LabelWidth))
-            {
-                Rotation = flipHead
-            };
-            headImage.ScaleMode = ScaleMode.AspectCrop;
-            SetImageColors(headImage, currentSku);
-
-            var headArrowCell = new CellLayoutManager.Cell(
-                CellLayoutManager.Orientation.Vertical,
-                CellLayoutManager.LengthMode.FixedSize,
-                0,
-                headImage);
-
-            // The same cell instance is added numberOfRepeats times, so every arrow on this label
-            // shares one image and rotation.
+            // Each of the numberOfRepeats arrows gets its own cell and image, all with the same
+            // rotation.
             for (var i = 0; i < numberOfRepeats; i++)
             {
-                frontLabel.RootCell.Subcells.Add(headArrowCell);
+                frontLabel.RootCell.Subcells.Add(CreateArrowCell(flipHead, currentSku));
             }
 
             // arrow points opposite direction as text
@@ -156,23 +142,9 @@ namespace DYMO.Rhino.PipeMarking.Configurations
 
             var flipTail = flowDirection == EFlowDirection.Right ? WidgetRotation.Rotate180 : WidgetRotation.Rotate0;
 
-            ImageObject tailImage;
-            tailImage = new ImageObject("aasd", GetArrow(PaperOrientation.Landscape, currentSku.LabelWidth))
-            {
-                Rotation = flipTail
-            };
-            tailImage.ScaleMode = ScaleMode.AspectCrop;
-            SetImageColors(tailImage, currentSku);
-
-            var tailArrowCell = new CellLayoutManager.Cell(
-                CellLayoutManager.Orientation.Vertical,
-                CellLayoutManager.LengthMode.FixedSize,
-                0,
-                tailImage);
-
             for (var i = 0; i < numberOfRepeats; i++)
             {
-                tailLabel.RootCell.Subcells.Add(tailArrowCell);
+                tailLabel.RootCell.Subcells.Add(CreateArrowCell(flipTail, currentSku));
             }
 
             // Both fields are assigned before either notification is raised, so a listener
@@ -182,6 +154,22 @@ namespace DYMO.Rhino.PipeMarking.Configurations
 
             OnPropertyChanged("LeftLabel");
             OnPropertyChanged("RightLabel");
+        }
+
+        private CellLayoutManager.Cell CreateArrowCell(WidgetRotation rotation, IDZConsumable currentSku)
+        {
+            var image = new ImageObject("aasd", GetArrow(PaperOrientation.Landscape, currentSku.LabelWidth))
+            {
+                Rotation = rotation
+            };
+            image.ScaleMode = ScaleMode.AspectCrop;
+            SetImageColors(image, currentSku);
+
+            return new CellLayoutManager.Cell(
+                CellLayoutManager.Orientation.Vertical,
+                CellLayoutManager.LengthMode.FixedSize,
+                0,
+                image);
         }
 
         /// <summary>
