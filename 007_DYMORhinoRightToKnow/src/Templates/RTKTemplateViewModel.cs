@@ -68,10 +68,9 @@ namespace DYMO.Rhino.RightToKnow.Templates
             foreach (RTKTemplate item in TemplateData.Templates)
             {
                 item.ForManagementScreen = _ForManagementScreen;
-                if ((item.ID.ToString()).Equals(selectedID, StringComparison.CurrentCultureIgnoreCase))
+                if (_selectedTemplate == null && (item.ID.ToString()).Equals(selectedID, StringComparison.CurrentCultureIgnoreCase))
                 {
                     SelectedTemplate = item;
-                    break;
                 }
             }
         }
