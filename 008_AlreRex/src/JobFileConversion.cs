@@ -110,6 +110,7 @@ namespace AlreRex
             {
                 Console.WriteLine("OpenAndReadJobFile() : Please select valid jobfile and try again, " + Ex.Message);
                 Console.ReadLine();
+                return;
             }
             SaveLabelFiles(filePath, job, commandArg);
         }
@@ -220,7 +221,7 @@ namespace AlreRex
                     }
                     catch (ReflectionTypeLoadException exception)
                     {
-                        allTypes = exception.Types;
+                        allTypes = exception.Types.Where(t => t != null).ToArray();
                     }
 
                     try
