@@ -125,11 +125,13 @@ namespace RhinoLauncher
 
         private void LaunchRoboto()
         {
-            System.Diagnostics.Process myProcess = new System.Diagnostics.Process();
+            using (System.Diagnostics.Process myProcess = new System.Diagnostics.Process())
+            {
             string dymoidFullName = GetProgramFilesx86();
             dymoidFullName = System.IO.Path.Combine(dymoidFullName, "DYMO\\DYMO ID\\DYMOID.exe");
             myProcess.StartInfo.FileName = dymoidFullName;
             myProcess.Start();
+            }
         }
 
         private void SetLanguage()
