@@ -23,6 +23,7 @@ namespace TelnoTia
 
         private string _appData;
         private string _zipLocation;
+        private string _printerLogDir;
 
         public MainWindow()
         {
@@ -66,7 +67,18 @@ namespace TelnoTia
 
             Console.WriteLine("Saving zip file");
 
-            zipFile.Save(_zipLocation);
+            try
+            {
+                zipFile.Save(_zipLocation);
+            }
+            finally
+            {
+                if (!string.IsNullOrEmpty(_printerLogDir))
+                {
+                    Directory.Delete(_printerLogDir, true);
+                    _printerLogDir = null;
+                }
+            }
 
             Console.WriteLine("Zip file saved");
         }
@@ -79,6 +91,11 @@ namespace TelnoTia
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             progressBar.IsIndeterminate = false;
+            if (e.Error != null)
+            {
+                Console.WriteLine("Log gathering failed: " + e.Error.Message);
+                return;
+            }
             txtComplete.Visibility = Visibility.Visible;
             txtSaveLoc.Visibility = Visibility.Visible;
             tBoxSaveLoc.Visibility = Visibility.Visible;
@@ -216,15 +233,18 @@ namespace TelnoTia
                 {
                     // A printer has been found, create a temp directory to hold the logs
                     tempDir = GetTemporaryDirectory();
+                    _printerLogDir = tempDir;
                 }
                 
                 foreach (ManagementObject mo in moc)
                 {
                     printerName = mo.GetPropertyValue("Name").ToString();
+                    bool opened = false;
                     try
                     {
                         // connect to the printer
                         gateway.Open(printerName);
+                        opened = true;
                         Console.WriteLine("Retrieving version information from " + printerName);
                         GetPrinterVersions(gateway, tempDir, printerName);
 
@@ -241,12 +261,18 @@ namespace TelnoTia
                             // Get the file and save it with the path
                             gateway.GetFile(logFilePath, fullLogFilePath);
                         }
-                        gateway.Close();
                     }
                     catch 
                     {
                         // failed to read from the printer
                         Console.WriteLine("Could not retreive information from the printer: " + printerName);
+                    }
+                    finally
+                    {
+                        if (opened)
+                        {
+                            gateway.Close();
+                        }
                     }
                 }
 
@@ -298,7 +324,7 @@ namespace TelnoTia
             DirectoryInfo appDataDir = new DirectoryInfo(Path.Combine(_appData, @"..\"));
 
             // Search for the user.config files in all subfolders
-            FileInfo[] userConfigFilesinfo = appDataDir.GetFiles("user.config", SearchOption.AllDirectories);
+            FileInfo[] userConfigFilesinfo = appDataDir.Exists ? appDataDir.GetFiles("user.config", SearchOption.AllDirectories) : new FileInfo[0];
 
             foreach (FileInfo fileInfo in userConfigFilesinfo)
             {
