@@ -52,10 +52,11 @@ namespace DYMO.Rhino.Flag.Controls
 
 		public static readonly DependencyProperty CurrentPrinterLeaderProperty =
 			DependencyProperty.Register("CurrentPrinterLeader", typeof(double), typeof(FlagShapeControl),
-				new FrameworkPropertyMetadata((double)0));
+				new FrameworkPropertyMetadata((double)0, OnCableDiameterChanged));
 
 		/// <summary>
 		/// Defines the current label printer leader
+		/// and redraws the cable
 		/// </summary>
 		public double CurrentPrinterLeader
 		{
