@@ -16,6 +16,7 @@ namespace DYMO.Rhino.Flag.Models
     {
         protected EditorStatePropertyChangedEvent EditorStatePropertyChangedEvent { get; set; }
         private List<CableTypeWrapper> _cableTypes;
+        private Label _subscribedLabel;
         
         public FlagEditorModel()
         {
@@ -150,7 +151,9 @@ namespace DYMO.Rhino.Flag.Models
 
         private void HandleLabelChanged(Label label)
         {
+            HandleLabelChanging(_subscribedLabel);
             label.LabelChanged += HandleAnyLabelChanged;
+            _subscribedLabel = label;
         }
 
         protected override void HandleCassetteChanged(IConsumable cassette)
