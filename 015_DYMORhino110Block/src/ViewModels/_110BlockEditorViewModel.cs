@@ -174,6 +174,10 @@ namespace DYMO.Rhino._110Block.ViewModels
                         vArray.Add(height - value.ToArray()[0]);
                         _vRulerChipCollection = vArray;
                     }
+                    else
+                    {
+                        _vRulerChipCollection = value;
+                    }
                 }
                 else
                 {
@@ -202,6 +206,10 @@ namespace DYMO.Rhino._110Block.ViewModels
                         double length = GetLabelLength(MeasureUnit);
                         hArray.Add(length - value.ToArray()[0]);
                         _hRulerChipCollection = hArray;
+                    }
+                    else
+                    {
+                        _hRulerChipCollection = value;
                     }
                 }
                 else
