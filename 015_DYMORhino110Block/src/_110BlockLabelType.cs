@@ -113,7 +113,7 @@ namespace DYMO.Rhino._110Block
             }
             else if (dataTable.Columns.Count > editorState.NumberOfBlocks)
             {
-                caption = LocalizationResources._110BlockLoc.TooFewColumns_Caption;
+                caption = LocalizationResources._110BlockLoc.TooManyColumns_Caption;
                 message = isJobData ? LocalizationResources._110BlockLoc.NonMatchingColumns_JobData : LocalizationResources._110BlockLoc.TooManyColumns_Message;
             }
 
