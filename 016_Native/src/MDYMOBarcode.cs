@@ -229,6 +229,7 @@ namespace MDYMOBarcode
             NativeCalls.CDC_Attach(dc, DC);
             NativeCalls.CBarcode_Draw(_unmanagedBarcode, dc, ResX, ResY, *point, BarcodeHeight, EnableHumanReadableText ? 1 : 0, (TBarcodeRotation)rotation);
             NativeCalls.CDC_Release(dc);
+            NativeCalls.delete(point);
         }
 
         [HandleProcessCorruptedStateExceptions]
