@@ -96,7 +96,7 @@ namespace DYMO.Rhino.DistPanel.Models
                     {
                         this.UpdateLabelLayoutNoAutoMap();
                         OnPropertyChanged(nameof(CurrentLabel));
-                        break;
+                        continue;
                     }
 
                     this.UpdateAutoLayoutLabel();
