@@ -58,36 +58,36 @@ public class DevModeHandler : IDisposable
     internal unsafe ref DEVMODEW DevModeW => ref Unsafe.AsRef<DEVMODEW>(_pDevMode.ToPointer());
 
     public DevModeOrientation Orientation {
-        get => (DevModeOrientation)DevModeA.Anonymous1.Anonymous1.dmOrientation;
-        set => DevModeA.Anonymous1.Anonymous1.dmOrientation = (short)value;
+        get => (DevModeOrientation)DevModeW.Anonymous1.Anonymous1.dmOrientation;
+        set => DevModeW.Anonymous1.Anonymous1.dmOrientation = (short)value;
     }
     
     public bool HasFormName =>
-        DevModeA.dmFields.HasFlag(DEVMODE_FIELD_FLAGS.DM_FORMNAME);
+        DevModeW.dmFields.HasFlag(DEVMODE_FIELD_FLAGS.DM_FORMNAME);
 
     public void ResetFormName(bool changePaperSize)
     {
         // Remove the "form name" part constraint.
-        DevModeA.dmFields &= ~DEVMODE_FIELD_FLAGS.DM_FORMNAME;
+        DevModeW.dmFields &= ~DEVMODE_FIELD_FLAGS.DM_FORMNAME;
 
         // Set the paper size constraint instead.
-        DevModeA.dmFields |= DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH;
-        DevModeA.dmFields |= DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH;
+        DevModeW.dmFields |= DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH;
+        DevModeW.dmFields |= DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH;
 
         if (changePaperSize)
-            DevModeA.Anonymous1.Anonymous1.dmPaperSize = 256; // DMPAPER_USER
+            DevModeW.Anonymous1.Anonymous1.dmPaperSize = 256; // DMPAPER_USER
     }
     
     public short PaperLength
     {
-        get => DevModeA.Anonymous1.Anonymous1.dmPaperLength;
-        set => DevModeA.Anonymous1.Anonymous1.dmPaperLength = value;
+        get => DevModeW.Anonymous1.Anonymous1.dmPaperLength;
+        set => DevModeW.Anonymous1.Anonymous1.dmPaperLength = value;
     }
 
     public short PaperWidth
     {
-        get => DevModeA.Anonymous1.Anonymous1.dmPaperWidth;
-        set => DevModeA.Anonymous1.Anonymous1.dmPaperWidth = value;
+        get => DevModeW.Anonymous1.Anonymous1.dmPaperWidth;
+        set => DevModeW.Anonymous1.Anonymous1.dmPaperWidth = value;
     }
 
     public unsafe void Dispose()
