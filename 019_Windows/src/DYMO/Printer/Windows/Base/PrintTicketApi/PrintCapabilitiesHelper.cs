@@ -33,7 +33,10 @@ public static class PrintCapabilitiesHelper
 
             var caps = PInvoke.PTGetPrintCapabilities(hProvider, pPrintTicket, pPrintCapabilities, out var errorMessage);
             if (caps.Failed)
+            {
+                errorMessage.Dispose();
                 return string.Empty;
+            }
             try
             {
                 pPrintCapabilities.Seek(0, System.IO.SeekOrigin.Begin, null);
