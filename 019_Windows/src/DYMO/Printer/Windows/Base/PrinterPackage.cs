@@ -85,7 +85,13 @@ namespace DYMO.Printer.Windows.Base
                         if (printerInfo.Name == null)
                             continue;
 
-                        PrinterManager.DeletePrinter(printerInfo.Name ?? string.Empty, false, true, false, false);
+                        try
+                        {
+                            PrinterManager.DeletePrinter(printerInfo.Name ?? string.Empty, false, true, false, false);
+                        }
+                        catch (Win32Exception)
+                        {
+                        }
 
                     }
                 }
