@@ -29,6 +29,7 @@ public class SpoolerMonitor: IDisposable
     private IList<string>? _printersForMonitoring;
 
     private readonly Lock _syncRoot = new();
+    private readonly Lock _cacheLock = new();
     private readonly SpoolerMonitoringManager _monitoringManager = new();
     private readonly IDictionary<uint, DymoPrinterInfo> _cache 
         = new Dictionary<uint, DymoPrinterInfo>();
@@ -59,6 +60,7 @@ public class SpoolerMonitor: IDisposable
 
     public void SetPrinters(IList<string> printerNames)
     {
+        using var cacheScope = _cacheLock.EnterScope();
         if (_isCacheReady)
         {
             var printersHashSet = printerNames.ToHashSet(StringComparer.OrdinalIgnoreCase);
@@ -76,12 +78,13 @@ public class SpoolerMonitor: IDisposable
         }
         else
         {
-            _printersForMonitoring = printerNames;
+            _printersForMonitoring = new List<string>(printerNames);
         }
     }
 
     public void AddPrinterMonitor(string printerName)
     {
+        using var cacheScope = _cacheLock.EnterScope();
         if (_isCacheReady)
         {
             if (_cache.Values.Any(x =>
@@ -106,6 +109,7 @@ public class SpoolerMonitor: IDisposable
         {
             using var _ = _syncRoot.EnterScope();
 
+            _monitoringManager.PrinterDeviceStatusChanged -= OnPrinterDeviceStatusChanged;
             _monitoringManager.PrinterDeviceStatusChanged += OnPrinterDeviceStatusChanged;
 
             if (_watcherTask is { IsCompleted: false })
@@ -189,7 +193,7 @@ public class SpoolerMonitor: IDisposable
                             {
                                 // Call SpoolerChangeWaitHandle to obtain a SafeHandle 
                                 // that is used to ensure the wait handle is closed properly
-                                var spoolerWaitHandle = GetSpoolerChangeWaitHandle(printerServerHandle);
+                                using var spoolerWaitHandle = GetSpoolerChangeWaitHandle(printerServerHandle);
 
                                 // Invalid handle
                                 if (spoolerWaitHandle.SafeHandle.IsInvalid)
@@ -207,7 +211,8 @@ public class SpoolerMonitor: IDisposable
                                 WaitHandle[] waitHandles =
                                 [
                                     spoolerWaitHandle,
-                                    ((IAsyncResult)watcher.WaiterTask).AsyncWaitHandle
+                                    ((IAsyncResult)watcher.WaiterTask).AsyncWaitHandle,
+                                    cancellationToken.WaitHandle
                                 ];
 
                                 var idx = Array.IndexOf(waitHandles, spoolerWaitHandle);
@@ -287,6 +292,7 @@ public class SpoolerMonitor: IDisposable
     /// <param name="changeHandle">handle notifier.</param>
     private unsafe bool GetSpoolerChange(SafeHandle changeHandle)
     {
+        using var cacheScope = _cacheLock.EnterScope();
         fixed (ushort* pPrinterFields = PrinterFields)
         {
             var printerNotifyOptionTypes = GetPrinterNotifyOptionsTypes(pPrinterFields, (uint)PrinterFields.Length);
@@ -324,6 +330,7 @@ public class SpoolerMonitor: IDisposable
     /// </summary>
     private unsafe bool BuildCache(SafeHandle changeHandle)
     {
+        using var cacheScope = _cacheLock.EnterScope();
         _isCacheReady = false;
         
         var dictBefore = new List<DymoPrinterInfo>(_cache.Values);
@@ -603,7 +610,15 @@ public class SpoolerMonitor: IDisposable
         }
 
         var printer = new InstalledPrinter(dymoPrinterInfo.PrinterName, dymoPrinterInfo.DriverName);
-        _context?.Post(_ => OnChange?.Invoke(this, new PrinterChangeEventArgs(printer, printerChangeType)), null);
+        var args = new PrinterChangeEventArgs(printer, printerChangeType);
+        if (_context != null)
+        {
+            _context.Post(_ => OnChange?.Invoke(this, args), null);
+        }
+        else
+        {
+            OnChange?.Invoke(this, args);
+        }
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)] 
