@@ -11,6 +11,7 @@ internal class SpoolerMonitoringManager
     private readonly Lock _monitoringSyncRoot = new();
     private readonly Dictionary<string, CfgMgrDeviceInstanceNotifier?> _monitoringPrinters = new();
     private readonly Dictionary<string, string> _deviceInstanceMap = new();
+    private readonly Lock _deviceInstanceMapSyncRoot = new();
 
     #endregion
 
@@ -103,7 +104,10 @@ internal class SpoolerMonitoringManager
             return;
         }
 
-        _deviceInstanceMap[notifier.DeviceInstance] = printerName;
+        using (_deviceInstanceMapSyncRoot.EnterScope())
+        {
+            _deviceInstanceMap[notifier.DeviceInstance] = printerName;
+        }
         notifier.DeviceInstanceStarted += NotifierOnDeviceInstanceStarted;
         notifier.DeviceInstanceRemoved += Notifier_DeviceInstanceRemoved;
     }
@@ -117,7 +121,10 @@ internal class SpoolerMonitoringManager
             return;
         }
 
-        _deviceInstanceMap.Remove(notifier.DeviceInstance);
+        using (_deviceInstanceMapSyncRoot.EnterScope())
+        {
+            _deviceInstanceMap.Remove(notifier.DeviceInstance);
+        }
         notifier.DeviceInstanceStarted -= NotifierOnDeviceInstanceStarted;
         notifier.DeviceInstanceRemoved -= Notifier_DeviceInstanceRemoved;
         notifier.Dispose();
@@ -125,11 +132,25 @@ internal class SpoolerMonitoringManager
 
     private void Notifier_DeviceInstanceRemoved(object? sender, string e)
     {
-        PrinterDeviceStatusChanged?.Invoke(this, (_deviceInstanceMap[e], false));
+        RaisePrinterDeviceStatusChanged(e, false);
     }
 
     private void NotifierOnDeviceInstanceStarted(object? sender, string e)
     {
-        PrinterDeviceStatusChanged?.Invoke(this, (_deviceInstanceMap[e], true));
+        RaisePrinterDeviceStatusChanged(e, true);
+    }
+
+    private void RaisePrinterDeviceStatusChanged(string deviceInstance, bool isConnected)
+    {
+        string? printerName;
+        using (_deviceInstanceMapSyncRoot.EnterScope())
+        {
+            if (!_deviceInstanceMap.TryGetValue(deviceInstance, out printerName))
+            {
+                return;
+            }
+        }
+
+        PrinterDeviceStatusChanged?.Invoke(this, (printerName, isConnected));
     }
 }
