@@ -43,7 +43,7 @@ public static class PrinterCfgMgr
             PrinterQueue = GetPrinterQueue(printerDeviceInstanceId, false),
             UsbInterface = new UsbInterface
             {
-                DeviceInstancePath = usbDeviceInstancePath
+                DeviceInstancePath = usbInterface
             }
         };
     }
