@@ -25,21 +25,40 @@ public partial class UsbPrintDevice : IDisposable
     public UsbPrintDevice(string devicePath, bool handleAccessDenied = false)
     {
         _handleAccessDenied = handleAccessDenied;
-        _writeHandle = CreateFile(devicePath, (uint)GENERIC_WRITE, FILE_SHARE_MODE.FILE_SHARE_READ | FILE_SHARE_MODE.FILE_SHARE_WRITE, null, FILE_CREATION_DISPOSITION.OPEN_EXISTING, FILE_FLAGS_AND_ATTRIBUTES.FILE_FLAG_OVERLAPPED | FILE_FLAGS_AND_ATTRIBUTES.FILE_FLAG_NO_BUFFERING, null);
-        _readHandle = CreateFile(devicePath, (uint)GENERIC_READ, FILE_SHARE_MODE.FILE_SHARE_READ | FILE_SHARE_MODE.FILE_SHARE_WRITE, null, FILE_CREATION_DISPOSITION.OPEN_EXISTING, FILE_FLAGS_AND_ATTRIBUTES.FILE_FLAG_OVERLAPPED | FILE_FLAGS_AND_ATTRIBUTES.FILE_FLAG_SEQUENTIAL_SCAN, null);
-
-        if (!SetFileCompletionNotificationModes(_writeHandle, 2))
+        try
         {
-            throw new DymoUsbPrinterException("Error by init UsbPrintDevice", new Win32Exception(Marshal.GetLastWin32Error()));
-        }
+            _writeHandle = CreateFile(devicePath, (uint)GENERIC_WRITE, FILE_SHARE_MODE.FILE_SHARE_READ | FILE_SHARE_MODE.FILE_SHARE_WRITE, null, FILE_CREATION_DISPOSITION.OPEN_EXISTING, FILE_FLAGS_AND_ATTRIBUTES.FILE_FLAG_OVERLAPPED | FILE_FLAGS_AND_ATTRIBUTES.FILE_FLAG_NO_BUFFERING, null);
+            if (_writeHandle.IsInvalid)
+            {
+                throw new DymoUsbPrinterException("Error by init UsbPrintDevice", new Win32Exception(Marshal.GetLastWin32Error()));
+            }
 
-        if (!SetFileCompletionNotificationModes(_readHandle, 2))
+            _readHandle = CreateFile(devicePath, (uint)GENERIC_READ, FILE_SHARE_MODE.FILE_SHARE_READ | FILE_SHARE_MODE.FILE_SHARE_WRITE, null, FILE_CREATION_DISPOSITION.OPEN_EXISTING, FILE_FLAGS_AND_ATTRIBUTES.FILE_FLAG_OVERLAPPED | FILE_FLAGS_AND_ATTRIBUTES.FILE_FLAG_SEQUENTIAL_SCAN, null);
+            if (_readHandle.IsInvalid)
+            {
+                throw new DymoUsbPrinterException("Error by init UsbPrintDevice", new Win32Exception(Marshal.GetLastWin32Error()));
+            }
+
+            if (!SetFileCompletionNotificationModes(_writeHandle, 2))
+            {
+                throw new DymoUsbPrinterException("Error by init UsbPrintDevice", new Win32Exception(Marshal.GetLastWin32Error()));
+            }
+
+            if (!SetFileCompletionNotificationModes(_readHandle, 2))
+            {
+                throw new DymoUsbPrinterException("Error by init UsbPrintDevice", new Win32Exception(Marshal.GetLastWin32Error()));
+            }
+
+            _readBoundHandle = ThreadPoolBoundHandle.BindHandle(_readHandle);
+            _writeBoundHandle = ThreadPoolBoundHandle.BindHandle(_writeHandle);
+        }
+        catch
         {
-            throw new DymoUsbPrinterException("Error by init UsbPrintDevice", new Win32Exception(Marshal.GetLastWin32Error()));
+            _readBoundHandle?.Dispose();
+            _writeHandle?.Dispose();
+            _readHandle?.Dispose();
+            throw;
         }
-
-        _readBoundHandle = ThreadPoolBoundHandle.BindHandle(_readHandle);
-        _writeBoundHandle = ThreadPoolBoundHandle.BindHandle(_writeHandle);
     }
 
     public void WriteData(ReadOnlySpan<byte> span, int? chunkSize = null, TimeSpan? timeout = null, IProgress<double>? progress = null)
