@@ -211,13 +211,13 @@ public class DeviceContextHandler : IDisposable
                         (uint)Marshal.SizeOf<BITMAPINFOHEADER>()
         };
 
-        using var memoryDc = CreateCompatibleDc();
         try
         {
             using var hBitmap = PInvoke.CreateDIBSection(_hdc, &bitmapInfo, DIB_USAGE.DIB_RGB_COLORS, out var ppvBits, null, 0);
+            using var memoryDc = CreateCompatibleDc();
             {
                 // select bitmap into memory dc
-                using var originalBitmap = PInvoke.SelectObject(memoryDc._hdc, hBitmap);
+                memoryDc.SelectObject(hBitmap);
             }
 
             // copy bits into bitmap object
@@ -225,7 +225,7 @@ public class DeviceContextHandler : IDisposable
                 areaLeft, areaTop, ROP_CODE.SRCCOPY);
 
             // save dib section into file
-            using var stream = File.OpenWrite(absFilename);
+            using var stream = File.Create(absFilename);
             using var binaryWriter = new BinaryWriter(stream);
 
             // write bitmap header
