@@ -131,7 +131,7 @@ namespace Windows.Win32
                     throw new ArgumentNullException(nameof(h));
                 }
 
-                var __result = new DeleteObjectSafeHandle((IntPtr)0, true);
+                var __result = new DeleteObjectSafeHandle((IntPtr)0, false);
                 var __retVal = SelectObject(hdc, hNative);
                 Marshal.InitHandle(__result, (IntPtr)__retVal);
                 return __result;
