@@ -107,7 +107,7 @@ namespace DYMO.Rhino.TerminalBlock.ViewModels
         public override void Initialize()
         {
             // Runs first so that _model exists before its PropertyChanged is subscribed below;
-            // base.Initialize runs last.
+            // the editor state is subscribed after base.Initialize.
             InitializeModel();
 
             var dic = new ResourceDictionary
@@ -133,6 +133,17 @@ namespace DYMO.Rhino.TerminalBlock.ViewModels
             };
 
             base.Initialize();
+
+            EditorState.PropertyChanged += EditorState_PropertyChanged;
+        }
+
+        protected override void OnDisposing()
+        {
+            if (EditorState != null)
+            {
+                EditorState.PropertyChanged -= EditorState_PropertyChanged;
+            }
+            base.OnDisposing();
         }
 
         private void EditorState_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -142,6 +153,7 @@ namespace DYMO.Rhino.TerminalBlock.ViewModels
             if (e.PropertyName == nameof(TerminalBlockEditorState.NumberOfBlocks) || e.PropertyName == nameof(TerminalBlockEditorState.GroupDistance) || e.PropertyName == nameof(TerminalBlockEditorState.Orientation))
             {
                 OnPropertyChanged(nameof(MinGroupSize));
+                OnPropertyChanged(nameof(MaxGroupSize));
                 OnPropertyChanged(nameof(BlockGroupSize));
                 OnPropertyChanged(nameof(BlockSize));
                 OnPropertyChanged("PrintableArea");
