@@ -126,13 +126,21 @@ namespace DYMO.Prism.Common.Services
         /// </summary>
         public void OpenLogs()
         {
-            this.ActivityId = new Guid();
+            this.ActivityId = Guid.NewGuid();
 
             Trace.AutoFlush = true;
 
+            string listenerName = string.Format("{0}.log", ProductName);
+            TraceListener existingListener = Trace.Listeners[listenerName];
+            if (existingListener != null)
+            {
+                existingListener.Close();
+                Trace.Listeners.Remove(existingListener);
+            }
+
             Trace.Listeners.Add(new XmlWriterTraceListener(this.LogFileName)
             {
-                Name = string.Format("{0}.log", ProductName),
+                Name = listenerName,
                 TraceOutputOptions = TraceOptions.DateTime | TraceOptions.ProcessId | TraceOptions.ThreadId
             });
 
