@@ -220,7 +220,7 @@ namespace DYMO.Rhino.Common.Cassettes
             {
                 // Uses only the first stored consumable, so a mixed list reports just that entry's
                 // type.
-                return _list.FirstOrDefault().ConsumableType;
+                return _list.Select(c => c.ConsumableType).FirstOrDefault();
             }
         }
 
