@@ -70,6 +70,10 @@ namespace DYMO.Rhino.Common.Data
                     result = LinkSource.Equals( dataAggregator.LinkSource );
                 }
             }
+            else
+            {
+                result = dataAggregator.LinkSource == null && dataAggregator.DataTable == null;
+            }
 
             return result;
         }
