@@ -282,7 +282,12 @@ namespace DYMO.Rhino.Common.Data
 
         public void ReadXml(XmlReader reader)
         {
+            bool isEmpty = reader.IsEmptyElement;
             reader.ReadStartElement(NAME);
+            if (isEmpty)
+            {
+                return;
+            }
 
             while (reader.IsStartElement())
             {
@@ -403,7 +408,7 @@ namespace DYMO.Rhino.Common.Data
                 {
                     foreach (string key in Values.Keys)
                     {
-                        if (!Values[key].Equals(row.Values[key]))
+                        if (!object.Equals(Values[key], row.Values[key]))
                         {
                             result = false;
                             break;
@@ -457,7 +462,7 @@ namespace DYMO.Rhino.Common.Data
             {
                 writer.WriteStartElement(VALUE);
                 writer.WriteAttributeString(INDEX, col.ColumnIndex.ToString());
-                writer.WriteAttributeString(VALUE, Values[col.Name].ToString());
+                writer.WriteAttributeString(VALUE, Convert.ToString(Values[col.Name]));
                 writer.WriteAttributeString(TYPE, UniversalType.ToUniversal(col.ColumnValueType.Name));
                 writer.WriteEndElement();
             }
