@@ -40,7 +40,7 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
 
 		protected override void HandleCassetteChanged(IConsumable cassette)
 		{
-			if (!LabelTypeService.CurrentLabelType.LabelLayout.ValueInCommon(cassette.LabelLayoutType))
+			if (cassette == null || !LabelTypeService.CurrentLabelType.LabelLayout.ValueInCommon(cassette.LabelLayoutType))
 			{
 				return;
 			}
