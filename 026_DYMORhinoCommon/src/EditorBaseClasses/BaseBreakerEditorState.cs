@@ -143,6 +143,7 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
                 if( _breakerList == null )
                 {
                     CreateBreakerList();
+                    _breakerList.CollectionChanged -= BreakerList_CollectionChanged;
                     _breakerList.CollectionChanged += BreakerList_CollectionChanged;
                 }
 
