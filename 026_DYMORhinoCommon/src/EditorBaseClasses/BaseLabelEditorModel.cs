@@ -124,7 +124,7 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
         
         private IEditorStateService EditorStateService => _editorStateService.Value;
 
-        private IDYMOLogging Logger => _logger.Value;
+        private IDYMOLogging Logger => _logger?.Value;
 
         private IHelpService HelpService => _helpService.Value;
 
