@@ -91,8 +91,7 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
         #region Constructors
         public BaseLabelEditorViewModel()
         {
-            CommandManager.RegisterClassCommandBinding(
-                typeof (Window), new CommandBinding(AppCommands.ESCCommand, EscPressed));
+            EscCommandBinding.Handlers += this.EscPressed;
         }
 
 
@@ -211,6 +210,7 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
         public virtual void Dispose()
         {
             this.OnDisposing();
+            EscCommandBinding.Handlers -= this.EscPressed;
             this.UnsubscribeToEvents();
             this._model.Dispose();
             this._model = null;
@@ -1060,5 +1060,20 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
             }
         }
         #endregion            
+    }
+
+    /// <summary>
+    /// One class binding for the ESC command serves the editors of every label type, since the
+    /// first class binding that handles the command stops the search.
+    /// </summary>
+    internal static class EscCommandBinding
+    {
+        public static ExecutedRoutedEventHandler Handlers;
+
+        static EscCommandBinding()
+        {
+            CommandManager.RegisterClassCommandBinding(
+                typeof (Window), new CommandBinding(AppCommands.ESCCommand, (sender, args) => Handlers?.Invoke(sender, args)));
+        }
     }
 }
