@@ -209,7 +209,8 @@ public class EditorState : BasePropertyNotify, IXmlSerializable
         }
 
         foreach (string propName in _properties.Keys.Where(propName =>
-                     !_properties[propName].Equals(other._properties[propName])))
+                     !other._properties.TryGetValue(propName, out IEditorProperty otherProperty) ||
+                     !_properties[propName].Equals(otherProperty)))
         {
             equals = false;
             changedProperties.Add(propName);
