@@ -132,10 +132,13 @@ namespace DYMO.Rhino.Common.HelperClasses
                 ps = new PrintServer();
             }
 
-            PrintQueue defaultPrinterQueue = new PrintQueue(ps, fileName);
-            if (defaultPrinterQueue.NumberOfJobs > 0)
+            using (ps)
+            using (PrintQueue defaultPrinterQueue = new PrintQueue(ps, fileName))
             {
-                statusMessage = " : " + defaultPrinterQueue.NumberOfJobs + " " + PrintOptionsLoc.DocumentsStatus;
+                if (defaultPrinterQueue.NumberOfJobs > 0)
+                {
+                    statusMessage = " : " + defaultPrinterQueue.NumberOfJobs + " " + PrintOptionsLoc.DocumentsStatus;
+                }
             }
 
             return statusMessage;
