@@ -60,7 +60,7 @@ namespace DYMO.Rhino.Common.HelperClasses
                 }
                 // if selected items has this item and
                 // at the same time selected templates list has this item do nothing
-                if (!SelectedTemplates.Contains(listViewItem.Content) ||
+                else if (!SelectedTemplates.Contains(listViewItem.Content) ||
                     !listViewControl.SelectedItems.Contains(listViewItem.Content))
                 {
                     // update status for all items
