@@ -149,8 +149,16 @@ namespace DYMO.Rhino.Common.HelperClasses
         {
             if (CommLibrary == null)
                 return;
-            using (Mutex dymoidMutex = new Mutex(true, "DYMOIDMutex"))
+            using (Mutex dymoidMutex = new Mutex(false, "DYMOIDMutex"))
             {
+                try
+                {
+                    dymoidMutex.WaitOne();
+                }
+                catch (AbandonedMutexException ex)
+                {
+                    Logger?.Exception(ex);
+                }
                 try
                 {
                     _syncedTemplateList = Directory.GetFiles(_tempPath);
