@@ -130,11 +130,11 @@ namespace DYMO.Rhino.Common.Labels.LabelFactories
             }
             if (bounds.Top < printableArea.Top)
             {
-                ret = new Rect(bounds.Left, printableArea.Top, bounds.Width, bounds.Height);
+                ret = new Rect(ret.Left, printableArea.Top, bounds.Width, bounds.Height);
             }
             if (bounds.Bottom > printableArea.Bottom)
             {
-                ret = new Rect(bounds.Left, printableArea.Bottom - bounds.Height, bounds.Width, bounds.Height);
+                ret = new Rect(ret.Left, printableArea.Bottom - bounds.Height, bounds.Width, bounds.Height);
             }
 
             return ret;
