@@ -95,7 +95,12 @@ namespace DYMO.Rhino.Common.Labels
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int hash = (int)LayoutType;
+            if (LayoutType == ELayoutType.AutoLayout)
+            {
+                hash = hash * 31 + AutoLayout.GetHashCode();
+            }
+            return hash;
         }
 
         #region IXmlSerializable Members
