@@ -104,9 +104,9 @@ namespace DYMO.Rhino.Common.Printers
         {
             get
             {
-                // The choice depends on whether the model override is set, not on the name field.
-                // While Model is empty, the printer's own name is returned.
-                return string.IsNullOrEmpty(_model) ? Printer.PrinterName : _printerName;
+                // The choice depends on whether the name override is set.
+                // While it is empty, the printer's own name is returned.
+                return string.IsNullOrEmpty(_printerName) ? Printer.PrinterName : _printerName;
             }
             set
             {
