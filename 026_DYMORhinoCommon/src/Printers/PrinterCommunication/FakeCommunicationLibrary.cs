@@ -395,7 +395,8 @@ namespace DYMO.Rhino.Common.Printers.PrinterCommunication
             {
                 string fileNameWithoutExt = Path.GetFileNameWithoutExtension(destinationFullPath);
                 string newFileNameWithoutExt = fileNameWithoutExt + count++;
-                newDestinationFullPath = destinationFullPath.Replace(fileNameWithoutExt, newFileNameWithoutExt);
+                newDestinationFullPath = Path.Combine(Path.GetDirectoryName(destinationFullPath) ?? string.Empty,
+                                                      newFileNameWithoutExt + Path.GetExtension(destinationFullPath));
             }
 
             File.Copy(printerFullPath, newDestinationFullPath);            
