@@ -275,8 +275,8 @@ namespace DYMO.Rhino.Common.Printers.PrinterCommunication
 
       try
       {
-        correctPath = GetCorrectPath(eType);
-        string fileToGetWithPath = correctPath + GetPathSeparator(correctPath) + sourceFileName;
+        string libraryPath = GetCorrectPath(eType);
+        string fileToGetWithPath = libraryPath + GetPathSeparator(libraryPath) + sourceFileName;
         correctPath = CommLibrary.GetFile(fileToGetWithPath, destinationFileFullPath);
       }
       catch (FileManagementException fme)
@@ -701,9 +701,10 @@ namespace DYMO.Rhino.Common.Printers.PrinterCommunication
       get { return _isPrinterConnected; }
       set
       {
+        bool connectionChanged = value != _isPrinterConnected;
         _isPrinterConnected = value;
 
-        if (IsSelectedPrinter)
+        if (IsSelectedPrinter && connectionChanged)
         {
           if (_isPrinterConnected)
           {
@@ -965,15 +966,17 @@ namespace DYMO.Rhino.Common.Printers.PrinterCommunication
       }
       else
       {
-        var reset = new AutoResetEvent(false);
-        Application.Current.Dispatcher.BeginInvoke(
-              new Action(() =>
-              {
-                printerName = PrinterService.CurrentPrinter.PrinterName;
-                reset.Set();
-              }));
+        using (var reset = new AutoResetEvent(false))
+        {
+          Application.Current.Dispatcher.BeginInvoke(
+                new Action(() =>
+                {
+                  printerName = PrinterService.CurrentPrinter.PrinterName;
+                  reset.Set();
+                }));
 
-        reset.WaitOne();
+          reset.WaitOne();
+        }
       }
 
       return printerName;
