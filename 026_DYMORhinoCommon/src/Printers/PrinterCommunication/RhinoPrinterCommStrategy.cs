@@ -221,6 +221,16 @@ namespace DYMO.Rhino.Common.Printers.PrinterCommunication
         public void Refresh()
         {
             //reset file list
+            if (IsPrinterConnected)
+            {
+                TemplateFiles = new List<FileType>();
+                JobFiles = new List<FileType>();
+                ImageFiles = new List<FileType>();
+                LoadFilesFromPrinter();
+                CheckSpace();
+                return;
+            }
+
             Connect();
         }
 
