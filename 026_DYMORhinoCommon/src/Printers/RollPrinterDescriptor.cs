@@ -49,6 +49,10 @@ namespace DYMO.Rhino.Common.Printers
                 {
                     bi.UriSource = GetUriSource(ROLLPRINTER_ICON);
                 }
+                else
+                {
+                    bi.UriSource = GetUriSource(ROLLPRINTER_ICON);
+                }
                 bi.EndInit();
                 return bi;
             }
