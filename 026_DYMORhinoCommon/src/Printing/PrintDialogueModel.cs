@@ -419,7 +419,7 @@ namespace DYMO.Rhino.Common.Printing
         private void _officePrinterWatcher_PrinterStatusChanged(string printerName)
         {
             IOfficePrinterDescriptor worker = Printers.FirstOrDefault(p => p.PrinterName == printerName);
-            if (SelectedOfficePrinter.PrinterName == printerName)
+            if (SelectedOfficePrinter?.PrinterName == printerName)
             {
                 IOfficePrinterDescriptor descriptor = SelectedOfficePrinter;
                 descriptor.UpdateOfficePrinterStatus();
