@@ -289,6 +289,13 @@ namespace DYMO.Rhino.Common.Printing
         {
             Model.Initialize();
             OnPropertyChanged("Print_Range");
+            OnPropertyChanged("PrintRangeImageSource");
+            OnPropertyChanged("SheetRangeImageSource");
+            OnPropertyChanged("IsPrintRangeVisible");
+            OnPropertyChanged("CollateImageSource");
+            OnPropertyChanged("CutLabelsImageSource");
+            OnPropertyChanged("PrintQualityImageSource");
+            OnPropertyChanged("PrintQualityText");
             OnPropertyChanged("CopyCount");
             OnPropertyChanged("IsLabelCollate");
             OnPropertyChanged("IsContentMirrored");
