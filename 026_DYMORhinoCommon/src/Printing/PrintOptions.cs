@@ -23,7 +23,7 @@ namespace DYMO.Rhino.Common.Printing
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return (Mirror ? 1 : 0) | (Collate ? 2 : 0);
     }
   }
 }
