@@ -510,14 +510,20 @@ namespace DYMO.Rhino.Common.Printing
                             // any index as out of range.
                             IsOutOfRangeForSheet = pagelist[pagelist.Count - 1] >= Convert.ToInt32(TotalSheetCount);
                         }
+                        IsInvalidTextRangeForSheet = false;
+                        if (!IsOutOfRangeForSheet)
+                            ShowErrorIcon = Visibility.Hidden;
                         
                     }
                     else if (PrintingGroupType.Equals(EPrintingGroup.XTLPrinters))
                     {
                         IsOutOfRange = pagelist[pagelist.Count - 1] >= CachedDataServiceRowCount;
+                        IsInvalidTextRange = false;
+                        if (!IsOutOfRange)
+                            ShowErrorIcon = Visibility.Hidden;
                     }
                     // The list is stored even when it is out of range, so a later
-                    // CreateNewDataTableForSheet may index past the table.
+                    // CreateNewDataTableForSheet may receive indices past the table.
                     PageNumberList = pagelist;
                 }
                 else
@@ -609,9 +615,9 @@ namespace DYMO.Rhino.Common.Printing
             {
               return;
             }
-            // Only a label range other than All uses the subset; choosing sheets, or All, restores
-            // the full current table.
-            if (ShowLabelPrintRange && Print_Range != PrintRange.All)
+            // Only a parsed label range other than All uses the subset; choosing sheets, All, or an
+            // unparsed range restores the full current table.
+            if (ShowLabelPrintRange && Print_Range != PrintRange.All && PageNumberList != null)
             {
                 CreateNewDataTableForSheet();
                 TotalSheetCount = SheetLabelMediator.Instance.SheetVisualCollection.NumberOfSheets.ToString();
@@ -652,7 +658,7 @@ namespace DYMO.Rhino.Common.Printing
         private DataTable GrowNewDataTable(List<int> pageList)
         {
             DataTable table = DataService.CurrentDataTable.Clone();
-            foreach (var item in pageList)
+            foreach (var item in pageList.Where(i => i < DataService.CurrentDataTable.Rows.Count))
                 table.ImportRow(DataService.CurrentDataTable.Rows[item]);
 
             return table;
