@@ -31,7 +31,7 @@ namespace DYMO.Rhino.Common.Printing
         public event InfoItemChangedHandler CollectionItemChanged;
 
         /// <summary>
-        /// Assigned only by the enumerable constructor and used by RemoveItem to detach. Delegate
+        /// Assigned only by the enumerable constructor and used there to attach the copied entries. Delegate
         /// removal matches by target and method, so it equals the handler InsertItem attached.
         /// </summary>
         private PropertyChangedEventHandler _innerChangeHandler;
@@ -50,9 +50,11 @@ namespace DYMO.Rhino.Common.Printing
         /// <param name="objects">Enumeration of objects of type <see cref="PrinterStatusInfo"/>.</param>
         public PrinterStatusCollection(IEnumerable<PrinterStatusInfo> objects) : base(objects)
         {
-            // Gives RemoveItem a delegate to detach; with the parameterless constructor this field
+            // Gives the copied entries a delegate to attach; with the parameterless constructor this field
             // stays null.
             _innerChangeHandler = new PropertyChangedEventHandler(item_PropertyChanged);
+            foreach (PrinterStatusInfo item in this)
+                item.PropertyChanged += _innerChangeHandler;
         }
 
         /// <summary>
@@ -73,6 +75,8 @@ namespace DYMO.Rhino.Common.Printing
         /// </summary>
         protected override void ClearItems()
         {
+            foreach (PrinterStatusInfo item in this)
+                item.PropertyChanged -= new PropertyChangedEventHandler(item_PropertyChanged);
             base.ClearItems();
         }
 
@@ -83,7 +87,7 @@ namespace DYMO.Rhino.Common.Printing
         protected override void RemoveItem(int index)
         {
             //unregister for item notification
-            this[index].PropertyChanged -= _innerChangeHandler;
+            this[index].PropertyChanged -= new PropertyChangedEventHandler(item_PropertyChanged);
             // The handler is detached before the base removal, while this[index] still refers to
             // the entry being removed.
             base.RemoveItem(index);
