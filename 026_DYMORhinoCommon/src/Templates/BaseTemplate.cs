@@ -174,7 +174,7 @@ namespace DYMO.Rhino.Common.Templates
       {
           get
           {
-              var Af = "1\"";
+              var Af = "1.5\"";
               if (IsMetric)
               {
                   Af = "41.1mm";
