@@ -167,7 +167,7 @@ namespace DYMO.Rhino.Common.Templates
 
             // Each case must consume its own element so the reader moves on; the loop stops when
             // the current node is named LabelTemplate again, which is the template's end tag.
-            while (reader.Name != "LabelTemplate")
+            while (reader.Name != "LabelTemplate" && !reader.EOF)
             {
                 switch (reader.Name)
                 {
@@ -195,16 +195,26 @@ namespace DYMO.Rhino.Common.Templates
                         break;
                     case "TemplateLabels":
                         reader.Read();
-                        // Reads consecutive DieCutLabel children only. The loop ends at the first
+                        // Reads consecutive DieCutLabel and ContinuousLabel children. The loop ends at the first
                         // node with another name, and the Read after it steps one node further.
-                        while (reader.Name == "DieCutLabel")
+                        while (reader.Name == "DieCutLabel" || reader.Name == "ContinuousLabel")
                         {
-                            Labels.Add(XMLSerializationHelpers.Deserialize<DieCutLabel>(reader));
+                            if (reader.Name == "DieCutLabel")
+                            {
+                                Labels.Add(XMLSerializationHelpers.Deserialize<DieCutLabel>(reader));
+                            }
+                            else
+                            {
+                                Labels.Add(XMLSerializationHelpers.Deserialize<ContinuousLabel>(reader));
+                            }
                         }
                         reader.Read();
                         break;
                     case "Resources":
                         Resources = XMLSerializationHelpers.Deserialize<TemplateResources>(reader);
+                        break;
+                    default:
+                        reader.Skip();
                         break;
                 }
             }
@@ -275,13 +285,17 @@ namespace DYMO.Rhino.Common.Templates
             // Steps into the first TemplateProperty. Each property is an attribute-only element,
             // so one Read moves to the next sibling, and the final Read steps past the closing
             // TemplateProperties tag.
+            bool isEmpty = reader.IsEmptyElement;
             reader.Read();
             while (reader.Name == "TemplateProperty")
             {
                 ParseTemplateProperty(reader);
                 reader.Read();
             }
-            reader.Read();
+            if (!isEmpty)
+            {
+                reader.Read();
+            }
         }
 
         private void ParseTemplateProperty(XmlReader reader)
