@@ -51,12 +51,16 @@ namespace DYMO.Rhino.Common.Templates
                 if (property != null)
                 {
                     string strValue = (string)property.GetValue(template, null);
-                    // The provider's result replaces the value directly.
-                    property.SetValue(template, provider.GetString(strValue, lang), null);
+                    // The provider's result replaces the value unless it is null or empty.
+                    string translated = provider.GetString(strValue, lang);
+                    if (!string.IsNullOrEmpty(translated))
+                        property.SetValue(template, translated, null);
                 }
                 else if (template.Properties.ContainsKey(propertyName))
                 {
-                    template.Properties[propertyName] = provider.GetString(template.Properties[propertyName], lang);
+                    string translated = provider.GetString(template.Properties[propertyName], lang);
+                    if (!string.IsNullOrEmpty(translated))
+                        template.Properties[propertyName] = translated;
                 }
             }
         }
