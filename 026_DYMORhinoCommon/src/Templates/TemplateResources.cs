@@ -66,6 +66,11 @@ namespace DYMO.Rhino.Common.Templates
 
         public void ReadXml(XmlReader reader)
         {
+            if (reader.MoveToContent() == XmlNodeType.Element && reader.IsEmptyElement)
+            {
+                reader.Read();
+                return;
+            }
             reader.ReadStartElement("Resources");
             while (reader.Name == "Language")
             {
@@ -76,6 +81,7 @@ namespace DYMO.Rhino.Common.Templates
                 // Moves from the Language start tag to its first Resource. Resource elements are
                 // attribute-only, so one Read passes each, and the Read after the loop steps past
                 // the Language end tag.
+                bool emptyLanguage = reader.IsEmptyElement;
                 reader.Read();
                 while (reader.Name == "Resource")
                 {
@@ -84,7 +90,10 @@ namespace DYMO.Rhino.Common.Templates
                     _resources[lang].Add(key, val);
                     reader.Read();
                 }
-                reader.Read();
+                if (!emptyLanguage)
+                {
+                    reader.Read();
+                }
             }
             reader.ReadEndElement();
         }
