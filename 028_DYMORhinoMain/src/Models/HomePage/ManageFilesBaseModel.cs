@@ -132,8 +132,8 @@ namespace DYMO.Rhino.Main.Models.HomePage
 
         protected virtual void HandlePrinterChanged(IGenericPrinter<IConsumable> printer)
         {
-            SetDeviceID();
             CurrentPrinter = printer;
+            SetDeviceID();
         }
 
         public IGenericPrinter<IConsumable> CurrentPrinter
@@ -459,6 +459,8 @@ namespace DYMO.Rhino.Main.Models.HomePage
             DataMappingListCollection defaultMapping = (DataMappingListCollection)jobFile.DataMappings.Clone();
             for (int i = min; i <= max; i++)
             {
+                if (!selectedRows.Contains(i))
+                    continue;
                 var row = jobFile.DataTable.Rows[i];
                 var rowMapping = (DataMappingListCollection)defaultMapping.Clone();
                 foreach (var mapping in rowMapping)
