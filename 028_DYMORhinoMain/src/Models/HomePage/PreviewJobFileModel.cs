@@ -59,7 +59,7 @@ namespace DYMO.Rhino.Main.Models.HomePage
             }
         }
 
-        public LabelColors LabelColors => Cassette.Colors;
+        public LabelColors LabelColors => Cassette?.Colors ?? new LabelColors();
 
         protected DataTable DataTable => _dataTable ?? (_dataTable = JobFile.DataTable.DataTable);
 
