@@ -195,27 +195,37 @@ namespace DYMO.Rhino.Main.Models
             }
             catch (OleDbException oleDbException)
             {
-                CanUseFirstRowAsHeaders = false;
+                ClearHeaderFlags();
                 success = false;
             }
             catch (ArgumentException argumentException)
             {
-                CanUseFirstRowAsHeaders = false;
+                ClearHeaderFlags();
                 success = false;
             }
             catch (InvalidOperationException invalidOperationException)
             {
-                CanUseFirstRowAsHeaders = false;
+                ClearHeaderFlags();
                 success = false;
             }
             catch (IOException ioException)
             {
                 InvalidFileMessage = LocalizationResources.ImportDataLoc.InvalidFileIOException;
-                CanUseFirstRowAsHeaders = false;
+                ClearHeaderFlags();
                 success = false;
             }
 
             return success;
+        }
+
+        /// <summary>
+        /// Clears both header flags after a failed read, without reading the source again.
+        /// </summary>
+        private void ClearHeaderFlags()
+        {
+            _useFirstRowAsHeaders = false;
+            OnPropertyChanged("UseFirstRowAsHeaders");
+            CanUseFirstRowAsHeaders = false;
         }
 
         public void ChangeTable(string tableName)
