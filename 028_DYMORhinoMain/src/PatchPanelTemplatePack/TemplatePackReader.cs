@@ -22,7 +22,7 @@ namespace PatchPanelTemplatePack
       Assembly assembly = Assembly.LoadFile(assemblyLocation);
       string baseName = assembly.GetName().Name;
 
-      Stream templateStream = assembly.GetManifestResourceStream(baseName + ".TemplatePack.xml");
+      using (Stream templateStream = assembly.GetManifestResourceStream(baseName + ".TemplatePack.xml"))
       if (templateStream != null)
       {
         TemplatePack templatePack = XMLSerializationHelpers.Deserialize<TemplatePack>(templateStream);
