@@ -73,7 +73,7 @@ namespace DYMO.Rhino.Main.ViewModels.HomePage
 				if (_copyKeepActionItem == null)
 				{
 					ImageSource imageSource = ImageSourceHelper.FromResource("WELLADEX", "Resources/Images/FileManagementImages/CopyKeepBoth.png");
-					_copyKeepActionItem = new ActionItemViewModel(imageSource, JobFileTransferViewLoc.CopyKeepBoth, string.Format(JobFileTransferViewLoc.LabelsRenamed, ContentType.ToLower()), JobFileType.FileNameWithoutExtension + JobFileTransferViewLoc.Copy, this.CopyKeepBothCommand, JobFileTransferViewLoc.K);
+					_copyKeepActionItem = new ActionItemViewModel(imageSource, JobFileTransferViewLoc.CopyKeepBoth, string.Format(JobFileTransferViewLoc.LabelsRenamed, ContentType.ToLower()), AlternateJobFileName, this.CopyKeepBothCommand, JobFileTransferViewLoc.K);
 				}
 
 				return _copyKeepActionItem;
