@@ -717,7 +717,7 @@ namespace DYMO.Rhino.Main.ViewModels.HomePage
         private void DropMovePcTemplate(List<LabelTemplate> list)
         {
 
-            if (list.Count <= 0 && Model.PrinterHasCommLib && !Model.CommEnabledPrinter.CommunicationLibrary.IsPrinterConnected)
+            if (list.Count <= 0 || (Model.PrinterHasCommLib && !Model.CommEnabledPrinter.CommunicationLibrary.IsPrinterConnected))
                 return;
 
             if (!IsCompatibleWithCassette(list))
