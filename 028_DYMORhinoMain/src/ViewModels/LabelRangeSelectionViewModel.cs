@@ -64,6 +64,7 @@ namespace DYMO.Rhino.Main.ViewModels
                     ShowErrorIcon = Visibility.Collapsed;
                 }
                 OnPropertyChanged("IsOutOfRange");
+                OnPropertyChanged("OutOfRangeMSG");
             }
         }
 
@@ -202,6 +203,7 @@ namespace DYMO.Rhino.Main.ViewModels
 
         private string VerifyLabelRange(string val)
         {
+            IsOutOfRange = false;
             List<int> selectedRows = GetSelectedRowFromRange(val);
             if (selectedRows != null)
             {
@@ -213,7 +215,6 @@ namespace DYMO.Rhino.Main.ViewModels
         private List<int> GetSelectedRowFromRange(string val)
         {
             var newVal = val;
-            IsOutOfRange = false;
             List<int> selctedRows = null;
             newVal = Regex.Replace(newVal, @"\s+", "");
             if (LabelRangeHelper.LabelRangeRegex.Match(newVal).Success)
