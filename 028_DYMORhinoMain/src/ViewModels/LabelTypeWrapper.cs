@@ -45,6 +45,7 @@ namespace DYMO.Rhino.Main.ViewModels
                 _errorMessage = value;
                 OnPropertyChanged("ErrorMessage");
                 OnPropertyChanged("HasError");
+                OnPropertyChanged("IsLaunchable");
             }
         }
 
