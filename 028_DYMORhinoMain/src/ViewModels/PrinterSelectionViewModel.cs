@@ -157,6 +157,7 @@ namespace DYMO.Rhino.Main.ViewModels
         private void ExpanderMouseEnter(object param)
         {
             _isExpMouseOut = false;
+            _waitImiTimer?.Dispose();
             _waitImiTimer = new Timer(OnExpMOverTimerLapse, param, 1000, Timeout.Infinite);
         }
 
@@ -233,7 +234,7 @@ namespace DYMO.Rhino.Main.ViewModels
             }
             else    // child items
             {
-                CurrentPrinterDescriptor = treeViewItem.Header as XTLPrinterDescriptor;
+                CurrentPrinterDescriptor = treeViewItem.Header as IPrinterDescriptor;
             }
         }
 
@@ -267,13 +268,13 @@ namespace DYMO.Rhino.Main.ViewModels
         private void MouseDoubleClick(object param)
         {
             var treeViewItem = (TreeViewItem)param;
-            if (treeViewItem.Header is XTLPrinterDescriptor
+            if (treeViewItem.Items.Count > 0 && treeViewItem.Items[0] is XTLPrinterDescriptor
                     && !(treeViewItem.Header is XTLPrinterDescriptor)
                     && ((XTLPrinterDescriptor)treeViewItem.Items[0]).Printer.IsDummy)
             {
                 treeViewItem.IsExpanded = false;
             }
-            if (treeViewItem.Header is RollPrinterDescriptor
+            if (treeViewItem.Items.Count > 0 && treeViewItem.Items[0] is RollPrinterDescriptor
                     && !(treeViewItem.Header is RollPrinterDescriptor)
                     && ((RollPrinterDescriptor)treeViewItem.Items[0]).Printer.IsDummy)
             {
