@@ -97,6 +97,8 @@ namespace DYMO.Rhino.Main.ViewModels
             _transferTask = Task.Factory.StartNew(() => TransferTemplates(), _cancellationToken.Token);
             await _transferTask.ContinueWith(t =>
             {
+                if (t.IsFaulted)
+                    HasError = true;
                 IsTransferring = false;
                 IsTransferComplete = true;
             });
@@ -157,8 +159,15 @@ namespace DYMO.Rhino.Main.ViewModels
             }
 
             var printerComm = printer as IXTLPrinterWithCommLib;
-            if (printerComm != null && string.IsNullOrEmpty(printerComm.CommunicationLibrary.PutFile(Printer.Communication.Base.Enums.EPrinterFileType.Template, tempFilename, filename)))
-                success = false;
+            try
+            {
+                if (printerComm != null && string.IsNullOrEmpty(printerComm.CommunicationLibrary.PutFile(Printer.Communication.Base.Enums.EPrinterFileType.Template, tempFilename, filename)))
+                    success = false;
+            }
+            finally
+            {
+                File.Delete(tempFilename);
+            }
 
             return success;
         }
