@@ -54,7 +54,7 @@ namespace DYMO.Rhino.Services
         public bool RequiresSpecialFont(string cultureName)
         {
             if (string.IsNullOrEmpty(cultureName)) return false;
-            if (cultureName == "zh-Hans" || cultureName == "ja" || cultureName == "ko" || cultureName == "hi" || cultureName == "ar" || cultureName == "ru" || cultureName == "vi" || cultureName == "th")
+            if (cultureName.StartsWith("zh") || cultureName == "ja" || cultureName == "ko" || cultureName == "hi" || cultureName == "ar" || cultureName == "ru" || cultureName == "vi" || cultureName == "th")
             {
                 return true;
             }
