@@ -55,7 +55,7 @@ namespace DYMO.Rhino.Services.HelpService
                 Arguments = uri.AbsoluteUri,
                 UseShellExecute = false          // run directly, not via Shell
             };
-            Process.Start(psi);
+            using (Process.Start(psi)) { }
         }
     }
 }
