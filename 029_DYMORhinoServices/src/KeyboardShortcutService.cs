@@ -225,7 +225,7 @@ namespace DYMO.Rhino.Services
                 if (IsDisconnectedListViewItem(existingShortcut))
                 {
                     UnRegisterShortcut(existingShortcut as IKeyboardShortcut);
-                    Shortcuts[shortcut.Content] = shortcut;
+                    AddShortcut(shortcut);
                 }
                 else if (!existingShortcut.Equals(shortcut))
                 {
@@ -305,8 +305,11 @@ namespace DYMO.Rhino.Services
             cut.Control.IsVisibleChanged -= Control_IsVisibleChanged;
             cut.Control.IsEnabledChanged -= Control_IsEnabledChanged;
 
-            if (cut.UnRegisterOnDispose != null)
+            if (cut.UnRegisterOnDispose != null
+                && DisposableList.TryGetValue(cut.UnRegisterOnDispose, out var group)
+                && group.Remove(cut) && group.Count == 0)
             {
+                DisposableList.Remove(cut.UnRegisterOnDispose);
                 cut.UnRegisterOnDispose.Disposing -= UnRegisterOnDispose_Disposing;
             }
         }
@@ -324,7 +327,7 @@ namespace DYMO.Rhino.Services
 
             KeyboardShortcutsProperties.GetInfo(sender as FrameworkElement);
 
-            foreach (var cut in shortcuts)
+            foreach (var cut in shortcuts.ToArray())
             {
                 UnRegisterShortcut(cut);
             }
@@ -457,7 +460,7 @@ namespace DYMO.Rhino.Services
                         {
                             if (!searched.Equals(current) && VisualTreeHelpers.FindVisualParent(searched.Control, whiteListed) != null)
                             {
-                                restrictedShortcuts.Add(searched);
+                                if (!restrictedShortcuts.Contains(searched)) restrictedShortcuts.Add(searched);
                                 if (!restrictedShortcuts.Contains(current)) restrictedShortcuts.Add(current);
                                 if (whiteListed == current.LimitTilesToChildrenOf)
                                 {
