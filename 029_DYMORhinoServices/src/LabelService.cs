@@ -187,8 +187,11 @@ namespace DYMO.Rhino.Services
                     LabelChangingEvent.Publish(_label);
 
                     _label = value;
-                    _label.LabelLayoutChanged += _layoutChangedHandler;
-                    _label.LabelChanged += _labelChangedHandler;
+                    if (_label != null)
+                    {
+                        _label.LabelLayoutChanged += _layoutChangedHandler;
+                        _label.LabelChanged += _labelChangedHandler;
+                    }
 
                     UpdateResolutions();
 
@@ -388,6 +391,8 @@ namespace DYMO.Rhino.Services
         public void CutObjectsFromClipBoard()
         {
             BeginBulkChange();
+            try
+            {
             // The cutting will addd object to the clipboard - which is inherijently outside the
             // transaction log not matter what I do here - so instead let the clipboard helpers
             // alone deal with  cassette type info
@@ -402,7 +407,11 @@ namespace DYMO.Rhino.Services
                 CurrentClipboardHelper.CutUIObjectsFromClipBoard(SelectedObjects, CurrentLabel, DataMappingService.CurrentDataMapping, LabelType.PrintableArea);
                 SelectedObjects.Clear();
              }
-            EndBulkChange();
+            }
+            finally
+            {
+                EndBulkChange();
+            }
         }
         public void CopyObjectsToClipBoard()
         {
@@ -429,8 +438,14 @@ namespace DYMO.Rhino.Services
             bool fitChanged = !CurrentSku.Colors.Equals(_cassetteTypeInfo);
             // Handle each case by type
             BeginBulkChange();
-            CurrentClipboardHelper.PasteDataObjectFromClipboard(CurrentLabel, LabelType.PrintableArea, CurrentSku.Colors, DataMappingService.CurrentDataMapping, SelectedObjects, fitChanged);
-            EndBulkChange();
+            try
+            {
+                CurrentClipboardHelper.PasteDataObjectFromClipboard(CurrentLabel, LabelType.PrintableArea, CurrentSku.Colors, DataMappingService.CurrentDataMapping, SelectedObjects, fitChanged);
+            }
+            finally
+            {
+                EndBulkChange();
+            }
         }
         public void ClearClipBoardForMapping()
         {
@@ -438,11 +453,11 @@ namespace DYMO.Rhino.Services
             CurrentClipboardHelper.PasteCount = 1;
             IsLabelEditorChanging = false;
             var dataObj = Clipboard.GetDataObject();
-            if (!dataObj.GetDataPresent(LabelObjectDataList.Format))
+            if (dataObj == null || !dataObj.GetDataPresent(LabelObjectDataList.Format))
             {
                 SelectedObjects.Clear(); //If selected obj from clipboard
             }
-            if (!dataObj.GetDataPresent(LabelContentDataList.Format))
+            if (dataObj == null || !dataObj.GetDataPresent(LabelContentDataList.Format))
                 return;
             if (SelectedTextContent.Count > 0)
             {
