@@ -163,8 +163,8 @@ namespace DYMO.Rhino.Services
                 string strExtensions = "";
                 foreach (string strExtension in JobFileExtensions)
                 {
-                    string tempExtension = "*" + strExtension + ";";
-                    strFileType += tempExtension;
+                    string tempExtension = "*" + strExtension;
+                    strFileType += tempExtension + ";";
                     string sExtSep = ";";
                     if (string.IsNullOrEmpty(strExtensions))
                     {
@@ -224,10 +224,14 @@ namespace DYMO.Rhino.Services
                 }
 
                 _labelType = value;
-                if (_labelType.ExcludedPrinters.Contains(PrinterService.CurrentPrinter.DriverName))
+                if (PrinterService.CurrentPrinter != null && _labelType.ExcludedPrinters.Contains(PrinterService.CurrentPrinter.DriverName))
                 {
                     //Needed at this point in the cycle to choose a "better" printer
-                    PrinterService.CurrentPrinter = PrinterService.Printers.First(p => p.CompatibleConsumables.LabelLayoutTypesSupported.HasFlag(_labelType.LabelLayout) && !_labelType.ExcludedPrinters.Contains(p.DriverName));
+                    var betterPrinter = PrinterService.Printers.FirstOrDefault(p => p.CompatibleConsumables.LabelLayoutTypesSupported.HasFlag(_labelType.LabelLayout) && !_labelType.ExcludedPrinters.Contains(p.DriverName));
+                    if (betterPrinter != null)
+                    {
+                        PrinterService.CurrentPrinter = betterPrinter;
+                    }
                 }
                 LabelTypeChangedEvent.Publish(value);
             }
