@@ -864,7 +864,7 @@ public partial class PrinterService : IPrinterService, IDYMOService
                 {
                     dummyPrinter = (IGenericPrinter<IConsumable>)((ICloneable)deletedPrinter).Clone();
                     Printers.Add(dummyPrinter);
-                    PrinterDeletedEvent.Publish(dummyPrinter);
+                    PrinterAddedEvent.Publish(dummyPrinter);
                 }
 
                 if (deletedPrinter.Equals(CurrentPrinter)) CurrentPrinter = dummyPrinter;
@@ -944,7 +944,7 @@ public partial class PrinterService : IPrinterService, IDYMOService
                 break;
         }
 
-        CurrentPrinter = selectedPrinter;
+        CurrentPrinter = selectedPrinter ?? CurrentPrinter;
     }
 
     public bool CheckCassetteMismatch(List<PrinterStatusItem> lstPrintStatus)
