@@ -48,8 +48,9 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
                     SetCutterMode(printOptions.IsLabelCutRequired, printer, CancellationToken.None))
                     PrintMultiPrintJobs(printJobs);
             }
-            catch (OperationCanceledException)
+            catch (OperationCanceledException ex)
             {
+                throw new TimeoutException(ex.Message, ex);
             }
         }
 
