@@ -41,6 +41,8 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
 
         private string _selectedPrinter;
 
+        private PrintServer _printServer;
+
         public const uint DM_SIZEOF = 0;
         public const uint DM_UPDATE = 1;
         public const uint DM_COPY = 2;
@@ -182,9 +184,12 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
         private void InitializePrintQueue()
         {
             //SelectedPrinter is full name, if there are no backslashes in the name because we can add queue with only printer name (apart from full network name) with new api'                
+            var previousQueue = PrintQueue;
+            PrintServer printServer;
             if (SelectedPrinter.Split(new[] { @"\" }, StringSplitOptions.None).Count() == 1)
             {
-                PrintQueue = new LocalPrintServer().GetPrintQueues().First(q => q.FullName == SelectedPrinter);
+                printServer = new LocalPrintServer();
+                PrintQueue = printServer.GetPrintQueues().First(q => q.FullName == SelectedPrinter);
             }
             else
             {
@@ -193,8 +198,14 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
                 var printServerName = SelectedPrinter.Substring(0, lastSlash);
                 //rest of the full printer name is printer name on server
                 var printerName = SelectedPrinter.Substring(lastSlash + 1);
-                PrintQueue = new PrintServer(printServerName).GetPrintQueue(printerName);
+                printServer = new PrintServer(printServerName);
+                PrintQueue = printServer.GetPrintQueue(printerName);
             }
+
+            // the queue is used until the next printer is chosen, so its server is kept as long and disposed with it
+            previousQueue?.Dispose();
+            _printServer?.Dispose();
+            _printServer = printServer;
 
             PrintQueue.UserPrintTicket.Duplexing = Duplexing.OneSided;
             PrintQueue.UserPrintTicket.PageMediaSize = new PageMediaSize(PageMediaSizeName.NorthAmericaLetter);
