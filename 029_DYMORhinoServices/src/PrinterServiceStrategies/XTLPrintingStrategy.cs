@@ -121,7 +121,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
             {
                 var currentCartridge = CommEnabledPrinter.CommunicationLibrary.InsertedCassette;
 
-                if (PrintJobCacheQueue.First() != null && currentCartridge != null)
+                if (PrintJobCacheQueue.FirstOrDefault() != null && currentCartridge != null)
                 {
                     var labelType = PrintJobCacheQueue.First().LabelType;
 
@@ -153,6 +153,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
                     }), null);
 
                     reset.WaitOne();
+                    reset.Dispose();
 
                     if (printer != null && labelType != null && labelType.LabelLayout.ValueInCommon(currentCartridge.LabelLayoutType) && 
                             isSkuCompatible && !labelType.ExcludedSKUs.Contains(currentCartridge.LabelID) && !labelType.ExcludedPrinters.Contains(driverName))
@@ -606,7 +607,7 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
             }
             else if (status == EPrintStatus.Error)
             {
-                if (_printingInterruptEventTicket != null)
+                if (_printingInterruptEventTicket == null)
                 {
                     Logger.Warning("HandlePrintStatusChangedEvent: Print Error encountered with no listener present.");
                     if (PrintJobCacheQueue.Any() && !InPrintErrorState)
