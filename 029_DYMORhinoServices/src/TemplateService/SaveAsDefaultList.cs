@@ -102,19 +102,15 @@ namespace DYMO.Rhino.Services.TemplateService
 			StreamWriter sw = null;
 			string path = SaveAsDefaultPath();
 
-			// Remove the existing file before writing a new one
-			if (File.Exists(path))
-			{
-				File.Delete(path);
-			}
+			string tempPath = path + ".tmp";
 
-			// Write the file using a stream writer.
+			// Write the new content to a temporary file using a stream writer.
 			try
 			{
 				using (new ScopeUSLocale())
 				{
-					FileStream outFile = File.Open(path, FileMode.OpenOrCreate);
 					string strSerial = XMLSerializationHelpers.SerializeToString(list);
+					FileStream outFile = File.Open(tempPath, FileMode.Create);
 					sw = new StreamWriter(outFile);
 					sw.Write(strSerial);
 				}
@@ -125,6 +121,16 @@ namespace DYMO.Rhino.Services.TemplateService
 				{
 					sw.Close();
 				}
+			}
+
+			// Replace the existing file with the new one
+			if (File.Exists(path))
+			{
+				File.Replace(tempPath, path, null);
+			}
+			else
+			{
+				File.Move(tempPath, path);
 			}
 			return;
 		}
