@@ -93,6 +93,8 @@ namespace DYMO.Rhino.Services.UndoService
                 EditorState es = Service.EditorStateService.CurrentEditorState;
                 if (es != null)
                     _suspendedEditorState = (EditorState)((ICloneable)es).Clone();
+                else
+                    _suspendedEditorState = null;
             }
             catch (System.NullReferenceException)
             {
