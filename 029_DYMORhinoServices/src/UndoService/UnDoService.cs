@@ -210,9 +210,10 @@ namespace DYMO.Rhino.Services.UndoService
                             {
                                 //If we're dealing with a ContinuousLabel, wipe out the cells in use andreplace them with the cells from the state.
                                 currCont.RootCell.Subcells.Clear();
-                                foreach (CellLayoutManager.Cell cell in ((ContinuousLabel) memento.Label.Clone()).RootCell.Subcells)
+                                var savedRoot = ((ContinuousLabel) memento.Label.Clone()).RootCell;
+                                currCont.RootCell.SubcellsOrientation = savedRoot.SubcellsOrientation;
+                                foreach (CellLayoutManager.Cell cell in savedRoot.Subcells)
                                 {
-                                    currCont.RootCell.SubcellsOrientation = cell.SubcellsOrientation;
                                     currCont.RootCell.Subcells.Add(cell);
                                 }
                             }
