@@ -175,14 +175,14 @@ namespace DYMO.Rhino.Services.UndoService
             var own = GetItem(eType);
             var otherItem = other.GetItem(eType);
 
-            return own.Equals(otherItem);
+            return object.Equals(own, otherItem);
         }
 
         public UndoMemento Merge(UndoMemento memento)
         {
             foreach (var type in memento.MementoTypes)
             {
-                MementoTypes.Add(type);
+                AddType(type);
             }
 
             foreach (var type in MementoTypes)
