@@ -30,7 +30,12 @@ namespace DYMO.Printing.Windows
         if (_printer is null)
         {
           _printer = DymoPrinterFactory.NewDevice(printerName);
-          if (_printer?.StartPrintJob(printTicketXml) != true) return false;
+          if (_printer?.StartPrintJob(printTicketXml) != true)
+          {
+            _printer?.Dispose();
+            _printer = null;
+            return false;
+          }
         }
         else if (!_printer.UpdatePrinterContext(printTicketXml)) return false;
 
@@ -69,7 +74,12 @@ namespace DYMO.Printing.Windows
         if (_printer == null) return false;
 
         // Start print
-        if (!_printer.StartPrintJob(printTicketXml, xpsFileName)) return false;
+        if (!_printer.StartPrintJob(printTicketXml, xpsFileName))
+        {
+          _printer.Dispose();
+          _printer = null;
+          return false;
+        }
 
         // Send printer output
         return _printer.AddLabelToPrintJob(hBitmap);
