@@ -128,7 +128,7 @@ namespace DYMO.Printing.Windows.Printers
         if (resolutionX > 0)
         {
           extent = (uint)((double)extent / 1000.0 * resolutionX / 25.4 + 0.5);
-          OriginY = (uint)((extent - cyBitmap) / 2);
+          originY = (uint)((extent - cyBitmap) / 2);
         }
       }
       else if (DevModeHandler.Orientation == DevModeHandler.DevModeOrientation.PortraitMode)
@@ -138,7 +138,7 @@ namespace DYMO.Printing.Windows.Printers
         if (resolutionX > 0)
         {
           extent = (uint)((double)extent / 1000.0 * resolutionX / 25.4 + 0.5);
-          OriginX = (uint)((extent - cxBitmap) / 2);
+          originX = (uint)((extent - cxBitmap) / 2);
         }
       }
 
