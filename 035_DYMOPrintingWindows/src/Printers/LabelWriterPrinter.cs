@@ -149,6 +149,8 @@ namespace DYMO.Printing.Windows.Printers
     protected override bool ConvertPrintTicketToDevMode(string printTicketXml)
     {
       _isCustomLabel = false;
+      _patchedOriginX = 0;
+      _patchedOriginY = 0;
       var done = base.ConvertPrintTicketToDevMode(printTicketXml);
       if (!done || DevModeHandler == null)
         return done;
