@@ -69,6 +69,10 @@ namespace DYMO.Rhino.AssetTracking.Templates
                 SelectedAssetTemplates = new ObservableCollection<AssetTemplate>();
             }
 
+            foreach (var item in e.RemovedItems)
+            {
+                (this).SelectedAssetTemplates.Remove(item as AssetTemplate);
+            }
             foreach (var item in e.AddedItems)
             {
                 (this).SelectedAssetTemplates.Add(item as AssetTemplate);

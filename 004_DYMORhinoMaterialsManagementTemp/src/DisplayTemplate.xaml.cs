@@ -69,6 +69,10 @@ namespace DYMO.Rhino.MaterialsManagement.Templates
                 SelectedMaterialsManagementTemplates = new ObservableCollection<MaterialsManagementTemplate>();
             }
 
+            foreach (var item in e.RemovedItems)
+            {
+                (this).SelectedMaterialsManagementTemplates.Remove(item as MaterialsManagementTemplate);
+            }
             foreach (var item in e.AddedItems)
             {
                 (this).SelectedMaterialsManagementTemplates.Add(item as MaterialsManagementTemplate);

@@ -69,6 +69,10 @@ namespace DYMO.Rhino.ArcFlash.Templates
                 SelectedArcFlashTemplates = new ObservableCollection<ArcFlashTemplate>();
             }
 
+            foreach (var item in e.RemovedItems)
+            {
+                (this).SelectedArcFlashTemplates.Remove(item as ArcFlashTemplate);
+            }
             foreach (var item in e.AddedItems)
             {
                 (this).SelectedArcFlashTemplates.Add(item as ArcFlashTemplate);

@@ -69,6 +69,10 @@ namespace DYMO.Rhino.RightToKnow.Templates
                 SelectedRTKTemplates = new ObservableCollection<RTKTemplate>();
             }
 
+            foreach (var item in e.RemovedItems)
+            {
+                (this).SelectedRTKTemplates.Remove(item as RTKTemplate);
+            }
             foreach (var item in e.AddedItems)
             {
                 (this).SelectedRTKTemplates.Add(item as RTKTemplate);
