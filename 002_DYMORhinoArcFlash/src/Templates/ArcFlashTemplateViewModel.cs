@@ -27,10 +27,9 @@ namespace DYMO.Rhino.ArcFlash.Templates
             foreach (ArcFlashTemplate item in TemplateData.Templates)
             {
                 item.ForManagementScreen = forManagementScreen;
-                if (item.ID.ToString().Equals(selectedID, StringComparison.CurrentCultureIgnoreCase))
+                if (_selectedTemplate == null && item.ID.ToString().Equals(selectedID, StringComparison.CurrentCultureIgnoreCase))
                 {
                     SelectedTemplate = item;
-                    break;
                 }
             }
         }
