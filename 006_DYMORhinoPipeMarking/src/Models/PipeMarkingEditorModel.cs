@@ -47,7 +47,7 @@ namespace DYMO.Rhino.PipeMarking.Models
 
         protected override void HandleCassetteChanged(IConsumable cassette)
         {
-            if (!cassette.LabelLayoutType.IsContinuous())
+            if (cassette == null || !cassette.LabelLayoutType.IsContinuous())
             {
                 return;
             }

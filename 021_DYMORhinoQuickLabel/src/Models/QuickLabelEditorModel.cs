@@ -70,7 +70,7 @@ namespace DYMO.Rhino.QuickLabel.Models
 
 		protected override void HandleCassetteChanged(IConsumable cassette)
 		{
-			if (!cassette.LabelLayoutType.IsContinuous())
+			if (cassette == null || !cassette.LabelLayoutType.IsContinuous())
 			{                
 				return;
 			}

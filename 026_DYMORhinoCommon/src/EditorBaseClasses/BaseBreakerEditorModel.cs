@@ -93,7 +93,7 @@ namespace DYMO.Rhino.Common.EditorBaseClasses
 
 		protected override void HandleCassetteChanged(IConsumable cassette)
 		{
-			if (!cassette.LabelLayoutType.IsContinuous())
+			if (cassette == null || !cassette.LabelLayoutType.IsContinuous())
 			{
 				return;
 			}

@@ -93,7 +93,7 @@ public class ObjectLayoutEditorModel<T> : BaseLabelEditorModel<T> where T : Obje
 
     protected override void HandleCassetteChanged(IConsumable cassette)
     {
-        if (!DYMO.Common.EnumExtension.ValueInCommon(LabelTypeService.CurrentLabelType.LabelLayout, cassette.LabelLayoutType))
+        if (cassette == null || !DYMO.Common.EnumExtension.ValueInCommon(LabelTypeService.CurrentLabelType.LabelLayout, cassette.LabelLayoutType))
         {
             return;
         }

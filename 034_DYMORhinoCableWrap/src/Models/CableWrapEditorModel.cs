@@ -67,7 +67,7 @@ namespace DYMO.Rhino.CableWrap.Models
 
         protected override void HandleCassetteChanged(IConsumable cassette)
         {
-            if (!cassette.LabelLayoutType.IsContinuous())
+            if (cassette == null || !cassette.LabelLayoutType.IsContinuous())
                 return;
             base.HandleCassetteChanged(cassette);
             // Labels should be recreated along with DataModel

@@ -69,7 +69,7 @@ namespace DYMO.Rhino.DistPanel.Models
         }
         protected override void HandleCassetteChanged(IConsumable cassette)
         {
-            if( !EnumExtension.IsContinuous(cassette.LabelLayoutType) )
+            if( cassette == null || !EnumExtension.IsContinuous(cassette.LabelLayoutType) )
             {
                 return;
             }
