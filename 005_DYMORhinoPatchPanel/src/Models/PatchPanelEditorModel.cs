@@ -239,7 +239,7 @@ namespace DYMO.Rhino.PatchPanel.Models
                         (EditorState.SingleLabel && DisplayLabels != null && DisplayLabels.Count > 1))
                     {
                         UpdateLabelLayoutNoAutoMap();
-                        break;
+                        continue;
                     }
                     else
                     {
