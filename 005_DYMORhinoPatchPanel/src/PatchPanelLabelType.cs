@@ -125,7 +125,7 @@ namespace DYMO.Rhino.PatchPanel
                 }
                 else if (dataTable.Columns.Count > editorState.NumberOfPorts)
                 {
-                    caption = PatchPanelResources.TooFewColumns_Caption;
+                    caption = PatchPanelResources.TooManyColumns_Caption;
                     message = isJobData
                                   ? PatchPanelResources.NonMatchingColumns_JobData
                                   : PatchPanelResources.TooManyColumns_Message;
