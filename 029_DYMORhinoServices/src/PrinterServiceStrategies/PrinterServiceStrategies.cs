@@ -232,8 +232,8 @@ namespace DYMO.Rhino.Services.PrinterServiceStrategies
             else if (printOptions.Print_Range == DYMO.Common.PrintRange.Range)
             {
                 // Entries are used as zero-based row indices. For example, [0, 2] prints rows 0
-                // and 2, and a repeated entry prints that row twice.
-                foreach (var number in printOptions.PageNumberList)
+                // and 2, a repeated entry prints that row twice, and an entry past the table is skipped.
+                foreach (var number in printOptions.PageNumberList.Where(n => n < DataService.CurrentDataTable.Rows.Count))
                 {
                     labels.AddRange(CreateLabel(masterLabel, DataService.CurrentDataTable.Rows[number], mappings));
                 }
