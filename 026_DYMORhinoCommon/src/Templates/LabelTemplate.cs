@@ -194,6 +194,7 @@ namespace DYMO.Rhino.Common.Templates
                         EditorState = XMLSerializationHelpers.Deserialize<EditorState>(reader);
                         break;
                     case "TemplateLabels":
+                        bool emptyLabels = reader.IsEmptyElement;
                         reader.Read();
                         // Reads consecutive DieCutLabel and ContinuousLabel children. The loop ends at the first
                         // node with another name, and the Read after it steps one node further.
@@ -208,7 +209,10 @@ namespace DYMO.Rhino.Common.Templates
                                 Labels.Add(XMLSerializationHelpers.Deserialize<ContinuousLabel>(reader));
                             }
                         }
-                        reader.Read();
+                        if (!emptyLabels)
+                        {
+                            reader.Read();
+                        }
                         break;
                     case "Resources":
                         Resources = XMLSerializationHelpers.Deserialize<TemplateResources>(reader);
