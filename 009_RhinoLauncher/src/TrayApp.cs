@@ -44,8 +44,10 @@ namespace RhinoLauncher
             _trayMenu.MenuItems.Add(LauncherLoc.Exit, OnExit);
             _trayIcon = new NotifyIcon();
             _trayIcon.Text = LauncherLoc.Name;
-            System.IO.Stream myStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("RhinoLauncher.Resources.RobotoIcon.ico");
-            _trayIcon.Icon = new Icon(myStream);
+            using (System.IO.Stream myStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("RhinoLauncher.Resources.RobotoIcon.ico"))
+            {
+                _trayIcon.Icon = new Icon(myStream);
+            }
             _trayIcon.ContextMenu = _trayMenu;
             _trayIcon.Visible = true;
         }

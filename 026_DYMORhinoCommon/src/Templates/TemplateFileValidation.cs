@@ -22,7 +22,10 @@ namespace DYMO.Rhino.Common.Templates
             string assemblyName = "DYMO.Rhino.Common.Resources.TemplatePack.xsd";
             // GetManifestResourceStream returns null unless the resource name matches exactly,
             // namespace prefix included.
-            return asbly.GetManifestResourceStream(assemblyName).SafeReadLegacy();
+            using (var stream = asbly.GetManifestResourceStream(assemblyName))
+            {
+                return stream.SafeReadLegacy();
+            }
         }
 
         public static void ValidateTemplatePackDoc(XmlDocument doc)

@@ -53,10 +53,11 @@ namespace DYMO.Rhino.Main.Misc
                 .Where(s => s.StartsWith("DYMO.Rhino.Main.Resources.PreloadedTemplates"));
             for (int i = 0; i < preloadedTemplates.Count(); i++)
             {
-                Stream templateFile = Assembly.GetExecutingAssembly().
-                     GetManifestResourceStream(preloadedTemplates.ElementAt(i));
-
-                TransferToPrinter(templateFile, printer);
+                using (Stream templateFile = Assembly.GetExecutingAssembly().
+                     GetManifestResourceStream(preloadedTemplates.ElementAt(i)))
+                {
+                    TransferToPrinter(templateFile, printer);
+                }
 
                 Application.Current.Dispatcher.BeginInvoke(new Action(delegate()
                 {
@@ -76,26 +77,37 @@ namespace DYMO.Rhino.Main.Misc
 
             string tempFile = Path.Combine(Path.GetTempPath(), Path.GetTempFileName());
 
-            XmlWriterSettings settings = new XmlWriterSettings();
-            settings.OmitXmlDeclaration = true;
-            using (XmlWriter writer = XmlWriter.Create(tempFile, settings))
+            try
             {
-                // this is done to dump an XML fragment (e.g. without a single "root" element)
-                writer.WriteStartElement("LabelTemplate");
-                template.WriteXml(writer);
-                writer.WriteEndElement();
-                writer.Flush();
-            }
+                XmlWriterSettings settings = new XmlWriterSettings();
+                settings.OmitXmlDeclaration = true;
+                using (XmlWriter writer = XmlWriter.Create(tempFile, settings))
+                {
+                    // this is done to dump an XML fragment (e.g. without a single "root" element)
+                    writer.WriteStartElement("LabelTemplate");
+                    template.WriteXml(writer);
+                    writer.WriteEndElement();
+                    writer.Flush();
+                }
 
-            if (printer is IXTLPrinterWithCommLib)
+                if (printer is IXTLPrinterWithCommLib)
+                {
+                    (printer as IXTLPrinterWithCommLib).CommunicationLibrary.PutFile(EPrinterFileType.LabelTemplate, tempFile, outputFile);
+                }
+            }
+            finally
             {
-                (printer as IXTLPrinterWithCommLib).CommunicationLibrary.PutFile(EPrinterFileType.LabelTemplate, tempFile, outputFile);
+                File.Delete(tempFile);
             }
 
         }
 
         void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                return;
+            }
             txtComplete.Visibility = Visibility.Visible;
         }
     }

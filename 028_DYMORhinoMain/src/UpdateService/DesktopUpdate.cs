@@ -42,7 +42,7 @@ namespace DYMO.Rhino.Main.UpdateService
         {
             if (!JobFileService.PromptUserToSaveWork(true))
                 return;
-            Process.Start(DownloadPath);
+            using (Process.Start(DownloadPath)) { }
             SettingsService.SetValue(SettingsKeys.UPDATE_TARGET_VERSION, Version.ToString());
             SettingsService.SetValue(SettingsKeys.UPDATE_INITIATED, true);
             System.Windows.Application.Current.MainWindow?.Activate();

@@ -142,8 +142,11 @@ namespace DYMO.Rhino.Main.ViewModels
         {
             bool success = true;
 
-            var template = XMLSerializationHelpers.Deserialize<LabelTemplate>(
-                            Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName));
+            LabelTemplate template;
+            using (var templateStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
+            {
+                template = XMLSerializationHelpers.Deserialize<LabelTemplate>(templateStream);
+            }
 
             var filename = GetFilenameFromResourceName(resourceName);
 

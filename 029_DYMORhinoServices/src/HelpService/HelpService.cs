@@ -169,11 +169,11 @@ namespace DYMO.Rhino.Services.HelpService
                 }
                 else
                 {
-                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo()
+                    using (System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo()
                     {
                         FileName = new Uri(helpUrl).AbsoluteUri,
                         UseShellExecute = true
-                    });
+                    })) { }
                 }
             }
             catch (Exception e)
