@@ -102,5 +102,31 @@ namespace Rhino.Tests.Device
 
             Assert.Empty(Directory.GetFileSystemEntries(_local));
         }
+
+        [Fact]
+        public void ASyncWhileAnotherSyncHoldsTheLock_WaitsForIt_ThenSyncs()
+        {
+            File.WriteAllText(Path.Combine(_printer, "printer.state"), "device_id=XTL300-0044");
+            File.WriteAllText(Path.Combine(_printer, "templates", "Panel.PPTemplate"), "<template/>");
+            var held = new ManualResetEventSlim();
+            // the other sync (the launcher's or the program's) holds the lock for half a second
+            var other = new Thread(() =>
+            {
+                using (var mutex = new Mutex(false, "DYMOIDMutex"))
+                {
+                    mutex.WaitOne();
+                    held.Set();
+                    Thread.Sleep(500);
+                    mutex.ReleaseMutex();
+                }
+            });
+            other.Start();
+            held.Wait();
+
+            Sync(false);
+            other.Join();
+
+            Assert.Equal("<template/>", File.ReadAllText(Path.Combine(_local, "DYMO", "XTL300-0044", "Templates", "Panel.PPTemplate")));
+        }
     }
 }

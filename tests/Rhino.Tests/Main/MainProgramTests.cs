@@ -143,6 +143,22 @@ namespace Rhino.Tests.Main
         }
 
         [Fact]
+        public void AnUnreadableDataFileIsRefused_AfterHeadersWereChosen()
+        {
+            string csv = Path.Combine(_folder, "ports.csv");
+            File.WriteAllText(csv, "Name,Port\nA,1\nB,2\n");
+            string notes = Path.Combine(_folder, "notes.xlsx");
+            File.WriteAllText(notes, "no workbook");
+            var model = new ImportDataFromFileModel();
+            Assert.True(model.SetDataFile(csv));
+            model.UseFirstRowAsHeaders = true;
+
+            Assert.False(model.SetDataFile(notes));
+            Assert.False(model.UseFirstRowAsHeaders);
+            Assert.False(model.CanUseFirstRowAsHeaders);
+        }
+
+        [Fact]
         public void EachSheetOfAnExcelWorkbookImports_TheFirstIncluded()
         {
             string xlsx = Path.Combine(_folder, "ports.xlsx");
@@ -268,6 +284,31 @@ namespace Rhino.Tests.Main
 
         private class AnyLabelType : DYMO.Rhino.Common.BaseLabelType<EditorState>
         {
+        }
+
+        [Fact]
+        public void ALabelTypeIsSet_WithNoPrinterChosen_OrWhenNoOtherPrinterSuitsIt()
+        {
+            var none = new Dictionary<string, Func<object[], object>>();
+            IGenericPrinter<IConsumable> current = null;
+            var printers = Fake<IPrinterService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["get_CurrentPrinter"] = a => current,
+                ["get_Printers"] = a => new List<IGenericPrinter<IConsumable>>()
+            });
+            var labelTypes = new LabelTypeService(Fake<IDYMOLogging>.Create(none), new DYMOEventService(),
+                Fake<IJobFileService>.Create(none), printers, Fake<ISKUService>.Create(none));
+
+            var first = new AnyLabelType();
+            labelTypes.CurrentLabelType = first;
+            Assert.Same(first, labelTypes.CurrentLabelType);
+
+            var xtl300 = new XTL300Printer();
+            current = xtl300;
+            var second = new AnyLabelType();
+            second.ExcludedPrinters.Add(xtl300.DriverName);
+            labelTypes.CurrentLabelType = second;
+            Assert.Same(second, labelTypes.CurrentLabelType);
         }
 
         [Fact]

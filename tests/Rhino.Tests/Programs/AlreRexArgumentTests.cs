@@ -63,5 +63,25 @@ namespace Rhino.Tests.Programs
                 File.Delete(job);
             }
         }
+
+        [Fact]
+        public void AFileThatIsNoJobFileIsRefusedAndNoLabelIsSaved()
+        {
+            string job = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(job, "not xml at all");
+                Exception error = null;
+                string output = Run(() => error = Record.Exception(() => JobFileConversion.OpenAndReadJobFile("-a", job)));
+
+                Assert.Null(error);
+                Assert.Contains("Please select valid jobfile", output);
+                Assert.DoesNotContain("SaveLabelFiles()", output);
+            }
+            finally
+            {
+                File.Delete(job);
+            }
+        }
     }
 }

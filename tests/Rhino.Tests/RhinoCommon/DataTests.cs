@@ -46,6 +46,42 @@ namespace Rhino.Tests.RhinoCommon
 
             Assert.NotEqual(one, other);
         }
+
+        [Fact]
+        public void AJobsEmptyTable_RoundTrips_AndWhatFollowsItIsKept()
+        {
+            var serializer = new XmlSerializer(typeof(DYMO.Rhino.Common.JobFile.JobFile));
+            var text = new StringWriter();
+            serializer.Serialize(text, new DYMO.Rhino.Common.JobFile.JobFile
+            {
+                Cassette = "C1",
+                DataMappings = new DYMO.WPFCommon.DataSourceClasses.DataMappingListCollection { AutoMappingOn = true }
+            });
+
+            var read = (DYMO.Rhino.Common.JobFile.JobFile)serializer.Deserialize(new StringReader(text.ToString()));
+
+            Assert.Empty(read.DataTable.Columns);
+            Assert.True(read.DataMappings.AutoMappingOn);
+        }
+
+        [Fact]
+        public void RowsWithUnsetValues_CompareAndSave()
+        {
+            var one = new LabelDataTable();
+            one.Columns.AddToEnd<string>("Name");
+            one.Rows.AddRow();
+            var other = new LabelDataTable();
+            other.Columns.AddToEnd<string>("Name");
+            other.Rows.AddRow();
+
+            Assert.Equal(one, other);
+
+            var serializer = new XmlSerializer(typeof(LabelDataTable));
+            var text = new StringWriter();
+            serializer.Serialize(text, one);
+            var read = (LabelDataTable)serializer.Deserialize(new StringReader(text.ToString()));
+            Assert.Equal("", read.Rows[0]["Name"]);
+        }
     }
 
     public class DataAggregatorTests
@@ -68,11 +104,11 @@ namespace Rhino.Tests.RhinoCommon
         }
 
         [Fact]
-        public void EmptyAggregators_AreNeverEqual_AndNullIsNoMatch()
+        public void EmptyAggregators_AreEqual_AndNullIsNoMatch()
         {
             var empty = new DataAggregator(null, null);
 
-            Assert.NotEqual(empty, (DataAggregator)empty.Clone());
+            Assert.Equal(empty, (DataAggregator)empty.Clone());
             Assert.False(new DataAggregator(new DataTable(), null).Equals(null));
         }
     }

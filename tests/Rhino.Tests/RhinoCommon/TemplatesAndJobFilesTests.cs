@@ -95,6 +95,31 @@ namespace Rhino.Tests.RhinoCommon
         }
 
         [Fact]
+        public void ATemplateWithoutProperties_ReadsBackItsEditorState()
+        {
+            var template = new LabelTemplate { GUID = Guid.NewGuid(), LabelType = "Patch Panel", TemplateType = ETemplateType.EditorState, Version = "1" };
+            template.EditorState = new EditorState("PatchPanelEditor");
+            string xml = XMLSerializationHelpers.SerializeToString(template);
+
+            var read = System.Threading.Tasks.Task.Run(() => XMLSerializationHelpers.DeserializeFromString<LabelTemplate>(xml));
+
+            Assert.True(read.Wait(TimeSpan.FromSeconds(10)));   // the reader must not spin on the empty <TemplateProperties />
+            Assert.Equal(template.GUID, read.Result.GUID);
+            Assert.Equal("PatchPanelEditor", read.Result.EditorState.EditorName);
+        }
+
+        [Fact]
+        public void ResourcesWithALanguageWithoutEntries_OrWithNoLanguage_ReadBack()
+        {
+            var resources = XMLSerializationHelpers.DeserializeFromString<TemplateResources>(
+                "<Resources><Language id=\"fr\" /><Language id=\"de\"><Resource id=\"Title\" value=\"Titel\" /></Language></Resources>");
+
+            Assert.Equal(2, resources.LanguageCount);
+            Assert.Equal("Titel", resources.GetResource("de", "Title"));
+            Assert.Equal(0, XMLSerializationHelpers.CloneSerialize(new TemplateResources()).LanguageCount);
+        }
+
+        [Fact]
         public void APackAndItsTemplates_AsTheyWriteThemselves_AreValid_ButATemplateMissingItsGuid_OrOfAnUnknownType_IsRefused()
         {
             var pack = new TemplatePack { Version = "1", LabelType = "Patch Panel", TemplateType = ETemplateType.EditorState, DisplayType = default(EDisplayType) };
@@ -157,6 +182,20 @@ namespace Rhino.Tests.RhinoCommon
             Assert.Equal("PP24BR", helper.GetFileNameFromTemplate(NewTemplate("PP-24", "Blue Rack", "24")));
             Assert.Equal("CAT624north", helper.GetFileNameFromTemplate(NewTemplate("CAT6", "north", "24")));
             Assert.Equal("X12pBR", helper.GetFileNameFromTemplate(NewTemplate("X-12p", "Blue Rack", "12")));
+        }
+    }
+
+    public class EditorStateTests
+    {
+        [Fact]
+        public void AStateWithAPropertyTheOtherLacks_IsNotEqual_AndNamesIt()
+        {
+            var more = new EditorState("GeneralEditor");
+            more.AddProperty("FontSize", 12.0);
+            var fewer = new EditorState("GeneralEditor");
+
+            Assert.False(more.EqualWithDetails(fewer, out var changed));
+            Assert.Equal(new[] { "FontSize" }, changed);
         }
     }
 }

@@ -29,4 +29,21 @@ namespace Rhino.Tests.WindowsPrinting
             Assert.Equal(PrinterAttribute.WorkOffline | PrinterAttribute.Local, PrinterNotifyHelper.GetPrinterAttribute(ref entry));
         }
     }
+
+    // Before the spooler's printer list is first read, the monitor keeps the printers asked for,
+    // to watch them once the list is in.
+    public class SpoolerMonitorTests
+    {
+        [Fact]
+        public void APrinterCanBeAddedToAFixedListBeforeTheSpoolerIsRead()
+        {
+            var names = new[] { "DYMO LabelWriter 450" };
+            using var monitor = new SpoolerMonitor();
+
+            monitor.SetPrinters(names);
+
+            Assert.Null(Record.Exception(() => monitor.AddPrinterMonitor("DYMO LabelManager PnP")));
+            Assert.Equal(new[] { "DYMO LabelWriter 450" }, names);
+        }
+    }
 }
