@@ -247,7 +247,7 @@ namespace MDYMOBarcode
 }
 #endregion
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal class ModuleUninitializer : Stack
     {

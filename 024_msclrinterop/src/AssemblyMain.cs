@@ -258,7 +258,7 @@ internal struct NativeReference {
     }
 }
 
-namespace b {
+namespace CrtImplementationDetails {
     internal class ModuleUninitializer : System.Collections.Stack {
         internal static ModuleUninitializer _ModuleUninitializer;
         private static object @lock;

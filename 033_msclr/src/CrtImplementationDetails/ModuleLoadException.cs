@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace b
+namespace CrtImplementationDetails
 {
    /// <summary>
    /// The exception that is thrown by the /clr stub when the underlying C++ module fails to load.
