@@ -30,7 +30,7 @@ namespace DYMO.Managed {
 
         private unsafe void ReleaseNativeMonitor() {
             if (spoolerMonitor_ != null) {
-                Module1.bhq(spoolerMonitor_);
+                Module1.StopSpoolerMonitor(spoolerMonitor_);
                 dymo.native.CNativeSpoolerMonitor.Destroy(spoolerMonitor_);
                 spoolerMonitor_ = null;
             }

@@ -47,14 +47,14 @@ namespace msclr.interop {
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
         protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
             if (disposing) {
-                Module1.bgo((void*)_ptr);
+                Module1.DeleteBuffer((void*)_ptr);
             } else {
                 FreeBuffer();
             }
         }
 
         private unsafe void FreeBuffer() {
-            Module1.bgo((void*)_ptr);
+            Module1.DeleteBuffer((void*)_ptr);
         }
     }
 
@@ -98,13 +98,13 @@ namespace std {
         public static unsafe void CopyConstruct(NativeVectorBuffer* target, NativeVectorBuffer* source) {
             *(int*)((nint)target + 16) = 0;
             *(int*)((nint)target + 20) = 0;
-            Module1.aru(target, false, 0u);
-            Module1.ars(target, source, 0u, uint.MaxValue);
+            Module1.EmptyVector(target, false, 0u);
+            Module1.AssignVectorRange(target, source, 0u, uint.MaxValue);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         public static unsafe void Destroy(NativeVectorBuffer* target) {
-            Module1.aru(target, true, 0u);
+            Module1.EmptyVector(target, true, 0u);
         }
     }
 }
@@ -115,13 +115,13 @@ namespace ATL {
     internal struct NativeCString {
         [System.Runtime.CompilerServices.SpecialName]
         public static unsafe void AssignFrom(NativeCString* target, NativeCString* source) {
-            CStringData* data = Module1.asr(*(int*)source - 16);
+            CStringData* data = Module1.GetStringData(*(int*)source - 16);
             *(int*)target = (int)((nint)data + 16);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         public static unsafe void Release(NativeCString* target) {
-            Module1.arr((fc*)target);
+            Module1.ReleaseString((CStringBase*)target);
         }
     }
 }
@@ -161,7 +161,7 @@ namespace DYMO.Managed {
             bool started = false;
             monitor = spoolerMonitor_;
             if (monitor != null) {
-                started = Module1.bhp(monitor);
+                started = Module1.StartSpoolerMonitor(monitor);
             }
             return started;
         }
@@ -172,7 +172,7 @@ namespace DYMO.Managed {
             bool stopped = false;
             monitor = spoolerMonitor_;
             if (monitor != null) {
-                Module1.bhq(monitor);
+                Module1.StopSpoolerMonitor(monitor);
                 stopped = true;
             }
             return stopped;
@@ -249,12 +249,12 @@ namespace DYMO.Managed {
 internal struct NativeReference {
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe void CopyConstruct(NativeReference* target, NativeReference* source) {
-        Module1.bau(target, source);
+        Module1.CopyGcRoot(target, source);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     public static unsafe void Destroy(NativeReference* target) {
-        Module1.bav(target);
+        Module1.ReleaseGcRoot(target);
     }
 }
 

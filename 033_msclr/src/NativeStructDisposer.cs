@@ -5,6 +5,6 @@ internal struct NativeStructDisposer
 {
     public static unsafe void ReleaseInstance(NativeStructDisposer* instance)
     {
-        Module1.wo(instance);
+        Module1.DeleteStructDisposer(instance);
     }
 }

@@ -237,7 +237,7 @@ internal unsafe struct CStringData
 {
 }
 
-internal struct fc
+internal struct CStringBase
 {
 }
 
@@ -247,7 +247,7 @@ internal struct fc
 internal static unsafe class Module1
 {
     // frees a native buffer
-    internal static void bgo(void* buffer)
+    internal static void DeleteBuffer(void* buffer)
     {
         if (buffer != null)
         {
@@ -256,7 +256,7 @@ internal static unsafe class Module1
     }
 
     // std::vector buffer (data pointer at 0, size at 16, capacity at 20): empty it, freeing the data when built
-    internal static void aru(std.NativeVectorBuffer* target, bool built, uint newSize)
+    internal static void EmptyVector(std.NativeVectorBuffer* target, bool built, uint newSize)
     {
         byte** data = (byte**)target;
         if (built && *data != null)
@@ -270,7 +270,7 @@ internal static unsafe class Module1
     }
 
     // std::vector buffer: take count bytes of source from position on
-    internal static void ars(std.NativeVectorBuffer* target, std.NativeVectorBuffer* source, uint position, uint count)
+    internal static void AssignVectorRange(std.NativeVectorBuffer* target, std.NativeVectorBuffer* source, uint position, uint count)
     {
         uint length = (uint)*(int*)((byte*)source + 16);
         if (position > length)
@@ -286,33 +286,33 @@ internal static unsafe class Module1
             Buffer.MemoryCopy(*(byte**)source + position, copy, copied, copied);
         }
 
-        aru(target, true, 0u);
+        EmptyVector(target, true, 0u);
         *(byte**)target = copy;
         *(int*)((byte*)target + 16) = (int)copied;
         *(int*)((byte*)target + 20) = (int)copied;
     }
 
     // ATL string data: the string header the handle points at
-    internal static CStringData* asr(int header) => (CStringData*)header;
+    internal static CStringData* GetStringData(int header) => (CStringData*)header;
 
     // ATL string release: the stand-in shares no string data, so there is nothing to free
-    internal static void arr(fc* target)
+    internal static void ReleaseString(CStringBase* target)
     {
     }
 
     // gcroot copy and release: the reference is one handle-sized slot (as the struct is laid out)
-    internal static void bau(NativeReference* target, NativeReference* source)
+    internal static void CopyGcRoot(NativeReference* target, NativeReference* source)
     {
         *(int*)target = *(int*)source;
     }
 
-    internal static void bav(NativeReference* target)
+    internal static void ReleaseGcRoot(NativeReference* target)
     {
         *(int*)target = 0;
     }
 
     // spooler monitor start and stop
-    internal static bool bhp(dymo.native.CNativeSpoolerMonitor* monitor) => dymo.native.CNativeSpoolerMonitor.Watch(monitor).Start();
+    internal static bool StartSpoolerMonitor(dymo.native.CNativeSpoolerMonitor* monitor) => dymo.native.CNativeSpoolerMonitor.Watch(monitor).Start();
 
-    internal static void bhq(dymo.native.CNativeSpoolerMonitor* monitor) => dymo.native.CNativeSpoolerMonitor.Watch(monitor).Stop();
+    internal static void StopSpoolerMonitor(dymo.native.CNativeSpoolerMonitor* monitor) => dymo.native.CNativeSpoolerMonitor.Watch(monitor).Stop();
 }

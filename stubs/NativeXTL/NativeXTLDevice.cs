@@ -513,12 +513,12 @@ internal unsafe struct INativeXTLListener
 /// </summary>
 internal static unsafe class Module1
 {
-    internal static void wo(NativeStructDisposer* instance)
+    internal static void DeleteStructDisposer(NativeStructDisposer* instance)
     {
         Marshal.FreeHGlobal((IntPtr)instance);
     }
 
-    internal static void aae(sbyte* buffer)
+    internal static void DeleteCharBuffer(sbyte* buffer)
     {
         Marshal.FreeHGlobal((IntPtr)buffer);
     }

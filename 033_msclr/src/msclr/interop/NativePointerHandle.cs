@@ -14,7 +14,7 @@ namespace msclr.interop
 
       private unsafe void ReleasePointer()
       {
-         Module1.aae(_ptr);
+         Module1.DeleteCharBuffer(_ptr);
       }
 
       protected virtual void Dispose(bool disposing)
