@@ -120,7 +120,7 @@ namespace DYMO.Rhino.Services
 
                 var changed = true;
                 MappingChanges changes = null;
-                if ((_mappings != null) && _mappings.EqualWithDetails(value, out changes))
+                if (CurrentDataMapping.EqualWithDetails(value, out changes))
                 {
                     changed = false;
                 }
@@ -512,6 +512,10 @@ namespace DYMO.Rhino.Services
                     if (textObject != null || barcodeObject != null)
                     {
                         var tIndex = int.Parse(labelObject.Name.Split('_')[1]) - 1;
+                        if (tIndex > dataTable.Columns.Count - 1)
+                        {
+                            continue;
+                        }
                         // get the corresponding mapping
                         var map = CurrentDataMapping.Mapping(labelObject.Name);
                         if (map == null)

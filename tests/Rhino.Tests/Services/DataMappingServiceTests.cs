@@ -71,6 +71,10 @@ namespace Rhino.Tests.Services
         [Fact]
         public void AfterTheMappingsAreSetAnew_ChangesToTheNewCollectionAreReported_AndToTheOldOneNot()
         {
+            var unread = new DataMappingService();
+            unread.CurrentDataMapping = new DataMappingListCollection { new DataMapping("Name_1") };
+            Assert.Equal("Name_1", Assert.Single(unread.CurrentDataMapping).TargetFieldName);
+
             var service = new DataMappingService();
             DataMappingListCollection old = service.CurrentDataMapping;
             var typed = new DataMappingListCollection { new DataMapping("Name_1") };
