@@ -40,6 +40,10 @@ namespace Rhino.Tests.RhinoCommon
                 doc.Load(path);
                 Assert.Equal(name, doc.DocumentElement["LABEL_NAME"].InnerText);
                 Assert.Equal("6", doc.DocumentElement["PATCH_PANEL"]["SETTINGS"]["PORT_COUNT"].InnerText);
+                var secondRow = doc.DocumentElement["PATCH_PANEL"]["CONTENT"].CloneNode(true);
+                secondRow.FirstChild["TEXT"].InnerText = "B1";
+                doc.DocumentElement["PATCH_PANEL"].AppendChild(secondRow);
+                doc.Save(path);
 
                 converter.ConvertFromCommLibraryXml(out var job, path, Path.Combine(Path.GetDirectoryName(path), "none.xml"));
 
@@ -48,6 +52,8 @@ namespace Rhino.Tests.RhinoCommon
                 Assert.True(job.EditorState.GetValue<bool>("Separators"));
                 Assert.True(job.EditorState.GetValue<bool>("FontBold"));
                 Assert.Equal(720.0, job.EditorState.GetValue<double>("CenterToCenterDistance"), 3);
+                Assert.Equal(2, job.DataTable.Rows.Count);
+                Assert.Equal("B1", job.DataTable.Rows[1]["Port__1"]);
             }
             finally
             {

@@ -132,8 +132,8 @@ namespace DYMO.Rhino.Common.Printers.Rhino6000ComConverters
                 if (_jobFile.DataTable.Columns.Count == 0 || !_jobFile.DataTable.Columns.Any( c=> c.Name == colName))
                 {
                     newRow.Columns.AddToEnd(col);
-                    newRow[colName] = ReadDataCell(node);
                 }
+                newRow[colName] = ReadDataCell(node);
                 
                 cellIndex++;
             }
