@@ -18,6 +18,8 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
     {
         private const int MaxPaperName = 64;
         private const int Twips = 1_440;
+        /* The enumerated structs point into their buffer, so it stays pinned and alive as long as they do. */
+        private static readonly ConditionalWeakTable<object, byte[]> Buffers = new();
 
         public static unsafe IEnumerable<PaperInfo> GetPaperInfo(string printerName)
         {
@@ -158,7 +160,8 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
             if (err is not 0 and not 122)
                 throw new Win32Exception(err);
 
-            Span<byte> bytes = new byte[neededBytes];
+            var buffer = GC.AllocateArray<byte>((int)neededBytes, pinned: true);
+            Span<byte> bytes = buffer;
 
             if (!PInvoke.EnumPorts(null, 2, bytes, out neededBytes, out var numPortInfo))
                 throw new Win32Exception(err);
@@ -166,7 +169,9 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
             var portInfo = MemoryMarshal.Cast<byte, PORT_INFO_2W>(bytes);
             var i = portInfo[..(int)numPortInfo];
 
-            return i.ToArray();
+            var result = i.ToArray();
+            Buffers.Add(result, buffer);
+            return result;
         }
 
         public static bool? IsPortUsed(string port)
@@ -195,7 +200,8 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
             if (err != 122) /* ERROR_INSUFFICIENT_BUFFER */
                 throw new Win32Exception(err);
 
-            Span<byte> bytes = new byte[neededBytes];
+            var buffer = GC.AllocateArray<byte>((int)neededBytes, pinned: true);
+            Span<byte> bytes = buffer;
 
             if (!PInvoke.EnumPrinters(PInvoke.PRINTER_ENUM_LOCAL, null, 4, bytes, out neededBytes, out var numPrintInfo))
                 throw new Win32Exception(err);
@@ -203,7 +209,9 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
             var printerInfo = MemoryMarshal.Cast<byte, PRINTER_INFO_4W>(bytes);
             var i = printerInfo[..(int)numPrintInfo];
 
-            return i.ToArray();
+            var result = i.ToArray();
+            Buffers.Add(result, buffer);
+            return result;
         }
 
         internal static IEnumerable<PRINTER_INFO_2W> EnumeratePrinters2()
@@ -216,7 +224,8 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
             if (err != 122) /* ERROR_INSUFFICIENT_BUFFER */
                 throw new Win32Exception(err);
 
-            Span<byte> bytes = new byte[neededBytes];
+            var buffer = GC.AllocateArray<byte>((int)neededBytes, pinned: true);
+            Span<byte> bytes = buffer;
 
             if (!PInvoke.EnumPrinters(PInvoke.PRINTER_ENUM_LOCAL, null, 2, bytes, out neededBytes, out var numPrintInfo))
                 throw new Win32Exception(err);
@@ -224,7 +233,9 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
             var printerInfo = MemoryMarshal.Cast<byte, PRINTER_INFO_2W>(bytes);
             var i = printerInfo[..(int)numPrintInfo];
 
-            return i.ToArray();
+            var result = i.ToArray();
+            Buffers.Add(result, buffer);
+            return result;
         }
 
         public static bool TryGetPrinterParameter(string printerName, string keyName, string valueName, out string value)
@@ -614,14 +625,17 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
                 throw new Win32Exception(err);
 
             // Allocate buffer and call again
-            Span<byte> bytes = new byte[needed];
+            var buffer = GC.AllocateArray<byte>((int)needed, pinned: true);
+            Span<byte> bytes = buffer;
             if (!PInvoke.EnumPrinterDrivers(null, null, 1U, bytes, out needed, out var numReturned))
                 throw new Win32Exception(err);
 
             var driverInfos = MemoryMarshal.Cast<byte, DRIVER_INFO_1W>(bytes);
             var i = driverInfos[..(int)numReturned];
 
-            return i.ToArray();
+            var result = i.ToArray();
+            Buffers.Add(result, buffer);
+            return result;
         }
 
         internal static IEnumerable<DRIVER_INFO_8W> EnumeratePrinterDrivers8()
@@ -635,14 +649,17 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
                 throw new Win32Exception(err);
 
             // Allocate buffer and call again
-            Span<byte> bytes = new byte[needed];
+            var buffer = GC.AllocateArray<byte>((int)needed, pinned: true);
+            Span<byte> bytes = buffer;
             if (!PInvoke.EnumPrinterDrivers(null, null, 8U, bytes, out needed, out var numReturned))
                 throw new Win32Exception(err);
 
             var driverInfos = MemoryMarshal.Cast<byte, DRIVER_INFO_8W>(bytes);
             var i = driverInfos[..(int)numReturned];
 
-            return i.ToArray();
+            var result = i.ToArray();
+            Buffers.Add(result, buffer);
+            return result;
         }
 
         public static string GetPrinterDriverName(string printerName)
@@ -785,14 +802,17 @@ namespace DYMO.Printer.Windows.Base.SpoolerApi
                 if (err != 122) // ERROR_INSUFFICIENT_BUFFER
                     throw new Win32Exception(err);
 
-                Span<byte> bytes = new byte[needed];
+                var buffer = GC.AllocateArray<byte>((int)needed, pinned: true);
+                Span<byte> bytes = buffer;
                 if (!PInvoke.EnumJobs(printerHandle, 0U, uint.MaxValue, 1U, bytes, out needed, out var returned))
                     throw new Win32Exception(Marshal.GetLastWin32Error());
 
                 var jobInfo = MemoryMarshal.Cast<byte, JOB_INFO_1W>(bytes);
                 var result = jobInfo[..(int)returned];
 
-                return result.ToArray();
+                var jobs = result.ToArray();
+                Buffers.Add(jobs, buffer);
+                return jobs;
             }
         }
 
