@@ -108,7 +108,10 @@ namespace DYMO.Rhino.Services
 
         private void UpdateRecentCassettes()
         {
-
+            if (CurrentSKU == null)
+            {
+                return;
+            }
             if (RecentSKUs.Contains(CurrentSKU))
             {
                 RecentSKUs.Remove(CurrentSKU);
@@ -215,7 +218,7 @@ namespace DYMO.Rhino.Services
                     }
                     else
                     {
-                        IDZConsumable tmp = AllSKUs.OfType<IDZConsumable>().FirstOrDefault(sku => sku.LabelID == _currentSku.LabelID);
+                        IDZConsumable tmp = _currentSku == null ? null : AllSKUs.OfType<IDZConsumable>().FirstOrDefault(sku => sku.LabelID == _currentSku.LabelID);
                         RelatedDZSKU = tmp;
                     }
 
