@@ -137,7 +137,7 @@ namespace DYMO.Rhino.HeatShrink.Models
                 {
                     if (ConsumableService.CurrentSKU.IsDieCut == true)
                     {
-                        EditorState.LabelLength = ConsumableService.CurrentSKU.Dimensions.Height;
+                        EditorState.LabelLength = ConsumableService.CurrentSKU.Dimensions.Width;
                     }
                 }
             }
