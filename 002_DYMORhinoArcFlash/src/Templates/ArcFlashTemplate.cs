@@ -25,7 +25,7 @@ namespace DYMO.Rhino.ArcFlash.Templates
                 {
                     var foundSku =
                         ServiceLocator.Current.GetInstance<ISKUService>().AllSKUs.Where(p => p.LabelID == sku).FirstOrDefault<IConsumable>();
-                    if (foundSku.ConsumableType == EConsumableType.Cassette)
+                    if (foundSku != null && foundSku.ConsumableType == EConsumableType.Cassette)
                     {
                         var dzConsumable = foundSku as IDZConsumable;
                         if (dzConsumable != null)
