@@ -106,6 +106,8 @@ namespace DYMO.Rhino.Main.Misc
         {
             if (e.Error != null)
             {
+                MessageBox.Show(e.Error.Message);
+                btnStart.IsEnabled = true;
                 return;
             }
             txtComplete.Visibility = Visibility.Visible;
